@@ -1,0 +1,142 @@
+using System;
+using Android.Content;
+using Android.Telephony;
+using Android.Net;
+using Java.Util;
+
+namespace AndroidBase
+{
+    /// <summary>
+    /// Turns cell and network readings into a signal level plus network generation and reports both
+    /// through EventManager.GsmSignal.
+    /// </summary>
+    public class MyPhoneStateListener : PhoneStateListener
+    {
+        /// <summary>
+        /// Maps an Android network type to its generation; any type not listed, including Unknown,
+        /// yields ERROR.
+        /// </summary>
+        public static GsmType GetGsmType(NetworkType networkType)
+        {
+            switch (networkType)
+            {
+                case NetworkType.Gprs:
+                case NetworkType.Edge:
+                case NetworkType.Gsm:
+                case NetworkType.Cdma:
+                case NetworkType.OneXrtt:
+                    return GsmType._2G;
+                case NetworkType.Umts:
+                case NetworkType.Hsdpa:
+                case NetworkType.Hspa:
+                case NetworkType.Hsupa:
+                case NetworkType.Hspap:
+                case NetworkType.TdScdma:
+                case NetworkType.Ehrpd:
+                case NetworkType.Evdo0:
+                case NetworkType.EvdoA:
+                case NetworkType.EvdoB:
+                    return GsmType._3G;
+                case NetworkType.Lte:
+                    return GsmType._4G;
+                case NetworkType.Nr:
+                    return GsmType._5G;
+                default:
+                    return GsmType.ERROR;
+            }
+        }
+
+        /// <summary>
+        /// Reads the first GSM cell's dBm and rates it against the current network type; any
+        /// failure is handled by ActionTryCatch.
+        /// </summary>
+        public static void GetSignal(Context context)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var telephionyManage = (TelephonyManager)context.GetSystemService(Context.TelephonyService);
+
+                var celllist = telephionyManage.AllCellInfo;
+                // Default when no GSM cell is found, which lands in the lowest band and rates
+                // NONE.
+                int asu = -110;
+                foreach (var item in telephionyManage.AllCellInfo)
+                {
+                    try
+                    {
+                        // Exact type match, so subclasses of CellInfoGsm are not picked up; only
+                        // the first GSM cell counts.
+                        if (item.GetType() == typeof(CellInfoGsm))
+                        {
+                            var cg = ((CellInfoGsm)item);
+                            // Despite the name, this holds dBm, not ASU.
+                            asu = (cg.CellSignalStrength as CellSignalStrengthGsm).Dbm;
+                            break;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                    }
+                }
+
+                var gsmType = GetGsmType(telephionyManage.NetworkType);
+                SetSignal(asu, gsmType);
+            });
+        }
+
+        /// <summary>
+        /// Sorts a dBm value into five levels, with stricter bands for 4G than for every other
+        /// generation.
+        /// </summary>
+        static void SetSignal(int asu, GsmType gsmType)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                SignalType signalType = AndroidBase.SignalType.NONE;
+                if (gsmType == GsmType._4G)
+                {
+                    // 4G example: -90 dBm is WEAK, while the same value on 3G is GOOD.
+                    if (asu <= -95)
+                        signalType = AndroidBase.SignalType.NONE;
+                    else if (asu < -85)
+                        signalType = AndroidBase.SignalType.WEAK;
+                    else if (asu < -75)
+                        signalType = AndroidBase.SignalType.GOOD;
+                    else if (asu < -65)
+                        signalType = AndroidBase.SignalType.GREAT;
+                    else
+                        signalType = AndroidBase.SignalType.Excellent;
+                }
+                else
+                {
+                    if (asu <= -110)
+                        signalType = AndroidBase.SignalType.NONE;
+                    else if (asu < -100)
+                        signalType = AndroidBase.SignalType.WEAK;
+                    else if (asu < -85)
+                        signalType = AndroidBase.SignalType.GOOD;
+                    else if (asu < -70)
+                        signalType = AndroidBase.SignalType.GREAT;
+                    else
+                        signalType = AndroidBase.SignalType.Excellent;
+                }
+
+                EventManager.GsmSignal?.Invoke(signalType, gsmType);
+            });
+        }
+
+        /// <summary>
+        /// Calls the base handler but reports nothing; the readings are fetched and discarded.
+        /// </summary>
+        public override void OnSignalStrengthsChanged(SignalStrength signalStrength)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                base.OnSignalStrengthsChanged(signalStrength);
+
+                _ = signalStrength.Level;
+                _ = signalStrength.GsmSignalStrength;
+            });
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum BGModeType
+{
+    Always = 1,
+    Pause,
+    Destroy
+}

@@ -1,0 +1,9 @@
+public enum BeaconHardware
+{
+    LocationPermission = 1,
+    ServiceServer,
+    GPS,
+    Bluetooth,
+    Destroy,
+    Update
+}

@@ -1,0 +1,7 @@
+public enum BeaconQuality
+{
+    Excellent = 1,
+    Good ,
+    Fair ,
+    Weak
+}

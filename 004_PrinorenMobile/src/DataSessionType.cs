@@ -1,0 +1,6 @@
+public enum DataSessionType
+{
+    None,
+    Upload,
+    Download
+}

@@ -1,0 +1,5 @@
+public enum FileAttachmentType
+{
+    attachment = 1,
+    registration
+}

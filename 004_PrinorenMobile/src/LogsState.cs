@@ -1,0 +1,9 @@
+public enum LogsState
+{
+    Error = 0,
+    OK,
+    Send,
+    Diagnostic,
+    Receive,
+    RTPStatistics,
+}

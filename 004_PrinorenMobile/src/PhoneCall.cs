@@ -1,0 +1,6 @@
+public enum PhoneCall
+{
+    Idle = 1,
+    Offhook,
+    Ringing
+}

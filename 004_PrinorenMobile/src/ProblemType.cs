@@ -1,0 +1,6 @@
+public enum ProblemType
+{
+    NoProblem = 0,
+    ConnectionProblem,
+    WaitingForConnection
+}

@@ -1,0 +1,8 @@
+public enum SelectImageType
+{
+    Blue = 0,
+    Bg,
+    Select,
+    Green,
+    Yellow,
+}

@@ -1,0 +1,20 @@
+public enum SendingType
+{
+    Message = 1,
+    Alarm,
+    Job,
+    Option,
+    CallAlert,
+    Register,
+    Check,
+    PTT,
+    Upload,
+    Download,
+    AttachState,
+    FirstAid,
+    Emergency,
+    Firefighters,
+    Police,
+    ReportIncident,
+    ChekInTimer,
+}

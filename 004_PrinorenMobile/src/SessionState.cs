@@ -1,0 +1,7 @@
+public enum SessionState
+{
+    Closed = 0,
+    Opened,
+    Opening,
+    Closing
+}

@@ -1,0 +1,9 @@
+public enum StateSendingFile
+{
+    OpenSession = 1,
+    CancelSession,
+    UploadFile,
+    CloseSession,
+	DownloadFile,
+    FinishFile
+}

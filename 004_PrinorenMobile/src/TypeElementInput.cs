@@ -1,0 +1,9 @@
+public enum TypeElementInput
+{
+    Button = 1,
+    Switch,
+    InputText,
+    None,
+    ImageLanguage,
+    Radio
+}

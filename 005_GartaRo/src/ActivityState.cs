@@ -1,0 +1,12 @@
+namespace GartaRo
+{
+	/// <summary>
+	/// Whether the activity is shown, collapsed or off.
+	/// </summary>
+	public enum ActivityState
+	{
+		On, 
+		Collapsed, 
+		Off
+	}
+}

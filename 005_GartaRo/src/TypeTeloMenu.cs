@@ -1,0 +1,11 @@
+namespace GartaRo
+{
+	/// <summary>
+	/// Top-level menus.
+	/// </summary>
+	public enum TypeTeloMenu
+	{
+		Settings, 
+		Safety
+	}
+}

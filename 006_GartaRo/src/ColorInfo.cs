@@ -1,0 +1,493 @@
+using Android.Content.Res;
+using Android.Graphics;
+using AndroidX.Core.Content;
+
+namespace GartaRo
+{
+    /// <summary>
+    /// Each colour is read from resources on first access and kept for the life of the process. A
+    /// later theme or night-mode change is not picked up until restart.
+    /// </summary>
+    public static class ColorInfo
+    {
+        static Color? _messageDelevered;
+        public static Color MessageDelevered
+        {
+            get
+            {
+                // The first access must happen while NavigationUi.Instance.CurrentContext is
+                // non-null; after that the cached value is returned with no context needed.
+                if (_messageDelevered == null)
+                {
+                    _messageDelevered = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.colorMessageDelevered));
+                }
+                return (Color) _messageDelevered;
+            }
+        }
+
+        static Color? _selectedItem;
+        public static Color SelectedItem
+        {
+            get
+            {
+                if (_selectedItem == null)
+                {
+                    // The null check has already passed, so the ?? operand is always the newly
+                    // built colour.
+                    var n = _selectedItem ?? new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selectionItems));
+
+                    _selectedItem = n;
+
+                    return n;
+                }
+                else return (Color)_selectedItem;
+            }
+        }
+
+        /// <summary>
+        /// The backing field is named _appBlueNight and reads app_theme_blue_night, while the
+        /// property is named AppBlueLight.
+        /// </summary>
+        static Color? _appBlueNight;
+        public static Color AppBlueLight
+        {
+            get
+            {
+                if (_appBlueNight == null)
+                {
+                    _appBlueNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_theme_blue_night));
+                }
+                return (Color)_appBlueNight;
+            }
+        }
+
+        static Color? _appBlue;
+        public static Color AppBlue
+        {
+            get
+            {
+                if (_appBlue == null)
+                {
+                    _appBlue = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_theme_blue));
+                }
+                return (Color)_appBlue;
+            }
+        }
+
+        static Color? _colorActiveBleNight;
+        public static Color ColorActiveBleNight
+        {
+            get
+            {
+                if (_colorActiveBleNight == null)
+                {
+                    _colorActiveBleNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.colorActiveBle_night));
+                }
+                return (Color)_colorActiveBleNight;
+            }
+        }
+
+        static Color? _colorInactiveBle;
+        public static Color ColorInactiveBle
+        {
+            get
+            {
+                if (_colorInactiveBle == null)
+                {
+                    _colorInactiveBle = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.colorInactiveBle));
+                }
+                return (Color)_colorInactiveBle;
+            }
+        }
+
+        static Color? _colorInactiveBleNight;
+        public static Color ColorInactiveBleNight
+        {
+            get
+            {
+                if (_colorInactiveBleNight == null)
+                {
+                    _colorInactiveBleNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.colorInactiveBle_night));
+                }
+                return (Color)_colorInactiveBleNight;
+            }
+        }
+
+        static Color? _colorActiveBle;
+        public static Color ColorActiveBle
+        {
+            get
+            {
+                if (_colorActiveBle == null)
+                {
+                    _colorActiveBle = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.colorActiveBle));
+                }
+                return (Color)_colorActiveBle;
+            }
+        }
+
+        static Color? _titleText;
+        public static Color TitleText
+        {
+            get
+            {
+                if (_titleText == null)
+                {
+                    _titleText = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.title_text));
+                }
+                return (Color)_titleText;
+            }
+        }
+
+        /// <summary>
+        /// This colour is not cached and is resolved on every access, so it follows the current
+        /// NightMode value.
+        /// </summary>
+        public static Color NavBarLogin
+        {
+            // When NightMode is on, this picks navi_bar_light; when it is off, it picks
+            // navi_bar_dark.
+            get => new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, 
+                MainController.Instance.NightMode ? Resource.Color.navi_bar_light : Resource.Color.navi_bar_dark));
+        }
+
+        static Color? _chatBlue;
+        public static Color ChatBlue
+        {
+            get
+            {
+                if (_chatBlue == null)
+                {
+                    _chatBlue = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_blue));
+                }
+                return (Color)_chatBlue;
+            }
+        }
+
+        static Color? _messageNotDelevered;
+        public static Color MessageNotDelevered
+        {
+            get
+            {
+                if (_messageNotDelevered == null)
+                {
+                    _messageNotDelevered = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.messageNotDelevered));
+                }
+                return (Color)_messageNotDelevered;
+            }
+        }
+
+        static Color? _darkGreyColor;
+        public static Color DarkGreyColor
+        {
+            get
+            {
+                if (_darkGreyColor == null)
+                {
+                    _darkGreyColor = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.darkGreyColor));
+                }
+                return (Color)_darkGreyColor;
+            }
+        }
+
+        static Color? _mainBackground;
+        public static Color MainBackground
+        {
+            get
+            {
+                if (_mainBackground == null)
+                {
+                    _mainBackground = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.main_background));
+                }
+                return (Color)_mainBackground;
+            }
+        }
+
+        static Color? _appBasedarkRed;
+        public static Color AppBasedarkRed
+        {
+            get
+            {
+                if (_appBasedarkRed == null)
+                {
+                    _appBasedarkRed = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_base_off));
+                }
+                return (Color)_appBasedarkRed;
+            }
+        }
+
+        static Color? _menuLineGrey;
+        public static Color MenuLineGrey
+        {
+            get
+            {
+                if (_menuLineGrey == null)
+                {
+                    _menuLineGrey = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.menu_line));
+                }
+                return (Color)_menuLineGrey;
+            }
+        }
+
+        static Color? _chatDarkWhite;
+        public static Color ChatDarkWhite
+        {
+            get
+            {
+                if (_chatDarkWhite == null)
+                {
+                    _chatDarkWhite = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_dark_white));
+                }
+                return (Color)_chatDarkWhite;
+            }
+        }
+
+        static Color? _appGray;
+        public static Color AppGray
+        {
+            get
+            {
+                if (_appGray == null)
+                {
+                    _appGray = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_gray));
+                }
+                return (Color)_appGray;
+            }
+        }
+
+        static Color? _chatGray;
+        public static Color ChatGray
+        {
+            get
+            {
+                if (_chatGray == null)
+                {
+                    _chatGray = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_gray));
+                }
+                return (Color)_chatGray;
+            }
+        }
+
+        static Color? _menuDark;
+        public static Color MenuDark
+        {
+            get
+            {
+                if (_menuDark == null)
+                {
+                    _menuDark = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.menu_dark));
+                }
+                return (Color)_menuDark;
+            }
+        }
+
+        static Color? _whiteGrey;
+        public static Color WhiteGrey
+        {
+            get
+            {
+                if (_whiteGrey == null)
+                {
+                    _whiteGrey = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.white_opacity_0));
+                }
+                return (Color)_whiteGrey;
+            }
+        }
+
+        static Color? _textSelectedNight;
+        public static Color TextSelectedNight
+        {
+            get
+            {
+                if (_textSelectedNight == null)
+                {
+                    _textSelectedNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_selected_night));
+                }
+                return (Color)_textSelectedNight;
+            }
+        }
+
+        static Color? _textUnSelectedNight;
+        public static Color TextUnSelectedNight
+        {
+            get
+            {
+                if (_textUnSelectedNight == null)
+                {
+                    _textUnSelectedNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_unSelected_night));
+                }
+                return (Color)_textUnSelectedNight;
+            }
+        }
+
+        static Color? _nightDarkGrey;
+        public static Color NightDarkGrey
+        {
+            get
+            {
+                if (_nightDarkGrey == null)
+                {
+                    _nightDarkGrey = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.night_dark_grey));
+                }
+                return (Color)_nightDarkGrey;
+            }
+        }
+
+        static Color? _settingsBG;
+        public static Color SettingsBG
+        {
+            get
+            {
+                if (_settingsBG == null)
+                {
+                    _settingsBG = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.settings_bg));
+                }
+                return (Color)_settingsBG;
+            }
+        }
+
+        static Color? _nightGrey;
+        public static Color NightGrey
+        {
+            get
+            {
+                if (_nightGrey == null)
+                {
+                    _nightGrey = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.night_grey));
+                }
+                return (Color)_nightGrey;
+            }
+        }
+
+        static Color? _searchItem;
+        public static Color SearchItem
+        {
+            get
+            {
+                if (_searchItem == null)
+                {
+                    _searchItem = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_item));
+                }
+                return (Color)_searchItem;
+            }
+        }
+
+        static Color? _settingsTextHeader;
+        public static Color SettingsTextHeader
+        {
+            get
+            {
+                if (_settingsTextHeader == null)
+                {
+                    _settingsTextHeader = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.settings_text_header));
+                }
+                return (Color)_settingsTextHeader;
+            }
+        }
+
+        static Color? _settingsHeader;
+        public static Color SettingsHeader
+        {
+            get
+            {
+                if (_settingsHeader == null)
+                {
+                    _settingsHeader = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.settings_header));
+                }
+                return (Color)_settingsHeader;
+            }
+        }
+
+        static Color? _appPurple;
+        public static Color AppPurple
+        {
+            get
+            {
+                if (_appPurple == null)
+                {
+                    _appPurple = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_purple));
+                }
+                return (Color)_appPurple;
+            }
+        }
+
+        static Color? _textSelected;
+        public static Color TextSelected
+        {
+            get
+            {
+                if (_textSelected == null)
+                {
+                    _textSelected = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_selected));
+                }
+                return (Color)_textSelected;
+            }
+        }
+
+        static Color? _chatWhiteNight;
+        public static Color ChatWhiteNight
+        {
+            get
+            {
+                if (_chatWhiteNight == null)
+                {
+                    _chatWhiteNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_white_night));
+                }
+                return (Color)_chatWhiteNight;
+            }
+        }
+
+        static Color? _attachFile;
+        public static Color AttachFile
+        {
+            get
+            {
+                if (_attachFile == null)
+                {
+                    // AttachFile reads the app_green_shallow resource.
+                    _attachFile = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_green_shallow));
+                }
+                return (Color)_attachFile;
+            }
+        }
+
+        static Color? _textUnSelected;
+        public static Color TextUnSelected
+        {
+            get
+            {
+                if (_textUnSelected == null)
+                {
+                    _textUnSelected = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_unSelected));
+                }
+                return (Color)_textUnSelected;
+            }
+        }
+
+        static Color? _chatBubbleGray;
+        public static Color ChatBubbleGray
+        {
+            get
+            {
+                if (_chatBubbleGray == null)
+                {
+                    _chatBubbleGray = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_bubble_gray));
+                }
+                return (Color)_chatBubbleGray;
+            }
+        }
+
+        static Color? _chatBubbleBlue;
+        public static Color ChatBubbleBlue
+        {
+            get
+            {
+                if (_chatBubbleBlue == null)
+                {
+                    _chatBubbleBlue = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_bubble_blue));
+                }
+                return (Color)_chatBubbleBlue;
+            }
+        }
+    }
+}

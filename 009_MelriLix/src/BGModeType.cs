@@ -1,0 +1,14 @@
+/// <summary>
+/// Тип режима при уходе в бэкграунд
+/// </summary>
+public enum BGModeType
+{
+    /// <summary>Работает все всегда</summary>
+    Always = 1,
+
+    /// <summary>Ставим все на паузу</summary>
+    Pause = 2,
+
+    /// <summary>Все работает но не в фоне а на переднем плане</summary>
+    Destroy = 3
+}

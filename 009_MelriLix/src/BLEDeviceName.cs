@@ -1,0 +1,8 @@
+public enum BLEDeviceName
+{
+    /// <summary>
+    /// Values 0 to 10 are consecutive. all = 8 sits between specific device names, so it cannot
+    /// mark the end of the range.
+    /// </summary>
+    valrt = 0, aina = 1, inrico = 2, moto = 3, none = 4, pttz = 5, msi = 6, ocw = 7, all = 8, comusystems = 9, minew = 10
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace HelperLib
+{
+    public enum FastEnum
+    {
+        /// <summary>
+        /// Declared first, so Text is the default value of an unassigned ElemtntType.
+        /// </summary>
+        Text,
+        ContactType
+    }
+
+    public class FastItemType
+    {
+        public String Text;
+        public FastEnum ElemtntType;
+
+        public FastItemType()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+public enum SignalType
+{
+    /// <summary>
+    /// This enum has no explicit values, so reordering members changes their numbers.
+    /// </summary>
+    great,
+    good,
+    fair,
+    poor,
+    nosignal
+}

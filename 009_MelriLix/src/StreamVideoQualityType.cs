@@ -1,0 +1,10 @@
+public enum StreamVideoQualityType
+{
+    /// <summary>
+    /// none is 0, the default, and the qualities rise in declaration order.
+    /// </summary>
+    none,
+    LD,
+    SD,
+    HD
+}

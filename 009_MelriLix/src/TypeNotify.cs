@@ -1,0 +1,52 @@
+public enum TypeNotify
+{
+    /// <summary>
+    /// None is implicitly 0. The other values are grouped by thousands, with alarm subtypes at 5004
+    /// to 5013.
+    /// </summary>
+    None,
+    Message = 1001,
+    RecentCalls = 1002,
+    Alarm = 2001,
+    CallAlert = 3001,
+    Job = 4001,
+    Call = 5001,
+    EndCall = 5002,
+    CheckinTimer = 5003,
+    AlarmEmg = 5004,
+    AlarmFAid = 5005,
+    AlarmFire = 5006,
+    AlarmPolice = 5007,
+    AlarmLW = 5008,
+    RTT = 5009,
+    AlarmShake = 5010,
+    AlarmManDown = 5011,
+    AlarmNoMovements = 5012,
+    AlarmLowBattery = 5013,
+    AllNotification = 5014,
+
+    GroupCall = 6001,
+    HomeGroup = 6002,
+    Error = 6003,
+
+    DownloadUpload = 7001,
+    /// <summary>
+    /// 7002 and 7003 are unused.
+    /// </summary>
+    Downloading = 7004,
+    Waiting = 7005,
+
+    ConnectionProblem = 8001,
+    AppTerminate = 9001,
+
+
+    /// <summary>
+    /// The priority levels at 9101 to 9103 and PreAlarm at 9104 form their own block.
+    /// </summary>
+    HightPriority = 9101,
+    MediumPriority = 9102,
+    LowPriority = 9103,
+    PreAlarm = 9104
+
+
+}
