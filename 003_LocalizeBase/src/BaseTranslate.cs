@@ -81,6 +81,7 @@ public class BaseTranslate
     public virtual string FollowTheStepsBelow { get { return "Follow the steps below to connect your accessory to the device and assign actions to the buttons on your accessory"; } }
     public virtual string Settings_RemapBleButtons { get { return "Remap Accessory Buttons"; } }
     public virtual string RemapButtonDefault { get { return "Remap"; } }
+    public virtual string SelectAlarmType { get { return "Select alarm type"; } }
     public virtual string Unpair { get { return "Unpair"; } }
     public virtual string SettingsPTTMain { get { return "Press Button Action"; } }
     public virtual string SettingsMediaButtons { get { return "Volume Button Actions"; } }

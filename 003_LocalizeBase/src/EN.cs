@@ -1,3 +1,5 @@
+using LocalizeBase;
+
 /// <summary>
 /// English language table. All wording lives in the one LanguageType instance below, so a string's
 /// text is changed here and nowhere else. Several values are fragments that other text is joined
@@ -7,8 +9,10 @@
 /// "Check-In\nTimer". "FIRST AID\n", "POLICE\n" and "FIRE\n" end with a line break, so keep it when
 /// editing them.
 /// </summary>
-public class EN
+public class EN : LanguageTranslate
 {
+    public EN() : base(GetTranslate) { }
+
     /// <summary>
     /// Built once, when the EN type is first used, and then shared by every reader. Readonly only
     /// stops the field from pointing at another object. Because the properties are set in an object

@@ -1,3 +1,5 @@
+using LocalizeBase;
+
 /// <summary>
 /// Holds the Spanish text for the app as one shared LanguageType instance. The class has no members
 /// besides the field below, so all Spanish wording is edited inside its initializer.

@@ -1,3 +1,5 @@
+using LocalizeBase;
+
 public class FR
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LocalizeBase;
 
 /// <summary>
 /// Maps language codes to icons and LocalizeType values, and holds the active translation set.
@@ -8,7 +9,12 @@ public static class Localize
     /// <summary>
     /// Stays at its default until SetCurrentLanguage is called.
     /// </summary>
-    private static LanguageType _language;
+    private static LanguageTranslate _language;
+
+    /// <summary>
+    /// The LocalizeType last passed to SetCurrentLanguage.
+    /// </summary>
+    private static LocalizeType _current;
 
     /// <summary>
     /// Codes are matched case-sensitively. Any other code, including null, gets the English icon.
@@ -41,7 +47,7 @@ public static class Localize
     /// The order of this list is the cycling order used by GetNextLanguage. Entries are the enum
     /// member names, so they must match the codes handled by the switches.
     /// </summary>
-    private static readonly List<string> _languages = new List<string>
+    public static readonly List<string> _languages = new List<string>
     {
         LocalizeType.en.ToString(),
         LocalizeType.ru.ToString(),
@@ -71,6 +77,29 @@ public static class Localize
 
         // Empty when currentLanguage is null or not in _languages: there is no fallback to English
         // here, unlike GetIcolanguage and CurrentLanguageEnums.
+        newLanguage = newLanguageTo;
+    }
+
+    /// <summary>
+    /// The reverse of GetNextLanguage: the entry before currentLanguage in _languages.
+    /// </summary>
+    public static void GetPreviousLanguage(out string newLanguage, string currentLanguage)
+    {
+        string newLanguageTo = "";
+        for (int i = 0; i < _languages.Count; i++)
+        {
+            if (currentLanguage == _languages[i])
+            {
+                int index = i - 1;
+                // Wraps the first entry back to the last, so "en" is preceded by "tr".
+                if (index < 0)
+                    index = _languages.Count - 1;
+
+                newLanguageTo = _languages[index];
+                break;
+            }
+        }
+
         newLanguage = newLanguageTo;
     }
 
@@ -116,38 +145,41 @@ public static class Localize
     /// </summary>
     public static void SetCurrentLanguage(LocalizeType currentLanguage)
     {
+        _current = currentLanguage;
         switch (currentLanguage)
         {
             case LocalizeType.en:
-                _language = EN.GetTranslate;
+                _language = new EN();
                 break;
             case LocalizeType.ru:
-                _language = RU.GetTranslate;
+                _language = new LanguageTranslate(RU.GetTranslate);
                 break;
             case LocalizeType.fr:
-                _language = FR.GetTranslate;
+                _language = new LanguageTranslate(FR.GetTranslate);
                 break;
             case LocalizeType.es:
-                _language = ES.GetTranslate;
+                _language = new LanguageTranslate(ES.GetTranslate);
                 break;
             case LocalizeType.pt:
-                _language = PT.GetTranslate;
+                _language = new LanguageTranslate(PT.GetTranslate);
                 break;
             case LocalizeType.ja:
-                _language = JA.GetTranslate;
+                _language = new LanguageTranslate(JA.GetTranslate);
                 break;
             case LocalizeType.tr:
-                _language = TR.GetTranslate;
+                _language = new LanguageTranslate(TR.GetTranslate);
                 break;
             default:
-                _language = EN.GetTranslate;
+                _language = new EN();
                 break;
         }
     }
 
     /// <summary>
-    /// Returns the default value of LanguageType until SetCurrentLanguage has been called.
+    /// Returns the default value of LanguageTranslate until SetCurrentLanguage has been called.
     /// </summary>
-    public static LanguageType CurrentLanguage => _language;
+    public static LanguageTranslate CurrentLanguage => _language;
+
+    public static LocalizeType GetCurrent => _current;
 
 }

@@ -13,5 +13,10 @@ public enum LocalizeType
 	es = 5,
 	pt = 6,
 	ja = 7,
-	tr = 8
+	tr = 8,
+	/// <summary>
+	/// Second names of en and ru, used where a culture is picked.
+	/// </summary>
+	EnUs = en,
+	RuRu = ru
 }

@@ -1,3 +1,5 @@
+using LocalizeBase;
+
 /// <summary>
 /// Russian texts for the shared LanguageType record. The class has no instance state and only
 /// exposes the one static record below, so a language is picked by reading RU.GetTranslate, never

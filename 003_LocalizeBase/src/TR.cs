@@ -1,3 +1,5 @@
+using LocalizeBase;
+
 /// <summary>
 /// Holds the Turkish texts as one static table, with no methods or state of its own. Each entry is
 /// a plain string literal, and none of them contains a format placeholder. Several texts are built

@@ -1,4 +1,4 @@
-namespace Localize
+namespace LocalizeBase
 {
     /// <summary>
     /// Holds the Japanese interface text as one static table. The class itself has no state or
