@@ -1,6 +1,4 @@
-using LocalizeBase;
 using System;
-using Xamarin.Essentials;
 
 /// <summary>
 /// Class for creating alarm and call alert windows iOS,Android

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
-using Xamarin.Essentials;
-using Extensions;
-using LocalizeBase;
 using System.Linq;
-using PortSip;
 using System.Globalization;
 
 public class AppData
@@ -1088,7 +1084,7 @@ public class AppData
                     || type == TypeSwich.Radio))
 
                     || ((type == TypeSwich.Group && CurrentRegisterService.GroupCalls))
-                    || type == TypeSwich.Unknown || type == TypeSwich.None;
+                    || type == TypeSwich.unknown || type == TypeSwich.None;
         if (support)
         {
             switch (item.TypeUser)
@@ -1993,7 +1989,7 @@ public class AppData
                     || item.TypeUser == TypeSwich.TrbonetSystem
                     || item.TypeUser == TypeSwich.Radio
                     || item.TypeUser == TypeSwich.None || item.TypeUser == TypeSwich.Sip
-                    || item.TypeUser == TypeSwich.Unknown))
+                    || item.TypeUser == TypeSwich.unknown))
             {
                 switch (item.TypeUser)
                 {
@@ -2025,7 +2021,7 @@ public class AppData
                 && (item.TypeUser == TypeSwich.Dispatcher
                     || item.TypeUser == TypeSwich.Radio
                     || item.TypeUser == TypeSwich.None || item.TypeUser == TypeSwich.Sip
-                    || item.TypeUser == TypeSwich.Unknown))
+                    || item.TypeUser == TypeSwich.unknown))
             {
                 switch (item.TypeUser)
                 {
@@ -2072,7 +2068,7 @@ public class AppData
                 || item.TypeUser == TypeSwich.TrbonetSystem
                 || item.TypeUser == TypeSwich.Radio
                 || item.TypeUser == TypeSwich.Group
-                || item.TypeUser == TypeSwich.Unknown
+                || item.TypeUser == TypeSwich.unknown
                 || item.TypeUser == TypeSwich.None)
             {
                 if (item.TypeUser == TypeSwich.Radio)

@@ -11,9 +11,6 @@ using System.Threading.Tasks;
 using MelriLix;
 using System.Globalization;
 using System.ComponentModel;
-using LocalizeBase;
-using SipLib;
-using AppGlobalModels;
 
 #endregion
 
@@ -42,7 +39,7 @@ public class PTTBoxData
     public bool CloseAutomaticPTT = false;
     public WaiteMessage LastMessage = new WaiteMessage();
     public bool PttOpened = false;
-    public CallMode CurrentMode = CallMode.PTT;
+    public CallMode CurrentMode = CallMode.ptt;
     public PTTType PTTMode = PTTType.PTT;
     public bool AutoCall = false;
     public bool LockedPTT = false;
@@ -885,7 +882,7 @@ public class SourseConnect
     public string ServerName;
     public long MessageOrder = 1;//video
     public TypeWindow CurrentWindow = TypeWindow.PTT;
-    public CallMode CurrentMode = CallMode.PTT;
+    public CallMode CurrentMode = CallMode.ptt;
 }
 
 public class TaskType
@@ -1014,7 +1011,7 @@ public class IpsType
     /// <summary>
     /// -1-not activ 0-ActivColor 1-enter 
     /// </summary>
-    public RegisterActivatedType TypeRegister = RegisterActivatedType.No;
+    public RegisterActivatedType TypeRegister = RegisterActivatedType.None;
 }
 
 public class GeoPosition

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Localize;
-using Xamarin.Essentials;
 
 public partial class AppSettingsBase
 {
@@ -20,14 +18,14 @@ public partial class AppSettingsBase
     {
         // The IOS key always comes first, so a reader can learn the platform before it meets the
         // keys that depend on it.
-        string str = MainControllersBase.GetStr(SettingsValues.IOS, ios ? SettingsValues.YES : SettingsValues.NO);
+        string str = MainControllersBase.GetStr(SettingsValues.IOS, ios ? SettingsValues.Y : SettingsValues.N);
 		str += MainControllersBase.GetStr(SettingsValues.PTTAC, (int)GetSetPTTMode);
 
 		if (!ios)
         {
-            str += MainControllersBase.GetStr(SettingsValues.UVPTT, ValueSetting(SwitchElemetnName.HardweareVolume) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.HEPTT, ValueSetting(SwitchElemetnName.HardweareButtonPTT) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.UWHPTT, ValueSetting(SwitchElemetnName.MediaButtons) ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.UVPTT, ValueSetting(SwitchElemetnName.HardweareVolume) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.HEPTT, ValueSetting(SwitchElemetnName.HardweareButtonPTT) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.UWHPTT, ValueSetting(SwitchElemetnName.MediaButtons) ? SettingsValues.Y : SettingsValues.N);
         }
         var recordSession = (int)GetSetRecordSession;
         str += MainControllersBase.GetStr(SettingsValues.VREC, recordSession);
@@ -36,41 +34,41 @@ public partial class AppSettingsBase
         var playint = (int)GetSetPlayBackRecordInterval;
         str += MainControllersBase.GetStr(SettingsValues.PBRECIN, playint);
 
-        str += MainControllersBase.GetStr(SettingsValues.AEC, ValueSetting(SwitchElemetnName.AudioFilterAcousticEchoCancellation_AEC) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.VAD, ValueSetting(SwitchElemetnName.AudioFilterVoiceActivityDetection_VAD) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.ANS, ValueSetting(SwitchElemetnName.AudioNoiseSuppression_ANS) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.AGS, ValueSetting(SwitchElemetnName.AutomaticGainControl_AGC) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.CNG, ValueSetting(SwitchElemetnName.ComfortNoiseGenerator_CNG) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.AEC, ValueSetting(SwitchElemetnName.AudioFilterAcousticEchoCancellation_AEC) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.VAD, ValueSetting(SwitchElemetnName.AudioFilterVoiceActivityDetection_VAD) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.ANS, ValueSetting(SwitchElemetnName.AudioNoiseSuppression_ANS) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.AGS, ValueSetting(SwitchElemetnName.AutomaticGainControl_AGC) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.CNG, ValueSetting(SwitchElemetnName.ComfortNoiseGenerator_CNG) ? SettingsValues.Y : SettingsValues.N);
 
-        str += MainControllersBase.GetStr(SettingsValues.QOS, ValueSetting(SwitchElemetnName.Qos) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.TPT, ValueSetting(SwitchElemetnName.PTTTalk) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.VHC, ValueSetting(SwitchElemetnName.VideoHarwareCodec) ? SettingsValues.YES : SettingsValues.NO);
-
-        if (!ios)
-        {
-            str += MainControllersBase.GetStr(SettingsValues.ITT, ValueSetting(SwitchElemetnName.InputTalkTone) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.OTET, ValueSetting(SwitchElemetnName.CancelTalk) ? SettingsValues.YES : SettingsValues.NO);
-        }
-        str += MainControllersBase.GetStr(SettingsValues.CLT, ValueSetting(SwitchElemetnName.ConnectionLostSound) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.QOS, ValueSetting(SwitchElemetnName.Qos) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.TPT, ValueSetting(SwitchElemetnName.PTTTalk) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.VHC, ValueSetting(SwitchElemetnName.VideoHarwareCodec) ? SettingsValues.Y : SettingsValues.N);
 
         if (!ios)
         {
-            str += MainControllersBase.GetStr(SettingsValues.TTS, ValueSetting(SwitchElemetnName.TTSSpeak) ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.ITT, ValueSetting(SwitchElemetnName.InputTalkTone) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.OTET, ValueSetting(SwitchElemetnName.CancelTalk) ? SettingsValues.Y : SettingsValues.N);
         }
-        str += MainControllersBase.GetStr(SettingsValues.BHEAD, ValueSetting(SwitchElemetnName.BluetoothHeadset) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.BUHEAD, ValueSetting(SwitchElemetnName.USBHeadset) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.CLT, ValueSetting(SwitchElemetnName.ConnectionLostSound) ? SettingsValues.Y : SettingsValues.N);
+
+        if (!ios)
+        {
+            str += MainControllersBase.GetStr(SettingsValues.TTS, ValueSetting(SwitchElemetnName.TTSSpeak) ? SettingsValues.Y : SettingsValues.N);
+        }
+        str += MainControllersBase.GetStr(SettingsValues.BHEAD, ValueSetting(SwitchElemetnName.BluetoothHeadset) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.BUHEAD, ValueSetting(SwitchElemetnName.USBHeadset) ? SettingsValues.Y : SettingsValues.N);
 
 
         if (!ios)
         {
-            str += MainControllersBase.GetStr(SettingsValues.SCP, ValueSetting(SwitchElemetnName.IPpushNotification) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.SDB, ValueSetting(SwitchElemetnName.DisconnectPushNotification) ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.SCP, ValueSetting(SwitchElemetnName.IPpushNotification) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.SDB, ValueSetting(SwitchElemetnName.DisconnectPushNotification) ? SettingsValues.Y : SettingsValues.N);
         }
-        str += MainControllersBase.GetStr(SettingsValues.FB, ValueSetting(SwitchElemetnName.Flashing) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.VIB, ValueSetting(SwitchElemetnName.Vibrate) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.SM, ValueSetting(SwitchElemetnName.SilentModeNotification) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.JSC, ValueSetting(SwitchElemetnName.JobStatus) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.INFOT, ValueSetting(SwitchElemetnName.ToastNotification) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.FB, ValueSetting(SwitchElemetnName.Flashing) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.VIB, ValueSetting(SwitchElemetnName.Vibrate) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.SM, ValueSetting(SwitchElemetnName.SilentModeNotification) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.JSC, ValueSetting(SwitchElemetnName.JobStatus) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.INFOT, ValueSetting(SwitchElemetnName.ToastNotification) ? SettingsValues.Y : SettingsValues.N);
 
         str += MainControllersBase.GetStr(SettingsValues.MT, (int)GetSetMapType);
 
@@ -99,18 +97,18 @@ public partial class AppSettingsBase
             str += MainControllersBase.GetStr(SettingsValues.AT, nightMode);
         }
         // The language comes from the current localization object, not from a stored setting.
-        str += MainControllersBase.GetStr(SettingsValues.LANG, Localize.Localize.GetCurrent.ToString());
+        str += MainControllersBase.GetStr(SettingsValues.LANG, Localize.GetCurrent.ToString());
 
-        str += MainControllersBase.GetStr(SettingsValues.KSO, ValueSetting(SwitchElemetnName.KeepScreen) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.KSO, ValueSetting(SwitchElemetnName.KeepScreen) ? SettingsValues.Y : SettingsValues.N);
         if (!ios)
         {
-            str += MainControllersBase.GetStr(SettingsValues.WIPTT, ValueSetting(SwitchElemetnName.UnlockScreenPTT) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.WOEC, ValueSetting(SwitchElemetnName.UnlockScreenAlarm) ? SettingsValues.YES : SettingsValues.NO);
-            str += MainControllersBase.GetStr(SettingsValues.SLS, ValueSetting(SwitchElemetnName.ShowAppOnLockScreen) ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.WIPTT, ValueSetting(SwitchElemetnName.UnlockScreenPTT) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.WOEC, ValueSetting(SwitchElemetnName.UnlockScreenAlarm) ? SettingsValues.Y : SettingsValues.N);
+            str += MainControllersBase.GetStr(SettingsValues.SLS, ValueSetting(SwitchElemetnName.ShowAppOnLockScreen) ? SettingsValues.Y : SettingsValues.N);
         }
-        str += MainControllersBase.GetStr(SettingsValues.HSN, ValueSetting(SwitchElemetnName.HideSystemNames) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.HSN, ValueSetting(SwitchElemetnName.HideSystemNames) ? SettingsValues.Y : SettingsValues.N);
 
-        str += MainControllersBase.GetStr(SettingsValues.PHAC, ValueSetting(SwitchElemetnName.SortedGroup) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.PHAC, ValueSetting(SwitchElemetnName.SortedGroup) ? SettingsValues.Y : SettingsValues.N);
 
         str += MainControllersBase.GetStr(SettingsValues.DH, (int)GetSetMessageLeaveHistory);
         str += MainControllersBase.GetStr(SettingsValues.IQ, (int)GetSetMessagesImageQuality);
@@ -119,7 +117,7 @@ public partial class AppSettingsBase
             str += MainControllersBase.GetStr(SettingsValues.VQ, (int)GetSetMessagesVideoQuality);
         }
         
-        str += MainControllersBase.GetStr(SettingsValues.MAD, ValueSetting(SwitchElemetnName.AutoDownloadFile) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.MAD, ValueSetting(SwitchElemetnName.AutoDownloadFile) ? SettingsValues.Y : SettingsValues.N);
 
         str += MainControllersBase.GetStr(SettingsValues.MDD, (int)GetSetInThePocketMode);
 
@@ -127,22 +125,22 @@ public partial class AppSettingsBase
 
         str += MainControllersBase.GetStr(SettingsValues.PAI, (int)GetSetPreAlarmTime);
 
-        str += MainControllersBase.GetStr(SettingsValues.PAEV, ValueSetting(SwitchElemetnName.PreAlarmEffectVibrate) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.PAES, ValueSetting(SwitchElemetnName.PreAlarmEffectSound) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.PAEF, ValueSetting(SwitchElemetnName.PreAlarmEffectFlash) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.PAEV, ValueSetting(SwitchElemetnName.PreAlarmEffectVibrate) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.PAES, ValueSetting(SwitchElemetnName.PreAlarmEffectSound) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.PAEF, ValueSetting(SwitchElemetnName.PreAlarmEffectFlash) ? SettingsValues.Y : SettingsValues.N);
 
-        str += MainControllersBase.GetStr(SettingsValues.MDAC, ValueSetting(SwitchElemetnName.AutoCloseMandown) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.MDAC, ValueSetting(SwitchElemetnName.AutoCloseMandown) ? SettingsValues.Y : SettingsValues.N);
 
         if (!ios)
         {
             str += MainControllersBase.GetStr(SettingsValues.PACC, (int)GetSetLocationModeType);
             str += MainControllersBase.GetStr(SettingsValues.BM, (int)GetSetBGModeType);
-            str += MainControllersBase.GetStr(SettingsValues.SCB, ValueSetting(SwitchElemetnName.Brightness) ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.SCB, ValueSetting(SwitchElemetnName.Brightness) ? SettingsValues.Y : SettingsValues.N);
         }
-        str += MainControllersBase.GetStr(SettingsValues.IM, ValueSetting(SwitchElemetnName.LogRecvSignaling) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.OM, ValueSetting(SwitchElemetnName.LogSendSignaling) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.EM, ValueSetting(SwitchElemetnName.LogError) ? SettingsValues.YES : SettingsValues.NO);
-        str += MainControllersBase.GetStr(SettingsValues.SIM, ValueSetting(SwitchElemetnName.LogDiagnostic) ? SettingsValues.YES : SettingsValues.NO);
+        str += MainControllersBase.GetStr(SettingsValues.IM, ValueSetting(SwitchElemetnName.LogRecvSignaling) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.OM, ValueSetting(SwitchElemetnName.LogSendSignaling) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.EM, ValueSetting(SwitchElemetnName.LogError) ? SettingsValues.Y : SettingsValues.N);
+        str += MainControllersBase.GetStr(SettingsValues.SIM, ValueSetting(SwitchElemetnName.LogDiagnostic) ? SettingsValues.Y : SettingsValues.N);
 
         if (!ios)
         {
@@ -157,7 +155,7 @@ public partial class AppSettingsBase
             str += MainControllersBase.GetStr(SettingsValues.B_PB, B_PB);
             // The Bluetooth state is false in the base class, so the report shows NO unless a
             // derived class overrides it.
-            str += MainControllersBase.GetStr(SettingsValues.CBA, BluetoothState ? SettingsValues.YES : SettingsValues.NO);
+            str += MainControllersBase.GetStr(SettingsValues.CBA, BluetoothState ? SettingsValues.Y : SettingsValues.N);
 
             str += MainControllersBase.GetStr(SettingsValues.BLE_B_PTT_U, BLE_B_PTT_U);
             str += MainControllersBase.GetStr(SettingsValues.BLE_B_PTT_D, BLE_B_PTT_D);
@@ -463,13 +461,13 @@ public partial class AppSettingsBase
     /// </summary>
     protected List<TypeElementSettingsInfo> AutoCloseMode()
     {
-        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.AutoClosePttMode, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeHeader.ToUpper(), DetailText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeDetaile } };
+        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.AutoClosePttMode, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeHeader.ToUpper(), DetailText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeDetaile } };
 
         if (!ActiveSettings.Contains(SwitchElemetnHeader.AutoClosePttMode))
             return typeElementSettingsInfo;
 
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttMode, CurrentOpenWindow = TypeWindowSettings.AutoCloseMode, CurrentSwitchElemetn = SwitchElemetnName.AutoCloseAlways, ElementText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeAlways, DetailText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeAlwaysDetail });
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttMode, CurrentOpenWindow = TypeWindowSettings.AutoCloseMode, CurrentSwitchElemetn = SwitchElemetnName.AutoCloseBgOnly, ElementText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeBG, DetailText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTModeBGDetail });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttMode, CurrentOpenWindow = TypeWindowSettings.AutoCloseMode, CurrentSwitchElemetn = SwitchElemetnName.AutoCloseAlways, ElementText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeAlways, DetailText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeAlwaysDetail });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttMode, CurrentOpenWindow = TypeWindowSettings.AutoCloseMode, CurrentSwitchElemetn = SwitchElemetnName.AutoCloseBgOnly, ElementText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeBG, DetailText = Localize.CurrentLanguage.SettingsList_AutoClosePTTModeBGDetail });
 
         return typeElementSettingsInfo;
     }
@@ -481,15 +479,15 @@ public partial class AppSettingsBase
     /// </summary>
     protected List<TypeElementSettingsInfo> AutoCloseInterval()
     {
-        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTIntervalHeader.ToUpper(), DetailText = Localize.Localize.CurrentLanguage.SettingsList_AutoClosePTTIntervalDetaile } };
+        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_AutoClosePTTIntervalHeader.ToUpper(), DetailText = Localize.CurrentLanguage.SettingsList_AutoClosePTTIntervalDetaile } };
 
         if (!ActiveSettings.Contains(SwitchElemetnHeader.AutoClosePttInterval))
             return typeElementSettingsInfo;
 
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_10, ElementText = "10 " + Localize.Localize.CurrentLanguage.Sec, DetailText = Localize.Localize.CurrentLanguage.SettingsList_SetTimeinterval });
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_30, ElementText = "30 " + Localize.Localize.CurrentLanguage.Sec, DetailText = Localize.Localize.CurrentLanguage.SettingsList_SetTimeinterval });
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePtt, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_60, ElementText = "60 " + Localize.Localize.CurrentLanguage.Sec, DetailText = Localize.Localize.CurrentLanguage.SettingsList_SetTimeinterval });
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePtt, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_Never, ElementText = Localize.Localize.CurrentLanguage.SettingsList_MessageLeave_Never, DetailText = Localize.Localize.CurrentLanguage.SettingsList_DisableTimeout });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_10, ElementText = "10 " + Localize.CurrentLanguage.Sec, DetailText = Localize.CurrentLanguage.SettingsList_SetTimeinterval });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePttInterval, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_30, ElementText = "30 " + Localize.CurrentLanguage.Sec, DetailText = Localize.CurrentLanguage.SettingsList_SetTimeinterval });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePtt, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_60, ElementText = "60 " + Localize.CurrentLanguage.Sec, DetailText = Localize.CurrentLanguage.SettingsList_SetTimeinterval });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.Radio, HeaderType = SwitchElemetnHeader.AutoClosePtt, CurrentOpenWindow = TypeWindowSettings.AutoCloseInterval, CurrentSwitchElemetn = SwitchElemetnName.AutoClosePtt_Never, ElementText = Localize.CurrentLanguage.SettingsList_MessageLeave_Never, DetailText = Localize.CurrentLanguage.SettingsList_DisableTimeout });
 
         return typeElementSettingsInfo;
     }
@@ -514,13 +512,13 @@ public partial class AppSettingsBase
     protected virtual List<TypeElementSettingsInfo> AudioEffects()
     {
         List<TypeElementSettingsInfo> list = new List<TypeElementSettingsInfo>();
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.Qos, ElementText = Localize.Localize.CurrentLanguage.SettingsList_Qos, DetailText = Localize.Localize.CurrentLanguage.SettingsList_QosDetail });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.PTTTalk, ElementText = Localize.Localize.CurrentLanguage.SettingsList_TalkPermitTone, DetailText = Localize.Localize.CurrentLanguage.SettingsList_EnableDisabletalkPermitTone });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.InputTalkTone, ElementText = Localize.Localize.CurrentLanguage.SettingsList_IncomingTalkTone, DetailText = Localize.Localize.CurrentLanguage.SettingsList_EnableDisableIncomingTalkTone });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.CancelTalk, ElementText = Localize.Localize.CurrentLanguage.SettingsList_OutgoingTransmissionTone, DetailText = Localize.Localize.CurrentLanguage.SettingsList_EnableDisableOutgoingTransmissionTone });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.ConnectionLostSound, ElementText = Localize.Localize.CurrentLanguage.SettingsList_ConnectionLost, DetailText = Localize.Localize.CurrentLanguage.SettingsList_ConnectionLostDetail });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.TTSSpeak, ElementText = Localize.Localize.CurrentLanguage.SettingsList_TTS, DetailText = Localize.Localize.CurrentLanguage.SettingsList_TTSDetail });
-        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.BluetoothHeadset, ElementText = Localize.Localize.CurrentLanguage.SettingsList_UseBluetoothHeadset, DetailText = Localize.Localize.CurrentLanguage.SettingsList_EnableDisableBluetoothHeadset });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.Qos, ElementText = Localize.CurrentLanguage.SettingsList_Qos, DetailText = Localize.CurrentLanguage.SettingsList_QosDetail });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.PTTTalk, ElementText = Localize.CurrentLanguage.SettingsList_TalkPermitTone, DetailText = Localize.CurrentLanguage.SettingsList_EnableDisabletalkPermitTone });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.InputTalkTone, ElementText = Localize.CurrentLanguage.SettingsList_IncomingTalkTone, DetailText = Localize.CurrentLanguage.SettingsList_EnableDisableIncomingTalkTone });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.CancelTalk, ElementText = Localize.CurrentLanguage.SettingsList_OutgoingTransmissionTone, DetailText = Localize.CurrentLanguage.SettingsList_EnableDisableOutgoingTransmissionTone });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.ConnectionLostSound, ElementText = Localize.CurrentLanguage.SettingsList_ConnectionLost, DetailText = Localize.CurrentLanguage.SettingsList_ConnectionLostDetail });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.TTSSpeak, ElementText = Localize.CurrentLanguage.SettingsList_TTS, DetailText = Localize.CurrentLanguage.SettingsList_TTSDetail });
+        list.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.Audio, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.BluetoothHeadset, ElementText = Localize.CurrentLanguage.SettingsList_UseBluetoothHeadset, DetailText = Localize.CurrentLanguage.SettingsList_EnableDisableBluetoothHeadset });
 
         return list;
     }
@@ -533,7 +531,7 @@ public partial class AppSettingsBase
     /// </summary>
     protected List<TypeElementSettingsInfo> AudioElements()
     {
-        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() {Header = true, Description = false, HeaderType = SwitchElemetnHeader.Audio, ElementText = AppData.CurrentRegisterService.PrivateVideoCall ? Localize.Localize.CurrentLanguage.SettingsList_AUDIOVIDEO : Localize.Localize.CurrentLanguage.SettingsList_AUDIO, DetailText = "", CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None } };
+        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() {Header = true, Description = false, HeaderType = SwitchElemetnHeader.Audio, ElementText = AppData.CurrentRegisterService.PrivateVideoCall ? Localize.CurrentLanguage.SettingsList_AUDIOVIDEO : Localize.CurrentLanguage.SettingsList_AUDIO, DetailText = "", CurrentOpenWindow = TypeWindowSettings.None, CurrentSwitchElemetn = SwitchElemetnName.None } };
 
         if (!ActiveSettings.Contains(SwitchElemetnHeader.Audio))
             return typeElementSettingsInfo;
@@ -566,13 +564,13 @@ public partial class AppSettingsBase
     /// </summary>
     protected List<TypeElementSettingsInfo> BatterySavingElements()
     {
-        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() {Header = true, HeaderType = SwitchElemetnHeader.BatterySaving, Description = false, ElementText = Localize.Localize.CurrentLanguage.SettingsList_POWERSAVINGHeader, DetailText = "" } };
+        List<TypeElementSettingsInfo> typeElementSettingsInfo = new List<TypeElementSettingsInfo>() { new TypeElementSettingsInfo() {Header = true, HeaderType = SwitchElemetnHeader.BatterySaving, Description = false, ElementText = Localize.CurrentLanguage.SettingsList_POWERSAVINGHeader, DetailText = "" } };
         if(!ActiveSettings.Contains(SwitchElemetnHeader.BatterySaving))
             return typeElementSettingsInfo;
 
         typeElementSettingsInfo.AddRange(LocationMode());
         typeElementSettingsInfo.AddRange(WorkOnBackgroundMode());
-        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.BatterySaving, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.Brightness, ElementText = Localize.Localize.CurrentLanguage.SettingsList_BrightnessSaving, DetailText = Localize.Localize.CurrentLanguage.SettingsList_BrightnessSavingDETAIL });
+        typeElementSettingsInfo.Add(new TypeElementSettingsInfo() {CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.BatterySaving, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.Brightness, ElementText = Localize.CurrentLanguage.SettingsList_BrightnessSaving, DetailText = Localize.CurrentLanguage.SettingsList_BrightnessSavingDETAIL });
 
         return typeElementSettingsInfo;
     }

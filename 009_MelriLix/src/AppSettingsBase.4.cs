@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.Essentials;
-using PortSIPLib;
 using System.Net.Http;
 
 

@@ -136,7 +136,7 @@ public partial class AppSettingsBase
             if (_messageLeaveHistory == null)
             {
                 int _messageLeaveHistoryI = IntForKey($"MessageLeaveHistory");
-                _messageLeaveHistory = EnumDefine(typeof(MessageLeaveType), _messageLeaveHistoryI) ? (MessageLeaveType)_messageLeaveHistoryI : MessageLeaveType.One_Week;
+                _messageLeaveHistory = EnumDefine(typeof(MessageLeaveType), _messageLeaveHistoryI) ? (MessageLeaveType)_messageLeaveHistoryI : MessageLeaveType.SevenDay;
             }
             // The getter also pushes the value into AppData, so reading the property is enough to
             // bring AppData in line with storage.
@@ -192,7 +192,7 @@ public partial class AppSettingsBase
             if (_autoClosePTTKey == null)
             {
                 int _autoClosePTTKeyI = IntForKey($"AutoClosePTTKey");
-                _autoClosePTTKey = EnumDefine(typeof(AutoClosePTTType), _autoClosePTTKeyI) ? (AutoClosePTTType)_autoClosePTTKeyI : AutoClosePTTType.Infinite;
+                _autoClosePTTKey = EnumDefine(typeof(AutoClosePTTType), _autoClosePTTKeyI) ? (AutoClosePTTType)_autoClosePTTKeyI : AutoClosePTTType.AutoClose_Never;
             }
             return (AutoClosePTTType)_autoClosePTTKey;
         }
@@ -399,7 +399,7 @@ public partial class AppSettingsBase
             if (_playBackRecordInterval == null)
             {
                 int _playBackRecordIntervalI = IntForKey($"PlayBackRecordIntervalKey");
-                _playBackRecordInterval = EnumDefine(typeof(PlayBackRecordsIntervalType), _playBackRecordIntervalI) ? (PlayBackRecordsIntervalType)_playBackRecordIntervalI : PlayBackRecordsIntervalType._1_min;
+                _playBackRecordInterval = EnumDefine(typeof(PlayBackRecordsIntervalType), _playBackRecordIntervalI) ? (PlayBackRecordsIntervalType)_playBackRecordIntervalI : PlayBackRecordsIntervalType.Interval_60;
             }
             return (PlayBackRecordsIntervalType)_playBackRecordInterval;
         }
@@ -448,7 +448,7 @@ public partial class AppSettingsBase
             if (_messagesImageQuality == null)
             {
                 int _messagesImageQualityI = IntForKey($"MessagesImageQualityKey");
-                _messagesImageQuality = EnumDefine(typeof(MessageImageQualityType), _messagesImageQualityI) ? (MessageImageQualityType)_messagesImageQualityI : MessageImageQualityType._70;
+                _messagesImageQuality = EnumDefine(typeof(MessageImageQualityType), _messagesImageQualityI) ? (MessageImageQualityType)_messagesImageQualityI : MessageImageQualityType.Quality70;
             }
             AppData.ImageQuality = (MessageImageQualityType)_messagesImageQuality;
             return (MessageImageQualityType)_messagesImageQuality;
@@ -721,7 +721,7 @@ public partial class AppSettingsBase
     /// A stored value that is neither Off nor On, such as -1 from a missing key, is replaced by the
     /// default; the default is saved and then returned.
     /// </summary>
-    private bool GetValuePrefs(SwitchElemetnName element, bool defaultValue)
+    private bool GetValuePrefs(SwitchElemetnName element, bool defaultValue = false)
     {
         int mode = IntForKey(element.ToString());
         if (mode == (int)SwitchElement.Off)

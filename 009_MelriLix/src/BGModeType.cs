@@ -10,5 +10,6 @@ public enum BGModeType
     Pause = 2,
 
     /// <summary>Все работает но не в фоне а на переднем плане</summary>
-    Destroy = 3
+    Destroy = 3,
+    Dynamic = 4
 }

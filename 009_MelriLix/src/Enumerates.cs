@@ -33,7 +33,13 @@ public enum PTTStateButton
     /// <summary> кнопка RTT </summary>
     RTT = 12,
     /// <summary> кнопка RTT не активна </summary>
-    RTTDisabled = 13
+    RTTDisabled = 13,
+    Idle = 14,
+    Talk = 15,
+    Hearing = 16,
+    DFD = 17,
+    JustTalking = 18,
+    DFDInactive = 19
 }
 
 /// <summary>
@@ -68,7 +74,8 @@ public enum PTTTypes
     Bluetooth = 2,
 
     /// <summary> Hardware </summary>
-    Hardware = 3
+    Hardware = 3,
+    TRBO = 4
 
 }
 
@@ -108,6 +115,7 @@ public enum MessageImageSizeType
     SizeOriginal = 6,
     /// <summary> Размер для thumb </summary>
     SizeThumb = 7,
+    _1024x768 = 8
 }
 
 public enum DataSessionType
@@ -139,7 +147,8 @@ public enum MessageVideoQualityType
     Low = 3,
     At960x540 = 4,
     At1280x720 = 5,
-    At640x480 = 6
+    At640x480 = 6,
+    _360p = 7
 }
 
 /// <summary>
@@ -154,7 +163,8 @@ public enum RecordSessionType
     Record_1000 = 1000, /// Каждые 1000 байт
     Record_3000 = 3000, /// Каждые 3000 байт
     Record_5000 = 5000,  /// Каждые 5000 байт
-    Record_10000 = 10000 /// Каждые 10000 байт
+    Record_10000 = 10000, /// Каждые 10000 байт
+    _5_min = 300
 }
 
 /// <summary>
@@ -215,7 +225,7 @@ public enum ElementTableType
 /// </summary>
 public enum PreAlarmTimeType
 {
-    sec_5 = 5, sec_10 = 10, sec_20 = 20, sec_30 = 30
+    sec_5 = 5, sec_10 = 10, sec_20 = 20, sec_30 = 30, No = 0
 }
 
 /// <summary>
@@ -289,7 +299,7 @@ public enum EventClickType
 /// </summary>
 public enum RadioState
 {
-    Active = 1, Disconnect = 2, Unregister = 3
+    Active = 1, Disconnect = 2, Unregister = 3, Off = 0
 }
 
 /// <summary>
@@ -303,7 +313,8 @@ public enum InThePocketMode
     Vertical = 2,
     /// <summary> Устройство в кармане боком </summary>
     Horizontal = 3,
-    Hybrid = 4
+    Hybrid = 4,
+    No_Sound = 5
 }
 
 /// <summary>

@@ -88,7 +88,10 @@ public enum FileStateType
     Processing = 17,
     NotExist = 18,
     CheckState = 20,
-    WaitingUpload = 21
+    WaitingUpload = 21,
+    Upload = 22,
+    Exists = 23,
+    NeedPrew = 24
 }
 
 /// <summary>
@@ -137,7 +140,8 @@ public enum LocationModeType
 {
     GPSWiFiMobile = 1, //WiFi/A-GPS/GPS
     WiFiMobile = 2, //WiFi/A-GPS
-    NoGPS = 3 //No GPS use Mapquest
+    NoGPS = 3, //No GPS use Mapquest
+    Dynamic = 4
 }
 
 public enum PhoneCall
@@ -148,7 +152,9 @@ public enum PhoneCall
     /// </summary>
     Idle = 1, //идёт обычный разговор - входящий/исходящий вызов
     Offhook = 2, //передача данных или не идёт вызов вообще  
-    Ringing = 3 //Звонит телефон    
+    Ringing = 3, //Звонит телефон    
+    Disable = 4,
+    DisableSilently = 5
 }
 
 /// <summary>
@@ -157,7 +163,8 @@ public enum PhoneCall
 public enum PTTModeType
 {
     One = 1, /// Одно нажатие включает микрофон
-    PressRelease = 2 /// Нажимая удерживаем включенным, отжимаем - выключаем
+    PressRelease = 2, /// Нажимая удерживаем включенным, отжимаем - выключаем
+    RightBottom = 3
 }
 
 /// <summary>
@@ -242,7 +249,8 @@ public enum CallMode
     videoCall = 3, //Video Call
     videoMonitor = 4, //Video Monitor
     audioMonitor = 5, //Audio Monitor
-    lw = 6 //Lone Worker
+    lw = 6, //Lone Worker
+    unknown = -1
 }
 
 /// <summary>
@@ -304,7 +312,8 @@ public enum SessionState
 public enum AutoClosePTTModeType
 {
     AutoClose_Bg = 0,
-    AutoClose_Always = 1
+    AutoClose_Always = 1,
+    Silent = 2
 }
 
 /// <summary>
@@ -364,7 +373,8 @@ public enum ContactsModeType
 {
     PTT = 1,
     Messages = 2,
-    None = 3
+    None = 3,
+    All = 4
 }
 
 /// <summary>
@@ -404,13 +414,15 @@ public enum NightModeType
 {
     System = 0,
     Night = 1,
-    Light = 2
+    Light = 2,
+    Disabled = 3
 }
 
 public enum PlayBackRecordType
 {
     Full = 0,
-    Trim = 1
+    Trim = 1,
+    Disabled = 2
 }
 
 public enum PlayBackRecordsIntervalType

@@ -448,7 +448,7 @@ public class GroupControllerBase
 
             AppData.GroupConnections[sessionId].LockedState = lockPTT;
 
-            if (pttstate == VoiceCallType.BEGIN)
+            if (pttstate == VoiceCallType.ON)
             {
                 AddRecentCall(groupController.userKey, CallsEventType.incoming, sessionId);
                 AppData.GroupConnections[sessionId].SpeakerState = true;

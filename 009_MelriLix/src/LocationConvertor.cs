@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net.Http;
-using Xamarin.Essentials;
 
 /// <summary>
 /// Builds and reads comma-separated, checksummed sentences. Coordinates travel as degrees and

@@ -130,7 +130,7 @@ public class LoneWorker
         });
     }
 
-    protected virtual int GetSetPreAlarmTime => (int)PreAlarmTimeType._10s;
+    protected virtual int GetSetPreAlarmTime => (int)PreAlarmTimeType.sec_10;
 
     protected void StartPreCheckIn()
 	{

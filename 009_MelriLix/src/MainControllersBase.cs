@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Xamarin.Essentials;
 
 public class MainControllersBase
 {
@@ -4940,7 +4939,7 @@ public class MainControllersBase
     {
         TryCatchMethod.ActionTryCatch(() =>
         {
-            OpenPTT("", false, "", item.TypeUser, item.UserName, item.UniqueKey, true, callMode: callMode);
+            OpenPTT("", false, "", item.TypeUser, item.UserName, item.UniqueKey, true, mode: callMode);
         });
     }
     protected virtual void StopGroup()
@@ -4963,7 +4962,7 @@ public class MainControllersBase
             if ((AppData.CurrentRegisterService.InitializeCall && AppData.CurrentRegisterService.PrivateFullDuplexCalls && item.TypeUser != TypeSwich.Sip) ||
                 (AppData.CurrentRegisterService.PhoneCalls && item.TypeUser == TypeSwich.Sip))
             {
-                OpenPTT("", true, "", item.TypeUser, item.UserName, item.UniqueKey, true, callMode: video ? CallMode.videoCall : CallMode.duplex);
+                OpenPTT("", true, "", item.TypeUser, item.UserName, item.UniqueKey, true, mode: video ? CallMode.videoCall : CallMode.duplex);
             }
         });
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Linq;
-using Xamarin.Essentials;
 using System.Collections.Concurrent;
 
 public class PTTControllerBase

@@ -601,7 +601,7 @@ public class PTTControllerBaseSOS
                 }
             });
             AppData.PTTData.LockedPTT = lockPTT;
-            if (pttState == VoiceCallType.START || pttState == VoiceCallType.VIDEO)
+            if (pttState == VoiceCallType.ON || pttState == VoiceCallType.VIDEO)
             {
                 PTTONIncoming(userKey);
                 return;

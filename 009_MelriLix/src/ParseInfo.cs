@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Concurrent;
-using LocalizeBase;
 
 public class ParseInfo
 {
@@ -540,7 +539,7 @@ public class ParseInfo
     /// regard to case. Radio, group and dispatcher entries go to the staging dictionaries; chats,
     /// beacons, users and job statuses are applied at once.
     /// </summary>
-    public static void RegisterListParse(string message, bool overrideData)
+    public static void RegisterListParse(string message, bool overrideData = true)
     {
         if (string.IsNullOrEmpty(message))
             return;
@@ -808,14 +807,14 @@ public class ParseInfo
             if (!string.IsNullOrEmpty(version))
             {
                 version = version.Trim();
-                if (EventManager.WarningRalnenex != null)
+                if (EventManager.WarningTrbo != null)
                 {
                     AppData.ServerVersion = version;
                     Version K510 = new Version("5.2.5.1");
                     Version nowV = new Version(version);
                     if (nowV.CompareTo(K510) < 0)
                     {
-                        EventManager.WarningRalnenex?.Invoke();
+                        EventManager.WarningTrbo?.Invoke();
                     }
                     else
                     {
@@ -1372,7 +1371,7 @@ public class ParseInfo
             }
             radioType.State = DispatcherState(radioType);
 
-            radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.Dispatcher_System : TypeSwich.Dispatcher, ref colorIco);
+            radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.TrbonetSystem : TypeSwich.Dispatcher, ref colorIco);
 
             RegisterDispatchersList.AddOrUpdate(radioType.SipId, radioType, (exKey, exVal) =>
             {
@@ -1456,7 +1455,7 @@ public class ParseInfo
 
         radioType.State = RadioState.Unregister;
         string colorIco1 = "";
-        radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.Dispatcher_System : TypeSwich.Dispatcher, ref colorIco1);
+        radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.TrbonetSystem : TypeSwich.Dispatcher, ref colorIco1);
         // A null SIP id makes AddOrUpdate throw. The caller's exception handler then drops the
         // line.
         RegisterDispatchersList.AddOrUpdate(radioType.SipId, radioType, (exKey, exVal) =>
@@ -1904,7 +1903,7 @@ public class ParseInfo
 
             radioType.State = DispatcherState(radioType);
 
-            radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.Dispatcher_System : TypeSwich.Dispatcher, ref colorIco);
+            radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, radioType.System ? TypeSwich.TrbonetSystem : TypeSwich.Dispatcher, ref colorIco);
 
             RegisterDispatchersList.AddOrUpdate(radioType.SipId, radioType, (exKey, exVal) =>
             {
@@ -1916,7 +1915,7 @@ public class ParseInfo
                 }
 
                 exVal.State = DispatcherState(radioType);
-                radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, exVal.System ? TypeSwich.Dispatcher_System : TypeSwich.Dispatcher, ref colorIco);
+                radioType.IcoPath = DataImageBase.GetIco(radioType.SipId, exVal.System ? TypeSwich.TrbonetSystem : TypeSwich.Dispatcher, ref colorIco);
                 return exVal;
             });
         }

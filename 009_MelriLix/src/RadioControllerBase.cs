@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using MelriLix.Portable;
 
 public class RadioControllerBase : RadioControllerAction
     {
@@ -420,7 +421,7 @@ public class RadioControllerBase : RadioControllerAction
                             noGps.Add(AddDataInTable(item, ElementTableType.no_gps));
                         }
                     }
-					else if (AppData.CurrentLocationType == LocationTypePriority.Outdoor && !string.IsNullOrEmpty(item.BeaconId))
+					else if (AppData.CurrentLocationType == LocationTypePriority.Location && !string.IsNullOrEmpty(item.BeaconId))
 					{
 						beacons.Add(AddDataInTable(item, ElementTableType.beacon));
 					}
@@ -443,7 +444,7 @@ public class RadioControllerBase : RadioControllerAction
 					// Key, beacon label and favorite mapping are guarded together, so a failure
 					// here leaves an empty key, no beacon label or the unmapped type rather than
 					// dropping the row.
-					uniqueKey = CustomizeData.CreateGroupKey(valueElement.SipId.ToString());
+					uniqueKey = CustomizeData.CreateGroupKey(valueElement.SipId.ToString(), valueElement.TargetSystem);
 					if (!string.IsNullOrEmpty(valueElement.BeaconId))
 					{
 						beaconName = "";
@@ -768,7 +769,7 @@ public class RadioControllerBase : RadioControllerAction
 								var tableItem = new TypeItem()
 								{
 									IndexUpdate = item.IndexUpdate,
-									CurrentTypeCell = item.System ? TypeSwich.System : TypeSwich.Dispatcher,
+									CurrentTypeCell = item.System ? TypeSwich.TrbonetSystem : TypeSwich.Dispatcher,
 									ID = item.SipId,
 									IcoName = item.IcoPath,
 									TextInfo = item.UserName,

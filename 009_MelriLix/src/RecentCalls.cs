@@ -2,63 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-
-public enum CallsEventType
-{
-    incoming,
-    outgoing,
-    missing,
-    rejected,
-    cancell,
-    error,
-    noanswered,
-    calling,
-    cancellTimer,
-    none,
-}
-
-public enum RecentCallsEnum
-{
-    alarm,
-    shake,
-    ptt,
-    rtt,
-    duplex,
-    video,
-    lw,
-    mandown,
-    nomovements
-}
+using CryptoTRBOApp;
 
 public class SessioRecordType
 {
     public long SessionID;
     public string Speaker;
-}
-
-public class RecordType
-{
-    public string PathRecord;
-    public MessageKeyType User;
-    public DateTime CreateTime;
-}
-
-public class RecentCallsType
-{
-    public DateTime Date;
-    public TimeSpan Duration;
-    public CallsEventType EventType;
-    public MessageKeyType Item;
-	public Dictionary<string, MessageKeyType> Speakers = new Dictionary<string, MessageKeyType>();
-    public List<RecordType> Records = new List<RecordType>();
-    public Contact FromTheDispatcher = null;
-    public bool Removed;
-    public bool New;
-    public RecentCallsEnum CallsEnum;
-    public string Id;
-    public string Key;
-    public bool DateItem;
-    public int Counter;
 }
 
 public class RecentCallsControllerBase
@@ -807,7 +756,7 @@ public class RecentCallsControllerBase
                     if (callsEnum == RecentCallsEnum.duplex || callsEnum == RecentCallsEnum.video)
                     {
                         AddVoiceSpeaker(item, item, callsEnum == RecentCallsEnum.duplex 
-                            ? CallMode.Duplex : CallMode.Video);
+                            ? CallMode.duplex : CallMode.videoCall);
                     }
                     break;
                 case CallsEventType.outgoing:
@@ -831,7 +780,7 @@ public class RecentCallsControllerBase
                     if (callsEnum == RecentCallsEnum.duplex || callsEnum == RecentCallsEnum.video)
                     {
                         AddVoiceSpeaker(item, new MessageKeyType { TypeUser = TypeSwich.Me }, callsEnum == RecentCallsEnum.duplex
-                            ? CallMode.Duplex : CallMode.Video);
+                            ? CallMode.duplex : CallMode.videoCall);
                     }
                     break;
                 case CallsEventType.rejected:

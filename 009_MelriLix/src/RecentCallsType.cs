@@ -32,4 +32,5 @@ public class RecentCallsType
     public Dictionary<string, MessageKeyType> Speakers = new Dictionary<string, MessageKeyType>();
     public System.Collections.Generic.List<RecordType> Records = new List<RecordType>();
     public int Counter = 1;
+    public Contact FromTheDispatcher = null;
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using MelriLix.AppData;
 
 /// <summary>
 /// Base for network-change handling; platform subclasses supply logging, connectivity checks, IP

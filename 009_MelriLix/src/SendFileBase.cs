@@ -3639,7 +3639,7 @@ public class SendFileBase
                 {
                     ExtensionValue = exVal,
                     RequestId = 0,
-                    CurrentTypeMessage = CurrentProtocol.CurrentSessionType == DataSessionType.Upload ? SendingType.uploadFile : SendingType.downloadFile
+                    CurrentTypeMessage = CurrentProtocol.CurrentSessionType == DataSessionType.Upload ? SendingType.Upload : SendingType.Download
                 });
             }
             _sendingMesages.Add(val);
@@ -3879,5 +3879,12 @@ public class SendFileBase
                 }
             }
         });
+    }
+
+    public class BufferPacket
+    {
+        public long TimeStamp;
+        public byte[] Packet;
+        public int PacketSize;
     }
 }

@@ -1,7 +1,6 @@
 using System.Net.NetworkInformation;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using PortSip;
 using System;
 using System.Threading;
 

@@ -8,5 +8,7 @@ public enum ShakeDetectionType
     High = 5,
     VeryLow = 9,
     Low = 8,
-    VeryHigh = 4
+    VeryHigh = 4,
+    Silent = 1,
+    Silent_And_Vibrate = 2
 }

@@ -630,13 +630,13 @@ using System.Text;
                     AppData.PTTData.PTTSessionId = Constants.MinusOne;
                     AppData.MakeCallPTT = false;
 
-                    Reject(sessionId, 406, message);
+                    Reject(sessionId, 406, message, existsVideo);
                     return;
                 }
 
                 if (!AppearOnTop)
                 {
-                    Reject(sessionId, 406, message);
+                    Reject(sessionId, 406, message, existsVideo);
                     return;
                 }
 
@@ -649,7 +649,7 @@ using System.Text;
                      SessionsContains(AppData.PTTData.PTTSessionId)))
                 {
                     // Хватит заниматься самообманом. Сносим
-                    Reject(sessionId, 486, message);
+                    Reject(sessionId, 486, message, existsVideo);
                     if (ParseInfo.ListInviteInfo.ContainsKey(sessionId))
                     {
                         ParseInfo.ListInviteInfo[sessionId].SessionOpen = false;
@@ -682,7 +682,7 @@ using System.Text;
                     AppData.PTTData.PTTSessionId = Constants.MinusOne;
                     AppData.MakeCallPTT = false;
 
-                    Reject(sessionId, 406, message);
+                    Reject(sessionId, 406, message, existsVideo);
                     return;
                 }
 
@@ -1231,7 +1231,7 @@ using System.Text;
         /// invite text. Video counts as a duplex missed call in the recent-calls list, and every
         /// other mode counts as PTT. The default code is 780.
         /// </summary>
-        public virtual void Reject(long sessionId, int code = 780, string message = null)
+        public virtual void Reject(long sessionId, int code = 780, string message = null, bool videoCall = false)
         {
             TryCatchMethod.ActionTryCatch(() =>
                 {
@@ -1239,7 +1239,7 @@ using System.Text;
 
                     WriteLine($"Reject={reject}");
 
-                    SourseConnect info = ParseInfo.ParseInvite(message, sessionId);
+                    SourseConnect info = ParseInfo.ParseInvite(message, sessionId, videoCall);
                     MessageKeyType mkt = new MessageKeyType { TypeUser = info.CurrentType, UniqueKey = info.UniqueKey, UserName = info.Name };
 
                     switch (info.CurrentMode)
@@ -1677,7 +1677,7 @@ using System.Text;
                 Name = ParseInfo.ListInviteInfo[sessionId].Name,
                 UniqueKey = ParseInfo.ListInviteInfo[sessionId].UniqueKey,
                 ServerName = ParseInfo.ListInviteInfo[sessionId].ServerName,
-                CurrentWindow = videoCall ? TypeWindow.VideoCallScreen : TypeWindow.CallScreen,
+                CurrentWindow = videoCall ? TypeWindow.VideoCall : TypeWindow.DuplexCall,
                 TargetId = ParseInfo.ListInviteInfo[sessionId].TargetId,
                 TargetName = ParseInfo.ListInviteInfo[sessionId].TargetName,
                 TargetType = ParseInfo.ListInviteInfo[sessionId].TargetType,

@@ -12,4 +12,5 @@ public enum StateIco
     BeaconWithoutRadio = 7,
     active = 2,
     inactive = 1,
+    withoutGpsBeacon = 10
 }

@@ -10,4 +10,5 @@ public enum StateSendingFile
     CloseSession = 4,
     DownloadFile = 5,
     FinishFile = 6,
+    None = 0
 }

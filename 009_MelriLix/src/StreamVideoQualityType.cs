@@ -6,5 +6,7 @@ public enum StreamVideoQualityType
     none,
     LD,
     SD,
-    HD
+    HD,
+    _360p_VGA,
+    Auto
 }

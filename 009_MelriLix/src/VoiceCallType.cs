@@ -7,4 +7,5 @@ public enum VoiceCallType
     OFF,
     END,
     VIDEO,
+    WAITE
 }

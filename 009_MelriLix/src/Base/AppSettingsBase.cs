@@ -1,7 +1,3 @@
-namespace Base
-{
-    using PortSipNET;
-    using Xamarin.Essentials;
 
     /// <summary>
     /// Setting config app.
@@ -1919,4 +1915,3 @@ namespace Base
             return selected;
         }
     }
-}

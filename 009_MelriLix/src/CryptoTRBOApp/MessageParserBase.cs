@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Xamarin.Essentials;
 namespace CryptoTRBOApp
 {
     /// <summary>
@@ -1587,7 +1586,7 @@ namespace CryptoTRBOApp
                     list.Add(new RecentCallsType()
                     {
                         CallsEnum = callsEnum,
-                        EventType = (TrboSotreLib.CallsEventType)EventType,
+                        EventType = (CallsEventType)EventType,
                         Date = DateTime.ParseExact(Date, "G", AppData.Culture),
                         Duration = TimeSpan.ParseExact(Duration, "G", AppData.Culture),
                         New = isNew,
@@ -3257,9 +3256,9 @@ namespace CryptoTRBOApp
                 if (!AlreadyFast)
                 {
                     AlreadyFast = true;
-                    AppData.FastMessages.Insert(0, Localization.Localize.CurrentLanguage.FastCanttalk);
-                    AppData.FastMessages.Insert(0, Localization.Localize.CurrentLanguage.FastRightBack);
-                    AppData.FastMessages.Insert(0, Localization.Localize.CurrentLanguage.FastLater);
+                    AppData.FastMessages.Insert(0, Localize.CurrentLanguage.FastCanttalk);
+                    AppData.FastMessages.Insert(0, Localize.CurrentLanguage.FastRightBack);
+                    AppData.FastMessages.Insert(0, Localize.CurrentLanguage.FastLater);
                     SaveDataFastMessages();
                 }
             });

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelriLix.Portable.ApiObjects;
 
 namespace MelriLix.Portable
 {

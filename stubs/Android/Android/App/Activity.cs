@@ -1,0 +1,60 @@
+// Stand-in for the Android platform (Mono.Android): android.app.Activity. The host (AndroidHost.Activities)
+// creates activities and calls their lifecycle on the main thread; StartActivity starts the named activity,
+// Finish ends the current one and brings back the one below it.
+using System;
+using Android.Content;
+using Android.OS;
+
+namespace Android.App
+{
+    public class Activity : Android.Views.ContextThemeWrapper
+    {
+        public Activity() : base(Application.Context) { }
+
+        public virtual Intent Intent { get; set; }
+
+        public bool IsFinishing { get; internal set; }
+
+        public bool IsDestroyed { get; internal set; }
+
+        public override Context ApplicationContext => Application.Context;
+
+        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        internal void PerformStart() => OnStart();
+        internal void PerformRestart() => OnRestart();
+        internal void PerformResume() => OnResume();
+        internal void PerformPause() => OnPause();
+        internal void PerformStop() => OnStop();
+        internal void PerformDestroy() => OnDestroy();
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnRestart() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
+
+        public virtual void OnBackPressed() => Finish();
+
+        public virtual void Finish() => AndroidHost.Activities.Finish(this);
+
+        /// <summary>Runs now when on the main thread, else posts to its queue.</summary>
+        public void RunOnUiThread(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                Looper.MainLooper.Enqueue(action, 0, null);
+        }
+    }
+}
+
+namespace Android.Views
+{
+    public class ContextThemeWrapper : ContextWrapper
+    {
+        public ContextThemeWrapper() { }
+        public ContextThemeWrapper(Context @base) : base(@base) { }
+    }
+}

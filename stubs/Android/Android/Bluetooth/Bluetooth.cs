@@ -1,0 +1,396 @@
+// Stand-in for the Android platform (Mono.Android): android.bluetooth. There is no radio here: the adapter
+// knows no devices and finds none unless a host feeds them; GATT connections never connect.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.Bluetooth
+{
+    public enum ProfileState
+    {
+        Disconnected = 0,
+        Connecting = 1,
+        Connected = 2,
+        Disconnecting = 3,
+    }
+
+    public enum ProfileType
+    {
+        Headset = 1,
+        A2dp = 2,
+        Health = 3,
+        Gatt = 7,
+        GattServer = 8,
+    }
+
+    public enum State
+    {
+        Off = 10,
+        TurningOn = 11,
+        On = 12,
+        TurningOff = 13,
+        Connected = 2,
+        Connecting = 1,
+        Disconnected = 0,
+        Disconnecting = 3,
+    }
+
+    public enum GattStatus
+    {
+        Success = 0,
+        ReadNotPermitted = 2,
+        WriteNotPermitted = 3,
+        InsufficientAuthentication = 5,
+        RequestNotSupported = 6,
+        InvalidOffset = 7,
+        InvalidAttributeLength = 13,
+        InsufficientEncryption = 15,
+        ConnectionCongested = 143,
+        Failure = 257,
+    }
+
+    [Flags]
+    public enum GattProperty
+    {
+        Broadcast = 1,
+        Read = 2,
+        WriteNoResponse = 4,
+        Write = 8,
+        Notify = 16,
+        Indicate = 32,
+        SignedWrite = 64,
+        ExtendedProps = 128,
+    }
+
+    [Flags]
+    public enum GattPermission
+    {
+        Read = 1,
+        ReadEncrypted = 2,
+        Write = 16,
+    }
+
+    public enum GattWriteType
+    {
+        NoResponse = 1,
+        Default = 2,
+        Signed = 4,
+    }
+
+    public enum BluetoothDeviceType
+    {
+        Unknown = 0,
+        Classic = 1,
+        Le = 2,
+        Dual = 3,
+    }
+
+    public enum Bond
+    {
+        None = 10,
+        Bonding = 11,
+        Bonded = 12,
+    }
+
+    public enum BluetoothTransports
+    {
+        Auto = 0,
+        Bredr = 1,
+        Le = 2,
+    }
+
+    public enum GattFormat
+    {
+        Uint8 = 17,
+        Uint16 = 18,
+        Uint32 = 20,
+        Sint8 = 33,
+        Sint16 = 34,
+        Sint32 = 36,
+        Sfloat = 50,
+        Float = 52,
+    }
+
+    public static class BluetoothProfile
+    {
+        public const int Headset = 1;
+        public const int A2dp = 2;
+        public const int Gatt = 7;
+        public const string ExtraState = "android.bluetooth.profile.extra.STATE";
+        public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
+    }
+
+    public sealed class BluetoothHeadset : Java.Lang.Object
+    {
+        public const string ActionConnectionStateChanged = "android.bluetooth.headset.profile.action.CONNECTION_STATE_CHANGED";
+        public const string ActionAudioStateChanged = "android.bluetooth.headset.profile.action.AUDIO_STATE_CHANGED";
+        public const string ActionVendorSpecificHeadsetEvent = "android.bluetooth.headset.action.VENDOR_SPECIFIC_HEADSET_EVENT";
+        public const string ExtraVendorSpecificHeadsetEventArgs = "android.bluetooth.headset.extra.VENDOR_SPECIFIC_HEADSET_EVENT_ARGS";
+        public const string ExtraVendorSpecificHeadsetEventCmd = "android.bluetooth.headset.extra.VENDOR_SPECIFIC_HEADSET_EVENT_CMD";
+        public const string VendorSpecificHeadsetEventCompanyIdCategory = "android.bluetooth.headset.intent.category.companyid";
+    }
+
+    public class BluetoothManager : Java.Lang.Object
+    {
+        public BluetoothAdapter Adapter => BluetoothAdapter.DefaultAdapter;
+
+        public ProfileState GetConnectionState(BluetoothDevice device, ProfileType profile) => ProfileState.Disconnected;
+
+        public IList<BluetoothDevice> GetConnectedDevices(ProfileType profile) => new List<BluetoothDevice>();
+    }
+
+    public sealed class BluetoothAdapter : Java.Lang.Object
+    {
+        public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
+        public const string ActionConnectionStateChanged = "android.bluetooth.adapter.action.CONNECTION_STATE_CHANGED";
+        public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
+        public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
+        public const string ExtraPreviousState = "android.bluetooth.adapter.extra.PREVIOUS_STATE";
+        public const string ExtraConnectionState = "android.bluetooth.adapter.extra.CONNECTION_STATE";
+
+        static readonly BluetoothAdapter _default = new BluetoothAdapter();
+
+        BluetoothAdapter() { }
+
+        public static BluetoothAdapter DefaultAdapter => _default;
+
+        /// <summary>Off unless a host switches it on.</summary>
+        public bool IsEnabled { get; set; }
+
+        public State State => IsEnabled ? State.On : State.Off;
+
+        public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice>();
+
+        public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => IsEnabled ? new Android.Bluetooth.LE.BluetoothLeScanner() : null;
+
+        public bool Enable() => false;
+
+        public bool Disable() => false;
+
+        public bool StartDiscovery() => false;
+
+        public bool CancelDiscovery() => false;
+
+        public bool IsDiscovering => false;
+
+        public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
+
+        public ProfileState GetProfileConnectionState(ProfileType profile) => ProfileState.Disconnected;
+
+        public BluetoothServerSocket ListenUsingInsecureRfcommWithServiceRecord(string name, Java.Util.UUID uuid) => new BluetoothServerSocket();
+    }
+
+    public sealed class BluetoothDevice : Java.Lang.Object, Android.OS.IParcelable
+    {
+        public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
+        public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
+        public const string ActionFound = "android.bluetooth.device.action.FOUND";
+        public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
+        public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
+
+        internal BluetoothDevice(string address) { Address = address; }
+
+        /// <summary>A device a host feeds in (for example in a broadcast's ExtraDevice).</summary>
+        public BluetoothDevice(string address, string name, BluetoothDeviceType type) { Address = address; Name = name; Type = type; }
+
+        public string Address { get; }
+
+        public string Name { get; }
+
+        public BluetoothDeviceType Type { get; }
+
+        public Bond BondState => Bond.None;
+
+        public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback) => new BluetoothGatt(this, callback);
+
+        public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport) => new BluetoothGatt(this, callback);
+
+        public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
+
+        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
+    }
+
+    /// <summary>A GATT client that never connects: no services, writes and reads report failure.</summary>
+    public sealed class BluetoothGatt : Java.Lang.Object
+    {
+        readonly BluetoothGattCallback _callback;
+
+        internal BluetoothGatt(BluetoothDevice device, BluetoothGattCallback callback)
+        {
+            Device = device;
+            _callback = callback;
+        }
+
+        public BluetoothDevice Device { get; }
+
+        public IList<BluetoothGattService> Services => new List<BluetoothGattService>();
+
+        public BluetoothGattService GetService(Java.Util.UUID uuid) => null;
+
+        public bool Connect() => false;
+
+        public void Disconnect() { }
+
+        public void Close() { }
+
+        public bool DiscoverServices() => false;
+
+        public bool ReadCharacteristic(BluetoothGattCharacteristic characteristic) => false;
+
+        public bool WriteCharacteristic(BluetoothGattCharacteristic characteristic) => false;
+
+        public bool WriteDescriptor(BluetoothGattDescriptor descriptor) => false;
+
+        public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable) => false;
+
+        public bool ReadRemoteRssi() => false;
+    }
+
+    public abstract class BluetoothGattCallback : Java.Lang.Object
+    {
+        public virtual void OnConnectionStateChange(BluetoothGatt gatt, [GeneratedEnum] GattStatus status, [GeneratedEnum] ProfileState newState) { }
+        public virtual void OnServicesDiscovered(BluetoothGatt gatt, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnCharacteristicRead(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnCharacteristicWrite(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnCharacteristicChanged(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic) { }
+        public virtual void OnDescriptorRead(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnDescriptorWrite(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnReliableWriteCompleted(BluetoothGatt gatt, [GeneratedEnum] GattStatus status) { }
+        public virtual void OnReadRemoteRssi(BluetoothGatt gatt, int rssi, [GeneratedEnum] GattStatus status) { }
+    }
+
+    public class BluetoothGattService : Java.Lang.Object
+    {
+        readonly List<BluetoothGattCharacteristic> _characteristics = new List<BluetoothGattCharacteristic>();
+
+        public BluetoothGattService(Java.Util.UUID uuid, int serviceType) { Uuid = uuid; }
+
+        public Java.Util.UUID Uuid { get; }
+
+        public IList<BluetoothGattCharacteristic> Characteristics => _characteristics;
+
+        public BluetoothGattCharacteristic GetCharacteristic(Java.Util.UUID uuid) => _characteristics.Find(c => Equals(c.Uuid, uuid));
+
+        public bool AddCharacteristic(BluetoothGattCharacteristic characteristic)
+        {
+            _characteristics.Add(characteristic);
+            return true;
+        }
+    }
+
+    public class BluetoothGattCharacteristic : Java.Lang.Object
+    {
+        readonly List<BluetoothGattDescriptor> _descriptors = new List<BluetoothGattDescriptor>();
+        byte[] _value;
+
+        public BluetoothGattCharacteristic(Java.Util.UUID uuid, GattProperty properties, GattPermission permissions)
+        {
+            Uuid = uuid;
+            Properties = properties;
+        }
+
+        public Java.Util.UUID Uuid { get; }
+
+        public GattProperty Properties { get; }
+
+        public GattWriteType WriteType { get; set; } = GattWriteType.Default;
+
+        public IList<BluetoothGattDescriptor> Descriptors => _descriptors;
+
+        public BluetoothGattDescriptor GetDescriptor(Java.Util.UUID uuid) => _descriptors.Find(d => Equals(d.Uuid, uuid));
+
+        public byte[] GetValue() => _value;
+
+        public bool SetValue(byte[] value)
+        {
+            _value = value;
+            return true;
+        }
+
+        public bool SetValue(string value)
+        {
+            _value = value == null ? null : System.Text.Encoding.UTF8.GetBytes(value);
+            return true;
+        }
+
+        public string GetStringValue(int offset)
+        {
+            if (_value == null || offset > _value.Length)
+                return null;
+            return System.Text.Encoding.UTF8.GetString(_value, offset, _value.Length - offset);
+        }
+
+        /// <summary>Reads an integer value of the given format at offset (little-endian, as GATT sends it), or null.</summary>
+        public Java.Lang.Integer GetIntValue(GattFormat formatType, int offset)
+        {
+            int size = (int)formatType & 0xF;
+            if (_value == null || offset + size > _value.Length)
+                return null;
+            long v = 0;
+            for (int i = size - 1; i >= 0; i--)
+                v = (v << 8) | _value[offset + i];
+            if (((int)formatType & 0x20) != 0)
+            {
+                int bits = size * 8;
+                if ((v & (1L << (bits - 1))) != 0)
+                    v -= 1L << bits;
+            }
+            return new Java.Lang.Integer((int)v);
+        }
+    }
+
+    public class BluetoothGattDescriptor : Java.Lang.Object
+    {
+        public static readonly byte[] EnableNotificationValue = { 0x01, 0x00 };
+        public static readonly byte[] EnableIndicationValue = { 0x02, 0x00 };
+        public static readonly byte[] DisableNotificationValue = { 0x00, 0x00 };
+
+        public BluetoothGattDescriptor(Java.Util.UUID uuid, GattDescriptorPermission permissions) { Uuid = uuid; }
+
+        public Java.Util.UUID Uuid { get; }
+
+        byte[] _value;
+
+        public byte[] GetValue() => _value;
+
+        public bool SetValue(byte[] value)
+        {
+            _value = value;
+            return true;
+        }
+    }
+
+    [Flags]
+    public enum GattDescriptorPermission
+    {
+        Read = 1,
+        Write = 16,
+    }
+
+    /// <summary>An RFCOMM socket with nobody at the other end: connecting fails.</summary>
+    public sealed class BluetoothSocket : Java.Lang.Object
+    {
+        public bool IsConnected => false;
+
+        public void Connect() => throw new Java.IO.IOException("no Bluetooth device");
+
+        public Task ConnectAsync() => Task.FromException(new Java.IO.IOException("no Bluetooth device"));
+
+        public System.IO.Stream InputStream => System.IO.Stream.Null;
+
+        public System.IO.Stream OutputStream => System.IO.Stream.Null;
+
+        public void Close() { }
+    }
+
+    public sealed class BluetoothServerSocket : Java.Lang.Object
+    {
+        public BluetoothSocket Accept() => throw new Java.IO.IOException("no Bluetooth device");
+
+        public Task<BluetoothSocket> AcceptAsync() => Task.FromException<BluetoothSocket>(new Java.IO.IOException("no Bluetooth device"));
+
+        public void Close() { }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the Android platform (Mono.Android): android.bluetooth.le. A scan finds nothing unless a host feeds results.
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.Bluetooth.LE
+{
+    public enum ScanCallbackType
+    {
+        AllMatches = 1,
+        FirstMatch = 2,
+        MatchLost = 4,
+    }
+
+    public enum ScanFailure
+    {
+        AlreadyStarted = 1,
+        ApplicationRegistrationFailed = 2,
+        InternalError = 3,
+        FeatureUnsupported = 4,
+    }
+
+    public class ScanResult : Java.Lang.Object
+    {
+        public ScanResult(BluetoothDevice device, int rssi, bool isConnectable)
+        {
+            Device = device;
+            Rssi = rssi;
+            IsConnectable = isConnectable;
+        }
+
+        public BluetoothDevice Device { get; }
+        public int Rssi { get; }
+        public bool IsConnectable { get; }
+    }
+
+    public abstract class ScanCallback : Java.Lang.Object
+    {
+        public virtual void OnScanResult([GeneratedEnum] ScanCallbackType callbackType, ScanResult result) { }
+        public virtual void OnBatchScanResults(IList<ScanResult> results) { }
+        public virtual void OnScanFailed([GeneratedEnum] ScanFailure errorCode) { }
+    }
+
+    public sealed class BluetoothLeScanner : Java.Lang.Object
+    {
+        public void StartScan(ScanCallback callback) { }
+        public void StopScan(ScanCallback callback) { }
+    }
+}

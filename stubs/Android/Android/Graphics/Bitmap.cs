@@ -1,0 +1,259 @@
+// Stand-in for the Android platform (Mono.Android): android.graphics bitmaps and drawing.
+// A bitmap knows its size and, when it came from an encoded image, those bytes: decoding reads the size
+// from the PNG/JPEG header, scaling and rotating keep the source bytes, Compress writes them back.
+// Drawing on a canvas records nothing (there is no screen).
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Android.Graphics
+{
+    public sealed class Bitmap : Java.Lang.Object
+    {
+        public enum CompressFormat
+        {
+            Jpeg = 0,
+            Png = 1,
+            Webp = 2,
+        }
+
+        public enum Config
+        {
+            Alpha8 = 1,
+            Rgb565 = 3,
+            Argb4444 = 4,
+            Argb8888 = 5,
+        }
+
+        internal byte[] Encoded;
+
+        internal Bitmap(int width, int height, byte[] encoded)
+        {
+            Width = width;
+            Height = height;
+            Encoded = encoded;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+
+        public bool IsRecycled { get; private set; }
+
+        public int ByteCount => Width * Height * 4;
+
+        public void Recycle() => IsRecycled = true;
+
+        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
+
+        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
+        {
+            bool swap = m != null && (((int)Math.Round(m.Rotation / 90.0)) & 1) != 0;
+            return new Bitmap(swap ? height : width, swap ? width : height, source?.Encoded);
+        }
+
+        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap(dstWidth, dstHeight, src?.Encoded);
+
+        public bool Compress(CompressFormat format, int quality, Stream stream)
+        {
+            if (Encoded != null)
+                stream.Write(Encoded, 0, Encoded.Length);
+            return true;
+        }
+
+        public Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => Task.FromResult(Compress(format, quality, stream));
+    }
+
+    public static class BitmapFactory
+    {
+        public class Options : Java.Lang.Object
+        {
+            public bool InJustDecodeBounds;
+            public int InSampleSize;
+            public int OutWidth;
+            public int OutHeight;
+            public Bitmap.Config InPreferredConfig;
+        }
+
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Decode(data, offset, length, null);
+
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts) => Decode(data, offset, length, opts);
+
+        public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
+
+        public static Bitmap DecodeFile(string pathName, Options opts)
+        {
+            if (!File.Exists(pathName))
+                return null;
+            var data = File.ReadAllBytes(pathName);
+            return Decode(data, 0, data.Length, opts);
+        }
+
+        public static Task<Bitmap> DecodeFileAsync(string pathName) => Task.Run(() => DecodeFile(pathName, null));
+
+        public static Task<Bitmap> DecodeFileAsync(string pathName, Options opts) => Task.Run(() => DecodeFile(pathName, opts));
+
+        public static Bitmap DecodeStream(Stream stream) => DecodeStream(stream, null, null);
+
+        public static Bitmap DecodeStream(Stream stream, Rect outPadding, Options opts)
+        {
+            if (stream == null)
+                return null;
+            var ms = new MemoryStream();
+            stream.CopyTo(ms);
+            var data = ms.ToArray();
+            return Decode(data, 0, data.Length, opts);
+        }
+
+        /// <summary>Resources have no image files here: a drawable decodes as an empty 48x48 bitmap.</summary>
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => DecodeResource(res, id, null);
+
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id, Options opts) => new Bitmap(48, 48, null);
+
+        static Bitmap Decode(byte[] data, int offset, int length, Options opts)
+        {
+            if (!ReadSize(data, offset, length, out int w, out int h))
+                return null;
+            if (opts != null)
+            {
+                opts.OutWidth = w;
+                opts.OutHeight = h;
+                if (opts.InJustDecodeBounds)
+                    return null;
+            }
+            var bytes = new byte[length];
+            Array.Copy(data, offset, bytes, 0, length);
+            return new Bitmap(w, h, bytes);
+        }
+
+        static bool ReadSize(byte[] d, int o, int n, out int w, out int h)
+        {
+            w = h = 0;
+            if (n >= 24 && d[o] == 0x89 && d[o + 1] == 'P' && d[o + 2] == 'N' && d[o + 3] == 'G')
+            {
+                w = (d[o + 16] << 24) | (d[o + 17] << 16) | (d[o + 18] << 8) | d[o + 19];
+                h = (d[o + 20] << 24) | (d[o + 21] << 16) | (d[o + 22] << 8) | d[o + 23];
+                return true;
+            }
+            if (n >= 4 && d[o] == 0xFF && d[o + 1] == 0xD8)
+            {
+                int i = o + 2;
+                while (i + 9 < o + n)
+                {
+                    if (d[i] != 0xFF) { i++; continue; }
+                    byte marker = d[i + 1];
+                    int len = (d[i + 2] << 8) | d[i + 3];
+                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                    {
+                        h = (d[i + 5] << 8) | d[i + 6];
+                        w = (d[i + 7] << 8) | d[i + 8];
+                        return true;
+                    }
+                    i += 2 + len;
+                }
+            }
+            return false;
+        }
+    }
+
+    public class Matrix : Java.Lang.Object
+    {
+        internal float Rotation;
+
+        public bool PostRotate(float degrees)
+        {
+            Rotation += degrees;
+            return true;
+        }
+
+        public void SetRotate(float degrees) => Rotation = degrees;
+
+        public void SetScale(float sx, float sy) { }
+    }
+
+    public class Rect : Java.Lang.Object
+    {
+        public int Left, Top, Right, Bottom;
+        public Rect() { }
+        public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public int Width() => Right - Left;
+        public int Height() => Bottom - Top;
+    }
+
+    public class RectF : Java.Lang.Object
+    {
+        public float Left, Top, Right, Bottom;
+        public RectF() { }
+        public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+    }
+
+    public class Path : Java.Lang.Object
+    {
+        public void Reset() { }
+        public void MoveTo(float x, float y) { }
+        public void LineTo(float x, float y) { }
+        public void Close() { }
+    }
+
+    public class PorterDuff : Java.Lang.Object
+    {
+        public enum Mode
+        {
+            Clear = 0,
+            Src = 1,
+            Dst = 2,
+            SrcOver = 3,
+            DstOver = 4,
+            SrcIn = 5,
+            DstIn = 6,
+            SrcOut = 7,
+            DstOut = 8,
+            SrcAtop = 9,
+            DstAtop = 10,
+            Xor = 11,
+            Darken = 16,
+            Lighten = 17,
+            Multiply = 13,
+            Screen = 14,
+            Add = 12,
+            Overlay = 15,
+        }
+    }
+
+    public class Paint : Java.Lang.Object
+    {
+        public enum Style
+        {
+            Fill = 0,
+            Stroke = 1,
+            FillAndStroke = 2,
+        }
+
+        Style _style;
+
+        public Color Color { get; set; }
+
+        public bool AntiAlias { get; set; }
+
+        public float StrokeWidth { get; set; }
+
+        public void SetStyle(Style style) => _style = style;
+    }
+
+    public class Canvas : Java.Lang.Object
+    {
+        public Canvas() { }
+
+        public Canvas(Bitmap bitmap) { }
+
+        public void SetBitmap(Bitmap bitmap) { }
+
+        public void DrawPath(Path path, Paint paint) { }
+
+        public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
+
+        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
+
+        public void DrawColor(Color color) { }
+    }
+}

@@ -1,0 +1,184 @@
+// Stand-in for the Android platform (Mono.Android): android.media.AudioManager and its enums (real values).
+// Audio is a device: the manager keeps the settings it is given and reports no attached devices.
+using System;
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.Media
+{
+    public enum Stream
+    {
+        VoiceCall = 0,
+        System = 1,
+        Ring = 2,
+        Music = 3,
+        Alarm = 4,
+        Notification = 5,
+        Dtmf = 8,
+        NotificationDefault = -1,
+    }
+
+    public enum Mode
+    {
+        Invalid = -2,
+        Current = -1,
+        Normal = 0,
+        Ringtone = 1,
+        InCall = 2,
+        InCommunication = 3,
+    }
+
+    public enum AudioFocus
+    {
+        None = 0,
+        Gain = 1,
+        GainTransient = 2,
+        GainTransientMayDuck = 3,
+        GainTransientExclusive = 4,
+        Loss = -1,
+        LossTransient = -2,
+        LossTransientCanDuck = -3,
+    }
+
+    public enum AudioFocusRequest
+    {
+        Failed = 0,
+        Granted = 1,
+        Delayed = 2,
+    }
+
+    [Flags]
+    public enum GetDevicesTargets
+    {
+        Inputs = 1,
+        Outputs = 2,
+        All = 3,
+    }
+
+    public enum AudioDeviceType
+    {
+        Unknown = 0,
+        BuiltinEarpiece = 1,
+        BuiltinSpeaker = 2,
+        WiredHeadset = 3,
+        WiredHeadphones = 4,
+        LineAnalog = 5,
+        LineDigital = 6,
+        BluetoothSco = 7,
+        BluetoothA2dp = 8,
+        Hdmi = 9,
+        UsbDevice = 11,
+        UsbAccessory = 12,
+        Telephony = 18,
+        BuiltinMic = 15,
+        UsbHeadset = 22,
+        HearingAid = 23,
+        BleHeadset = 26,
+    }
+
+    public enum AudioUsageKind
+    {
+        Unknown = 0,
+        Media = 1,
+        VoiceCommunication = 2,
+        VoiceCommunicationSignalling = 3,
+        Alarm = 4,
+        Notification = 5,
+        NotificationRingtone = 6,
+    }
+
+    public enum AudioContentType
+    {
+        Unknown = 0,
+        Speech = 1,
+        Music = 2,
+        Movie = 3,
+        Sonification = 4,
+    }
+
+    public sealed class AudioDeviceInfo : Java.Lang.Object
+    {
+        public AudioDeviceInfo(AudioDeviceType type, string productName, string address) { Type = type; ProductName = productName; Address = address; }
+        public AudioDeviceType Type { get; }
+        public string ProductName { get; }
+        public string Address { get; }
+    }
+
+    public sealed class AudioAttributes : Java.Lang.Object
+    {
+        public AudioUsageKind Usage { get; private set; }
+        public AudioContentType ContentType { get; private set; }
+
+        public sealed class Builder : Java.Lang.Object
+        {
+            readonly AudioAttributes _a = new AudioAttributes();
+            public Builder SetUsage(AudioUsageKind usage) { _a.Usage = usage; return this; }
+            public Builder SetContentType(AudioContentType contentType) { _a.ContentType = contentType; return this; }
+            public Builder SetLegacyStreamType(Stream streamType) => this;
+            public AudioAttributes Build() => _a;
+        }
+    }
+
+    public sealed class AudioFocusRequestClass : Java.Lang.Object
+    {
+        public AudioFocus FocusGain { get; private set; }
+        public AudioAttributes AudioAttributes { get; private set; }
+        internal AudioManager.IOnAudioFocusChangeListener Listener { get; private set; }
+
+        public sealed class Builder : Java.Lang.Object
+        {
+            readonly AudioFocusRequestClass _r = new AudioFocusRequestClass();
+            public Builder(AudioFocus focusGain) { _r.FocusGain = focusGain; }
+            public Builder SetAudioAttributes(AudioAttributes attributes) { _r.AudioAttributes = attributes; return this; }
+            public Builder SetAcceptsDelayedFocusGain(bool acceptsDelayedFocusGain) => this;
+            public Builder SetOnAudioFocusChangeListener(AudioManager.IOnAudioFocusChangeListener listener) { _r.Listener = listener; return this; }
+            public AudioFocusRequestClass Build() => _r;
+        }
+    }
+
+    public class AudioManager : Java.Lang.Object
+    {
+        public const string ActionAudioBecomingNoisy = "android.media.AUDIO_BECOMING_NOISY";
+        public const string ActionScoAudioStateUpdated = "android.media.ACTION_SCO_AUDIO_STATE_UPDATED";
+        public const string ExtraScoAudioState = "android.media.extra.SCO_AUDIO_STATE";
+
+        public interface IOnAudioFocusChangeListener : IJavaObject
+        {
+            void OnAudioFocusChange([GeneratedEnum] AudioFocus focusChange);
+        }
+
+        readonly Dictionary<string, string> _parameters = new Dictionary<string, string>();
+
+        public Mode Mode { get; set; } = Mode.Normal;
+        public bool SpeakerphoneOn { get; set; }
+        public bool BluetoothScoOn { get; set; }
+        public bool BluetoothA2dpOn { get; set; }
+        public bool MicrophoneMute { get; set; }
+        public bool WiredHeadsetOn { get; set; }
+
+        /// <summary>No audio devices are attached to the stand-in device.</summary>
+        public AudioDeviceInfo[] GetDevices(GetDevicesTargets flags) => new AudioDeviceInfo[0];
+
+        public void SetParameters(string keyValuePairs)
+        {
+            foreach (var pair in (keyValuePairs ?? "").Split(';'))
+            {
+                int eq = pair.IndexOf('=');
+                if (eq > 0)
+                    _parameters[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+            }
+        }
+
+        public void StartBluetoothSco() { }
+
+        public void StopBluetoothSco() { }
+
+        public AudioFocusRequest RequestAudioFocus(AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
+
+        public AudioFocusRequest RequestAudioFocus(IOnAudioFocusChangeListener l, Stream streamType, AudioFocus durationHint) => AudioFocusRequest.Granted;
+
+        public AudioFocusRequest AbandonAudioFocusRequest(AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
+
+        public AudioFocusRequest AbandonAudioFocus(IOnAudioFocusChangeListener l) => AudioFocusRequest.Granted;
+    }
+}
