@@ -120,3 +120,15 @@ internal delegate IntPtr _JniMarshal_PP_L (IntPtr jnienv, IntPtr klass);
 /// </summary>
 internal delegate void _JniMarshal_PP_V (IntPtr jnienv, IntPtr klass);
 internal delegate bool _JniMarshal_PP_Z (IntPtr jnienv, IntPtr klass);
+internal delegate int _JniMarshal_PPIIIIILIII_I (IntPtr jnienv, IntPtr klass, int p0, int p1, int p2, int p3, int p4, IntPtr p5, int p6, int p7, int p8);
+internal delegate int _JniMarshal_PPIIIII_I (IntPtr jnienv, IntPtr klass, int p0, int p1, int p2, int p3, int p4);
+internal delegate int _JniMarshal_PPIIIIL_I (IntPtr jnienv, IntPtr klass, int p0, int p1, int p2, int p3, IntPtr p4);
+internal delegate int _JniMarshal_PPIIIIZ_I (IntPtr jnienv, IntPtr klass, int p0, int p1, int p2, int p3, bool p4);
+internal delegate int _JniMarshal_PPLIIIIILIII_I (IntPtr jnienv, IntPtr klass, IntPtr p0, int p1, int p2, int p3, int p4, int p5, IntPtr p6, int p7, int p8, int p9);
+internal delegate int _JniMarshal_PPLIIIII_I (IntPtr jnienv, IntPtr klass, IntPtr p0, int p1, int p2, int p3, int p4, int p5);
+internal delegate int _JniMarshal_PPLIIIIL_I (IntPtr jnienv, IntPtr klass, IntPtr p0, int p1, int p2, int p3, int p4, IntPtr p5);
+internal delegate int _JniMarshal_PPLIIIIZ_I (IntPtr jnienv, IntPtr klass, IntPtr p0, int p1, int p2, int p3, int p4, bool p5);
+internal delegate int _JniMarshal_PPLZ_I (IntPtr jnienv, IntPtr klass, IntPtr p0, bool p1);
+internal delegate bool _JniMarshal_PPLZ_Z (IntPtr jnienv, IntPtr klass, IntPtr p0, bool p1);
+internal delegate bool _JniMarshal_PPL_Z (IntPtr jnienv, IntPtr klass, IntPtr p0);
+internal delegate bool _JniMarshal_PPZ_Z (IntPtr jnienv, IntPtr klass, bool p0);

@@ -133,11 +133,11 @@ namespace AndroidBase
                     TryCatchMethod.ActionTryCatch(() =>
                     {
 
-                        if (device.Type == AudioDeviceType.BluetoothA2dp)
+                        if (device.Type == Android.Media.AudioDeviceType.BluetoothA2dp)
                         {
                             AddDevice(device.Address);
                         }
-                        else if (device.Type == AudioDeviceType.BluetoothSco)
+                        else if (device.Type == Android.Media.AudioDeviceType.BluetoothSco)
                         {
                             AddDevice(device.Address);
                         }
@@ -264,10 +264,10 @@ namespace AndroidBase
                         foreach (AudioDeviceInfo device in infos)
                         {
                             // Any USB audio device counts as a wired headset here.
-                            if (device.Type == AudioDeviceType.WiredHeadset ||
-                                    device.Type == AudioDeviceType.UsbHeadset ||
-                                    device.Type == AudioDeviceType.WiredHeadphones ||
-                                    device.Type == AudioDeviceType.UsbDevice)
+                            if (device.Type == Android.Media.AudioDeviceType.WiredHeadset ||
+                                    device.Type == Android.Media.AudioDeviceType.UsbHeadset ||
+                                    device.Type == Android.Media.AudioDeviceType.WiredHeadphones ||
+                                    device.Type == Android.Media.AudioDeviceType.UsbDevice)
                             {
                                 return true;
                             }

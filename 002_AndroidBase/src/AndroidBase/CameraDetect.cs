@@ -1,4 +1,3 @@
-using Android.Animation;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -8,7 +7,6 @@ using Android.Graphics.Drawables;
 using Android.Hardware.Camera2;
 using Android.OS;
 using Android.Views;
-using Android.Views.Animations;
 using Android.Widget;
 using Android.Media;
 using System.Timers;

@@ -9,7 +9,6 @@ using Android.Content.Res;
 using static Android.Graphics.PorterDuff;
 using Android.Gms.Maps.Model;
 using static Android.Graphics.Paint;
-using Java.Security;
 using Android.Gms.Maps;
 using Android.Media;
 using Android.Views;

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Android.OS;
-using TRBOTools;
 
 namespace AndroidBase
 {

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using Android.OS;
 using Android.Runtime;
-using static Android.Support.V4.App.NotificationCompat;
 
 namespace AndroidBase
 {

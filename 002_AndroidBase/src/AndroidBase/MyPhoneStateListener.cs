@@ -92,33 +92,33 @@ namespace AndroidBase
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                SignalType signalType = AndroidBase.SignalType.NONE;
+                SignalType signalType = SignalType.NONE;
                 if (gsmType == GsmType._4G)
                 {
                     // 4G example: -90 dBm is WEAK, while the same value on 3G is GOOD.
                     if (asu <= -95)
-                        signalType = AndroidBase.SignalType.NONE;
+                        signalType = SignalType.NONE;
                     else if (asu < -85)
-                        signalType = AndroidBase.SignalType.WEAK;
+                        signalType = SignalType.WEAK;
                     else if (asu < -75)
-                        signalType = AndroidBase.SignalType.GOOD;
+                        signalType = SignalType.GOOD;
                     else if (asu < -65)
-                        signalType = AndroidBase.SignalType.GREAT;
+                        signalType = SignalType.GREAT;
                     else
-                        signalType = AndroidBase.SignalType.Excellent;
+                        signalType = SignalType.Excellent;
                 }
                 else
                 {
                     if (asu <= -110)
-                        signalType = AndroidBase.SignalType.NONE;
+                        signalType = SignalType.NONE;
                     else if (asu < -100)
-                        signalType = AndroidBase.SignalType.WEAK;
+                        signalType = SignalType.WEAK;
                     else if (asu < -85)
-                        signalType = AndroidBase.SignalType.GOOD;
+                        signalType = SignalType.GOOD;
                     else if (asu < -70)
-                        signalType = AndroidBase.SignalType.GREAT;
+                        signalType = SignalType.GREAT;
                     else
-                        signalType = AndroidBase.SignalType.Excellent;
+                        signalType = SignalType.Excellent;
                 }
 
                 EventManager.GsmSignal?.Invoke(signalType, gsmType);

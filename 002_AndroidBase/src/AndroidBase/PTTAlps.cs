@@ -46,13 +46,13 @@ namespace AndroidBase
         /// While AppData.HardweareButtonPTTState is true, every broadcast is dropped here, the base
         /// handler included. If reading that flag throws, the broadcast is handled as usual.
         /// </summary>
-        public override void OnReceive(Context context, string action, Intent intent)
+        public override bool OnReceive(Context context, string action, Intent intent)
         {
             try
             {
                 if (AppData.HardweareButtonPTTState)
                 {
-                    return;
+                    return true;
                 }
             } catch
             {
@@ -79,27 +79,27 @@ namespace AndroidBase
                         _receiver.SosClicked();
                         break;
                     case "android.intent.action.CHANNELUP":
-                        _receiver.ChannelUp();
+                        _receiver.ChannelUp(action);
                         break;
                     case "android.intent.action.CHANNELDOWN":
-                        _receiver.ChannelDown();
+                        _receiver.ChannelDown(action);
                         break;
 
                     // A release of either channel key fires the same step as its press. So a full
                     // press and release moves the channel twice.
                     case "android.intent.action.CHANNELUP.up":
-                        _receiver.ChannelUp();
+                        _receiver.ChannelUp(action);
                         break;
                     case "android.intent.action.CHANNELDOWN.up":
-                        _receiver.ChannelDown();
+                        _receiver.ChannelDown(action);
                         break;
 
                     // BACKWARD maps to channel up and FORWARD_NEW to channel down.
                     case "com.android.action.KEYCODE_BACKWARD":
-                        _receiver.ChannelUp();
+                        _receiver.ChannelUp(action);
                         break;
                     case "com.android.action.KEYCODE_FORWARD_NEW":
-                        _receiver.ChannelDown();
+                        _receiver.ChannelDown(action);
                         break;
 
                     case "com.android.action.KEYCODE_SURE":
@@ -111,6 +111,7 @@ namespace AndroidBase
                 var stackTrace = e.StackTrace;
                 EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
             }
+            return false;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Views;
-using TRBOAPI.FPCallback;
 using static Android.Views.InputEvent;
 
 namespace AndroidBase

@@ -10,7 +10,6 @@ using Android.Text;
 using Android.Views;
 using Android.OS;
 using System.Threading;
-using AndroidBase.PttRemote;
 using MelriLix;
 
 namespace AndroidBase

@@ -38,7 +38,7 @@ namespace AndroidBase
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                var signalType = AndroidBase.SignalType.NONE;
+                var signalType = SignalType.NONE;
                 var wifiManager = (WifiManager)context.GetSystemService(Context.WifiService);
                 var info = wifiManager.ConnectionInfo;
 
@@ -46,19 +46,19 @@ namespace AndroidBase
                 int strength = info.Rssi;
                 if (strength < -90)
                 {
-                    signalType = AndroidBase.SignalType.WEAK;
+                    signalType = SignalType.WEAK;
                 }
                 else if (strength < -70)
                 {
-                    signalType = AndroidBase.SignalType.GOOD;
+                    signalType = SignalType.GOOD;
                 }
                 else if (strength < -50)
                 {
-                    signalType = AndroidBase.SignalType.GREAT;
+                    signalType = SignalType.GREAT;
                 }
                 else
                 {
-                    signalType = AndroidBase.SignalType.Excellent;
+                    signalType = SignalType.Excellent;
                 }
 
                 EventManager.WifiSignal?.Invoke(signalType);

@@ -24,6 +24,20 @@ namespace AndroidHost
         /// <summary>Runs an action on the main thread and waits for it.</summary>
         public static void OnMain(Action action) => Application.SynchronizationContext.Send(_ => action(), null);
 
+        /// <summary>Waits until the main thread is idle (nothing running, nothing due); false if still busy after the timeout.</summary>
+        public static bool WaitIdle(int timeoutMillis)
+        {
+            var looper = Looper.MainLooper;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!looper.IsIdle)
+            {
+                if (clock.ElapsedMilliseconds >= timeoutMillis)
+                    return false;
+                Thread.Sleep(5);
+            }
+            return true;
+        }
+
         internal static void Start(Context from, Intent intent)
         {
             var type = intent?.Component?.ManagedType;

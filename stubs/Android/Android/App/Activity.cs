@@ -37,6 +37,19 @@ namespace Android.App
 
         public virtual void OnBackPressed() => Finish();
 
+        /// <summary>The views shown by this activity (null before SetContentView).</summary>
+        public Android.Views.View ContentView { get; private set; }
+
+        public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
+
+        public virtual void SetContentView(int layoutResID) => ContentView = Android.Views.LayoutInflater.From(this).Inflate(layoutResID, null, false);
+
+        public virtual void SetContentView(Android.Views.View view) => ContentView = view;
+
+        public T FindViewById<T>(int id) where T : Android.Views.View => ContentView?.FindViewById<T>(id);
+
+        public Android.Views.View FindViewById(int id) => ContentView?.FindViewById(id);
+
         public virtual void Finish() => AndroidHost.Activities.Finish(this);
 
         /// <summary>Runs now when on the main thread, else posts to its queue.</summary>

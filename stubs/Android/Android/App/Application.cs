@@ -42,7 +42,6 @@ namespace Android.App
         public string[] Actions { get; }
         public string[] Categories { get; set; }
         public string DataScheme { get; set; }
-        public string DataMimeType { get; set; }
         public int Priority { get; set; }
     }
 }
@@ -57,6 +56,5 @@ namespace Android.Content
         public string Name { get; set; }
         public string Permission { get; set; }
         public string Label { get; set; }
-        public bool DirectBootAware { get; set; }
     }
 }

@@ -20,17 +20,13 @@ namespace Android.Bluetooth
     {
         Headset = 1,
         A2dp = 2,
-        Health = 3,
         Gatt = 7,
-        GattServer = 8,
     }
 
     public enum State
     {
         Off = 10,
-        TurningOn = 11,
         On = 12,
-        TurningOff = 13,
         Connected = 2,
         Connecting = 1,
         Disconnected = 0,
@@ -40,14 +36,6 @@ namespace Android.Bluetooth
     public enum GattStatus
     {
         Success = 0,
-        ReadNotPermitted = 2,
-        WriteNotPermitted = 3,
-        InsufficientAuthentication = 5,
-        RequestNotSupported = 6,
-        InvalidOffset = 7,
-        InvalidAttributeLength = 13,
-        InsufficientEncryption = 15,
-        ConnectionCongested = 143,
         Failure = 257,
     }
 
@@ -59,9 +47,6 @@ namespace Android.Bluetooth
         WriteNoResponse = 4,
         Write = 8,
         Notify = 16,
-        Indicate = 32,
-        SignedWrite = 64,
-        ExtendedProps = 128,
     }
 
     [Flags]
@@ -72,13 +57,6 @@ namespace Android.Bluetooth
         Write = 16,
     }
 
-    public enum GattWriteType
-    {
-        NoResponse = 1,
-        Default = 2,
-        Signed = 4,
-    }
-
     public enum BluetoothDeviceType
     {
         Unknown = 0,
@@ -87,30 +65,9 @@ namespace Android.Bluetooth
         Dual = 3,
     }
 
-    public enum Bond
-    {
-        None = 10,
-        Bonding = 11,
-        Bonded = 12,
-    }
-
-    public enum BluetoothTransports
-    {
-        Auto = 0,
-        Bredr = 1,
-        Le = 2,
-    }
-
     public enum GattFormat
     {
         Uint8 = 17,
-        Uint16 = 18,
-        Uint32 = 20,
-        Sint8 = 33,
-        Sint16 = 34,
-        Sint32 = 36,
-        Sfloat = 50,
-        Float = 52,
     }
 
     public static class BluetoothProfile
@@ -119,17 +76,13 @@ namespace Android.Bluetooth
         public const int A2dp = 2;
         public const int Gatt = 7;
         public const string ExtraState = "android.bluetooth.profile.extra.STATE";
-        public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
     }
 
     public sealed class BluetoothHeadset : Java.Lang.Object
     {
         public const string ActionConnectionStateChanged = "android.bluetooth.headset.profile.action.CONNECTION_STATE_CHANGED";
-        public const string ActionAudioStateChanged = "android.bluetooth.headset.profile.action.AUDIO_STATE_CHANGED";
         public const string ActionVendorSpecificHeadsetEvent = "android.bluetooth.headset.action.VENDOR_SPECIFIC_HEADSET_EVENT";
         public const string ExtraVendorSpecificHeadsetEventArgs = "android.bluetooth.headset.extra.VENDOR_SPECIFIC_HEADSET_EVENT_ARGS";
-        public const string ExtraVendorSpecificHeadsetEventCmd = "android.bluetooth.headset.extra.VENDOR_SPECIFIC_HEADSET_EVENT_CMD";
-        public const string VendorSpecificHeadsetEventCompanyIdCategory = "android.bluetooth.headset.intent.category.companyid";
     }
 
     public class BluetoothManager : Java.Lang.Object
@@ -138,7 +91,6 @@ namespace Android.Bluetooth
 
         public ProfileState GetConnectionState(BluetoothDevice device, ProfileType profile) => ProfileState.Disconnected;
 
-        public IList<BluetoothDevice> GetConnectedDevices(ProfileType profile) => new List<BluetoothDevice>();
     }
 
     public sealed class BluetoothAdapter : Java.Lang.Object
@@ -147,8 +99,6 @@ namespace Android.Bluetooth
         public const string ActionConnectionStateChanged = "android.bluetooth.adapter.action.CONNECTION_STATE_CHANGED";
         public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
-        public const string ExtraPreviousState = "android.bluetooth.adapter.extra.PREVIOUS_STATE";
-        public const string ExtraConnectionState = "android.bluetooth.adapter.extra.CONNECTION_STATE";
 
         static readonly BluetoothAdapter _default = new BluetoothAdapter();
 
@@ -173,7 +123,6 @@ namespace Android.Bluetooth
 
         public bool CancelDiscovery() => false;
 
-        public bool IsDiscovering => false;
 
         public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
 
@@ -186,8 +135,6 @@ namespace Android.Bluetooth
     {
         public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
         public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
-        public const string ActionFound = "android.bluetooth.device.action.FOUND";
-        public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
         internal BluetoothDevice(string address) { Address = address; }
@@ -201,15 +148,10 @@ namespace Android.Bluetooth
 
         public BluetoothDeviceType Type { get; }
 
-        public Bond BondState => Bond.None;
-
         public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback) => new BluetoothGatt(this, callback);
-
-        public BluetoothGatt ConnectGatt(Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport) => new BluetoothGatt(this, callback);
 
         public BluetoothSocket CreateInsecureRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
 
-        public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket();
     }
 
     /// <summary>A GATT client that never connects: no services, writes and reads report failure.</summary>
@@ -245,7 +187,6 @@ namespace Android.Bluetooth
 
         public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable) => false;
 
-        public bool ReadRemoteRssi() => false;
     }
 
     public abstract class BluetoothGattCallback : Java.Lang.Object
@@ -295,8 +236,6 @@ namespace Android.Bluetooth
 
         public GattProperty Properties { get; }
 
-        public GattWriteType WriteType { get; set; } = GattWriteType.Default;
-
         public IList<BluetoothGattDescriptor> Descriptors => _descriptors;
 
         public BluetoothGattDescriptor GetDescriptor(Java.Util.UUID uuid) => _descriptors.Find(d => Equals(d.Uuid, uuid));
@@ -343,9 +282,6 @@ namespace Android.Bluetooth
 
     public class BluetoothGattDescriptor : Java.Lang.Object
     {
-        public static readonly byte[] EnableNotificationValue = { 0x01, 0x00 };
-        public static readonly byte[] EnableIndicationValue = { 0x02, 0x00 };
-        public static readonly byte[] DisableNotificationValue = { 0x00, 0x00 };
 
         public BluetoothGattDescriptor(Java.Util.UUID uuid, GattDescriptorPermission permissions) { Uuid = uuid; }
 
@@ -380,7 +316,6 @@ namespace Android.Bluetooth
 
         public System.IO.Stream InputStream => System.IO.Stream.Null;
 
-        public System.IO.Stream OutputStream => System.IO.Stream.Null;
 
         public void Close() { }
     }

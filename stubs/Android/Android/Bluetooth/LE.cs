@@ -7,16 +7,10 @@ namespace Android.Bluetooth.LE
     public enum ScanCallbackType
     {
         AllMatches = 1,
-        FirstMatch = 2,
-        MatchLost = 4,
     }
 
     public enum ScanFailure
     {
-        AlreadyStarted = 1,
-        ApplicationRegistrationFailed = 2,
-        InternalError = 3,
-        FeatureUnsupported = 4,
     }
 
     public class ScanResult : Java.Lang.Object
@@ -36,8 +30,6 @@ namespace Android.Bluetooth.LE
     public abstract class ScanCallback : Java.Lang.Object
     {
         public virtual void OnScanResult([GeneratedEnum] ScanCallbackType callbackType, ScanResult result) { }
-        public virtual void OnBatchScanResults(IList<ScanResult> results) { }
-        public virtual void OnScanFailed([GeneratedEnum] ScanFailure errorCode) { }
     }
 
     public sealed class BluetoothLeScanner : Java.Lang.Object

@@ -13,30 +13,18 @@ namespace Android.Content
     public enum FileCreationMode
     {
         Private = 0,
-        WorldReadable = 1,
-        WorldWriteable = 2,
         Append = 32768,
-        MultiProcess = 4,
     }
 
     [Flags]
     public enum Bind
     {
         AutoCreate = 1,
-        DebugUnbind = 2,
-        NotForeground = 4,
-        AboveClient = 8,
-        AllowOomManagement = 16,
-        WaivePriority = 32,
-        Important = 64,
-        AdjustWithActivity = 128,
     }
 
     public enum ReceiverFlags
     {
         Exported = 2,
-        NotExported = 4,
-        VisibleToInstantApps = 1,
     }
 
     public abstract class Context : Java.Lang.Object
@@ -52,14 +40,12 @@ namespace Android.Content
         public const string NotificationService = "notification";
         public const string SensorService = "sensor";
         public const string VibratorService = "vibrator";
-        public const string WindowService = "window";
         public const string KeyguardService = "keyguard";
         public const string InputMethodService = "input_method";
         public const string LayoutInflaterService = "layout_inflater";
         public const string ActivityService = "activity";
         public const string AlarmService = "alarm";
         public const string ClipboardService = "clipboard";
-        public const string NfcService = "nfc";
 
         sealed class Registration
         {
@@ -96,6 +82,8 @@ namespace Android.Content
         /// <summary>The device's system services: plain objects that do nothing and report nothing unless fed.</summary>
         public virtual Java.Lang.Object GetSystemService(string name)
         {
+            if (name == LayoutInflaterService)
+                return Android.Views.LayoutInflater.From(this);
             lock (_services)
             {
                 if (!_services.TryGetValue(name ?? "", out var service))
@@ -166,7 +154,6 @@ namespace Android.Content
 
         public ContextWrapper(Context @base) { _base = @base; }
 
-        public Context BaseContext => _base;
 
         protected void AttachBaseContext(Context @base) { _base = @base; }
     }

@@ -9,7 +9,6 @@ namespace Android.Content
     public enum ActivityFlags
     {
         ClearTop = 67108864,
-        ClearTask = 32768,
         NewTask = 268435456,
         SingleTop = 536870912,
         NoHistory = 1073741824,
@@ -34,7 +33,6 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionCall = "android.intent.action.CALL";
         public const string ActionDial = "android.intent.action.DIAL";
         public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
@@ -42,17 +40,10 @@ namespace Android.Content
         public const string ActionShutdown = "android.intent.action.ACTION_SHUTDOWN";
         public const string ActionReboot = "android.intent.action.REBOOT";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-        public const string ActionPackageAdded = "android.intent.action.PACKAGE_ADDED";
         public const string ActionPackageRemoved = "android.intent.action.PACKAGE_REMOVED";
         public const string ActionPackageFullyRemoved = "android.intent.action.PACKAGE_FULLY_REMOVED";
         public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
         public const string ActionMediaButton = "android.intent.action.MEDIA_BUTTON";
-        public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
-        public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
-        public const string ActionUserPresent = "android.intent.action.USER_PRESENT";
-        public const string ActionCameraButton = "android.intent.action.CAMERA_BUTTON";
-        public const string ActionNewOutgoingCall = "android.intent.action.NEW_OUTGOING_CALL";
-        public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
@@ -60,9 +51,6 @@ namespace Android.Content
         public const string ExtraInitialIntents = "android.intent.extra.INITIAL_INTENTS";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraStream = "android.intent.extra.STREAM";
-        public const string ExtraPhoneNumber = "android.intent.extra.PHONE_NUMBER";
 
         Bundle _extras;
         readonly List<string> _categories = new List<string>();
@@ -84,7 +72,6 @@ namespace Android.Content
         public string Type { get; set; }
         public ComponentName Component { get; set; }
         public ActivityFlags Flags { get; set; }
-        public string Package { get; set; }
         public ICollection<string> Categories => _categories;
 
         /// <summary>The extras, or null when none were put (as on Android).</summary>
@@ -98,11 +85,9 @@ namespace Android.Content
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent SetClass(Context packageContext, Type cls) { Component = new ComponentName(packageContext, cls); return this; }
         public Intent SetComponent(ComponentName component) { Component = component; return this; }
-        public Intent SetPackage(string packageName) { Package = packageName; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { if (!_categories.Contains(category)) _categories.Add(category); return this; }
-        public bool HasCategory(string category) => _categories.Contains(category);
 
         public Intent PutExtra(string name, string value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, int value) { E.PutRaw(name, value); return this; }
@@ -121,12 +106,7 @@ namespace Android.Content
         public bool HasExtra(string name) => _extras != null && _extras.ContainsKey(name);
         public string GetStringExtra(string name) => _extras?.Raw(name) as string;
         public int GetIntExtra(string name, int defaultValue) => _extras?.Raw(name) is int i ? i : defaultValue;
-        public long GetLongExtra(string name, long defaultValue) => _extras?.Raw(name) is long l ? l : _extras?.Raw(name) is int i ? i : defaultValue;
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras?.Raw(name) is bool b ? b : defaultValue;
-        public double GetDoubleExtra(string name, double defaultValue) => _extras?.Raw(name) is double d ? d : defaultValue;
-        public byte[] GetByteArrayExtra(string name) => _extras?.Raw(name) as byte[];
-        public string[] GetStringArrayExtra(string name) => _extras?.Raw(name) as string[];
-        public Bundle GetBundleExtra(string name) => _extras?.Raw(name) as Bundle;
         public Java.Lang.Object GetParcelableExtra(string name) => _extras?.Raw(name) as Java.Lang.Object;
 
         public static Intent CreateChooser(Intent target, string title)
@@ -152,10 +132,6 @@ namespace Android.Content
 
         public void AddAction(string action) { if (!_actions.Contains(action)) _actions.Add(action); }
         public void AddCategory(string category) { if (!_categories.Contains(category)) _categories.Add(category); }
-        public void AddDataScheme(string scheme) { }
-        public bool HasAction(string action) => _actions.Contains(action);
-        public int CountActions() => _actions.Count;
-        public string GetAction(int index) => _actions[index];
 
         internal bool Matches(Intent intent) => intent?.Action != null && _actions.Contains(intent.Action);
     }

@@ -14,13 +14,10 @@ namespace Android.Graphics
         {
             Jpeg = 0,
             Png = 1,
-            Webp = 2,
         }
 
         public enum Config
         {
-            Alpha8 = 1,
-            Rgb565 = 3,
             Argb4444 = 4,
             Argb8888 = 5,
         }
@@ -38,11 +35,10 @@ namespace Android.Graphics
 
         public int Height { get; }
 
-        public bool IsRecycled { get; private set; }
+        public void Recycle() { }
 
-        public int ByteCount => Width * Height * 4;
 
-        public void Recycle() => IsRecycled = true;
+
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
 
@@ -61,7 +57,6 @@ namespace Android.Graphics
             return true;
         }
 
-        public Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => Task.FromResult(Compress(format, quality, stream));
     }
 
     public static class BitmapFactory
@@ -72,7 +67,6 @@ namespace Android.Graphics
             public int InSampleSize;
             public int OutWidth;
             public int OutHeight;
-            public Bitmap.Config InPreferredConfig;
         }
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Decode(data, offset, length, null);
@@ -169,6 +163,8 @@ namespace Android.Graphics
         public void SetRotate(float degrees) => Rotation = degrees;
 
         public void SetScale(float sx, float sy) { }
+
+        public bool PostScale(float sx, float sy) => true;
     }
 
     public class Rect : Java.Lang.Object
@@ -199,24 +195,7 @@ namespace Android.Graphics
     {
         public enum Mode
         {
-            Clear = 0,
-            Src = 1,
-            Dst = 2,
-            SrcOver = 3,
-            DstOver = 4,
             SrcIn = 5,
-            DstIn = 6,
-            SrcOut = 7,
-            DstOut = 8,
-            SrcAtop = 9,
-            DstAtop = 10,
-            Xor = 11,
-            Darken = 16,
-            Lighten = 17,
-            Multiply = 13,
-            Screen = 14,
-            Add = 12,
-            Overlay = 15,
         }
     }
 
@@ -226,7 +205,6 @@ namespace Android.Graphics
         {
             Fill = 0,
             Stroke = 1,
-            FillAndStroke = 2,
         }
 
         Style _style;
@@ -254,6 +232,5 @@ namespace Android.Graphics
 
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
 
-        public void DrawColor(Color color) { }
     }
 }

@@ -23,11 +23,8 @@ namespace Android.Graphics
         public byte G => (byte)(_argb >> 8);
         public byte B => (byte)_argb;
 
-        public int ToArgb() => _argb;
 
-        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
 
-        public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
 
         /// <summary>"#RRGGBB", "#AARRGGBB" or a colour name, as android.graphics.Color.parseColor reads them.</summary>
         public static Color ParseColor(string colorString)

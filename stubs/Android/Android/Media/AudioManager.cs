@@ -9,28 +9,17 @@ namespace Android.Media
     public enum Stream
     {
         VoiceCall = 0,
-        System = 1,
-        Ring = 2,
         Music = 3,
-        Alarm = 4,
-        Notification = 5,
-        Dtmf = 8,
-        NotificationDefault = -1,
     }
 
     public enum Mode
     {
-        Invalid = -2,
-        Current = -1,
         Normal = 0,
-        Ringtone = 1,
-        InCall = 2,
         InCommunication = 3,
     }
 
     public enum AudioFocus
     {
-        None = 0,
         Gain = 1,
         GainTransient = 2,
         GainTransientMayDuck = 3,
@@ -42,9 +31,7 @@ namespace Android.Media
 
     public enum AudioFocusRequest
     {
-        Failed = 0,
         Granted = 1,
-        Delayed = 2,
     }
 
     [Flags]
@@ -52,48 +39,27 @@ namespace Android.Media
     {
         Inputs = 1,
         Outputs = 2,
-        All = 3,
     }
 
     public enum AudioDeviceType
     {
-        Unknown = 0,
-        BuiltinEarpiece = 1,
-        BuiltinSpeaker = 2,
         WiredHeadset = 3,
         WiredHeadphones = 4,
-        LineAnalog = 5,
-        LineDigital = 6,
         BluetoothSco = 7,
         BluetoothA2dp = 8,
-        Hdmi = 9,
         UsbDevice = 11,
-        UsbAccessory = 12,
-        Telephony = 18,
-        BuiltinMic = 15,
         UsbHeadset = 22,
-        HearingAid = 23,
-        BleHeadset = 26,
     }
 
     public enum AudioUsageKind
     {
-        Unknown = 0,
-        Media = 1,
         VoiceCommunication = 2,
-        VoiceCommunicationSignalling = 3,
-        Alarm = 4,
-        Notification = 5,
-        NotificationRingtone = 6,
     }
 
     public enum AudioContentType
     {
-        Unknown = 0,
         Speech = 1,
         Music = 2,
-        Movie = 3,
-        Sonification = 4,
     }
 
     public sealed class AudioDeviceInfo : Java.Lang.Object
@@ -106,13 +72,12 @@ namespace Android.Media
 
     public sealed class AudioAttributes : Java.Lang.Object
     {
-        public AudioUsageKind Usage { get; private set; }
         public AudioContentType ContentType { get; private set; }
 
         public sealed class Builder : Java.Lang.Object
         {
             readonly AudioAttributes _a = new AudioAttributes();
-            public Builder SetUsage(AudioUsageKind usage) { _a.Usage = usage; return this; }
+            public Builder SetUsage(AudioUsageKind usage) => this;
             public Builder SetContentType(AudioContentType contentType) { _a.ContentType = contentType; return this; }
             public Builder SetLegacyStreamType(Stream streamType) => this;
             public AudioAttributes Build() => _a;
@@ -121,14 +86,13 @@ namespace Android.Media
 
     public sealed class AudioFocusRequestClass : Java.Lang.Object
     {
-        public AudioFocus FocusGain { get; private set; }
         public AudioAttributes AudioAttributes { get; private set; }
         internal AudioManager.IOnAudioFocusChangeListener Listener { get; private set; }
 
         public sealed class Builder : Java.Lang.Object
         {
             readonly AudioFocusRequestClass _r = new AudioFocusRequestClass();
-            public Builder(AudioFocus focusGain) { _r.FocusGain = focusGain; }
+            public Builder(AudioFocus focusGain) { }
             public Builder SetAudioAttributes(AudioAttributes attributes) { _r.AudioAttributes = attributes; return this; }
             public Builder SetAcceptsDelayedFocusGain(bool acceptsDelayedFocusGain) => this;
             public Builder SetOnAudioFocusChangeListener(AudioManager.IOnAudioFocusChangeListener listener) { _r.Listener = listener; return this; }
@@ -138,9 +102,6 @@ namespace Android.Media
 
     public class AudioManager : Java.Lang.Object
     {
-        public const string ActionAudioBecomingNoisy = "android.media.AUDIO_BECOMING_NOISY";
-        public const string ActionScoAudioStateUpdated = "android.media.ACTION_SCO_AUDIO_STATE_UPDATED";
-        public const string ExtraScoAudioState = "android.media.extra.SCO_AUDIO_STATE";
 
         public interface IOnAudioFocusChangeListener : IJavaObject
         {

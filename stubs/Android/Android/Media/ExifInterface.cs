@@ -9,11 +9,7 @@ namespace Android.Media
         public const string TagGpsLatitudeRef = "GPSLatitudeRef";
         public const string TagGpsLongitude = "GPSLongitude";
         public const string TagGpsLongitudeRef = "GPSLongitudeRef";
-        public const int OrientationUndefined = 0;
         public const int OrientationNormal = 1;
-        public const int OrientationFlipHorizontal = 2;
-        public const int OrientationRotate180 = 3;
-        public const int OrientationFlipVertical = 4;
         public const int OrientationTransposed = 5;
         public const int OrientationRotate90 = 6;
         public const int OrientationTransverse = 7;

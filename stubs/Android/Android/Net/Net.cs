@@ -10,10 +10,6 @@ namespace Android.Net
     {
         Mobile = 0,
         Wifi = 1,
-        Wimax = 6,
-        Ethernet = 9,
-        Bluetooth = 7,
-        Dummy = 8,
         Vpn = 17,
     }
 
@@ -47,7 +43,6 @@ namespace Android.Net
 
         public string Path => _uri == null ? _text : System.Uri.UnescapeDataString(_uri.AbsolutePath);
 
-        public string Host => _uri?.Host;
 
         public string LastPathSegment
         {
@@ -87,7 +82,6 @@ namespace Android.Net
 
     public class ConnectivityManager : Java.Lang.Object
     {
-        public const string ConnectivityAction = "android.net.conn.CONNECTIVITY_CHANGE";
 
         readonly Network _network = new Network();
 
@@ -111,8 +105,6 @@ namespace Android.Net.Wifi
     public class WifiManager : Java.Lang.Object
     {
         public const string ExtraWifiInfo = "wifiInfo";
-        public const string NetworkStateChangedAction = "android.net.wifi.STATE_CHANGE";
-        public const string RssiChangedAction = "android.net.wifi.RSSI_CHANGED";
 
         public WifiInfo ConnectionInfo => new WifiInfo();
 

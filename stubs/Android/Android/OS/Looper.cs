@@ -21,6 +21,7 @@ namespace Android.OS
         static readonly Looper _main = new Looper();
         readonly List<Item> _items = new List<Item>();
         long _seq;
+        bool _busy;
         System.Threading.Thread _thread;
 
         Looper() { }
@@ -77,6 +78,16 @@ namespace Android.OS
             }
         }
 
+        /// <summary>True when nothing runs and nothing is due now (later delayed items do not count).</summary>
+        internal bool IsIdle
+        {
+            get
+            {
+                lock (_items)
+                    return !_busy && (_items.Count == 0 || _items[0].Due > Now);
+            }
+        }
+
         internal void Remove(object token)
         {
             lock (_items)
@@ -108,6 +119,7 @@ namespace Android.OS
                         next = _items[0];
                         _items.RemoveAt(0);
                     }
+                    _busy = true;
                 }
                 try
                 {
@@ -117,6 +129,8 @@ namespace Android.OS
                 {
                     Console.WriteLine("main thread: " + ex);
                 }
+                lock (_items)
+                    _busy = false;
             }
         }
     }

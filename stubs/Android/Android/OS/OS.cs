@@ -17,7 +17,6 @@ namespace Android.OS
     {
         public static string Manufacturer { get; set; } = "Google";
         public static string Model { get; set; } = "sdk_gphone64_x86_64";
-        public static string Brand { get; set; } = "google";
         public static string Device { get; set; } = "emulator64_x86_64";
         public static string[] SupportedAbis { get; set; } = { "x86_64" };
 
@@ -30,7 +29,6 @@ namespace Android.OS
 
     public static class SystemClock
     {
-        public static long UptimeMillis() => System.Environment.TickCount64;
 
         public static long ElapsedRealtime() => System.Environment.TickCount64;
     }
@@ -70,7 +68,6 @@ namespace Android.OS
 
         public bool IsEmpty => _values.Count == 0;
 
-        public int Size() => _values.Count;
 
         public bool ContainsKey(string key) => key != null && _values.ContainsKey(key);
 
@@ -92,31 +89,7 @@ namespace Android.OS
             }
         }
 
-        public void PutString(string key, string value) => _values[key] = value;
-        public void PutInt(string key, int value) => _values[key] = value;
-        public void PutLong(string key, long value) => _values[key] = value;
-        public void PutBoolean(string key, bool value) => _values[key] = value;
-        public void PutDouble(string key, double value) => _values[key] = value;
-        public void PutFloat(string key, float value) => _values[key] = value;
-        public void PutByteArray(string key, byte[] value) => _values[key] = value;
-        public void PutStringArray(string key, string[] value) => _values[key] = value;
-        public void PutParcelable(string key, IParcelable value) => _values[key] = value;
-        public void PutBundle(string key, Bundle value) => _values[key] = value;
 
-        public string GetString(string key) => Raw(key) as string;
-        public string GetString(string key, string defaultValue) => Raw(key) as string ?? defaultValue;
-        public int GetInt(string key) => GetInt(key, 0);
-        public int GetInt(string key, int defaultValue) => Raw(key) is int i ? i : defaultValue;
-        public long GetLong(string key) => GetLong(key, 0);
-        public long GetLong(string key, long defaultValue) => Raw(key) is long l ? l : Raw(key) is int i ? i : defaultValue;
-        public bool GetBoolean(string key) => GetBoolean(key, false);
-        public bool GetBoolean(string key, bool defaultValue) => Raw(key) is bool b ? b : defaultValue;
-        public double GetDouble(string key) => Raw(key) is double d ? d : 0;
-        public float GetFloat(string key) => Raw(key) is float f ? f : 0;
-        public byte[] GetByteArray(string key) => Raw(key) as byte[];
-        public string[] GetStringArray(string key) => Raw(key) as string[];
-        public Java.Lang.Object GetParcelable(string key) => Raw(key) as Java.Lang.Object;
-        public Bundle GetBundle(string key) => Raw(key) as Bundle;
     }
 
     /// <summary>Storage folders of the device, under AndroidHost.Device.Root.</summary>
@@ -125,14 +98,9 @@ namespace Android.OS
         public const string DirectoryDownloads = "Download";
         public const string DirectoryDocuments = "Documents";
         public const string DirectoryMovies = "Movies";
-        public const string DirectoryPictures = "Pictures";
-        public const string DirectoryDcim = "DCIM";
-        public const string DirectoryMusic = "Music";
-        public const string MediaMounted = "mounted";
 
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(AndroidHost.Device.Dir("sdcard"));
 
-        public static string ExternalStorageState => MediaMounted;
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(AndroidHost.Device.Dir("sdcard", type ?? ""));
     }
@@ -141,19 +109,14 @@ namespace Android.OS
     public enum WakeLockFlags
     {
         Partial = 1,
-        ScreenDim = 6,
-        ScreenBright = 10,
         Full = 26,
         ProximityScreenOff = 32,
         AcquireCausesWakeup = 268435456,
-        OnAfterRelease = 536870912,
     }
 
     public class PowerManager : Java.Lang.Object
     {
-        public bool IsInteractive => true;
 
-        public bool IsIgnoringBatteryOptimizations(string packageName) => true;
 
         public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
 

@@ -12,8 +12,6 @@ namespace Android.Runtime
     {
         DoNotTransfer = 0,
         TransferLocalRef = 1,
-        DoNotRegister = 16,
-        TransferGlobalRef = 2,
     }
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit)]
@@ -39,6 +37,12 @@ namespace Android.Runtime
         public JValue(double value) : this() { d = value; }
         public JValue(IntPtr value) : this() { l = value; }
         public JValue(IJavaObject value) : this() { l = value == null ? IntPtr.Zero : value.Handle; }
+    }
+
+    /// <summary>java.util.Set views of managed collections.</summary>
+    public static class JavaSet<T>
+    {
+        public static IntPtr ToLocalJniHandle(System.Collections.Generic.ICollection<T> items) => items == null ? IntPtr.Zero : JNIEnv.NewLocalObject(new System.Collections.Generic.HashSet<T>(items));
     }
 
     public static class JNINativeWrapper
@@ -74,6 +78,8 @@ namespace Android.Runtime
                 return peer;
             return null;
         }
+
+        internal static IntPtr NewLocalObject(object value) => NewLocal(value);
 
         static IntPtr NewLocal(object value)
         {
@@ -173,6 +179,7 @@ namespace Android.Runtime
 
         // Calls into Java: nothing is there to answer, so they return the default value.
         public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod) { }
+        public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
         public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { }
         public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { }
         public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { }
@@ -188,8 +195,6 @@ namespace Android.Runtime
         public static unsafe long CallLongMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => 0;
         public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod) => IntPtr.Zero;
         public static unsafe IntPtr CallObjectMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => IntPtr.Zero;
-        public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => IntPtr.Zero;
-        public static unsafe IntPtr CallNonvirtualObjectMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => IntPtr.Zero;
     }
 }
 

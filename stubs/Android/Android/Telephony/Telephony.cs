@@ -24,22 +24,17 @@ namespace Android.Telephony
         Hsdpa = 8,
         Hsupa = 9,
         Hspa = 10,
-        Iden = 11,
         EvdoB = 12,
         Lte = 13,
         Ehrpd = 14,
         Hspap = 15,
         Gsm = 16,
         TdScdma = 17,
-        Iwlan = 18,
         Nr = 20,
     }
 
     public class TelephonyManager : Java.Lang.Object
     {
-        public const string ActionPhoneStateChanged = "android.intent.action.PHONE_STATE";
-        public const string ExtraState = "state";
-        public const string ExtraIncomingNumber = "incoming_number";
 
         public CallState CallState => CallState.Idle;
 
@@ -78,6 +73,5 @@ namespace Android.Telephony
     {
         public virtual void OnSignalStrengthsChanged(SignalStrength signalStrength) { }
 
-        public virtual void OnCallStateChanged(CallState state, string phoneNumber) { }
     }
 }

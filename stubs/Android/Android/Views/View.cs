@@ -109,13 +109,6 @@ namespace Android.Views
                 view.Parent = null;
         }
 
-        public virtual void RemoveAllViews()
-        {
-            foreach (var c in _children)
-                c.Parent = null;
-            _children.Clear();
-        }
-
         internal override View FindViewTraversal(int id)
         {
             if (id == Id)

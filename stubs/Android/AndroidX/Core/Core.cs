@@ -7,7 +7,7 @@ namespace AndroidX.Core.Content
     public class ContextCompat : Java.Lang.Object
     {
         /// <summary>Every permission is granted on the stand-in device.</summary>
-        public static int CheckSelfPermission(Context context, string permission) => (int)Permission.Granted;
+        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
     }
 
     public class FileProvider : Java.Lang.Object

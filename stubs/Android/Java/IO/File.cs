@@ -1,5 +1,4 @@
 // Stand-in for the Android platform (Mono.Android): java.io.File over the host's file system (paths under the device root).
-using System;
 using System.IO;
 using System.Linq;
 
@@ -21,25 +20,19 @@ namespace Java.IO
 
         public string AbsolutePath => System.IO.Path.GetFullPath(_path);
 
-        public string CanonicalPath => System.IO.Path.GetFullPath(_path);
-
         public string Name => System.IO.Path.GetFileName(_path.TrimEnd('/'));
 
         public string Parent => System.IO.Path.GetDirectoryName(_path.TrimEnd('/'));
 
-        public File ParentFile => Parent == null ? null : new File(Parent);
-
         public bool IsDirectory => Directory.Exists(_path);
 
-        public bool IsFile => System.IO.File.Exists(_path);
-
-        public bool Exists() => IsFile || IsDirectory;
+        public bool Exists() => System.IO.File.Exists(_path) || IsDirectory;
 
         public bool CanRead() => Exists();
 
-        public long Length() => IsFile ? new FileInfo(_path).Length : 0;
+        public long Length() => System.IO.File.Exists(_path) ? new FileInfo(_path).Length : 0;
 
-        public bool Mkdirs()
+        public bool Mkdir()
         {
             if (IsDirectory)
                 return false;
@@ -47,24 +40,12 @@ namespace Java.IO
             return true;
         }
 
-        public bool Mkdir() => Mkdirs();
-
         public bool Delete()
         {
-            if (IsFile) { System.IO.File.Delete(_path); return true; }
+            if (System.IO.File.Exists(_path)) { System.IO.File.Delete(_path); return true; }
             if (IsDirectory && !Directory.EnumerateFileSystemEntries(_path).Any()) { Directory.Delete(_path); return true; }
             return false;
         }
-
-        public bool CreateNewFile()
-        {
-            if (Exists())
-                return false;
-            System.IO.File.WriteAllBytes(_path, new byte[0]);
-            return true;
-        }
-
-        public File[] ListFiles() => IsDirectory ? Directory.EnumerateFileSystemEntries(_path).Select(p => new File(p)).ToArray() : null;
 
         public override string ToString() => _path;
     }

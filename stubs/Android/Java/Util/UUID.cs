@@ -16,9 +16,7 @@ namespace Java.Util
             _least = leastSigBits;
         }
 
-        public long MostSignificantBits => _most;
 
-        public long LeastSignificantBits => _least;
 
         public static UUID FromString(string name)
         {

@@ -23,10 +23,8 @@ namespace Android.Content.PM
     public class PackageManager : Java.Lang.Object
     {
         public const string FeatureCamera = "android.hardware.camera";
-        public const string FeatureCameraAny = "android.hardware.camera.any";
         public const string FeatureTelephony = "android.hardware.telephony";
         public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
-        public const string FeatureNfc = "android.hardware.nfc";
 
         internal static readonly PackageManager Instance = new PackageManager();
 

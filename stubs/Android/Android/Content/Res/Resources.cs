@@ -20,6 +20,12 @@ namespace Android.Content.Res
     {
         internal static readonly Resources System = new Resources();
 
+        public class NotFoundException : Android.Util.AndroidException
+        {
+            public NotFoundException() { }
+            public NotFoundException(string name) : base(name) { }
+        }
+
         /// <summary>The id of a resource by name and type ("drawable", "id", "layout", "string" ...), or 0.</summary>
         public int GetIdentifier(string name, string defType, string defPackage)
         {

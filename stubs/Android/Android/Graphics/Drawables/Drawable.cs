@@ -10,9 +10,7 @@ namespace Android.Graphics.Drawables
 
         public Rect Bounds { get; private set; } = new Rect();
 
-        public virtual int IntrinsicWidth => -1;
 
-        public virtual int IntrinsicHeight => -1;
 
         public virtual void SetTint(int tintColor) => Tint = tintColor;
 
@@ -22,7 +20,6 @@ namespace Android.Graphics.Drawables
 
         public virtual void Draw(Canvas canvas) { }
 
-        public virtual Drawable Mutate() => this;
     }
 
     public class BitmapDrawable : Drawable
@@ -31,9 +28,7 @@ namespace Android.Graphics.Drawables
 
         public Bitmap Bitmap { get; }
 
-        public override int IntrinsicWidth => Bitmap?.Width ?? -1;
 
-        public override int IntrinsicHeight => Bitmap?.Height ?? -1;
     }
 
     public class ColorDrawable : Drawable

@@ -1,7 +1,10 @@
 namespace NS.SIP.Crypto.Transform
 {
     using System;
-    using NS.SIP.Crypto.Engines;
+    using Org.BouncyCastle.Crypto;
+    using Org.BouncyCastle.Crypto.Digests;
+    using Org.BouncyCastle.Crypto.Engines;
+    using Org.BouncyCastle.Crypto.Macs;
     /// <summary>
     /// SRTCP加密上下文
     /// </summary>

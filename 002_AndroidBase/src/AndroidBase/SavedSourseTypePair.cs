@@ -1,6 +1,6 @@
 using Android.Widget;
 
-namespace GartaRo
+namespace AndroidBase
 {
     /// <summary>
     /// Pairs a tag string with the image view it belongs to; both fields can be null.

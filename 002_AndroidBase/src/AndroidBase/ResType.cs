@@ -1,10 +1,11 @@
-namespace GartaRo
+namespace AndroidBase
 {
     /// <summary>
     /// Resource kinds; values are explicit, so existing numbers must not change.
     /// </summary>
     public enum ResType : int
     {
+        All = 0,
         Ptt = 1,
         Alarm = 2,
         RadioTable = 3,
