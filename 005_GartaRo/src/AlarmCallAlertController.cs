@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PrinorenSIP;
 using Android.Widget;
 using Android.Views;
 using Android.Views.Animations;

@@ -6,11 +6,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Google.Android.Material.TextField;
-using GartaRo.Controllers;
-using GartaRo.Holders;
-using GartaRo.Model;
-using GartaRo.Receiver;
-using GartaRo.Sevices;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace GartaRo

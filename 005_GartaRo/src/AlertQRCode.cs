@@ -11,11 +11,8 @@ using ZXing.Datamatrix;
 using Android;
 using Android.Runtime;
 using Android.OS;
-using PageFactory;
 
 using Android.Gms.Common.Apis;
-using SipLib.Utils;
-using SipLib.Logs;
 
 using Xamarin.Essentials;
 using Android.Views;

@@ -9,7 +9,6 @@ using Android.Gms.Common;
 using Android.Util;
 using Xamarin.Essentials;
 using Android.Net;
-using PageFactory;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
 

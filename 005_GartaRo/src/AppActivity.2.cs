@@ -14,9 +14,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Graphics;
 
-using GartaRo.SideMenuControls;
-using PortSipLib.Android;
-using PortSipLib.Android.VideoRender;
 using Java.Lang;
 using Android.Widget;
 using Android.Media;
@@ -24,30 +21,21 @@ using Javax.Crypto;
 using Actions = Android.Views.InputMethods.Actions;
 using Java.Util;
 using AndroidX.ViewPager.Widget;
-using PrinorenSIP.Android.Server;
-using GartaRo.Controllers;
-using GartaRo.Fragments;
-using GartaRo.MenuControls;
 using Android.Content.Res;
 using AndroidX.DrawerLayout.Widget;
 using Xamarin.Essentials;
 using Android.Provider;
 using Android.Icu.Text;
 using AndroidX.Core.View;
-using Xamarin.Forms;
-using ChatMessage = PrinorenSIP.Android.Server.ChatMessage;
-using PrinorenGenerals.Windows;
 using AndroidX.CardView.Widget;
 using Android.Content.PM;
 using Android.Gms.Maps.Model;
 using Android.Speech.Tts;
 using System.Timers;
-using static PortSipLib.Android.AndroidVideoWindow;
 using AndroidX.RecyclerView.Widget.Helper;
 using System.Threading.Tasks;
 using Color = Android.Graphics.Color;
 using View = Android.Views.View;
-using Xamarin.Forms.PlatformConfiguration;
 using Android.Telephony;
 using Location = Android.Locations.Location;
 using Android.Icu.Lang;
@@ -59,12 +47,8 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Java.IO;
 using static Android.Hardware.Camera;
-using PrinorenGenerals.Actions;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Java.Lang.Ref;
 using Ringtone = Android.Media.Ringtone;
-using static GartaRo.ResourcesControl;
-using PrinorenGenerals;
 
 namespace GartaRo
 {
@@ -613,7 +597,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                Console.WriteLine("PhoneCallEvent");
+                System.Console.WriteLine("PhoneCallEvent");
                 switch (state)
                 {
                     case PhoneCall.OutgoingCall:

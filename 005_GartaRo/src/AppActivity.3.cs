@@ -15,9 +15,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Media;
 using Android.Util;
-using static MelriLix.Localize;
-using GartaRo.Domain.Model;
-using GartaRo.Domain;
 
 namespace GartaRo
 {

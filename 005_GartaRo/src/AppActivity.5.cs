@@ -226,6 +226,10 @@ namespace GartaRo
 			set { _appBase = value; }
 		}
 
+		/// <summary> NotificationController anchors its banners here (the SOS app's header names). </summary>
+		public Android.Widget.LinearLayout LayoutHeader => NavigationBarPanelElement;
+		public Android.Widget.LinearLayout TopLayoutPanel => NavigationBarPanelElement;
+
 		/// <summary>
 		/// A null MenuButtonClickEvent is skipped, so a click with no subscriber does nothing.
 		/// </summary>

@@ -4,10 +4,8 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidBase;
-using Common;
-using Common.Telo;
-using MasterAppBase;
 using Xamarin.Essentials;
+using MainThread = AndroidBase.MainThread;
 
 namespace GartaRo
 {

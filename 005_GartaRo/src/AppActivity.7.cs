@@ -18,34 +18,17 @@ using Android.Icu.Text;
 using Android.Text;
 using Color = Android.Graphics.Color;
 using Android.Provider;
-using static GartaRo.AllScreens;
 using Android.Media;
-using Telo.Telo;
-using AndroidBase.SOS;
-using Xamarin.Forms.Internals;
-using AndroidBase.Start;
-using AndroidBase.Image;
 using Java.Security;
 using Android.Bluetooth;
-using AndroidBase.Server_Json;
 using Android.Net;
-using static Android.Media.Audio.AudioDeviceCallback;
 using Android.Text.Method;
 using Path = System.IO.Path;
-using AndroidBase.OurRecorder;
-using AndroidBase.Call;
 using Java.Util;
 using System.Text.RegularExpressions;
-using static GartaRo.CameraView;
-using AndroidBase.Video;
 using static GartaRo.AppActivity;
 using System.Net.Mail;
 using Android.Animation;
-using ApeksSignalRClient;
-using Xamarin.Forms;
-using Toast = Telo.Telo.Toast;
-using NavigationPage = Xamarin.Forms.NavigationPage;
-using Telo;
 
 namespace GartaRo
 {

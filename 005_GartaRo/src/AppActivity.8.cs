@@ -17,7 +17,6 @@ using Android.Widget;
 using Android.Locations;
 using Java.Nio.Channels;
 using static Java.Util.Jar.Attributes;
-using static GartaRo.ManagerResolution;
 using Android.Graphics.Fonts;
 
 namespace GartaRo

@@ -14,7 +14,6 @@ using AndroidX.Core.Content;
 using Java.Lang;
 using Java.Security;
 using Java.Util;
-using Localize = GartaRo.Localize;
 
 namespace GartaRo
 {

@@ -44,10 +44,10 @@ using Java.Lang.Reflect;
 using AndroidX.DrawerLayout.Widget;
 
 
-using GartaRo.Views;
 
 namespace GartaRo
 {
+    [Activity(Theme = "@style/AppTheme", Icon = "@drawable/ico_android", LaunchMode = LaunchMode.SingleTask, AlwaysRetainTaskState = true, AllowTaskReparenting = true, ScreenOrientation = ScreenOrientation.User, WindowSoftInputMode = SoftInput.StateAlwaysHidden | SoftInput.AdjustResize, Exported = true)]
     [IntentFilter(new[] { Intent.ActionMediaButton, Intent.ActionCallButton, Intent.ActionVoiceCommand, Intent.ExtraKeyEvent, NfcAdapter.ActionTagDiscovered, NfcAdapter.ActionNdefDiscovered, NfcAdapter.ActionTechDiscovered }),
      MetaData("android.nfc.action.TECH_DISCOVERED", Resource = "@xml/nfc_tech_filter") ]
     public partial class AppActivity : NFCReader, Java.Lang.Thread.IUncaughtExceptionHandler, IDialogInterfaceOnKeyListener
@@ -540,6 +540,132 @@ namespace GartaRo
                         var window = CurrentWindow;
                         CurrentWindow = null;
                         InitMenu();
+                        _driverState = false;
+
+
+                        RegisterEvent();
+
+                        LoadElements();
+                        _drawerLayout.DrawerClosed += DrawerClosed;
+                        _drawerLayout.DrawerOpened += DrawerOpened;
+
+                        NextButton.Click += (sender1,e1)=> NextPlayerAudio();
+                        PrewButton.Click += (sender1,e1)=> PrevPlayerAudio();
+                        PlayPauseButton.Click += (sender1,e1)=> PauseStartPlayerAudio();
+                        StopButton.Click += (sender1,e1)=> StopPlayerAudio();
+                        TextSpeed.Click += (sender1,e1)=> SetSpeed(true);
+
+                        _valrtButton.Click += BtnBluetooth;
+                        _aboutButton.Click += (sender1,e1)=> OpenAbout();
+                        _LWIco.Click += (sender1, e1) => OpenLW();
+                        _LWRight.Click += (sender1, e1) => LWPlus();
+                        _LWLeft.Click += (sender1, e1) => LWMinus();
+                        _lwTextMenu.Click += (sender1, e1) => OpenLW();
+                        _beaconButton.Click += (sender1,e1)=>OpenBeacons();
+                        // The NFC dialog type is chosen at click time: LockDevice while the app is in the
+                        // background, Main otherwise.
+                        _nfcButton.Click += (sender1,e1)=> NFCButtonClick(AppData.AppInBackground ? NFCDialogType.LockDevice : NFCDialogType.Main);
+                        _settingsButton.Click += (sender1,e1)=>OpenSetting();
+                        _exitButton.Click += (sender1,e1)=> ExitToLogin();
+                        _menuButton.Click += (sender1, e1) => MenuButtonClick();
+                        _qrIco.Click += (sender1, e1) => ShowProfileQr();
+
+                        // Connects the hold-to-send alarm button: ButtonFill drives _alarmProgress and calls
+                        // SendAlarm. The tick handler runs once with 0 before any press.
+                        AlarmTimer.InitEvent(_alarmProgress, AlarmButtonElement, MainController.Instance.SendAlarm);
+                        AlarmTimer.Tick?.Invoke(0);
+
+                        // The three sensor toggles do nothing unless the service allows safety activation to
+                        // be changed. The view is updated before the new value is stored.
+                        _manDownButton.Click += (o,e)=>
+                        {
+                            if (AppData.CurrentRegisterService.ChangeSafetyActivation)
+                            {
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff);
+                                SetManDown(state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff, state);
+                            }
+                        };
+                        _NoMovementsButton.Click += (o, e) =>
+                        {
+                            if (AppData.CurrentRegisterService.ChangeSafetyActivation)
+                            {
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff);
+                                SetNoMovements(state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff, state);
+                            }
+                        };
+                        _shakeButton.Click += (o, e) =>
+                        {
+                            if (AppData.CurrentRegisterService.ChangeSafetyActivation)
+                            {
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff);
+                                SetShake(state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff, state);
+                            }
+                        };
+                        // DND has no permission check. Besides storing the setting, it also pushes the state
+                        // to MainController.SetDND.
+                        _DNDButton.Click += (o, e) =>
+                        {
+                            bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DND);
+                            SetDND(state);
+                            MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DND, state);
+                            MainController.Instance.SetDND(state);
+                        };
+                        _LWButton.Click += (o, e) =>
+                        {
+                            OpenStartedLW();
+                        };
+
+                        // The first UpdateButtons call receives null. The same method is then kept as
+                        // ConfigChangedAction for later configuration changes.
+                        UpdateButtons(null);
+                        ShowDND(AppData.CurrentRegisterService.DND);
+                        // The LW indicator shows only when lone worker is both enabled and started.
+                        ShowLW(AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart);
+
+                        UpdateTitles();
+
+                        ConfigChangedAction = UpdateButtons;
+                        RegisterEventAction = RegisterEvents;
+                        UpdateIndexMessages();
+                        UpdateIndexJobs();
+                        UpdateIndexRecents();
+                        SearchList.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) =>
+                        {
+                            // Clicks that arrive before a search adapter exists, or that hit an item with no
+                            // text, are ignored.
+                            if (_searchAdapter == null)
+                                return;
+                            var text = _searchAdapter.GetText(e.Position);
+                            if (string.IsNullOrEmpty(text))
+                                return; 
+                            SearchItemClick?.Invoke(text);
+                        };
+                        SearchViewComponent.QueryTextChange += (object sender, Android.Widget.SearchView.QueryTextChangeEventArgs e) =>
+                        {
+                            QueryTextChange?.Invoke(e.NewText);
+                        };
+                        // Closing the search sends an empty query first so listeners clear their filter, and
+                        // only then raises SearchClose.
+                        SearchViewComponent.Close += (object sender, Android.Widget.SearchView.CloseEventArgs e) =>
+                        {
+                            QueryTextChange?.Invoke("");
+                            SearchClose?.Invoke();
+                        };
+                        MainController.Instance.Beacons.StartBeacon();
+
+
+                        // The incoming message text is ignored; only the unread index is recalculated.
+                        NewMessageAction = (key, text) => UpdateIndexMessages();
+                        RegisterDataAction = () => UpdateIndexMessages();
+                        AddRecentCallsAction = () => UpdateIndexRecents();
+                        NewTaskAction = () => UpdateIndexJobs();
+                        PhoneCallAction = PhoneCallEvent;
+                        BeaconStateAction = (arg1, arg2)=> UpdateBeacon(AppData.BeaconConfig); 
+
+                        SetTextLW();
                         InitFailDetect();
                         // The radio screen opens and the service starts only when no window was
                         // requested.

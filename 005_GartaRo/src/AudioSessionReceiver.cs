@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Media;
-using AutofacLib;
 
 namespace GartaRo
 {

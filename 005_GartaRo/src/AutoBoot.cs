@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using Android.App;
-using TRBOnet;
 
 namespace GartaRo
 {

@@ -4,8 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
-using Localize;
-using PrinorenSIP.Controls;
 using AndroidX.Fragment.App;
 
 namespace GartaRo

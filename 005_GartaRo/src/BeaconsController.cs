@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using TRBOnet;
-using TrboXmlLib;
 
 namespace GartaRo
 {

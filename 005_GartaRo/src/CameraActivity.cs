@@ -10,8 +10,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Android.Media;
 using Android.Content.PM;
-using PortSipLib;
-using SipBase;
 
 namespace GartaRo
 {

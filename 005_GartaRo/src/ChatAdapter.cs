@@ -14,7 +14,6 @@ using Android.Widget;
 using AndroidBase;
 using AndroidX.Core.Graphics.Drawable;
 using AndroidX.RecyclerView.Widget;
-using Localize;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidBase;
 using AndroidX.Core.Content;
-using PortSip.Advance;
 
 namespace GartaRo {
 

@@ -4,7 +4,7 @@ using System.Timers;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Support.V4.Content;
+using AndroidX.Core.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

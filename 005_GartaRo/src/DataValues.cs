@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
-using Xamarin.Forms;
 using static Android.OS.Environment;
 
 namespace GartaRo
@@ -35,6 +34,13 @@ namespace GartaRo
         }
 
         Dictionary<string, ISharedPreferences> PlayerPrefs;
+
+        /// <summary> The SendingType that the BLE accessory's button sends (KeyCodeBLEActivity); -1 until chosen. </summary>
+        public int BleService
+        {
+            get { return this.IntForKey("BleServiceKey"); }
+            set { this.SetInt(value, "BleServiceKey"); }
+        }
 
         public DataValues()
         {

@@ -2,10 +2,7 @@ using System;
 using Android.Content;
 using Android.App;
 using Android.OS;
-using Xamarin.Forms;
-using TRBOnet;
 using Java.Util;
-using AutofacLib;
 using Java.Lang;
 
 namespace GartaRo

@@ -1,6 +1,7 @@
 using AndroidBase;
 using System;
 using Xamarin.Essentials;
+using MainThread = AndroidBase.MainThread;
 
 namespace GartaRo
 {

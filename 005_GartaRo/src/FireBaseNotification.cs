@@ -7,7 +7,6 @@ using AndroidX.Core.App;
 using Android.Media;
 using Java.Lang;
 using AndroidX.Core.Content;
-using LibRecyclerView;
 using Android.OS;
 using System.Timers;
 using System.Globalization;

@@ -2,8 +2,6 @@ using System;
 using Android.Content;
 using Android.Provider;
 using Android.Locations;
-using AnyLibrary;
-using AutofacLib;
 
 namespace GartaRo
 {

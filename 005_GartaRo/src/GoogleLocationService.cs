@@ -7,8 +7,6 @@ using System.Threading;
 using Android.Content.PM;
 using Android.Content;
 using Java.Util;
-using Portal_Core;
-using Robustus_Logic;
 using LocalizeBase;
 using android = Android;
 using AndroidX.Core.Content;

@@ -3,7 +3,6 @@ using Android.Gms.Maps.Model;
 using Android.Media;
 using Android.Views;
 using Android.Widget;
-using AndroidBase.Permissions;
 using AndroidX.Core.Content;
 using Java.Lang;
 using Java.Util;

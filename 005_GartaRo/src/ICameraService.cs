@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using Java.Util.Concurrent;
-using GartaRo.Resources.CameraServices;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -71,7 +70,7 @@ namespace GartaRo
         /// Returns the service so setup can be chained; all layout and view arguments are optional
         /// and may be null.
         /// </summary>
-        ICameraService InitCameraService(Context context, string cameraId, Semaphore cameraOpenCloseLock, FrameLayout cameraContainer = null, FrameLayout cameraContainerHelper = null, FrameLayout cameraLayout = null, TextureView cameraView = null, FrameLayout playBackLayout = null, TextureView playBackView = null, FrameLayout photoLayout = null, TouchImageView photoView = null);
+        ICameraService InitCameraService(Context context, string cameraId, Java.Util.Concurrent.Semaphore cameraOpenCloseLock, FrameLayout cameraContainer = null, FrameLayout cameraContainerHelper = null, FrameLayout cameraLayout = null, TextureView cameraView = null, FrameLayout playBackLayout = null, TextureView playBackView = null, FrameLayout photoLayout = null, TouchImageView photoView = null);
 
         /// <summary>
         /// Also exposed as a method, separate from the playback property, and queried at start.

@@ -17,7 +17,7 @@ namespace GartaRo
 	/// user taps a row, then presses the key. Bindings are checked through AppData and saved
 	/// through DataValues.
 	/// </summary>
-	public class KeyCodeActivity : DialogFragment, IDialogInterfaceOnKeyListener
+	public class KeyCodeActivity : AndroidX.Fragment.App.DialogFragment, IDialogInterfaceOnKeyListener
 	{
 		public ButtonType CurrentButton;
 		public EventClickType PTTButton;

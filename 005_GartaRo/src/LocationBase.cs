@@ -39,8 +39,8 @@ namespace GartaRo
                 {
                     _context = NavigationUi.Instance.CurrentContext;
                 }
-                if(_context is null && RalreNexMobileService.Instance != null)
-                { _context = RalreNexMobileService.Instance.ApplicationContext; }
+                if(_context is null && TRBOnetMobileService.Instance != null)
+                { _context = TRBOnetMobileService.Instance.ApplicationContext; }
 
                 return _context;
             }

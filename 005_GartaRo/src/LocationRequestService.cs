@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Runtime;
 using System;
 using AndroidBase;
-using PortSip.Enums;
 
 namespace GartaRo
 {

@@ -1,5 +1,4 @@
 using System;
-using TRBOnet;
 
 namespace GartaRo
 {
@@ -7,7 +6,7 @@ namespace GartaRo
     /// Platform side of the lone-worker timer: sound, notifications and sending check-in messages
     /// through the main controller.
     /// </summary>
-    public class LoneWorkerMain : TRBOnet.LoneWorker
+    public class LoneWorkerMain : LoneWorker
     {
         protected override void MainThread(Action method)
         {
@@ -109,8 +108,8 @@ namespace GartaRo
                 // The alarm keyword goes out under the start message type and is retried through
                 // the wait sender, tracked as a lone-worker alert.
                 MainController.Instance.SendWaitAlarm(()=> {
-                    return MainController.Instance.SendTypeAlarm(TRBOnet.SendingType.LoneWorkerStart, "alarm");
-                }, TRBOnet.SendingType.LoneWorkerAlert);
+                    return MainController.Instance.SendTypeAlarm(SendingType.LoneWorkerStart, "alarm");
+                }, SendingType.LoneWorkerAlert);
             });
         }
 

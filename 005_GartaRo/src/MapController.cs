@@ -7,7 +7,6 @@ using AndroidBase;
 using Android.App;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
-using GartaRo.Controllers;
 using AndroidApplication = Android.App.Application;
 using SAction = System.Action;
 

@@ -5,7 +5,6 @@ using Android.Views;
 using AndroidBase;
 using LocalizeBase;
 using GartaRo;
-using PortSipLib;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -670,7 +669,7 @@ namespace GartaRo
                     // and extension.
                     outFile = AndroidFileManager.GetFilePath(messageInfo.Attachment.FileNameWithoutExt, messageInfo.Attachment.Ext, OpenFileType.PUBLIC_DOWNLOAD, false, true);
                     path = messageInfo.Attachment.PathFile;
-                    name = Path.GetFileName(outFile);
+                    name = System.IO.Path.GetFileName(outFile);
                     opFile = messageInfo.Attachment.CurrentFileType;
                 }
                 SaveAttach(path, outFile, name, opFile);

@@ -1,11 +1,8 @@
 using Android.App;
 using Android.OS;
-using Android.Support.V4.App;
 using Android.Views;
 using AndroidBase;
-using DialogsBase;
 using Java.Lang;
-using TRBOnetGear;
 
 namespace GartaRo
 {
@@ -127,7 +124,7 @@ namespace GartaRo
         {
             // Pages and titles must be filled before CreateAdapters builds the pager from them,
             // with one page and one title.
-            _adapters = new Android.Support.V4.App.Fragment[] {PageMessageContactsFragment.NewInstance};
+            _adapters = new AndroidX.Fragment.App.Fragment[] {PageMessageContactsFragment.NewInstance};
             _titles = new[] {Localize.CurrentLanguage.Text_ChooseContact};
 
             CreateAdapters();

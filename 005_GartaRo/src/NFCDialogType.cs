@@ -10,6 +10,8 @@ namespace GartaRo
 		ErorrUnsupported, 
 		Ok, 
 		NoInternetConnection, 
-		DontWorkOnBaground
+		DontWorkOnBaground,
+		LockDevice,
+		Main
 	}
 }

@@ -15,10 +15,7 @@ using Android.Views;
 
 using AndroidX.Core.Content;
 
-using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 
-using static GartaRo.EventControllerX;
 
 namespace GartaRo
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
@@ -11,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.DrawerLayout.Widget;
 using Android.Graphics.Drawables;
-using AppTRBO;
 using Android.Provider;
 using AndroidX.Core.App;
 using System.IO;
@@ -49,6 +49,8 @@ namespace GartaRo
         public Activity CurrentActivity;
         public LoginActivity Login;
         public AppActivity AppActivityMain;
+        // The shared BluetoothActivity opens the BLE key dialog here; in this app the main screen owns it.
+        public void ShowKeyCodeBLEButtons() => AppActivityMain?.ShowKeyCodeBLEButtons();
 
         private const int IcoSize = 50;
         private const int IcoSizeMap = 35;

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using LibRecyclerView;
 using Android.Content.PM;
 using System;
 

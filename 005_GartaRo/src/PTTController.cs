@@ -6,7 +6,6 @@ using AndroidBase;
 using Com.Portsip;
 using Google.Android.Material.Navigation;
 using Java.IO;
-using GartaRo.Src.Chat;
 using Org.Apache.Http.Client.Params;
 using Org.Webrtc;
 using PortSIP;
@@ -2435,7 +2434,7 @@ namespace GartaRo
                     return;
                 base.StartRecordVideo();
                 AnimatiomRecHideStart();
-                File folder = AndroidFileManager.TrbonetDirRecordsSave;
+                File folder = AndroidFileManager.RalrenexDirRecordsSave;
                 _pathRec = System.IO.Path.Combine(folder.AbsolutePath, RecName);
                 
                 string justname = System.IO.Path.GetFileNameWithoutExtension(_pathRec);

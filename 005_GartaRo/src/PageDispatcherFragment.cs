@@ -76,7 +76,7 @@ namespace GartaRo
             {
                 if (adapter == null)
                 {
-                    adapter = new TableContacts_Adapter(NavigationUi.Instance.CurrentActivity, Resource.Layout.contactsunitmain, new System.Collections.Generic.List<Maui_AndroidSIP.ContactsAdapterType>());
+                    adapter = new TableContacts_Adapter(NavigationUi.Instance.CurrentActivity, Resource.Layout.contactsunitmain, new System.Collections.Generic.List<ContactsAdapterType>());
                     adapter.SetNotifyOnChange(false);
                 }
                 return adapter;

@@ -1,5 +1,4 @@
 using Android.OS;
-using Maui_AndroidSIP;
 
 namespace GartaRo
 {

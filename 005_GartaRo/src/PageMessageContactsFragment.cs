@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.OS;
-using Android.Support.V4.App;
 using Android.Views;
 using AndroidBase;
 

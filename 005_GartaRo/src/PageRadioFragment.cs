@@ -1,6 +1,5 @@
 using Android.OS;
 using Android.Widget;
-using Maui_AndroidSIP;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -96,7 +95,7 @@ namespace GartaRo
             {
                 if (adapter == null)
                 {
-                    adapter = new TableContacts_Adapter(NavigationUi.Instance.CurrentActivity, Resource.Layout.contactsunitradio, new System.Collections.Generic.List<Maui_AndroidSIP.ContactsAdapterType>());
+                    adapter = new TableContacts_Adapter(NavigationUi.Instance.CurrentActivity, Resource.Layout.contactsunitradio, new System.Collections.Generic.List<ContactsAdapterType>());
                     adapter.SetNotifyOnChange(false);
                 }
                 return adapter;

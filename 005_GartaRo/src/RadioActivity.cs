@@ -2,7 +2,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using AndroidBase;
-using Localize;
+using static Localize;
 
 namespace GartaRo
 {

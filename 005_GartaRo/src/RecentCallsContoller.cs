@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using Android.Media;
 using AndroidBase;
-using AndroidBase.Permissions;
-using TRBOnet;
 
 namespace GartaRo
 {
@@ -98,7 +96,7 @@ namespace GartaRo
                 var keys = MainController.Instance.RecentCalls.GetAllData(false);
                 var indexes = new List<int>();
                 var res = new Dictionary<string, RecordType>();
-                var dir = AndroidFileManager.TrbonetDirRecord;
+                var dir = AndroidFileManager.RalrenexDirRecord;
                 // A missing folder means nothing to play; an existing but empty folder makes
                 // First() throw, and the wrapper swallows that.
                 if (!Directory.Exists(dir)) return;
@@ -169,7 +167,7 @@ namespace GartaRo
         {
             if (sessionId < 0 || Paths.ContainsKey(sessionId) || !AppData.CurrentRegisterService.VoiceRecorder)
                 return string.Empty;
-            var dir = AndroidFileManager.TrbonetDirRecord;
+            var dir = AndroidFileManager.RalrenexDirRecord;
             var timeStamp = GetTimeStamp;
             // Used only to build the returned path; the SDK receives the folder and base name
             // separately.
@@ -239,11 +237,11 @@ namespace GartaRo
                 // Either drops the whole record folder or trims it by the record-session setting.
                 if (AppData.CurrentRegisterService.ClearRecords)
                 {
-                    DataValues.DeleteDirectory(AndroidFileManager.TrbonetDirRecord);
+                    DataValues.DeleteDirectory(AndroidFileManager.RalrenexDirRecord);
                 }
                 else
                 {
-                    DataValues.DeleteFilesBySize(AndroidFileManager.TrbonetDirRecord,
+                    DataValues.DeleteFilesBySize(AndroidFileManager.RalrenexDirRecord,
                         (int)MainController.Instance.Settings.GetSetRecordSession);
                 }
             });

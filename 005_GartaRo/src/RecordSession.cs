@@ -1,5 +1,4 @@
 using Android.Media;
-using PortSipNumSpace;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,4 @@
 namespace GartaRo {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
     public partial class Resource {
         
         public partial class Dimension {

@@ -123,6 +123,34 @@ namespace GartaRo
 			public const int title_text = 0x7f050053;
 			public const int white_opacity_0 = 0x7f050054;
 			public const int worksHeader = 0x7f050055;
+			public const int app_main_blue = 0x7f050068;
+			public const int au_player = 0x7f050069;
+			public const int bar_selected = 0x7f05006a;
+			public const int chat_attach_ico = 0x7f05006b;
+			public const int chat_date = 0x7f05006c;
+			public const int chat_date_night = 0x7f05006d;
+			public const int chat_error_message_light = 0x7f05006e;
+			public const int chat_error_message_night = 0x7f05006f;
+			public const int chat_sender_light = 0x7f050070;
+			public const int chat_sender_night = 0x7f050071;
+			public const int chat_text = 0x7f050072;
+			public const int chat_text_night = 0x7f050073;
+			public const int chat_time = 0x7f050074;
+			public const int chat_time_night = 0x7f050075;
+			public const int color_alarm = 0x7f050076;
+			public const int color_cancel_inactive_night = 0x7f050077;
+			public const int connection_manager_buttons_dark = 0x7f050078;
+			public const int focus_color = 0x7f050079;
+			public const int focus_color_night = 0x7f05007a;
+			public const int new_message_bubble = 0x7f05007b;
+			public const int orange_chat = 0x7f05007c;
+			public const int search_chat = 0x7f05007d;
+			public const int search_chat_night = 0x7f05007e;
+			public const int selected_chat_light = 0x7f05007f;
+			public const int selected_chat_light_trans = 0x7f050080;
+			public const int selected_chat_night = 0x7f050081;
+			public const int selected_chat_night_trans = 0x7f050082;
+			public const int text_green = 0x7f050083;
 		}
 
 		public partial class Drawable

@@ -6,7 +6,6 @@ namespace GartaRo {
 	/// <summary>
 	/// Class containing all of the package specific resource IDs.
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
 		static Resource() {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();

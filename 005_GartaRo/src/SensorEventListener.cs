@@ -3,7 +3,6 @@ using Android.Hardware;
 using Android.Runtime;
 using Java.Lang;
 using System;
-using static Localize.AcrossFormsValues;
 using Math = System.Math;
 
 namespace GartaRo

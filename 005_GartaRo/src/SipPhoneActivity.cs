@@ -287,12 +287,12 @@ namespace GartaRo
                             // The Cancel label is passed in the position after the Settings label;
                             // the Settings label goes with the action that opens application
                             // details.
-                            string okText = Localization.Localize.CurrentLanguage.Cancel.ToUpper();
-                            string noText = Localization.Localize.CurrentLanguage.Settings.ToUpper();
+                            string okText = Localize.CurrentLanguage.Cancel.ToUpper();
+                            string noText = Localize.CurrentLanguage.Settings.ToUpper();
 
-                            MainController.Instance.ShowDialogOkNo(Localization.Localize.CurrentLanguage.TurnOnCamInSettings, () =>
+                            MainController.Instance.ShowDialogOkNo(Localize.CurrentLanguage.TurnOnCamInSettings, () =>
                             NavigationUi.Instance.ShowApplicationDetailsSettings(),
-                            Localization.Localize.CurrentLanguage.CamOff,
+                            Localize.CurrentLanguage.CamOff,
                             noText,
                             okText,
                             null);
@@ -378,7 +378,7 @@ namespace GartaRo
                     _text_Tab.SetTextSize(Android.Util.ComplexUnitType.Sp, 10);
                 }
 
-                _text_Tab.Text = Localization.Localize.CurrentLanguage.SIP_Dialer.ToUpper() ;
+                _text_Tab.Text = Localize.CurrentLanguage.SIP_Dialer.ToUpper() ;
 
                 Android.Graphics.Color textColor = nightMode ? Android.Graphics.Color.White : ColorInfo.ChatText;
                 int resId = nightMode ? Resource.Drawable.rounded_softkey_bg_dark : Resource.Drawable.rounded_softkey_bg;

@@ -1,14 +1,10 @@
 using System;
 using AndroidBase;
-using PortSipLib_Android;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using JRecordLib_Android;
-using TRBOnet;
 using Android.Content.PM;
 using Intent = Android.Content.Intent;
-using AutofacLib;
 
 namespace GartaRo
 {

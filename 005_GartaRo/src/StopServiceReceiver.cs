@@ -4,7 +4,6 @@ using Android.App;
 using Android.OS;
 using Java.Lang;
 using Java.Util;
-using TRBOnet;
 
 namespace GartaRo
 {

@@ -6,24 +6,14 @@ using Android.Runtime;
 #if __ANDROID_29__
 using AndroidX.Core.App;
 #else
-using Android.Support.V4.App;
 #endif
 using System.Timers;
-using TRBOAppNamespace;
 using Java.Util;
 using AltBeaconOrg.BoundBeacon;
 using PriorityClass = Android.App.PriorityClass;
 using AndroidBase;
 using Android.Graphics;
-using static TRBOAppNamespace.TRBOnetDatabase;
-using static TRBOAppNamespace.TRBOnetEnums;
-using LocalizeLab;
-using Localize = LocalizeLab.Language;
 using Android.Media;
-using activeModel;
-using AppTRBO.Views;
-using AndroidBase.Activity;
-using AndroidBase.Models;
 using Android.Bluetooth;
 
 namespace GartaRo
@@ -33,6 +23,7 @@ namespace GartaRo
     public class TRBOnetMobileService : Service, IInternalBeaconConsumer, IDialogInterfaceOnDismissListener, AudioManager.IOnAudioFocusChangeListener
     {
         public const string ExtraParam = "ExtraParam";
+        public static string ExtraId = "ExtraId";
         public static bool ServiceRunning = false;
         private PowerManager.WakeLock mCpuLock = null;
         System.Timers.Timer _timerCloseApp = null;

@@ -1,12 +1,10 @@
 using Android.Locations;
 using Android.OS;
-using LocalizeMessageDialog;
 using System.Threading;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using AndroidBase;
-using MapBase;
 
 namespace GartaRo
 {

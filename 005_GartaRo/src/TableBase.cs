@@ -14,7 +14,7 @@ namespace GartaRo
 	/// Base list screen that asks for more rows through TableEnded when the user scrolls near the
 	/// end.
 	/// </summary>
-	public class TableBase : Fragment
+	public class TableBase : AndroidX.Fragment.App.Fragment
 	{
 		protected SortedList<string, string> SortedItems = new SortedList<string, string>();
 		protected ListView _listView;

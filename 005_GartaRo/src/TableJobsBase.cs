@@ -6,8 +6,7 @@ using Android.Widget;
 using Android.OS;
 
 using static GartaRo.AppActivity;
-using static GartaRo.AppData;
-using static GartaRo.RequestManager;
+using static AppData;
 using static GartaRo.TableBase;
 
 namespace GartaRo {

@@ -8,7 +8,6 @@ using Android.Widget;
 using AndroidBase;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
-using AndroidX.TransitionNavegation;
 using PortSip;
 using MelriLix;
 using static Android.Provider.Telephony;

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Bluetooth;
 using Android.Content;
 using AndroidBase;
-using Audio_Commands;
 
 namespace GartaRo
 {

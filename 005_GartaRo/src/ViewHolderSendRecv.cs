@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using MelriLix;
-using PrinorenSIP;
 using Android.Widget;
 using Java.Lang;
 using Android.Text;

@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Widget;
 using AndroidBase;
-using LogsLib;
 
 namespace GartaRo
 {

@@ -2,7 +2,6 @@ using System;
 using System.Timers;
 using AndroidBase;
 using GartaRo;
-using TRBOSOS.Resources;
 
 namespace GartaRo
 {

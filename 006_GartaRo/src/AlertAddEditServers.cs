@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Text;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;

@@ -6,7 +6,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Google.Android.Material.TextField;
 using System;
-using TrboCoreSos.Library.Controllers;
 
 namespace GartaRo
 {

@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Media;
 using Android.Widget;
 using Android.Content;
-using PrinorenSIP.Android;
 using GartaRo;
 using PortSIP;
 using Android.Provider;
@@ -20,8 +19,6 @@ using AndroidX.AppCompat.App;
 using Android;
 using AndroidX.Core.Content;
 using AndroidX.Core.App;
-using AndroidX.Core.Net;
-using AndroidX.AppCompat.Widget;
 namespace GartaRo
 {
     /// <summary>
@@ -462,20 +459,20 @@ namespace GartaRo
                     switch (temp)
                     {
                         case 1:
-                            this._curentMap = MapTypes.satelite;
-                            return MapTypes.satelite;
+                            this._curentMap = MapTypes.Satellite;
+                            return MapTypes.Satellite;
                         case 4:
-                            this._curentMap = MapTypes.hybrid;
-                            return MapTypes.hybrid;
+                            this._curentMap = MapTypes.Hybrid;
+                            return MapTypes.Hybrid;
                         case 6:
-                            _curentMap = MapTypes.normal;
-                            return MapTypes.normal;
+                            _curentMap = MapTypes.Normal;
+                            return MapTypes.Normal;
                         case 7:
-                            _curentMap = MapTypes.terrain;
-                            return MapTypes.terrain;
+                            _curentMap = MapTypes.Terrain;
+                            return MapTypes.Terrain;
                         default:
-                            _curentMap = MapTypes.terrain;
-                            return MapTypes.terrain;
+                            _curentMap = MapTypes.Terrain;
+                            return MapTypes.Terrain;
                     }
                 }
                 else

@@ -10,10 +10,7 @@ using Android.Views;
 using Android.Views.InputMethods;
 using AndroidBase;
 using AndroidX.Fragment.App;
-using static Google.Android.Material.Tabs.TabLayout;
-using Java.Util.Zip;
 using System;
-using TCPClient;
 using LocalizeBase;
 using System.Linq;
 using System.Timers;
@@ -24,7 +21,6 @@ using Android.Locations;
 using Android.Media;
 using Android.Net;
 using System.Net.Http;
-using LibrarySettings;
 using Android.Text;
 
 namespace GartaRo

@@ -9,12 +9,7 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using AndroidBase;
-using AndroidBase.Enums;
-using AndroidBase.Threads;
-using AndroidBase.Utils;
-using AndroidBase.VoiceClasses;
 using AndroidX.Core.Content;
-using Localize;
 using Color = Android.Graphics.Color;
 using BluetoothState = Android.Bluetooth.State;
 
@@ -927,7 +922,7 @@ namespace GartaRo
 
                 // Devices recognised as HYT_BLE by name are forced to the classic type whatever
                 // the adapter reports, so connecting them uses SPP.
-                if (ess == AndroidBase.Enums.BLEDeviceName.HYT_BLE)
+                if (ess == BLEDeviceName.HYT_BLE)
                     info.BleType = BluetoothDeviceType.Classic;
 
                 _mLeDeviceListAdapter?.AddDevice(info);
@@ -1640,33 +1635,33 @@ namespace GartaRo
                 switch (button)
                 {
                     case ButtonType.SOS:
-                        mes = Localize.Localize.CurrentLanguage.AlarmButton.ToUpper();
+                        mes = Localize.CurrentLanguage.AlarmButton.ToUpper();
                         break;
 
                     case ButtonType.CH_NEXT:
-                        mes = Localize.Localize.CurrentLanguage.ChNextButton;
+                        mes = Localize.CurrentLanguage.ChNextButton;
                         break;
 
                     case ButtonType.CH_PREV:
-                        mes = Localize.Localize.CurrentLanguage.ChPrevButton;
+                        mes = Localize.CurrentLanguage.ChPrevButton;
                         break;
 
                     case ButtonType.PTT:
-                        mes = Localize.Localize.CurrentLanguage.PTTButton;
+                        mes = Localize.CurrentLanguage.PTTButton;
                         break;
 
                     case ButtonType.RELEACE:
-                        mes = Localize.Localize.CurrentLanguage.PTTButton;
+                        mes = Localize.CurrentLanguage.PTTButton;
                         break;
 
                     case ButtonType.RTT:
-                        mes = Localize.Localize.CurrentLanguage.Alarm_CallAlert;
+                        mes = Localize.CurrentLanguage.Alarm_CallAlert;
                         break;
                     case ButtonType.NONE:
                         mes = string.Empty;
                         break;
                     default:
-                        mes = Localize.Localize.CurrentLanguage.UnknownAction;
+                        mes = Localize.CurrentLanguage.UnknownAction;
                         break;
                 }
 
@@ -1712,7 +1707,7 @@ namespace GartaRo
 
                 _pressTimer = () =>
                 {
-                    _text_Click.Text = Localize.Localize.CurrentLanguage.PressNow.ToUpper();
+                    _text_Click.Text = Localize.CurrentLanguage.PressNow.ToUpper();
                 };
 
                 _mHandler.PostDelayed(_pressTimer, 1500);
@@ -1737,22 +1732,22 @@ namespace GartaRo
                 if (_dialog == null)
                     return;
 
-                _avaibleDevices.Text = Localize.Localize.CurrentLanguage.AvailableBleDevices;
-                _textBleEvent.Text = Localize.Localize.CurrentLanguage.EventBLE;
-                _texMain.Text = Localize.Localize.CurrentLanguage.Settings_RemapBleButtons;
+                _avaibleDevices.Text = Localize.CurrentLanguage.AvailableBleDevices;
+                _textBleEvent.Text = Localize.CurrentLanguage.EventBLE;
+                _texMain.Text = Localize.CurrentLanguage.Settings_RemapBleButtons;
                 _remapButton.Visibility = ViewStates.Visible;
 
-                var mes = Localize.Localize.CurrentLanguage.RemapButtonDefault;
+                var mes = Localize.CurrentLanguage.RemapButtonDefault;
                 SpannableString content = new SpannableString(mes);
                 content.SetSpan(new Android.Text.Style.UnderlineSpan(), 0, mes.Length, Android.Text.SpanTypes.ExclusiveExclusive);
                 _remapButton.TextFormatted = content;
-                _unpaireBtn.Text = Localize.Localize.CurrentLanguage.Unpair.ToUpper();
-                _okBtn.Text = Localize.Localize.CurrentLanguage.Ok.ToUpper();
-                _textTittle.Text = Localize.Localize.CurrentLanguage.FollowTheStepsBelow;
-                _text_1.Text = Localize.Localize.CurrentLanguage.BleAccessoryText1;
-                _text_2.Text = Localize.Localize.CurrentLanguage.BleAccessoryText2;
-                _text_3.Text = Localize.Localize.CurrentLanguage.BleAccessoryText3;
-                _text_Click.Text = Localize.Localize.CurrentLanguage.PressNow.ToUpper();
+                _unpaireBtn.Text = Localize.CurrentLanguage.Unpair.ToUpper();
+                _okBtn.Text = Localize.CurrentLanguage.Ok.ToUpper();
+                _textTittle.Text = Localize.CurrentLanguage.FollowTheStepsBelow;
+                _text_1.Text = Localize.CurrentLanguage.BleAccessoryText1;
+                _text_2.Text = Localize.CurrentLanguage.BleAccessoryText2;
+                _text_3.Text = Localize.CurrentLanguage.BleAccessoryText3;
+                _text_Click.Text = Localize.CurrentLanguage.PressNow.ToUpper();
             });
         }
 

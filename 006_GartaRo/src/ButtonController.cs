@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static Android.Net.Wifi.WifiEnterpriseConfig;
 using Timer = System.Timers.Timer;
 using Path = System.IO.Path;
 
@@ -334,7 +333,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                bool state = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Mandown) == true || MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements) == true || MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake) == true;
+                bool state = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown) == true || MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements) == true || MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake) == true;
 
                 MainController.Instance.FailDetectorController.ToggleAccelerometer(state);
                 MainController.Instance.FailDetectorController.ToggleCompass(state);
@@ -441,12 +440,12 @@ namespace GartaRo
             PolicTimer.Tick?.Invoke(0);
             // Each button's enabled state is rebuilt from WaiteAnswerButtons, so a button still
             // waiting for an answer comes back disabled.
-            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.FirstAID), (int)SendingType.FirstAID,false,string.Empty,0, null);
-            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.Emergancy), (int)SendingType.Emergancy, false, string.Empty, 0, null);
+            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.FirstAid), (int)SendingType.FirstAid,false,string.Empty,0, null);
+            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.Emergency), (int)SendingType.Emergency, false, string.Empty, 0, null);
             AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.TimeWarningLocation), (int)SendingType.TimeWarningLocation, false, string.Empty, 0, null);
             AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.Report), (int)SendingType.Report, false, string.Empty, 0, null);
             AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.Police), (int)SendingType.Police, false, string.Empty, 0, null);
-            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.FireFighters), (int)SendingType.FireFighters, false, string.Empty, 0, null);
+            AlarmTypeAnswer(!WaiteAnswerButtons.Contains(SendingType.Firefighters), (int)SendingType.Firefighters, false, string.Empty, 0, null);
             SetLWState();
 
             TryCatchMethod.ActionTryCatch(() =>
@@ -532,7 +531,7 @@ namespace GartaRo
 
                 switch ((SendingType)type)
                 {
-                    case SendingType.FirstAID:
+                    case SendingType.FirstAid:
                         // MainActivity is not null-checked here. If it is missing, the exception
                         // stops this pass inside ActionTryCatch.
                         SetBtnState(MainActivity.BtnFirstAid, MainActivity.LoadingFirstAid, state);
@@ -542,7 +541,7 @@ namespace GartaRo
                             MainController.Instance.NoAlert((SendingType)type);
                         }
                         break;
-                    case SendingType.Emergancy:
+                    case SendingType.Emergency:
                         SetBtnState(MainActivity.BtnEmergency, MainActivity.LoadingEmergancy, state);
                         if (state & answer)
                         {
@@ -550,7 +549,7 @@ namespace GartaRo
                             MainController.Instance.NoAlert((SendingType)type);
                         }
                         break;
-                    case SendingType.FireFighters:
+                    case SendingType.Firefighters:
                         SetBtnState(MainActivity.BtnFire, MainActivity.LoadingFire, state);
 
                         if (state & answer)
@@ -1132,7 +1131,7 @@ namespace GartaRo
                 // The button is marked waiting and disabled even when the service turns off
                 // FirstAid. In that case no alarm is queued, so it stays disabled until an answer
                 // resets it.
-                AddButton(SendingType.FirstAID);
+                AddButton(SendingType.FirstAid);
 
                 var MainActivity = NavigationUi.Instance.AppActivityMain;
 
@@ -1145,7 +1144,7 @@ namespace GartaRo
                 LocationService.Instance.LocationServicesOffShow();
                 if (AppData.CurrentRegisterService.FirstAid)
                 {
-                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.FirstAID); }, SendingType.FirstAID);
+                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.FirstAid); }, SendingType.FirstAid);
                 }
             });
         }
@@ -1174,7 +1173,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                AddButton(SendingType.FireFighters);
+                AddButton(SendingType.Firefighters);
                 var MainActivity = NavigationUi.Instance.AppActivityMain;
                 if (MainActivity != null)
                 {
@@ -1184,7 +1183,7 @@ namespace GartaRo
                 LocationService.Instance.LocationServicesOffShow();
                 if (AppData.CurrentRegisterService.Fire)
                 {
-                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.FireFighters); }, SendingType.FireFighters);
+                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.Firefighters); }, SendingType.Firefighters);
                 }
             });
         }
@@ -1217,13 +1216,13 @@ namespace GartaRo
                     case SendingType.Police: //15
                         Police();
                         break;
-                    case SendingType.Emergancy: //13
+                    case SendingType.Emergency: //13
                         Emergancy();
                         break;
-                    case SendingType.FireFighters: //14
+                    case SendingType.Firefighters: //14
                         FireFighters();
                         break;
-                    case SendingType.FirstAID: //12
+                    case SendingType.FirstAid: //12
                         FirstAid();
                         break;
                     case SendingType.TimeWarningLocation: //17
@@ -1256,7 +1255,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                AddButton(SendingType.Emergancy);
+                AddButton(SendingType.Emergency);
 
                 var MainActivity = NavigationUi.Instance.AppActivityMain;
 
@@ -1268,7 +1267,7 @@ namespace GartaRo
                 LocationService.Instance.LocationServicesOffShow();
                 if (AppData.CurrentRegisterService.Emergancy)
                 {
-                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.Emergancy); }, SendingType.Emergancy);
+                    MainController.Instance.SendWaitAlarm(() => { return MainController.Instance.SendTypeAlarm(SendingType.Emergency); }, SendingType.Emergency);
                 }
             });
         }
@@ -1592,9 +1591,9 @@ namespace GartaRo
             {
                 // Each tap flips the stored switch and then shows the new state as a toast and on
                 // the button.
-                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Mandown);
+                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown);
 
-                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Mandown, state);
+                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown, state);
                 NotificationController.Instance.ShowToast(Localize.CurrentLanguage.Menu_ManDown, state ? Localize.CurrentLanguage.On : Localize.CurrentLanguage.Off);
                 NavigationUi.Instance.AppActivityMain.SetManDownState(state);
             });
@@ -1880,7 +1879,7 @@ namespace GartaRo
             {
                 switch (alarm)
                 {
-                    case AlarmEventType.Mandown:
+                    case AlarmEventType.ManDown:
                         CancelAlarm();
                         break;
                 }

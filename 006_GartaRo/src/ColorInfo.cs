@@ -489,5 +489,63 @@ namespace GartaRo
                 return (Color)_chatBubbleBlue;
             }
         }
+
+        // Colours of the mobile app's screens (chat, login, tasks, recent calls), read and kept like the ones above.
+        static Color? _appMainBlue;
+        public static Color AppMainBlue => _appMainBlue ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_main_blue));
+        static Color? _auPlayer;
+        public static Color AuPlayer => _auPlayer ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.au_player));
+        static Color? _barSelected;
+        public static Color BarSelected => _barSelected ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.bar_selected));
+        static Color? _chatAttachIco;
+        public static Color ChatAttachIco => _chatAttachIco ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_attach_ico));
+        static Color? _chatDate;
+        public static Color ChatDate => _chatDate ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date));
+        static Color? _chatDateNight;
+        public static Color ChatDateNight => _chatDateNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date_night));
+        static Color? _chatErrorMessageLight;
+        public static Color ChatErrorMessageLight => _chatErrorMessageLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_light));
+        static Color? _chatErrorMessageNight;
+        public static Color ChatErrorMessageNight => _chatErrorMessageNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_night));
+        static Color? _chatSenderLight;
+        public static Color ChatSenderLight => _chatSenderLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_light));
+        static Color? _chatSenderNight;
+        public static Color ChatSenderNight => _chatSenderNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_night));
+        static Color? _chatText;
+        public static Color ChatText => _chatText ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text));
+        static Color? _chatTextNight;
+        public static Color ChatTextNight => _chatTextNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text_night));
+        static Color? _chatTime;
+        public static Color ChatTime => _chatTime ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time));
+        static Color? _chatTimeNight;
+        public static Color ChatTimeNight => _chatTimeNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time_night));
+        static Color? _colorAlarm;
+        public static Color ColorAlarm => _colorAlarm ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_alarm));
+        static Color? _colorCancelInactiveNight;
+        public static Color ColorCancelInactiveNight => _colorCancelInactiveNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_cancel_inactive_night));
+        static Color? _connectionManagerButtonsDark;
+        public static Color ConnectionManagerButtonsDark => _connectionManagerButtonsDark ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.connection_manager_buttons_dark));
+        static Color? _focusColor;
+        public static Color FocusColor => _focusColor ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color));
+        static Color? _focusColorNight;
+        public static Color FocusColorNight => _focusColorNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color_night));
+        static Color? _newMessageBubble;
+        public static Color NewMessageBubble => _newMessageBubble ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.new_message_bubble));
+        static Color? _orangeChat;
+        public static Color OrangeChat => _orangeChat ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.orange_chat));
+        static Color? _searchChat;
+        public static Color SearchChat => _searchChat ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat));
+        static Color? _searchChatNight;
+        public static Color SearchChatNight => _searchChatNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat_night));
+        static Color? _selectedChatLight;
+        public static Color SelectedChatLight => _selectedChatLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light));
+        static Color? _selectedChatLightTrans;
+        public static Color SelectedChatLightTrans => _selectedChatLightTrans ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light_trans));
+        static Color? _selectedChatNight;
+        public static Color SelectedChatNight => _selectedChatNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night));
+        static Color? _selectedChatNightTrans;
+        public static Color SelectedChatNightTrans => _selectedChatNightTrans ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night_trans));
+        static Color? _textGreen;
+        public static Color TextGreen => _textGreen ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_green));
     }
 }

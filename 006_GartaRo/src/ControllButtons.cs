@@ -27,8 +27,8 @@ namespace GartaRo
                     case MandownIntent:
                         // Toggles the Man Down setting by writing back the negation of its current
                         // value.
-                        var manDawn = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDawn);
-                        MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDawn, manDawn);
+                        var manDawn = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown);
+                        MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown, manDawn);
 
                         break;
 

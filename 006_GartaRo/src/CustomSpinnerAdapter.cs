@@ -11,7 +11,6 @@ using AndroidBase;
 
 using AndroidX.Core.Content;
 
-using static AndroidBase.DisplayExtension;
 
 namespace GartaRo
 {

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Telephony;
 
 using Java.Util;
-using LogsLib;
 
 namespace GartaRo
 {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using ZaltaTec;
 using Android.Content.PM;
 using Android.Graphics;
 using System.Collections.Generic;

@@ -8,16 +8,11 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using Android.Graphics;
-using ZXing.QrCode.Internal;
 using Android.Graphics.Drawables;
 using AndroidX.Fragment.App;
 using GartaRo;
-using ZXing.Mobile;
-using Android.Annotation;
 using Android.Bluetooth;
 using Java.IO;
-using Android.Webkit;
-using AndroidX.AppCompat.View.Menu;
 
 namespace GartaRo
 {
@@ -302,7 +297,7 @@ namespace GartaRo
                 KeyCodeEvent("", EventClickType.None, ButtonType.Alarm);
                 KeyCodeEvent("", EventClickType.None, ButtonType.ChannelDown);
                 KeyCodeEvent("", EventClickType.None, ButtonType.ChannelUp);
-                KeyCodeEvent("", EventClickType.None, ButtonType.Rtt);
+                KeyCodeEvent("", EventClickType.None, ButtonType.RTT);
 
                 foreach (var button in AppData.HardButtons)
                 {
@@ -422,7 +417,7 @@ namespace GartaRo
                         // No null-conditional here, unlike the other rows.
                         ChannelDown_KeyCode.SetTextColor(textColorSelected);
                         break;
-                    case ButtonType.Rtt:
+                    case ButtonType.RTT:
                         RTT_Main.SetBackgroundColor(colorSelected);
                         RttText?.SetTextColor(textColorSelected);
                         RTT_KeyCode.SetTextColor(textColorSelected);
@@ -498,8 +493,8 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                KeyCodeEvent("", EventClickType.None, ButtonType.Rtt);
-                DataValues.Instance.SaveButton(ButtonType.Rtt, "", true);
+                KeyCodeEvent("", EventClickType.None, ButtonType.RTT);
+                DataValues.Instance.SaveButton(ButtonType.RTT, "", true);
             });
         }
         protected void DeleteChannelDown()
@@ -552,7 +547,7 @@ namespace GartaRo
                         textView = ChannelDown_KeyCode;
                         imageView = ChannelDown_Delete;
                         break;
-                    case ButtonType.Rtt:
+                    case ButtonType.RTT:
                         textView = RTT_KeyCode;
                         imageView = RTT_Delete;
                         break;
@@ -585,7 +580,7 @@ namespace GartaRo
 
         protected void AssignRTT()
         {
-            CurrentButton = ButtonType.Rtt;
+            CurrentButton = ButtonType.RTT;
             SetSelected();
         }
         protected void AssignAlarm()

@@ -10,12 +10,9 @@ using Android.Widget;
 using GartaRo;
 using Android.Graphics.Drawables;
 using AndroidX.Fragment.App;
-using BLE_PRINOREN;
 using Android.Bluetooth;
 using Xamarin.Essentials;
 using static Android.App.ActivityManager;
-using GartaRo.AgendaRecyclerview.ModelRecycler;
-using GartaRo.AgendaRecyclerview.View;
 using Android.Graphics;
 using AndroidX.Core.Content;
 using Android.Content.PM;
@@ -23,7 +20,6 @@ using Android.Graphics.Drawables.Shapes;
 using Android.Net.Wifi.P2p;
 using static Xamarin.Essentials.Permissions;
 using AndroidX.AppCompat.Widget;
-using ZaltaTec;
 
 
 namespace GartaRo

@@ -8,7 +8,6 @@ using Android.Gms.Tasks;
 using Android.Graphics;
 using Android.OS;
 using Android.Views;
-using Android.Webkit;
 using Android.Widget;
 using AndroidBase;
 using AndroidX.AppCompat.App;
@@ -16,9 +15,7 @@ using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Firebase;
 using Firebase.Iid;
-using Firebase.Installations;
 using Firebase.Messaging;
-using ZXing.Mobile;
 
 namespace GartaRo
 {

@@ -5,17 +5,13 @@ using Android.Content;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using SipServiceNET;
 using System.Timers;
-using Prinoren.Utils;
 using Android.Views.Animations;
 
 using Android.Runtime;
 using Android.Content.PM;
 using Android.Text;
 using Android.Content.Res;
-using PrinorenSharedCode.Utils;
-using Android.Webkit;
 using Xamarin.Essentials;
 using System.Linq;
 using AndroidBase;

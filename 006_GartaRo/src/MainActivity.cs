@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GartaRo.Models;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -18,8 +17,6 @@ using System.Timers;
 using Application = Android.App.Application;
 using Java.Lang;
 using Exception = System.Exception;
-using GartaRo.Main.Controllers;
-using GartaRo.Main;
 
 namespace GartaRo
 {

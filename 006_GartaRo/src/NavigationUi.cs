@@ -12,7 +12,6 @@ using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using AndroidBase;
-using AndroidBase.Localize;
 using LocalizeBase;
 using FragmentTransaction = AndroidX.Fragment.App.FragmentTransaction;
 

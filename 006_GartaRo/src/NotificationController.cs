@@ -10,7 +10,6 @@ using Android.Runtime;
 using Android.Views;
 using AndroidX.Core.Content;
 using Google.Android.Material.Snackbar;
-using ZaltaTec;
 using AndroidBase;
 using Android.Views.Animations;
 using Android.Widget;
@@ -63,6 +62,9 @@ namespace GartaRo
         NotificationManager _notificationManager;
         GestureDetector _gestureDetector;
         Snackbar _snackbar;
+
+        /// <summary> Set while the main screen's search input is open. </summary>
+        public bool SearchShow = false;
 
         Notification.Builder builderLoading;
         /// <summary>
@@ -264,7 +266,7 @@ namespace GartaRo
                         HideSnack();
 
                         break;
-                    case SwipeDirection.Touch:
+                    case SwipeDirection.Click:
 
                         HideSnack();
 
@@ -294,7 +296,7 @@ namespace GartaRo
                         HideSnack();
 
                         break;
-                    case SwipeDirection.Touch:
+                    case SwipeDirection.Click:
 
                         HideSnack();
 
@@ -638,7 +640,7 @@ namespace GartaRo
             {
                 // Ignored while SIP data is absent. A 200 OK during WaitingConnection does not
                 // count as recovery.
-                if (!AppData.SIPRegisterData || (AppData.ConnectionState == ProblemType.WaitingConnection && ok200messageReceive))
+                if (!AppData.SIPRegisterData || (AppData.ConnectionState == ProblemType.WaitingForConnection && ok200messageReceive))
                     return;
 
                 EventManager.InternetProblemHide?.Invoke();
@@ -676,7 +678,7 @@ namespace GartaRo
                                     // nothing here.
                                     EventManager.ConnectionProblem?.Invoke();
                                     break;
-                                case ProblemType.WaitingConnection:
+                                case ProblemType.WaitingForConnection:
                                     messageHead = Localize.CurrentLanguage.Notification_WaitingConnection;
                                     break;
                             }
@@ -698,7 +700,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (AppData.ConnectionState == ProblemType.WaitingConnection)
+                if (AppData.ConnectionState == ProblemType.WaitingForConnection)
                 {
                     UpdateInfo();
 
@@ -708,7 +710,7 @@ namespace GartaRo
                 // This must run before the ConnectionProblem check, so a reconnect overrides an
                 // existing problem state.
                 if (!AppData.SIPRegistered || reconnect)
-                    AppData.ConnectionState = ProblemType.WaitingConnection;
+                    AppData.ConnectionState = ProblemType.WaitingForConnection;
 
                 if (AppData.ConnectionState == ProblemType.ConnectionProblem)
                 {
@@ -728,7 +730,7 @@ namespace GartaRo
 
                 // Waiting asks the service to register again. A plain connection problem asks it
                 // to unregister.
-                if (AppData.ConnectionState == ProblemType.WaitingConnection)
+                if (AppData.ConnectionState == ProblemType.WaitingForConnection)
                 {
                     EventManager.ReconnectEvent?.Invoke();
                     MainController.Instance.ServiceConnect.StartServiceParam(ServiceConnectionParamType.InternetProblemRegibster);
@@ -811,7 +813,7 @@ namespace GartaRo
                     if (btnLabel)
                     {
                         var disconnectIntent = new Intent(NavigationUi.Instance.CurrentContext, typeof(TRBOSOSService));
-                        disconnectIntent.PutExtra(TRBOSOSService.ExtraParam, (int)TRBOSOSService.IdEvent.Disconnect);
+                        disconnectIntent.PutExtra(TRBOSOSService.ExtraParam, (int)ServiceConnectionParamType.DisconnectNotification);
 
                         // Request codes 0 and 1 keep the two service PendingIntents distinct.
                         // Android ignores extras when matching intents, so a shared code would
@@ -823,7 +825,7 @@ namespace GartaRo
                         Notification.Action openAction = new Notification.Action(Resource.Drawable.btn_play_normal, Localize.CurrentLanguage.Notify_DisconnectApp, disconnectApp);
 
                         var disconnectIntent1 = new Intent(NavigationUi.Instance.CurrentContext, typeof(TRBOSOSService));
-                        disconnectIntent1.PutExtra(TRBOSOSService.ExtraParam, (int)TRBOSOSService.IdEvent.CloseApp);
+                        disconnectIntent1.PutExtra(TRBOSOSService.ExtraParam, (int)ServiceConnectionParamType.CloseNotification);
                         
                         var disconnectApp1 = Build.VERSION.SdkInt < BuildVersionCodes.S 
                             ?  PendingIntent.GetService(NavigationUi.Instance.CurrentContext, 1, disconnectIntent1, PendingIntentFlags.UpdateCurrent)

@@ -4,7 +4,6 @@ using System.Text;
 using Android.App;
 using Android.Content;
 using AndroidBase;
-using TRBOSOS.Resources;
 
 namespace GartaRo
 {

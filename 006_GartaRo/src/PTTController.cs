@@ -3,7 +3,6 @@ using Android.Net;
 using Android.OS;
 using Android.Telephony;
 using AndroidBase;
-using Prinoren.Tetra.Mobile;
 using PortSip;
 using System;
 using System.Timers;

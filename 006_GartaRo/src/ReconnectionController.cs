@@ -1,6 +1,5 @@
 using System;
 using AndroidBase;
-using PrinorenSIP_Java;
 using MelriLix;
 
 namespace GartaRo

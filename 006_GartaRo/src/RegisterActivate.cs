@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Text;
-using SortingAndSearching;
 using Google.Android.Material.TextField;
 using AndroidBase;
 

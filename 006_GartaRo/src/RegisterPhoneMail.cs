@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.QR.Code;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
@@ -211,7 +210,7 @@ namespace GartaRo
             { 
                 switch (_activatedType)
                 {
-                    case RegisterActivatedType.Email:
+                    case RegisterActivatedType.EMail:
                         int index = val.IndexOf("@");
                         if((index == -1) || (index == 0) || ((val.Length - index) < 5))
                         {
@@ -270,7 +269,7 @@ namespace GartaRo
                 NextButton.Text = Localize.CurrentLanguage.Register_Next.ToUpper();
                 switch (_activatedType)
                 {
-                    case RegisterActivatedType.Email:
+                    case RegisterActivatedType.EMail:
                         TextVerification.Text = Localize.CurrentLanguage.Register_VerificationEmail.ToUpper();
                         TextVerificationInfo.Text = Localize.CurrentLanguage.Register_VerificationEmailInfo;
                         TextInput.Text = Localize.CurrentLanguage.Email;

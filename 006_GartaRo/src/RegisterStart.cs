@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Provider;
-using Android.QR.Code;
 using LocalizeBase;
 using System;
 

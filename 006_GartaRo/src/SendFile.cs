@@ -10,7 +10,6 @@ using Android.Provider;
 using AndroidBase;
 using NS.SIP.Crypto.Transform;
 using PortSip;
-using SendDataPackets;
 using Action = System.Action;
 
 namespace GartaRo
@@ -241,7 +240,7 @@ namespace GartaRo
             {
                 switch (dataType)
                 {
-                    case ProtocolDataType.UDP:
+                    case ProtocolDataType.UPD:
                         UDPClient.Instance.ReceiveData();
                         break;
 
@@ -775,7 +774,7 @@ namespace GartaRo
                             {
                                 switch (CurrentProtocol.DataType)
                                 {
-                                    case ProtocolDataType.UDP:
+                                    case ProtocolDataType.UPD:
                                         // A LocalPort of -1 uses the socket's connected default
                                         // remote; otherwise the packet goes to RemoteIpEndPoint.
                                         if (UDPClient.Instance.LocalPort == -1)
@@ -877,7 +876,7 @@ namespace GartaRo
         {
             switch (dataType)
             {
-                case ProtocolDataType.UDP:
+                case ProtocolDataType.UPD:
                     UDPClient.Instance.CloseConnection();
                     break;
 

@@ -1,6 +1,4 @@
 using Android.Media;
-using PrinorenSIP_Java;
-using Portsip;
 using System;
 using System.Collections.Generic;
 using MelriLix;

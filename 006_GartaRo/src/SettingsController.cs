@@ -10,8 +10,6 @@ using PortSIP;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TRBOSOS;
-using TRBOSOS.Android;
 
 namespace GartaRo
 {

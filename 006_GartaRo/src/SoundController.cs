@@ -3,7 +3,6 @@ using Android.Content.Res;
 using Android.Media;
 using Android.OS;
 using AndroidBase;
-using PrinorenSIP.SIP;
 using System;
 using System.Collections.Generic;
 using System.IO;

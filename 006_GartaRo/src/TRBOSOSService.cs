@@ -7,21 +7,12 @@ using Android.Bluetooth;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
-using Android.Hardware.Lights;
 using Android.Media;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidBase;
-using AndroidBase.EntityTRBO;
-using AndroidBase.Location;
-using AndroidBase.Notification;
-using AndroidBase.Receiver;
-using AndroidBase.ServiceTRBO;
-using AndroidBase.ServiceUtilsTRBO;
-using Ask;
-using ErrorService;
 using Java.Lang;
 
 namespace GartaRo

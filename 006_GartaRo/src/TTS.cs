@@ -1,5 +1,4 @@
 using AndroidBase;
-using Localize;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -186,7 +186,7 @@ namespace GartaRo
             catch (Exception ex)
             {
                 var message = ex.StackTrace;
-                EventManager.AddLog?.Invoke(message, LogsState.error);
+                EventManager.AddLog?.Invoke(message, LogsState.Error);
             }
         }
 

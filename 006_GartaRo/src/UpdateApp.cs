@@ -1,7 +1,7 @@
 using Android.Content;
 using AndroidBase;
 using AndroidX.AppCompat.App;
-using Localize;
+using static Localize;
 
 namespace GartaRo
 {

@@ -1,7 +1,6 @@
 using Android.Bluetooth;
 using Android.Content;
 using Android.Content.PM;
-using TRBOnet;
 
 namespace GartaRo.GartaRo
 {

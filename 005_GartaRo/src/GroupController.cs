@@ -1,0 +1,142 @@
+using System;
+
+namespace GartaRo
+{
+    /// <summary>
+    /// Talk-group connections of the app (MainController.Group): the group logic of
+    /// GroupControllerBase joined to the SIP layer, the voice sessions, the recent calls and the
+    /// dialogs of this app.
+    /// </summary>
+    public class GroupController : GroupControllerBase
+    {
+        public static GroupController Instance;
+
+        private readonly LocalGroup _localGroup;
+
+        public GroupController()
+        {
+            Instance = this;
+            _localGroup = new LocalGroup(this);
+        }
+
+        /// <summary>
+        /// Volume of the group heard now; null while no group is active.
+        /// </summary>
+        public LocalGroup LocalGroupController
+        {
+            get { return ActiveGroupSessionID != -1 ? _localGroup : null; }
+        }
+
+        /// <summary>
+        /// Refreshes the group's row in the lists and returns its new update index, or -1 for an
+        /// unknown group.
+        /// </summary>
+        public long GetIndexByGroup(string uniqueKey)
+        {
+            UpdateGroup(uniqueKey);
+            return AppData.GroupList.ContainsKey(uniqueKey) ? AppData.GroupList[uniqueKey].IndexUpdate : -1;
+        }
+
+        public override void OnMainThread(Action action)
+        {
+            MainController.Instance.OnMainThread(action);
+        }
+
+        protected override long Call(string callee, bool mute, bool sendSdp, bool videoCall)
+        {
+            long sessionId = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                sessionId = MainController.Instance.Call(callee, mute, sendSdp, videoCall ? CallMode.videoCall : CallMode.ptt);
+            });
+            return sessionId;
+        }
+
+        protected override void HangUpCallBySessionId(long sessionId)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.HangUpCallBySessionId(sessionId));
+        }
+
+        protected override void MuteSessionIn(long session)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.SessionVoice.MuteDynamicTimer(session, false));
+        }
+
+        protected override void MuteSessionOutIn(long session, bool muteIcoming, bool muteOutGoing, int volumeValue)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                TRBOnetMobileService.Instance.Sip.PortSIPSDK.muteSession(session, false, muteOutGoing, false, false);
+                if (muteIcoming) MainController.Instance.SessionVoice.MuteDynamicTimer(session, false);
+                else MainController.Instance.SessionVoice.DynamicVolume(session, volumeValue);
+            });
+        }
+
+        protected override void CreateInviteExtension(MessageKeyType userKey)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.CreateInviteExtension(userKey, "", CallMode.ptt));
+        }
+
+        protected override void ResetExtension()
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.ResetExtension());
+        }
+
+        protected override void ShowAlert(string text)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.ShowDialogOk(text));
+        }
+
+        protected override void AddRecentCall(MessageKeyType item, CallsEventType callsType, long sessionId)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.RecentCalls.AddVoice(item, callsType, sessionId));
+        }
+
+        protected override void StopPTT(MessageKeyType source)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.RecentCalls.StopPTT(source));
+        }
+
+        protected override void AddRecentUser(MessageKeyType source, MessageKeyType speaker)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.RecentCalls.AddVoiceSpeaker(source, speaker, CallMode.ptt));
+        }
+
+        /// <summary>
+        /// The active group's volume, changed by the hardware volume keys when the volume applies
+        /// to the whole group.
+        /// </summary>
+        public class LocalGroup
+        {
+            private readonly GroupController _owner;
+            public RadioType _group;
+
+            public LocalGroup(GroupController owner)
+            {
+                _owner = owner;
+            }
+
+            /// <summary>
+            /// Takes the group heard now; false when there is none.
+            /// </summary>
+            public bool prepareVolume()
+            {
+                _group = null;
+                if (AppData.GroupConnections.TryGetValue(ActiveGroupSessionID, out GrouControllerType connection)
+                    && AppData.GroupList.ContainsKey(connection.userKey.UniqueKey))
+                {
+                    _group = AppData.GroupList[connection.userKey.UniqueKey];
+                }
+                return _group != null;
+            }
+
+            /// <summary>
+            /// Applies the changed volume to the group's voice session.
+            /// </summary>
+            public void saveVolume()
+            {
+                _owner.VolumeCnanged();
+            }
+        }
+    }
+}

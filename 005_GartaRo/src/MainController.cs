@@ -1,0 +1,1270 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using AndroidBase;
+using PortSIP;
+
+namespace GartaRo
+{
+    /// <summary>
+    /// The app's central controller. It holds the screen controllers that the windows reach
+    /// through it, drives the SIP SDK of the service (TRBOnetMobileService.Sip) for the connection,
+    /// messages and calls, and gives MainControllersBase its platform side: main thread, dialogs,
+    /// sounds, notifications, windows and storage.
+    /// </summary>
+    public class MainController : MainControllersBase
+    {
+        static MainController _instance;
+        public static MainController Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new MainController();
+                }
+                return _instance;
+            }
+        }
+
+        #region Controllers
+        // Each controller is made on first use, so a window that is never opened costs nothing.
+        AppSettings _settings;
+        public AppSettings Settings => _settings ?? (_settings = new AppSettings());
+
+        SoundController _soundControl;
+        public SoundController SoundControl => _soundControl ?? (_soundControl = new SoundController());
+
+        SessionVoiceController _sessionVoice;
+        public SessionVoiceController SessionVoice => _sessionVoice ?? (_sessionVoice = new SessionVoiceController());
+
+        ServiceSOSConnector _serviceConnect;
+        public ServiceSOSConnector ServiceConnect => _serviceConnect ?? (_serviceConnect = new ServiceSOSConnector());
+
+        ReconnectionController _connector;
+        public ReconnectionController Connector => _connector ?? (_connector = new ReconnectionController());
+
+        WaitSender _waiter;
+        public WaitSender Waiter => _waiter ?? (_waiter = new WaitSender());
+
+        RecentCallsContoller _recentCalls;
+        public RecentCallsContoller RecentCalls => _recentCalls ?? (_recentCalls = new RecentCallsContoller());
+
+        MessagesListController _messagesList;
+        public MessagesListController MessagesList => _messagesList ?? (_messagesList = new MessagesListController());
+
+        MessagesListUser _messageUserList;
+        public MessagesListUser MessageUserList => _messageUserList ?? (_messageUserList = new MessagesListUser());
+
+        MessageBoxController _messageBox;
+        public MessageBoxController MessageBox => _messageBox ?? (_messageBox = new MessageBoxController());
+
+        LoginController _login;
+        public LoginController Login => _login ?? (_login = new LoginController());
+
+        RadioController _radio;
+        public RadioController Radio => _radio ?? (_radio = new RadioController());
+
+        PTTController _ptt;
+        public PTTController PTT => _ptt ?? (_ptt = new PTTController());
+
+        public GroupController Group => GroupController.Instance;
+
+        LoneWorkerMain _lw;
+        public LoneWorkerMain LW => _lw ?? (_lw = new LoneWorkerMain());
+
+        AlarmCallAlertController _alarmCallAlert;
+        public AlarmCallAlertController AlarmCallAlert => _alarmCallAlert ?? (_alarmCallAlert = new AlarmCallAlertController());
+
+        BeaconsController _beacons;
+        public BeaconsController Beacons => _beacons ?? (_beacons = new BeaconsController());
+
+        MapController _maps;
+        public MapController Maps => _maps ?? (_maps = new MapController());
+
+        LogsController _logs;
+        public LogsController Logs => _logs ?? (_logs = new LogsController());
+
+        TaskBoxController _taskBoxElement;
+        public TaskBoxController TaskBoxElement => _taskBoxElement ?? (_taskBoxElement = new TaskBoxController());
+
+        TaskStatus _changeTaskStatus;
+        public TaskStatus ChangeTaskStatus => _changeTaskStatus ?? (_changeTaskStatus = new TaskStatus());
+
+        FastController _fastMessage;
+        public FastController FastMessage => _fastMessage ?? (_fastMessage = new FastController());
+
+        FailDetector _failDetectorController;
+        public FailDetector FailDetectorController => _failDetectorController ?? (_failDetectorController = new FailDetector());
+
+        BatteryStateInfo _batteryController;
+        public BatteryStateInfo BatteryController => _batteryController ?? (_batteryController = new BatteryStateInfo());
+
+        ProximityPowerManager _proximity;
+        public ProximityPowerManager Proximity => _proximity ?? (_proximity = new ProximityPowerManager());
+
+        FlashTorch _flash;
+        public FlashTorch Flash => _flash ?? (_flash = new FlashTorch());
+
+        UpdateApp _updateAppController;
+        public UpdateApp UpdateAppController => _updateAppController ?? (_updateAppController = new UpdateApp());
+
+        /// <summary>
+        /// The main view of this app is AppActivity; the one thing asked of it here (by the BLE
+        /// button) is the alarm, which this controller sends itself.
+        /// </summary>
+        public MainController MainViewController => this;
+
+        static SipController Sip => TRBOnetMobileService.Instance?.Sip;
+        #endregion
+
+        #region Events
+        protected static Action _reachabilityChanged;
+        protected static Action ReachabilityChangedAction
+        {
+            set
+            {
+                if (_reachabilityChanged != null)
+                {
+                    EventManager.ReachabilityChanged -= _reachabilityChanged;
+                }
+                if (value != null)
+                {
+                    EventManager.ReachabilityChanged += value;
+                }
+                _reachabilityChanged = value;
+            }
+        }
+
+        public override void InitEventControllers()
+        {
+            base.InitEventControllers();
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                ReachabilityChangedAction = Connector.ReachabilityChanged;
+                Waiter.Init();
+                SessionVoice.InitFirst();
+                Group.Init();
+                Beacons.InitController();
+                Radio.Init();
+                Radio.InitEvent();
+            });
+        }
+        #endregion
+
+        #region Platform
+        public override void OnMainThread(Action action)
+        {
+            MainThread.Work(action);
+        }
+
+        static Context CurrentContext => NavigationUi.Instance.CurrentContext ?? Application.Context;
+
+        public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
+
+        public int TargetVersion => (int)Application.Context.ApplicationInfo.TargetSdkVersion;
+
+        public override string AppName => "TRBOnet Mobile";
+
+        public override string BundleVersion
+        {
+            get
+            {
+                var version = string.Empty;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    var context = Application.Context;
+                    version = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
+                });
+                return version;
+            }
+        }
+
+        public override string Token => DataValues.Instance.TokenValue;
+        protected override string Provider => "FCM";
+        protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
+        protected override string ModelName => Build.Model;
+        protected override string DeviceName => Build.Manufacturer;
+
+        public override bool AvailableConnection
+        {
+            get
+            {
+                try
+                {
+                    return IpController.Instance.AvailableConnection(CurrentContext);
+                }
+                catch
+                {
+                    return false;
+                }
+            }
+        }
+
+        public override string GetAddress(string ipAdressValue, bool addresValue = false)
+        {
+            var address = "0";
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                address = IpController.Instance.GetAddress(ipAdressValue, CurrentContext, addresValue);
+            });
+            return address;
+        }
+
+        public override long GetRequestID()
+        {
+            return DataValues.Instance.GetRequestID;
+        }
+
+        public override string GetDataTimeNowStr()
+        {
+            return AppData.DataTimeNowStr;
+        }
+
+        public override string GetTime(DateTime date)
+        {
+            return date.ToString("t", AppData.Culture);
+        }
+
+        public override string GetDate(DateTime date)
+        {
+            return date.ToString("d", AppData.Culture);
+        }
+
+        public override bool LogEnable(LogsState state)
+        {
+            switch (state)
+            {
+                case LogsState.Error:
+                    return Settings.ValueSetting(SwitchElemetnName.LogError);
+                case LogsState.Send:
+                    return Settings.ValueSetting(SwitchElemetnName.LogSendSignaling);
+                case LogsState.Receive:
+                    return Settings.ValueSetting(SwitchElemetnName.LogRecvSignaling);
+                case LogsState.RTPStatistics:
+                    return Settings.ValueSetting(SwitchElemetnName.LogSessionStatistics);
+                default:
+                    return Settings.ValueSetting(SwitchElemetnName.LogDiagnostic);
+            }
+        }
+
+        /// <summary>
+        /// The one-argument form is used for caught stack traces, so they go in as errors.
+        /// </summary>
+        public void AddLog(string message)
+        {
+            AddLog(message, LogsState.Error);
+        }
+
+        public void MicState()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                MicStateValue = NavigationUi.Instance.GetAudioPermission();
+            });
+        }
+
+        public override void LocationServicesOff()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.CurrentRegisterService.Location && Settings.GetSetLocationModeType != LocationModeType.Off && !Settings.LocationHardwareState)
+                {
+                    NavigationUi.Instance.EnablelocationModule();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Opens the file picker for a settings file; the chosen files come back through the
+        /// ActivityResultOk handler of the screen that asked (login or server list).
+        /// </summary>
+        public void LoadConfigDownloads()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                NavigationUi.Instance.OpenFile(OpenFileType.Text, true, NavigationUi.Instance.CurrentActivity);
+            });
+        }
+        #endregion
+
+        #region Dialogs and notices
+        public override void ShowDialogOk(string text, Action action = null, string title = "TRBOnet Mobile", string OKText = "")
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(CurrentContext, Resource.Style.MyThemeStart);
+                    builder.SetTitle(title);
+                    builder.SetMessage(text);
+                    builder.SetPositiveButton(string.IsNullOrEmpty(OKText) ? Localize.CurrentLanguage.Ok.ToUpper() : OKText, (sender, args) => { action?.Invoke(); });
+                    builder.SetCancelable(false);
+                    builder.Create().Show();
+                });
+            });
+        }
+
+        /// <summary>
+        /// Built at once on the calling (main) thread, because callers keep the dialog to hide it
+        /// later. The neutral button is shown only when it has a text.
+        /// </summary>
+        public Dialog ShowDialogOkNo(string text, Action action, string title = "TRBOnet Mobile", string okString = "", string noString = "", Action noAction = null, string netralString = "", Action netralAction = null)
+        {
+            Dialog dialog = null;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(CurrentContext, Resource.Style.MyThemeStart);
+                builder.SetTitle(title);
+                builder.SetMessage(text);
+                builder.SetPositiveButton(string.IsNullOrEmpty(okString) ? Localize.CurrentLanguage.Ok.ToUpper() : okString, (sender, args) => { action?.Invoke(); });
+                builder.SetNegativeButton(string.IsNullOrEmpty(noString) ? Localize.CurrentLanguage.Cancel.ToUpper() : noString, (sender, args) => { noAction?.Invoke(); });
+                if (!string.IsNullOrEmpty(netralString))
+                {
+                    builder.SetNeutralButton(netralString, (sender, args) => { netralAction?.Invoke(); });
+                }
+                var alert = builder.Create();
+                alert.Show();
+                dialog = alert;
+            });
+            return dialog;
+        }
+
+        protected override void ShowToast(string title, string reason)
+        {
+            NotificationController.Instance.ShowToast(title, reason);
+        }
+
+        protected override void ShowAlarmNotification(string message, SendingType sendingType)
+        {
+            NotificationController.Instance.ShowAlarmNotification(message, sendingType);
+        }
+
+        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowAlarmNotification(userKey, name);
+        }
+
+        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
+        }
+
+        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
+        {
+            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
+        }
+
+        public override void ShowRecentNotification(MessageKeyType message, string userName, TypeNotify typeNotify)
+        {
+            NotificationController.Instance.ShowRecentNotification(message, userName, typeNotify);
+        }
+
+        protected override void ShowLocalPush(string subjectMessage, string userMessage, int priority, string userRadioID, TypeSwich typeRadioUser, string userRadioName, int rId, bool conf)
+        {
+            NotificationController.Instance.ShowToast(subjectMessage, userMessage);
+        }
+
+        protected override void NewTask(string taskId, string textMessage)
+        {
+            NotificationController.Instance.NewTask(taskId, textMessage);
+        }
+
+        protected override void ChangedTask(string taskId, string textStatus)
+        {
+            NotificationController.Instance.ChangedTask(taskId, textStatus);
+        }
+
+        public override void InternetProblemShow(bool show)
+        {
+            NotificationController.Instance.InternetProblemShow(show);
+        }
+
+        Dialog _userDisabledDialog;
+        protected override void UserDisabledAction()
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    if (AppData.LoginActive)
+                    {
+                        Login.UserDisabled();
+                        return;
+                    }
+                    HideUserDisabledDialog();
+                    _userDisabledDialog = ShowDialogOkNo(Localize.CurrentLanguage.UserDisabled, null, RedundancyConnection.ServerName);
+                });
+            });
+        }
+
+        protected override void HideUserDisabledDialog()
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    _userDisabledDialog?.Hide();
+                    _userDisabledDialog = null;
+                });
+            });
+        }
+        #endregion
+
+        #region Sounds
+        public override void PlayAlarm()
+        {
+            SoundControl.PlayAlarm();
+        }
+
+        public override void PlayCallAlert()
+        {
+            SoundControl.PlayCallAlert(30000);
+        }
+
+        public override void AlarmStop()
+        {
+            SoundControl.AlarmStop();
+        }
+
+        public override void CallAlertStop()
+        {
+            SoundControl.StopCallAlert();
+        }
+
+        public override void PlayErrorPTT()
+        {
+            SoundControl.PlayErrorPTT();
+        }
+
+        public override void PlayErrorNotify()
+        {
+            SoundControl.PlayErrorNotify();
+        }
+
+        public override void PlayEnd()
+        {
+            SoundControl.PlayEnd();
+        }
+
+        public override void PlayIncomingTalk()
+        {
+            SoundControl.PlayIncomingTalk();
+        }
+
+        public override void VibrateAlarm()
+        {
+            SoundControl.Vibrate(500);
+        }
+
+        public override void NoAlert(SendingType type)
+        {
+            AlarmStop();
+        }
+
+        public override void ClearVoice()
+        {
+            SessionVoice.ClearAll();
+        }
+        #endregion
+
+        #region Windows
+        public override void OpenRadio()
+        {
+            AppActivity.OpenWindow(nameof(RadioActivity));
+        }
+
+        public override void OpenUserList()
+        {
+            NavigationUi.Instance.OpenUserList();
+        }
+
+        public override void OpenMessageListWindow()
+        {
+            NavigationUi.Instance.OpenMessageList();
+        }
+
+        protected override void OpenMessageWindows()
+        {
+            NavigationUi.Instance.OpenMessageWindow();
+        }
+
+        public override void OpenTaskWindow()
+        {
+            AppActivity.OpenWindow(nameof(TaskBoxActivity));
+        }
+
+        public override void OpenPTTWindow()
+        {
+            AppActivity.OpenWindow(nameof(PTTActivity));
+        }
+
+        public override void AlarmAlertWindow()
+        {
+            AppActivity.OpenWindow(nameof(AlarmCallAlertActivity));
+        }
+
+        public override void ExitToLogin()
+        {
+            base.ExitToLogin();
+            AppActivity.OpenWindow(nameof(LoginActivity));
+        }
+
+        /// <summary>
+        /// A call alert to the chosen user is sent only after the user confirms it.
+        /// </summary>
+        public override void OpenRTT(MessageKeyType item)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                ShowDialogOkNo(AppData.TextRTT(item), () => SendCallAlert(item), Localize.CurrentLanguage.AlarmMessage_AreYouSure);
+            });
+        }
+
+        /// <summary>
+        /// The BLE button's alarm, sent as the SOS hardware button sends it.
+        /// </summary>
+        public void AlarmBLE(bool longPress = false)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                SoundControl.PlayOutMessage();
+                SendAlarm();
+            });
+        }
+
+        /// <summary>
+        /// Alarms and call alerts that came before the radio lists were loaded are shown now.
+        /// </summary>
+        public override void VerifyConnection()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.ShowAlarm)
+                {
+                    AppData.ShowAlarm = false;
+                    ShowAlarmWindow();
+                }
+                if (AppData.ShowCallAlert)
+                {
+                    AppData.ShowCallAlert = false;
+                    ShowCallAlertWindow();
+                }
+                NotificationController.Instance.UpdateConnectionState();
+            });
+        }
+
+        /// <summary>
+        /// Follows the phone's own Do Not Disturb switch: any filter other than "all" means on.
+        /// </summary>
+        public void SetDND(Android.App.InterruptionFilter filter)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                bool state = filter != Android.App.InterruptionFilter.All && filter != Android.App.InterruptionFilter.Unknown;
+                if (state == Settings.ValueSetting(SwitchElemetnName.DND)) return;
+                Settings.ValueSetting(SwitchElemetnName.DND, state);
+                SetDND(state);
+            });
+        }
+        #endregion
+
+        #region Storage
+        public override void SaveLog()
+        {
+            DataValues.Instance.SaveLog();
+        }
+
+        protected override void SaveRtt()
+        {
+            MessageParser.Instance.SaveRttInfo();
+        }
+
+        protected override void SaveChat(string id)
+        {
+            MessageParser.Instance.SaveChatInfo(id);
+        }
+
+        protected override void RemoveMessage(string id, string messageId)
+        {
+            MessageParser.Instance.RemoveMessage(id, messageId);
+        }
+
+        protected override void SaveMessage(string id, string messageId)
+        {
+            MessageParser.Instance.SaveMessage(id, messageId);
+        }
+
+        protected override void SaveMessage(string id, List<string> messageId)
+        {
+            MessageParser.Instance.SaveMessage(id, messageId);
+        }
+
+        protected override void SaveRemoveMessages()
+        {
+            MessageParser.Instance.SaveRemoveMessages();
+        }
+
+        public override void SaveAttathesState(string sipId)
+        {
+            MessageParser.Instance.SaveAttachState(sipId);
+        }
+
+        protected override void SaveHomeGroup()
+        {
+            MessageParser.Instance.SaveHomeGroup();
+        }
+
+        protected override void SaveProfile(string profileName)
+        {
+            MessageParser.Instance.SaveAllIps(profileName);
+        }
+
+        protected override List<AllConnectionType> ParseDataIPS(string content)
+        {
+            return MessageParser.Instance.ParseDataIPS(content);
+        }
+
+        public override void SaveProfileType(bool tls, string profile = "", int index = -1)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (string.IsNullOrEmpty(profile)) profile = RedundancyConnection.ActiveProfileName;
+                if (index < 0) index = RedundancyConnection.IndexServer;
+                MessageParser.Instance.SetServerConnectionType(profile, RedundancyConnection.GetServerNameById(profile, index), tls);
+            });
+        }
+
+        protected override void AddRecentCall(MessageKeyType item, CallsEventType callsType, RecentCallsEnum callsEnum)
+        {
+            RecentCalls.AddItem(item, callsType, callsEnum);
+        }
+
+        public override void RemoveChat(string id)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                AppData.RemoveChat(id);
+                MessageParser.Instance.RemoveChat(id);
+            });
+        }
+
+        /// <summary>
+        /// Empties the chat when its history is older than the kept days (MessageLeaveHistory);
+        /// with send the server is told which messages are gone.
+        /// </summary>
+        public override void RemoveChatHistory(bool send, string chatId)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (!int.TryParse(chatId, out int id)) return;
+                if (AppData.RemoveOnlyChatByDays(id))
+                {
+                    EventManager.SaveChat?.Invoke(chatId);
+                    if (send) SendRemovedMessage();
+                }
+            });
+        }
+
+        public override void RemoveChatsHistory(bool send)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var count = AppData.GetChatCount;
+                var ids = new List<string>();
+                for (int i = 0; i < count; i++)
+                {
+                    ids.Add(AppData.GetChatKeyPosition(i));
+                }
+                foreach (var id in ids)
+                {
+                    RemoveChatHistory(false, id);
+                }
+                if (send) SendRemovedMessage();
+            });
+        }
+        #endregion
+
+        #region Logs
+        protected override string GetTextLog
+        {
+            get
+            {
+                var text = base.GetTextLog;
+                text += "Model: " + Build.Manufacturer + " " + Build.Model + "\n";
+                text += "Android: " + Build.VERSION.Release + " (API " + ((int)Build.VERSION.SdkInt).ToString() + ")\n";
+                text += "SIP ID: " + RedundancyConnection.SipValue + "\n";
+                text += "Server: " + RedundancyConnection.IpAdressValue + ":" + RedundancyConnection.PortValue.ToString() + "\n";
+                text += "____________\n\n";
+                return text;
+            }
+        }
+
+        string AllLogText
+        {
+            get
+            {
+                var text = new StringBuilder(GetTextLog);
+                foreach (var log in AppData.LogsInfo.ToArray())
+                {
+                    text.Append(log.Date + " " + log.Message + "\n\n");
+                }
+                return text.ToString();
+            }
+        }
+
+        public override void SendLogs()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var intent = new Intent(Intent.ActionSend);
+                intent.SetType("text/plain");
+                intent.PutExtra(Intent.ExtraSubject, TextSubject);
+                intent.PutExtra(Intent.ExtraText, AllLogText);
+                NavigationUi.Instance.CurrentContext.StartActivity(Intent.CreateChooser(intent, TextSubject));
+            });
+        }
+
+        public override bool SaveLogsToDownload()
+        {
+            var result = false;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var folder = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+                File.WriteAllText(Path.Combine(folder, LogName), AllLogText);
+                result = true;
+            });
+            return result;
+        }
+
+        public override void ShowDeviceInfo()
+        {
+            ShowDialogOk(GetTextLog, null, Localize.CurrentLanguage.DeviceInfo);
+        }
+        #endregion
+
+        #region Camera
+        public override int GetCamID(bool back)
+        {
+            int result = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var facing = back ? Android.Hardware.CameraFacing.Back : Android.Hardware.CameraFacing.Front;
+                var info = new Android.Hardware.Camera.CameraInfo();
+                for (int i = 0; i < Android.Hardware.Camera.NumberOfCameras; i++)
+                {
+                    Android.Hardware.Camera.GetCameraInfo(i, info);
+                    if (info.Facing == facing)
+                    {
+                        result = i;
+                        return;
+                    }
+                }
+            });
+            return result;
+        }
+
+        public bool IsFrontCamera(int deviceId)
+        {
+            return deviceId == GetFaceID();
+        }
+
+        public override bool CameraClick(long sessionId)
+        {
+            base.CameraClick(sessionId);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                Sip?.PortSIPSDK?.setVideoDeviceId(DeviceId);
+            });
+            return true;
+        }
+
+        protected override void CameraClickAction(long sessionId)
+        {
+            CameraClick(sessionId);
+        }
+        #endregion
+
+        #region Groups
+        public override void DisconnectTaskGroup()
+        {
+            Group.DisconnectTaskGroup();
+        }
+
+        public override void DeactivateGroup()
+        {
+            Group.DeactivateGroup();
+        }
+
+        public override long GetCallSettings(string uniqueKey)
+        {
+            return Group.GetCallSettings(uniqueKey);
+        }
+
+        public override void RejectGroup(MessageKeyType messageKeyType, bool all)
+        {
+            Group.RejectGroup(messageKeyType, all);
+        }
+
+        public override void DisconnectAnother(long sessionId)
+        {
+            Group.DisconnectAnother(sessionId);
+        }
+
+        public override void ConnectionGroup(MessageKeyType userKey)
+        {
+            Group.ConnectionGroupTimer(userKey);
+        }
+        #endregion
+
+        #region SIP
+        public override long AddExtensionHeader(long sessionId, string methodName, string extension, string valueExt)
+        {
+            var sdk = Sip?.PortSIPSDK;
+            if (sdk == null) return -1;
+            return sdk.addSipMessageHeader(sessionId, methodName, 1, extension, valueExt);
+        }
+
+        public override long ModifyHeaderValue(long sessionId, string methodName, string extension, string valueExt)
+        {
+            var sdk = Sip?.PortSIPSDK;
+            if (sdk == null) return -1;
+            return sdk.modifySipMessageHeader(sessionId, methodName, 1, extension, valueExt);
+        }
+
+        public override void RemoveHeaderValue(long header)
+        {
+            if (header < 0) return;
+            Sip?.PortSIPSDK?.removeAddedSipMessageHeader(header);
+        }
+
+        public override void ClearAddExtensionHeaders()
+        {
+            Sip?.PortSIPSDK?.clearAddedSipMessageHeaders();
+        }
+
+        /// <summary>
+        /// The extension value is the CSeq ("n MESSAGE") the message goes out with; replies are
+        /// matched on it. Only forced messages (register, data sessions) go out before the SIP
+        /// register is confirmed. The register body also carries the push token header.
+        /// </summary>
+        public override long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message, ref string extensionValue, bool forceSend = false)
+        {
+            long result = -1;
+            string ext = string.Empty;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = Sip?.PortSIPSDK;
+                if (sdk == null || !AppData.SIPInitialized) return;
+                if (!forceSend && !AppData.SIPRegistered) return;
+                ext = GetExtensionMessageValue;
+                ExtensionHeader(-1, "MESSAGE", "CSeq", ext);
+                if (message.StartsWith("extention=register\r\n", StringComparison.Ordinal))
+                {
+                    AddedToken("MESSAGE");
+                }
+                var bytes = Encoding.UTF8.GetBytes(message);
+                result = sdk.sendOutOfDialogMessage(to, mimeType, subMimeType, false, bytes, bytes.Length);
+            });
+            extensionValue = ext;
+            return result;
+        }
+
+        public override long SendMessage(long id, string mimeType, string subMimeType, string message)
+        {
+            long result = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = Sip?.PortSIPSDK;
+                if (sdk == null) return;
+                var bytes = Encoding.UTF8.GetBytes(message);
+                result = sdk.sendMessage(id, mimeType, subMimeType, bytes, bytes.Length);
+            });
+            return result;
+        }
+
+        protected override int SendOptions(string address, string data)
+        {
+            var sdk = Sip?.PortSIPSDK;
+            if (sdk == null) return -1;
+            return sdk.sendOptions(address, data);
+        }
+
+        /// <summary>
+        /// Half-duplex (PTT) sessions start with the microphone muted when asked, as answered ones
+        /// do (SipBase.AnswerCall); the PTT press opens it.
+        /// </summary>
+        public override long Call(string address, bool mute, bool audio, CallMode callMode)
+        {
+            long sessionId = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = Sip?.PortSIPSDK;
+                if (sdk == null || !AppData.SIPRegistered) return;
+                bool video = callMode == CallMode.videoCall || callMode == CallMode.videoMonitor;
+                sessionId = sdk.call(address, audio, video);
+                if (sessionId > 0 && callMode == CallMode.ptt)
+                {
+                    AppData.PttExtentionSourse.Mute = mute;
+                }
+            });
+            return sessionId;
+        }
+
+        public override int HangUp(long sessionId)
+        {
+            int result = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = Sip;
+                if (sip?.PortSIPSDK == null) return;
+                result = sip.PortSIPSDK.hangUp(sessionId);
+                sip.RemoveSession(sessionId);
+            });
+            return result;
+        }
+
+        public override void UpdateCall(long sessionId, bool audioCall, bool videoCall)
+        {
+            Sip?.PortSIPSDK?.updateCall(sessionId, audioCall, videoCall);
+        }
+
+        /// <summary>
+        /// Drops the INVITE headers that CreateInviteExtension added for the last call.
+        /// </summary>
+        public override void ResetExtension()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                RemoveHeaderValue(_extDuplex);
+                RemoveHeaderValue(_extVoiceCall);
+                RemoveHeaderValue(_extVoiceTarget);
+                RemoveHeaderValue(_extVoiceTargetSystem);
+                RemoveHeaderValue(_extPTTState);
+                _extDuplex = -1;
+                _extVoiceCall = -1;
+                _extVoiceTarget = -1;
+                _extVoiceTargetSystem = -1;
+                _extPTTState = -1;
+            });
+        }
+
+        /// <summary>
+        /// A monitor request that comes while the main screen is not up waits in
+        /// AppActivity.WaiteRemoteMonitor; AppActivity starts it with force once shown.
+        /// </summary>
+        public override void StartRemovedMonitor(MessageKeyType userKey, bool force, CallMode callMode)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (userKey == null) return;
+                if (!force && NavigationUi.Instance.AppActivityMain == null)
+                {
+                    AppData.MonitorType = callMode;
+                    AppActivity.WaiteRemoteMonitor = userKey;
+                    return;
+                }
+                base.StartRemovedMonitor(userKey, force, callMode);
+                AppData.MonitorSessionId = Call(AppData.Adress, false, true, callMode);
+            });
+        }
+
+        /// <summary>
+        /// The SIP engine of the service is started before the connect steps of the base class
+        /// (ConnectionAction, SetUser, RegisterServer).
+        /// </summary>
+        public override void ConnectToServer(string serverIp)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                AppData.IpInfo = IpController.Instance.GetMyIp(CurrentContext);
+            });
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                Sip?.InitializeSIP();
+            });
+            base.ConnectToServer(serverIp);
+        }
+
+        protected override bool SetUser(string domain, out string serverIp, Action action)
+        {
+            if (!base.SetUser(domain, out serverIp, action)) return false;
+            if (AppData.SIPRegistered || UserSetting) return true;
+            int result = -1;
+            string ip = serverIp;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = RedundancyConnection.SipValue;
+                result = Sip.PortSIPSDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
+            });
+            if (result != 0)
+            {
+                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
+                ConnectionFailure(408);
+                return false;
+            }
+            UserSetting = true;
+            return true;
+        }
+
+        public override void RegisterServer(int expires, int retryTimes)
+        {
+            base.RegisterServer(expires, retryTimes);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = Sip?.PortSIPSDK;
+                if (sdk == null)
+                {
+                    ConnectionFailure(408);
+                    return;
+                }
+                AddedToken("REGISTER");
+                var result = sdk.registerServer(expires, retryTimes);
+                if (result != 0)
+                {
+                    AddLog("registerServer failure:" + result.ToString(), LogsState.Diagnostic);
+                    ConnectionFailure(408);
+                }
+            });
+        }
+
+        public override void RefreshRegisterServer()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = Sip?.PortSIPSDK;
+                if (sdk == null) return;
+                AddedToken("REGISTER");
+                sdk.refreshRegistration(0);
+            });
+        }
+
+        protected override void RefreshRegisterEvent()
+        {
+            StartRefreshRegister();
+        }
+
+        /// <summary>
+        /// The SIP register answer. The first one of a connection is followed by the register
+        /// message (extention=register); refreshes only confirm the link.
+        /// </summary>
+        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    AppData.SIPRegistered = true;
+                    AppData.InternetConnection = true;
+                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
+                    NotificationController.Instance.InternetProblemHide(true);
+                    Connector.OnRegisterSuccessUpdate();
+                    if (!AppData.SIPRegisterData)
+                    {
+                        MessageRegister();
+                    }
+                });
+            });
+        }
+
+        /// <summary>
+        /// While the login screen is up it shows the failure itself (its own OnRegisterFailure
+        /// handler); otherwise the connection is retried.
+        /// </summary>
+        public override void OnRegisterFailure(string statusText, int statusCode, string sipMessage)
+        {
+            base.OnRegisterFailure(statusText, statusCode, sipMessage);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                AppData.SIPRegistered = false;
+                if (!AppData.LoginActive)
+                {
+                    ConnectionFailure(statusCode);
+                }
+            });
+        }
+
+        public override void ConnectOk()
+        {
+            base.ConnectOk();
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    NotificationController.Instance.InternetProblemHide(true);
+                    NotificationController.Instance.UpdateConnectionState();
+                    TRBOnetMobileService.Instance?.SetTimerLocation();
+                    if (AppData.LoginActive)
+                    {
+                        Login.ConnectOk();
+                    }
+                });
+            });
+        }
+
+        public override void ConnectFailure(long protocolVersion)
+        {
+            base.ConnectFailure(protocolVersion);
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    if (AppData.LoginActive)
+                    {
+                        Login.ConnectFailure();
+                    }
+                    else
+                    {
+                        ShowDialogOk(Localize.CurrentLanguage.AlertMessage_CurrentMobileClientIsNotCompatibleWithThisTRBOnetServerVersion + "\n" +
+                            Localize.CurrentLanguage.AlertMessage_PleaseContactYourNetworkAdministrator, null, RedundancyConnection.ServerName);
+                    }
+                });
+            });
+        }
+
+        public override void ConnectorReconnect(int time)
+        {
+            StartReconnect(true, time);
+        }
+
+        /// <summary>
+        /// A full reconnect also restarts the SIP engine; a plain one registers again with the
+        /// running engine.
+        /// </summary>
+        public override void Reconnect(bool full)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    StopTimerReconnect();
+                    if (AppData.LoginActive) return;
+                    AddLog("Reconnect full=" + full.ToString(), LogsState.Diagnostic);
+                    if (!AvailableConnection)
+                    {
+                        AppData.InternetConnection = false;
+                        InternetProblemShow(true);
+                        WaiteConnect();
+                        return;
+                    }
+                    base.Unregister(false);
+                    AppData.SIPRegistered = false;
+                    AppData.SIPRegisterData = false;
+                    if (full)
+                    {
+                        Sip?.UnregisterSIP();
+                    }
+                    ConnectToServer(RedundancyConnection.IpAdressValue);
+                });
+            });
+        }
+
+        /// <summary>
+        /// Sends a check message; its failure (see SipBase) counts as a lost registration.
+        /// </summary>
+        public override void CheckServer()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (!AppData.SIPRegistered) return;
+                var extentionValue = string.Empty;
+                var extentionCode = SendMessageOutDialog("extention=check\r\n", ref extentionValue);
+                if (extentionCode > 0 && !AppData.MessageSendingState.ContainsKey(extentionCode))
+                {
+                    AppData.MessageSendingState.Add(extentionCode, new MessageSendingStateType
+                    {
+                        ExtensionValue = extentionValue,
+                        RequestId = 0,
+                        CurrentTypeMessage = SendingType.Check
+                    });
+                }
+            });
+        }
+
+        public override void Unregister(bool unregisterService = true)
+        {
+            base.Unregister(unregisterService);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                StopTimers();
+                AppData.SIPRegisterData = false;
+                Sip?.UnregisterSIP();
+                Radio.Disconnect();
+            });
+        }
+
+        public override void UnregisterService()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                UnregisterEventBase();
+                StopTimers();
+                ReachabilityChangedAction = null;
+                ReceiverController.Instance?.UnregisterReceivers();
+            });
+        }
+
+        public override void ExitAppService()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                UnregisterService();
+                NavigationUi.Instance.AppActivityMain?.Finish();
+                ServiceConnect.StopServiceTRBO();
+            });
+        }
+
+        void StopTimers()
+        {
+            StopWaiteServerAnswer();
+            StopWaiteMessageRegister();
+            StopTimerReconnect();
+            StopWaiteConnect();
+            StopWaiteSetUser();
+            StopConnection();
+            StopRefreshRegister();
+            CheckServerTimerStop();
+            TimerReconnectServerStop();
+        }
+
+        public override void AddToken(string token)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (string.IsNullOrEmpty(token) || token.Equals(DataValues.Instance.TokenValue)) return;
+                DataValues.Instance.TokenValue = token;
+                AddedDeviceToken = true;
+                if (AppData.SIPRegistered)
+                {
+                    StartRefreshRegister();
+                }
+            });
+        }
+
+        public override void LocationRequestServer()
+        {
+            SendLocationAlarm(GetBeacon, true);
+        }
+
+        /// <summary>
+        /// Messages and alarms that cannot go out now (not registered, or the send failed) are
+        /// kept by the WaitSender and sent when the connection is back.
+        /// </summary>
+        public override void SendWaitAlarm(Func<bool> methodCall, SendingType sendingType)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.SIPRegistered && AppData.SIPInitialized && AppData.SIPRegisterData && methodCall())
+                {
+                    return;
+                }
+                Waiter.AddToWait(methodCall, sendingType);
+            });
+        }
+        #endregion
+    }
+}

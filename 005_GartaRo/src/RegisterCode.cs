@@ -1,0 +1,27 @@
+using System;
+using System.Text;
+
+namespace AndroidBase
+{
+    /// <summary>
+    /// Packs the server-profile data of a QR code into one line and back. A QR text whose header
+    /// holds "Encode" carries such lines. The line is the Base64 form of the UTF-8 text, so any
+    /// line break or separator in the data survives the QR code.
+    /// </summary>
+    public static class RegisterCode
+    {
+        public static string EncodeQR(string data)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(data));
+        }
+
+        /// <summary>
+        /// The second argument is the one the callers pass (16); the Base64 form needs no more.
+        /// A line that is not Base64 throws, and the caller then keeps it as it is.
+        /// </summary>
+        public static string DecodeQR(string content, int size)
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(content.Trim()));
+        }
+    }
+}
