@@ -173,7 +173,7 @@ namespace GartaRo
                             activity.IcoOpenPttElement.SetImageResource(Resource.Drawable.icon_call);
                             break;
 
-                        case CallMode.alarm:
+                        case CallMode.ALARM:
                             activity.IcoOpenPttElement.SetImageResource(Resource.Drawable.alarm_window_accept_btn_bg);
                             break;
 
@@ -634,12 +634,12 @@ namespace GartaRo
             {
                 switch (state)
                 {
-                    case PhoneCall.END:
+                    case PhoneCall.End:
                         MainController.Instance.AlarmStop();
                         MainController.Instance.CallAlertStop();
                         break;
 
-                    case PhoneCall.START:
+                    case PhoneCall.Start:
                         switch (AppData.AlarmSourse.CurrentWindow)
                         {
                             case TypeWindow.big_map:
@@ -843,7 +843,7 @@ namespace GartaRo
                             MainController.Instance.OpenIncomingCall(userInfo, mode);
                             break;
 
-                    case CallMode.alarm:
+                    case CallMode.ALARM:
                             // An alarm from the system dispatcher opens PTT on the home group, not
                             // on the dispatcher itself. If there is no home group, or it is
                             // unregistered for the dispatcher, the user sees an "unavailable"
@@ -856,7 +856,7 @@ namespace GartaRo
                                     currentGroup = AppData.GroupList[AppData.HomeGroup];
 
 
-                                if (currentGroup == null || AppData.UnregisterStateByID(TypeSwich.system_dispatcher, AppData.HomeGroup))
+                                if (currentGroup == null || AppData.UnregisterStateByID(TypeSwich.SystemDispatcher, AppData.HomeGroup))
                                 {
                                     MainController.Instance.ShowDialogOk(Localize.CurrentLanguage.Task_SorryThisActionIsUnavailable);
                                     CloseWindow();
@@ -1027,7 +1027,7 @@ namespace GartaRo
 
                     if (_userMarker.IcoInfo.ColorIco != icoInfo.ColorIco || _userMarker.IcoInfo.PathIco != icoInfo.PathIco)
                     {
-                        _userMarker.CurrentMarker.SetIcon(DataImages.GetMarkerIcon(icoInfo.PathIco, ResType.drawable, icoInfo.ColorIco, NavigationUi.Instance.HeightIcoMap, TypeSwich.user));
+                        _userMarker.CurrentMarker.SetIcon(DataImages.GetMarkerIcon(icoInfo.PathIco, ResType.Drawable, icoInfo.ColorIco, NavigationUi.Instance.HeightIcoMap, TypeSwich.user));
                         _userMarker.IcoInfo = icoInfo;
                     }
 
@@ -1179,7 +1179,7 @@ namespace GartaRo
 
                     // The icon is tinted only when the PTT source is the system dispatcher; other
                     // icons keep their resource colours.
-                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.system_dispatcher)
+                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.SystemDispatcher)
                     {
                         var colorVal = Color.ParseColor("#ff" + colorIco);
                         DataImages.SetTintColor(AlarmCallAlertActivity.NewInstance().UserIcoElement, colorVal);

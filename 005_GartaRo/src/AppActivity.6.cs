@@ -173,8 +173,8 @@ namespace GartaRo
 
                 // Every icon is first drawn as "no signal", empty battery and connection problem.
                 // The real readings then overwrite them when they arrive.
-                DrawGps(SignalType.NoSignal, GsmType.NoSignal);
-                DrawWifi(SignalType.NoSignal);
+                DrawGps(SignalType.nosignal, GsmType.NoSignal);
+                DrawWifi(SignalType.nosignal);
                 WiFiSignal.GetWiFIsignal(this);
                 MyPhoneStateListener.GetSignal(this);
                 DrawBattery(0);

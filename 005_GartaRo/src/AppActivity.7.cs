@@ -400,8 +400,8 @@ namespace GartaRo
                 switch (gsmType)
                 {
                     case GsmType.Gsm: path += "2g.png"; break;
-                    case GsmType.G3: path += "3g.png"; break;
-                    case GsmType.G4: path += "4g.png"; break;
+                    case GsmType.GSM_3G: path += "3g.png"; break;
+                    case GsmType.GSM_4G: path += "4g.png"; break;
                     // An "All" network type hides the type icon and returns before the signal icon
                     // is drawn.
                     case GsmType.All:

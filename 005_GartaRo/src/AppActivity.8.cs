@@ -320,7 +320,7 @@ namespace GartaRo
                 // The mode changes only while no PTT session is open.
                 if (AppData.PTTData.PTTSessionId == -1)
                 {
-                    var mode = CallMode.Unknown;
+                    var mode = CallMode.unknown;
                     // Toggles between Call and Unknown (push-to-talk), subject to the service
                     // flags. In Call mode, half-duplex support switches back to Unknown; otherwise
                     // Call stays. In any other mode, full-duplex support switches to Call;
@@ -329,12 +329,12 @@ namespace GartaRo
                     switch (AppData.PTTData.CurrentMode)
                     {
                         case CallMode.Call:
-                            if (AppData.CurrentRegisterService.PrivateHalfDuplexCalls) mode = CallMode.Unknown;
+                            if (AppData.CurrentRegisterService.PrivateHalfDuplexCalls) mode = CallMode.unknown;
                             else mode = CallMode.Call;
                             break;
                         default:
                             if (AppData.CurrentRegisterService.PrivateFullDuplexCalls) mode = CallMode.Call;
-                            else mode = CallMode.Unknown;
+                            else mode = CallMode.unknown;
                             break;
                     }
                     MainController.Instance.PTT.SetModeClick(mode);

@@ -6,6 +6,7 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using AndroidBase;
 
 namespace GartaRo
 {

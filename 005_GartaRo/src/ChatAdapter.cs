@@ -2410,7 +2410,7 @@ namespace GartaRo
             catch (System.Exception ex1)
             {
                 string exeption = ex1.StackTrace;
-                EventManager.AddLog?.Invoke(exeption, LogsState.Exeption);
+                EventManager.AddLog?.Invoke(exeption, LogsState.Exception);
             }
         }
         /// <summary>

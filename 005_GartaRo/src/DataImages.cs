@@ -132,7 +132,7 @@ namespace GartaRo
                         maxSize = 240;
                         isScaled = true;
                         break;
-                    case (MessageImageSizeType.Original):
+                    case (MessageImageSizeType.SizeOriginal):
                         isScaled = false;
                         break;
                 }
@@ -445,7 +445,7 @@ namespace GartaRo
                
                 var bitmap = Android.Graphics.Bitmap.CreateBitmap(height, height, Android.Graphics.Bitmap.Config.Argb4444);
                 canvas.SetBitmap(bitmap);
-                if (currentType != TypeSwich.BEACON)
+                if (currentType != TypeSwich.Beacon)
                 {
                     canvas.DrawCircle(height / 2, height / 2, height / 2, p);
                 }

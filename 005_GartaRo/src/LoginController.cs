@@ -517,7 +517,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return null;
                     }
                 }
@@ -650,7 +650,7 @@ namespace GartaRo
             catch (Exception e)
                 {
                 string stackTrace = e.StackTrace;
-                EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                 }
             }
 
@@ -666,7 +666,7 @@ namespace GartaRo
             catch (Exception e)
                 {
                 string stackTrace = e.StackTrace;
-                EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                 }
             }
 
@@ -695,7 +695,7 @@ namespace GartaRo
             catch (Exception e)
                 {
                 string stackTrace = e.StackTrace;
-                EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                 }
             }
 
@@ -709,7 +709,7 @@ namespace GartaRo
             catch (Exception e)
                 {
                 string stackTrace = e.StackTrace;
-                EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                 }
             }
 
@@ -737,7 +737,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -746,7 +746,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -761,7 +761,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -773,7 +773,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -788,7 +788,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -800,7 +800,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -815,7 +815,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -827,7 +827,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -842,7 +842,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -855,7 +855,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -870,7 +870,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -883,7 +883,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -898,7 +898,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -910,7 +910,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }
@@ -925,7 +925,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     return "";
                     }
                 }
@@ -937,7 +937,7 @@ namespace GartaRo
                 catch (Exception e)
                     {
                     string stackTrace = e.StackTrace;
-                    EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                    EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
                     }
                 }
             }

@@ -1142,7 +1142,6 @@ namespace GartaRo
                 TryCatchMethod.ActionTryCatch(() =>
                 {
                     StopTimerReconnect();
-                    if (AppData.LoginActive) return;
                     AddLog("Reconnect full=" + full.ToString(), LogsState.Diagnostic);
                     if (!AvailableConnection)
                     {

@@ -718,7 +718,7 @@ namespace GartaRo
                 return DataValues.Instance.MapFilterAlarm;
             }
 
-            if (radio.State == RadioState.OFF)
+            if (radio.State == RadioState.Off)
             {
                 return DataValues.Instance.MapFilterOFF;
             }

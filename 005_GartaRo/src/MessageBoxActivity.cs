@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using AndroidBase;
 
 namespace GartaRo
 {

@@ -407,11 +407,11 @@ namespace GartaRo
                 var info = AppData.GetChactMKT;
                 // Groups accept messages only while their state is active. Chat types not listed
                 // here get the unavailable hint.
-                if (info.TypeUser == TypeSwich.RADIO ||
-                    info.TypeUser == TypeSwich.DISPATCHER ||
+                if (info.TypeUser == TypeSwich.Radio ||
+                    info.TypeUser == TypeSwich.Dispatcher ||
                     info.TypeUser == TypeSwich.NOT_APPEARED_USER ||
                     info.TypeUser == TypeSwich.SERVER ||
-                    (info.TypeUser == TypeSwich.GROUP && AppData.StateInfoByID(info.TypeUser, info.UniqueKey)) ||
+                    (info.TypeUser == TypeSwich.Group && AppData.StateInfoByID(info.TypeUser, info.UniqueKey)) ||
                     info.TypeUser == TypeSwich.SELF)
                 {
                     MessageBoxActivity.Instance.EditTextElement.Hint = Localize.CurrentLanguage.Text_NewMessage;
@@ -437,7 +437,7 @@ namespace GartaRo
 
                 switch (chatInfo.Mkt.TypeUser)
                 {
-                    case TypeSwich.GROUP:
+                    case TypeSwich.Group:
                         if (!string.IsNullOrEmpty(chatInfo.ServerName))
                             name += " (" + chatInfo.ServerName + ")";
                         break;
@@ -660,7 +660,7 @@ namespace GartaRo
                 TableChat.NewInstance.Adapter.Unselected();
 
                 string path = string.Empty, outFile = string.Empty, name = string.Empty;
-                OpenFileType opFile = OpenFileType.FILE;
+                OpenFileType opFile = OpenFileType.File;
                 var CurrentChat = AppData.GetChat(AppData.ChatControllerData.ChatId);
                 if (CurrentChat != null && !string.IsNullOrEmpty(uuid))
                 {
@@ -697,7 +697,7 @@ namespace GartaRo
                 {
                     // Only images and videos are passed to the media scanner, so gallery apps list
                     // them.
-                    if (completed && (fileType == OpenFileType.IMAGE || fileType == OpenFileType.VIDEO))
+                    if (completed && (fileType == OpenFileType.Image || fileType == OpenFileType.Video))
                     {
                         MediaScannerConnection.ScanFile(Android.App.Application.Context,
                                 new string[] { outPath }
@@ -1275,7 +1275,7 @@ Convert.ToBase64String(fileBytes);
                     // Пока заглушки
                     UserRadioID = "",
                     UserRadioName = Localize.CurrentLanguage.Text_Me,
-                    UserRadioType = TypeSwich.RADIO,
+                    UserRadioType = TypeSwich.Radio,
                     RequestId = requestId,
                     ReplyUUID = messageInfo.ReplyId
                 };
@@ -1380,13 +1380,13 @@ Convert.ToBase64String(fileBytes);
                     {
                         switch (info.TypeUser)
                         {
-                            case TypeSwich.RADIO:
+                            case TypeSwich.Radio:
                                 name = AppData.RadioList[info.UniqueKey].UserName;
                                 break;
-                            case TypeSwich.GROUP:
+                            case TypeSwich.Group:
                                 name = AppData.GroupList[info.UniqueKey].UserName;
                                 break;
-                            case TypeSwich.DISPATCHER:
+                            case TypeSwich.Dispatcher:
                                 name = AppData.DispatcherList[info.UniqueKey].UserName;
                                 break;
                         }
@@ -1605,7 +1605,7 @@ Convert.ToBase64String(fileBytes);
                 if (!NavigationUi.Instance.GetReadPermission())
                     return;
                 bool view = true;
-                NavigationUi.Instance.OpenFile(OpenFileType.FILE, view, NavigationUi.Instance.AppActivityMain);
+                NavigationUi.Instance.OpenFile(OpenFileType.File, view, NavigationUi.Instance.AppActivityMain);
             });
 
         }
@@ -1624,7 +1624,7 @@ Convert.ToBase64String(fileBytes);
             TryCatchMethod.ActionTryCatch(() =>
             {
 
-                _filePath = AndroidFileManager.GetFilePath("VoiceMessage" ,".aac", OpenFileType.AUDIO, true, true);
+                _filePath = AndroidFileManager.GetFilePath("VoiceMessage" ,".aac", OpenFileType.Audio, true, true);
 
                 // Other audio playing in the app is paused so it is not picked up by the
                 // microphone.

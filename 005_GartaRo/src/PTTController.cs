@@ -403,7 +403,7 @@ namespace GartaRo
                 NavigationUi.Instance.AppActivityMain.BarIco3Click += () => SetMode(CallMode.DuplexCall);
 
                 NavigationUi.Instance.AppActivityMain.BarIco4Click = null;
-                NavigationUi.Instance.AppActivityMain.BarIco4Click += () => SetMode(CallMode.VideoCall);
+                NavigationUi.Instance.AppActivityMain.BarIco4Click += () => SetMode(CallMode.videoCall);
 
                 NavigationUi.Instance.AppActivityMain.BarIco1Click = null;
                 NavigationUi.Instance.AppActivityMain.BarIco1Click += DTMFClick;
@@ -420,7 +420,7 @@ namespace GartaRo
                 // an extension that is not in a video call.
                 if (MainControllersBase.MicStateValue)
                 {
-                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.VideoCall)
+                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
                     {
                         NavigationUi.Instance.GetLocationPermission();
                     }
@@ -535,7 +535,7 @@ namespace GartaRo
                     TalkDebug("MicPermision!!! 1");
                     PTTState();
                 }
-                if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.VideoCall)
+                if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
                 {
                     NavigationUi.Instance.GetLocationPermission();
                 }
@@ -1095,7 +1095,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 base.MakeCallPTT(callee);
-                if (AppData.IpInfo != null && AppData.IpInfo.MyIpType == IpType.IpV6 && (int)Android.OS.Build.VERSION.SdkInt < 23)
+                if (AppData.IpInfo != null && AppData.IpInfo.MyIpType == IpType.Ipv6 && (int)Android.OS.Build.VERSION.SdkInt < 23)
                 {
                     AppData.PTTData.PTTSessionId = -1;
                     MainController.Instance.ShowDialogOk(Localize.CurrentLanguage.AlertMessage_MakeCallFailureIPV6ApiNo23);
@@ -1146,7 +1146,7 @@ namespace GartaRo
                 CreateSession();
                 // Video and duplex calls take the slider volume. Other modes start with the output
                 // muted without a timer.
-                if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+                if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                     SetVolumeSession(AppData.PTTData.PTTSessionId, VolumeValue, false);
                 else
                     MainController.Instance.SessionVoice.MuteDynamicTimer(AppData.PTTData.PTTSessionId, false);
@@ -1174,7 +1174,7 @@ namespace GartaRo
                         sourseConnect.Speaker = false;
                         sourseConnect.Mute = false;
                         break;
-                    case CallMode.VideoCall:
+                    case CallMode.videoCall:
                         sourseConnect.Ringing = false;
                         sourseConnect.Speaker = true;
                         sourseConnect.Mute = false;
@@ -1216,7 +1216,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 if (AppData.PTTData.CurrentMode != CallMode.DuplexCall
-                && AppData.PTTData.CurrentMode != CallMode.VideoCall)
+                && AppData.PTTData.CurrentMode != CallMode.videoCall)
                 {
                     MainController.Instance.RecentCalls.AddVoice(item, callsType, AppData.PTTData.PTTSessionId);
                 }
@@ -1250,7 +1250,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+                if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 {
                     volumeValue = VolumeValue;
                 }
@@ -1272,7 +1272,7 @@ namespace GartaRo
         /// </summary>
         protected override void UnMuteOutgoingSession()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             base.UnMuteOutgoingSession();
         }
@@ -1708,35 +1708,35 @@ namespace GartaRo
         /// </summary>
         public override void PlayOutgoingTransmissionTone()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             TryCatchMethod.ActionTryCatch(MainController.Instance.SoundControl.PlayCancelTalk);
         }
 
         public override void PlayEnd()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             TryCatchMethod.ActionTryCatch(MainController.Instance.SoundControl.PlayEnd);
         }
 
         public override void PlayErorr()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             TryCatchMethod.ActionTryCatch(MainController.Instance.SoundControl.PlayErrorPTT);
         }
 
         public override void PlayTalk()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             TryCatchMethod.ActionTryCatch(MainController.Instance.SoundControl.PlayTalk);
         }
 
         public override void PlayIncomingTalk()
         {
-            if (AppData.PTTData.CurrentMode == CallMode.VideoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
+            if (AppData.PTTData.CurrentMode == CallMode.videoCall || AppData.PTTData.CurrentMode == CallMode.DuplexCall)
                 return;
             TryCatchMethod.ActionTryCatch(MainController.Instance.SoundControl.PlayIncomingTalk);
         }
@@ -2086,7 +2086,7 @@ namespace GartaRo
                         {
                             send = ParseInfo.ListInviteInfo[sessionId].SendVideo;
                         }
-                        if (sessionId > 0 && AppData.PTTData.CurrentMode == CallMode.VideoCall)
+                        if (sessionId > 0 && AppData.PTTData.CurrentMode == CallMode.videoCall)
                         {
                             // The idle timer is changed here only when the StayActive setting is
                             // off. Otherwise that setting already controls it.

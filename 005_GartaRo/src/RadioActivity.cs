@@ -197,7 +197,7 @@ namespace GartaRo
                             SetItem(0);
                             break;
                         }
-                    case TypeSwich.Talkgroup:
+                    case TypeSwich.TalkGroup:
                         {
                             SetItem(1);
                             break;

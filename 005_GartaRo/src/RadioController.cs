@@ -110,14 +110,14 @@ namespace GartaRo
                 switch (currentTypeSwitch)
                 {
                     case TypeSwich.radios:
-                        // The clear is scoped by TypeSwich.none, whatever tab was passed in.
-                        PageRadioFragment.Instance?.ClearRange(TypeSwich.none);
+                        // The clear is scoped by TypeSwich.None, whatever tab was passed in.
+                        PageRadioFragment.Instance?.ClearRange(TypeSwich.None);
                         break;
                     case TypeSwich.Group:
-                        PageGroupFragment.Instance?.ClearRange(TypeSwich.none);
+                        PageGroupFragment.Instance?.ClearRange(TypeSwich.None);
                         break;
                     case TypeSwich.Dispatchers:
-                        PageDispatcherFragment.Instance?.ClearRange(TypeSwich.none);
+                        PageDispatcherFragment.Instance?.ClearRange(TypeSwich.None);
                         break;
                 }
             });

@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Media;
 using Android.OS;
 using Android.Telephony;
+using AndroidBase;
 
 namespace GartaRo
 {
@@ -12,8 +13,8 @@ namespace GartaRo
     /// Registers at run time the broadcast receivers that have no manifest entry
     /// ([BroadcastReceiver]), each with the actions its OnReceive handles, and starts the small
     /// helper services (RunAppService, which registers CheckServiceReceiver, and
-    /// MediaPlaybackService). Hardware PTT keys go to AndroidBase's PttButtonReceiver, the copy
-    /// that callers use (_pttButtonReceiver).
+    /// MediaPlaybackService). The receivers that stand in both 005 and AndroidBase are
+    /// AndroidBase's (hardware PTT keys go to its PttButtonReceiver, _pttButtonReceiver).
     /// </summary>
     public class ReceiverController
     {
@@ -30,9 +31,9 @@ namespace GartaRo
             }
         }
 
-        public AndroidBase.PttButtonReceiver _pttButtonReceiver;
-        AndroidBase.PTTHardButton _pttHardButton;
-        AndroidBase.BluetoothRecever _bluetoothRecever;
+        public PttButtonReceiver _pttButtonReceiver;
+        PTTHardButton _pttHardButton;
+        BluetoothRecever _bluetoothRecever;
         AudioReceiver _audioReceiver;
         HeadsetReceiver _headsetReceiver;
         PhoneReceiver _phoneReceiver;
@@ -54,8 +55,8 @@ namespace GartaRo
         /// Bluetooth adapter on, and a Bluetooth device connected, as AndroidBase's BluetoothRecever
         /// last saw them.
         /// </summary>
-        public bool BluetoothState => AndroidBase.BluetoothRecever.BleAdapterState;
-        public bool DeviceState => AndroidBase.BluetoothRecever.ConnectedState;
+        public bool BluetoothState => BluetoothRecever.BleAdapterState;
+        public bool DeviceState => BluetoothRecever.ConnectedState;
 
         /// <summary>
         /// From API 33 the export flag is passed explicitly, as RunAppService does; Exported lets
@@ -96,19 +97,19 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                _pttButtonReceiver = new AndroidBase.PttButtonReceiver();
+                _pttButtonReceiver = new PttButtonReceiver();
                 var pttFilter = _pttButtonReceiver.GetFilters();
                 if (pttFilter != null)
                 {
                     pttFilter.Priority = _pttButtonReceiver.GetPriority();
                     AppRegisterReceiver(_pttButtonReceiver, pttFilter);
                 }
-                _pttHardButton = new AndroidBase.PTTHardButton(_pttButtonReceiver);
+                _pttHardButton = new PTTHardButton(_pttButtonReceiver);
                 AppRegisterReceiver(_pttHardButton, _pttHardButton.GetFilters());
             });
             TryCatchMethod.ActionTryCatch(() =>
             {
-                _bluetoothRecever = new AndroidBase.BluetoothRecever();
+                _bluetoothRecever = new BluetoothRecever();
                 AppRegisterReceiver(_bluetoothRecever, Filter(Android.Bluetooth.BluetoothDevice.ActionAclConnected,
                     Android.Bluetooth.BluetoothDevice.ActionAclDisconnected,
                     Android.Bluetooth.BluetoothHeadset.ActionConnectionStateChanged,
@@ -118,7 +119,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 _audioReceiver = new AudioReceiver();
-                AppRegisterReceiver(_audioReceiver, Filter(AudioReceiver.VOLUME_CHANGED_ACTION));
+                AppRegisterReceiver(_audioReceiver, Filter("android.media.VOLUME_CHANGED_ACTION"));
 
                 _headsetReceiver = new HeadsetReceiver();
                 _headsetReceiver.HeadsetConnected = HeadsetConnected;
@@ -131,15 +132,12 @@ namespace GartaRo
             {
                 _phoneReceiver = new PhoneReceiver();
                 _phoneReceiver.PhoneAction = PhoneStateChanged;
-                AppRegisterReceiver(_phoneReceiver, Filter(PhoneReceiver.PhoneState, PhoneReceiver.OutCall));
+                AppRegisterReceiver(_phoneReceiver, Filter("android.intent.action.PHONE_STATE", "android.intent.action.NEW_OUTGOING_CALL"));
             });
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (TRBOnetMobileService.Instance != null)
-                {
-                    _buttonReceive = new ButtonReceive(TRBOnetMobileService.Instance);
-                    AppRegisterReceiver(_buttonReceive, Filter(Intent.ActionCloseSystemDialogs));
-                }
+                _buttonReceive = new ButtonReceive();
+                AppRegisterReceiver(_buttonReceive, Filter(Intent.ActionCloseSystemDialogs));
 
                 _dontDisturbReceiver = new DontDisturbReceiver();
                 AppRegisterReceiver(_dontDisturbReceiver, Filter(NotificationManager.ActionInterruptionFilterChanged));
@@ -189,7 +187,7 @@ namespace GartaRo
             {
                 AppUnregisterReceiver(_networkMonitor);
                 _networkMonitor = new MyNetworkMonitor();
-                AppRegisterReceiver(_networkMonitor, Filter(MyNetworkMonitor.ConnectivityChange));
+                AppRegisterReceiver(_networkMonitor, Filter("android.net.conn.CONNECTIVITY_CHANGE"));
             });
         }
 
@@ -268,7 +266,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                MainController.Instance.SessionVoice.SetLoudspeakerStatus(state ? AudioDeviceType.WiredHeadset : AudioDeviceType.Speakerphone, false);
+                MainController.Instance.SessionVoice.SetLoudspeakerStatus(state ? AudioDeviceType.WiredHeadset : AudioDeviceType.Speaker, false);
             });
         }
     }

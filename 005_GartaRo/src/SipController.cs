@@ -523,7 +523,7 @@ namespace GartaRo
                     SetVideoSettings();
 
                     PortSIPSDK.enableAutoCheckMwi(false);
-                    bool qos = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.QoS);
+                    bool qos = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Qos);
                     bool vhc = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.VideoHardwareCodec);
                     // The handlers are cleared before subscribing so that repeated initializations
                     // do not stack one handler per init. The handlers read the current SDK through
@@ -537,7 +537,7 @@ namespace GartaRo
                     MainController.Instance.Settings.NewQos = null;
                     MainController.Instance.Settings.NewQos += () =>
                     {
-                        qos = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.QoS);
+                        qos = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Qos);
                         PortSIPSDK.enableAudioQos(qos);
                         PortSIPSDK.enableVideoQos(qos);
                     };

@@ -111,7 +111,7 @@ namespace GartaRo
             });
         }
 
-        public override void ClearRange(TypeSwich typeSwich = TypeSwich.Up)
+        public override void ClearRange(TypeSwich typeSwich)
         {
             TryCatchMethod.ActionTryCatch(() =>
             {

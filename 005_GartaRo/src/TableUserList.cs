@@ -120,7 +120,7 @@ namespace GartaRo
                     case MessageUserItemType.Dispetcher:
                         {
                             radio = AppData.DispatcherList[item.Key];
-                            ts = TypeSwich.Dispetcher;
+                            ts = TypeSwich.Dispatcher;
                             userName = radio.UserName;
                             sipid = radio.SipId;
                         }

@@ -399,9 +399,9 @@ namespace GartaRo
                 // A user mapping stored through AppData takes priority. The fixed strings below
                 // are used only when nothing is mapped for the received text.
                 var type = AppData.GetBLEButton(result);
-                if (type == ButtonType.NONE)
+                if (type == ButtonType.None)
                 {
-                    type = ButtonType.UNKNOWN;
+                    type = ButtonType.Unknown;
 
                     switch (result)
                     {
@@ -409,8 +409,8 @@ namespace GartaRo
                         // custom mapping. Otherwise the press is ignored, so the mapped release
                         // alone drives the action. The +PTT and +PTTS pairs follow the same rule.
                         case "#p":
-                            type = ButtonType.NONE;
-                            if (AppData.GetBLEButton("#r") == ButtonType.NONE)
+                            type = ButtonType.None;
+                            if (AppData.GetBLEButton("#r") == ButtonType.None)
                                 type = ButtonType.PTT;
 
                             break;
@@ -420,8 +420,8 @@ namespace GartaRo
                             break;
 
                         case "+PTT=P":
-                            type = ButtonType.NONE;
-                            if (AppData.GetBLEButton("+PTT=R") == ButtonType.NONE)
+                            type = ButtonType.None;
+                            if (AppData.GetBLEButton("+PTT=R") == ButtonType.None)
                                 type = ButtonType.PTT;
 
                             break;
@@ -438,12 +438,12 @@ namespace GartaRo
                         // them from showing in the dialog or reaching SetEvent. "C:VP*" invokes
                         // with false and "C:VM*" with true.
                         case "C:VP*":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             EventManager.VolumeEvent?.Invoke(false);
                             break;
 
                         case "C:VM*":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             EventManager.VolumeEvent?.Invoke(true);
                             break;
 
@@ -460,7 +460,7 @@ namespace GartaRo
                         // For these pairs, only the release produces an action and the press is
                         // swallowed as NONE.
                         case "+PTTE=P":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             break;
 
                         case "+PTTE=R":
@@ -468,17 +468,17 @@ namespace GartaRo
                             break;
 
                         case "+VGS=D":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             EventManager.VolumeEvent?.Invoke(false);
                             break;
 
                         case "+VGS=U":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             EventManager.VolumeEvent?.Invoke(true);
                             break;
 
                         case "+PTTB2=P":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             break;
 
                         case "+PTTB2=R":
@@ -490,13 +490,13 @@ namespace GartaRo
                             break;
 
                         case "+PTTB1=P":
-                            type = ButtonType.NONE;
+                            type = ButtonType.None;
                             break;
 
                         case "+PTTS=P":
                             var up = AppData.GetBLEButton("+PTTS=R");
-                            type = ButtonType.NONE;
-                            if (up == ButtonType.NONE)
+                            type = ButtonType.None;
+                            if (up == ButtonType.None)
                                 type = ButtonType.PTT;
 
                             break;
@@ -521,7 +521,7 @@ namespace GartaRo
                     // falls back to dataAction cast to ButtonType, so dataAction must use
                     // ButtonType's numeric values.
                     var type = AppData.GetBLEButton(data.ToString());
-                    if (type == ButtonType.NONE)
+                    if (type == ButtonType.None)
                     {
                         type = (ButtonType)dataAction;
                         if (type == ButtonType.PTT)
@@ -531,8 +531,8 @@ namespace GartaRo
                             // press is swallowed.
                             var typePTT = ((int)AppData.GetPTTUp((ButtonGattType)data)).ToString();
                             var btn = AppData.GetBLEButton(typePTT);
-                            type = ButtonType.NONE;
-                            if (btn == ButtonType.NONE)
+                            type = ButtonType.None;
+                            if (btn == ButtonType.None)
                                 type = ButtonType.PTT;
                         }
                     }
@@ -1304,7 +1304,7 @@ namespace GartaRo
 
         protected bool? _supportBLE = null;
 
-        private ButtonType _lastButton = ButtonType.NONE;
+        private ButtonType _lastButton = ButtonType.None;
 
         public bool SupportBLE
         {
@@ -1657,7 +1657,7 @@ namespace GartaRo
                     case ButtonType.RTT:
                         mes = Localize.CurrentLanguage.Alarm_CallAlert;
                         break;
-                    case ButtonType.NONE:
+                    case ButtonType.None:
                         mes = string.Empty;
                         break;
                     default:

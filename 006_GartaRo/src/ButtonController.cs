@@ -35,6 +35,7 @@ namespace GartaRo
         Timer _timeAlarmDialog;
         Android.OS.Handler _mHandler = new Android.OS.Handler();
         public bool LWLoading;
+        public LWUserStateType LWState;
         public override void DidAppear()
         {
             TryCatchMethod.ActionTryCatch(() =>
@@ -191,7 +192,7 @@ namespace GartaRo
                             // send or cancel buttons.
                             AlarmDialog.SetCancelable(false); //2020-09-19 Невозможно закрыть
                             AlarmDialog.SetTitle(user);
-                            NotificationController.Instance.SendNotify(new string[] { user }, 1, TypeNotify.MandownDetect, sound: true);
+                            NotificationController.Instance.SendNotify(new string[] { user }, 1, TypeNotify.MandownDetect, true, true);
                         }
                     }
                     // This runs on every call, including countdown refreshes of a dialog that is
@@ -465,7 +466,7 @@ namespace GartaRo
             // SetStatusBarColor exists only from API level 21.
             if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
             {
-                NavigationUi.Instance.CurrentActivity.Window.SetStatusBarColor(ZaltaTec.ColorInfo.MainBackground);
+                NavigationUi.Instance.CurrentActivity.Window.SetStatusBarColor(ColorInfo.MainBackground);
             }
 
 
@@ -1097,7 +1098,7 @@ namespace GartaRo
             {
                 string fileName = Path.GetFileNameWithoutExtension(filePath);
                 byte[] image = await DataImages.ImageCompressor(filePath);
-                string pathNew = AndroidFileManager.GetFilePath(fileName + compressedStr);
+                string pathNew = AndroidFileManager.GetFilePath(fileName + compressedStr, false, false);
                 using (FileStream newFileStream = File.Create(pathNew))
                 {
                     newFileStream.Write(image, 0, image.Length);

@@ -23,7 +23,7 @@ namespace GartaRo
         private FrameLayout _btn;
         private bool _completed;
 
-        public ButtonFill(long durationMS, double intervalVibrate)
+        public ButtonFill(long durationMS, double intervalVibrate = 1000)
         {
             TimerValue = durationMS;
             IntervalVibrate = intervalVibrate;

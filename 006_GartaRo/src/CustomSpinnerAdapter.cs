@@ -88,8 +88,8 @@ namespace GartaRo
         {
             var text = "Encode";
             // Header line, then the encoded profile data; ShowAlert gets both strings joined.
-            text = (AppData.AppTRBOSOS ? "TRBOSOS" : "TRBOnet Mobile") + " " + text + "\n\r";
-            var dText = AppData.GetQR(name);
+            text = (AppData.CurrentApp == AppType.SOS ? "TRBOSOS" : "TRBOnet Mobile") + " " + text + "\n\r";
+            var dText = AppData.GetProfileQR(name);
             dText = RegisterCode.EncodeQR(dText);
             var result = text + dText;
             // Result always holds the header, so this check never skips the alert.
@@ -107,20 +107,20 @@ namespace GartaRo
         }
         private void DeleteIP(string name)
         {
-            if (AppData.Ips.ContainsKey(name))
+            if (RedundancyConnection.GetAllServersProfile().Contains(name))
             {
-                AppData.Ips.Remove(name);
+                RedundancyConnection.RemoveProfile(name);
             }
             // The active server fields are cleared if the deleted profile was the current one or
             // no profiles are left, so no removed server stays selected.
-            if(DataValues.Instance.ServerName == name || AppData.Ips.Count == 0)
+            if(DataValues.Instance.ServerName == name || RedundancyConnection.GetAllServersProfile().Count == 0)
             {
                 DataValues.Instance.ServerName = string.Empty;
                 DataValues.Instance.IpAdressValue = string.Empty;
                 DataValues.Instance.SipValue = string.Empty;
                 DataValues.Instance.PasswordValue = string.Empty;
             }
-            MessageParser.Instance.RemoveIp(name);
+            MessageParser.Instance.RemoveProvile(name);
             // Subscribers get DeleteEvent after every store is updated, so a list rebuilt then no
             // longer has the profile.
             DeleteEvent?.Invoke();

@@ -33,6 +33,48 @@ namespace GartaRo
             EventManager.ProfileNameChanged = NewProfileName;
         }
 
+        /// <summary>
+        /// Index into ButtonControllBase.Timers of the chosen safety-check period; 0 until one is saved.
+        /// </summary>
+        public int IndexTimer
+        {
+            get { int val = IntForKey("IndexTimerKey"); return val < 0 ? 0 : val; }
+            set { SetInt(value, "IndexTimerKey"); Synchronize(); }
+        }
+
+        /// <summary>
+        /// The SendingType (as int) that the BLE button sends; -1 until one is saved.
+        /// </summary>
+        public int BleService
+        {
+            get { return IntForKey("BleServiceKey"); }
+            set { SetInt(value, "BleServiceKey"); Synchronize(); }
+        }
+
+        public string ServerName
+        {
+            get { return StringForKey("ServerNameKey"); }
+            set { SetString(value, "ServerNameKey"); Synchronize(); }
+        }
+
+        public string IpAdressValue
+        {
+            get { return StringForKey("IpAdressValueKey"); }
+            set { SetString(value, "IpAdressValueKey"); Synchronize(); }
+        }
+
+        public string SipValue
+        {
+            get { return StringForKey("SipValueKey"); }
+            set { SetString(value, "SipValueKey"); Synchronize(); }
+        }
+
+        public string PasswordValue
+        {
+            get { return StringForKey("PasswordValueKey"); }
+            set { SetString(value, "PasswordValueKey"); Synchronize(); }
+        }
+
         public void Remove(string mainKey = "")
         {
             TryCatchMethod.ActionTryCatch(() =>

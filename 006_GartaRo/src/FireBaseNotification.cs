@@ -154,7 +154,7 @@ namespace GartaRo
                     // notification.
                     if (TRBOSOSService.Instance != null)
                     {
-                        ParseInfo.InputMessage(notify.Command);
+                        ParseInfo.InputMessage(notify.Command, 0);
                         return;
                     }                    
                     else

@@ -15,6 +15,6 @@ namespace GartaRo
         /// <summary>
         /// The values start at 1, so a default of 0 matches no member.
         /// </summary>
-        Success = 1, Update = 2, None = 3
+        Success = 1, Update = 2, None = 3, Warning = 4
     }
 }

@@ -379,16 +379,16 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.PttUp);
+                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.PTTUp);
                 KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.Ptt);
                 KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.Alarm);
                 KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.ChannelDown);
                 KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.ChannelUp);
-                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.Rtt);
+                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.RTT);
 
                 foreach (var button in AppData.BLEButtons)
                 {
-                    if (button.Key != ButtonType.PttUp)
+                    if (button.Key != ButtonType.PTTUp)
                     {
                         KeyCodeEvent(button.Value, EventClickType.ButtonDown, button.Key);
                     }
@@ -431,7 +431,7 @@ namespace GartaRo
             {
                 if (_eventClickType == EventClickType.ButtonDown)
                 {
-                    if (CurrentButton == ButtonType.Ptt || CurrentButton == ButtonType.PttUp)
+                    if (CurrentButton == ButtonType.Ptt || CurrentButton == ButtonType.PTTUp)
                     {
                         AddButton(keyCodeStr, _eventClickType);
                     }
@@ -599,7 +599,7 @@ namespace GartaRo
                         Ptt_Main.SetBackgroundColor(color_sel);
                         break;
                     // PttUp highlights the same row as Ptt.
-                    case ButtonType.PttUp:
+                    case ButtonType.PTTUp:
                         Ptt_Text?.SetTextColor(color_selText);
                         Ptt_KeyCode?.SetTextColor(color_selText);
                         Ptt_Main.SetBackgroundColor(color_sel);
@@ -619,7 +619,7 @@ namespace GartaRo
                         ChannelDownText?.SetTextColor(color_selText);
                         ChannelDown_KeyCode.SetTextColor(color_selText);
                         break;
-                    case ButtonType.Rtt:
+                    case ButtonType.RTT:
                         RTT_Main.SetBackgroundColor(color_sel);
                         RttText?.SetTextColor(color_selText);
                         RTT_KeyCode.SetTextColor(color_selText);
@@ -698,10 +698,10 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.PttUp);
+                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.PTTUp);
                 KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.Ptt);
 
-                DataValues.Instance.SaveButtonBLE(ButtonType.PttUp, String.Empty, true);
+                DataValues.Instance.SaveButtonBLE(ButtonType.PTTUp, String.Empty, true);
                 DataValues.Instance.SaveButtonBLE(ButtonType.Ptt, String.Empty, true);
 
             });
@@ -731,9 +731,9 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.Rtt);
+                KeyCodeEvent(String.Empty, EventClickType.ButtonNone, ButtonType.RTT);
 
-                DataValues.Instance.SaveButtonBLE(ButtonType.Rtt, String.Empty, true);
+                DataValues.Instance.SaveButtonBLE(ButtonType.RTT, String.Empty, true);
             });
         }
 
@@ -770,7 +770,7 @@ namespace GartaRo
                         break;
                     // PttUp shares the PTT row views with Ptt, so the last call for either one
                     // decides what the row shows.
-                    case ButtonType.PttUp:
+                    case ButtonType.PTTUp:
                         if (ev == EventClickType.ButtonClick)
                         {
                             return;
@@ -791,7 +791,7 @@ namespace GartaRo
                         text = ChannelDown_KeyCode;
                         image = ChannelDown_Delete;
                         break;
-                    case ButtonType.Rtt:
+                    case ButtonType.RTT:
                         text = RTT_KeyCode;
                         image = RTT_Delete;
                         break;
@@ -821,7 +821,7 @@ namespace GartaRo
 
         protected void AssignRTT()
         {
-            CurrentButton = ButtonType.Rtt;
+            CurrentButton = ButtonType.RTT;
             SetSelected();
         }
 
@@ -912,7 +912,7 @@ namespace GartaRo
                         // and every release is forwarded.
                         if (eventClick == EventClickType.ButtonDown)
                         {
-                            if (CurrentButton == ButtonType.Ptt || CurrentButton == ButtonType.PttUp)
+                            if (CurrentButton == ButtonType.Ptt || CurrentButton == ButtonType.PTTUp)
                             {
                                 AddButton(keyCodeStr, eventClick);
                             }
@@ -962,9 +962,9 @@ namespace GartaRo
                             if (string.IsNullOrEmpty(downCode))
                                 AppData.RemoveBLEButton(ButtonType.Ptt);
                             else
-                                AppData.AddBLEButton(downCode, ButtonType.PttUp);
+                                AppData.AddBLEButton(downCode, ButtonType.PTTUp);
                             DataValues.Instance.SaveButtonBLE(ButtonType.Ptt, downCode, string.IsNullOrEmpty(downCode));
-                            DataValues.Instance.SaveButtonBLE(ButtonType.PttUp, keyCodeStr, false);
+                            DataValues.Instance.SaveButtonBLE(ButtonType.PTTUp, keyCodeStr, false);
                         }
                         else
                         {

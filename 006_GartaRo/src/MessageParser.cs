@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CryptoTRBOApp;
 namespace GartaRo
 {
     /// <summary>

@@ -57,6 +57,11 @@ namespace GartaRo
 
         protected override string GetKey => KeySession.GetKey();
 
+        /// <summary>
+        /// True while attachments are queued or being sent.
+        /// </summary>
+        public bool State => AttachmentsStack.Count > 0;
+
         #endregion
 
         #region Public

@@ -1,6 +1,7 @@
 using Android.Media;
 using System;
 using System.Collections.Generic;
+using AndroidBase;
 using MelriLix;
 
 namespace GartaRo

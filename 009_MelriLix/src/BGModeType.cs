@@ -11,5 +11,11 @@ public enum BGModeType
 
     /// <summary>Все работает но не в фоне а на переднем плане</summary>
     Destroy = 3,
-    Dynamic = 4
+    Dynamic = 4,
+    BgMode = 5,
+    Full = 6,
+    OffMode = 7,
+    Points = 8,
+    RouteBackground = 9,
+    SmartMode = 10
 }

@@ -211,7 +211,7 @@ public class DataImageBase
     /// <param name="typeUser"></param>
     /// <param name="nightMode"></param>
     /// <returns></returns>
-    public static string GetIcoStateColor(string uniqueKey, TypeSwich typeUser, ref StateIco icoState, bool nightMode)
+    public static string GetIcoStateColor(string uniqueKey, TypeSwich typeUser, ref StateIco icoState, bool nightMode = false)
     {
         // Precedence for radios: missing is grey, then alarm, then inactive, then beacon, then
         // reliable GPS, then no location.

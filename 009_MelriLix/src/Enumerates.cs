@@ -58,7 +58,13 @@ public enum PTTType
     /// <summary>
     /// None = 5 is the value used when no audio type is set.
     /// </summary>
-    None = 5
+    None = 5,
+    Emergency = 6,
+    GSM = 7,
+    MONITOR = 8,
+    RTT_PTT_SAFETY = 9,
+    SOS = 10,
+    Wait = 11
 
 }
 
@@ -93,7 +99,39 @@ public enum ServiceConnectionParamType
     InitLocations = 9, Establishing = 10, None = 11, Disconnect = 12, OpenByPush = 13,
     ConnectivityChange = 14, Reconnect = 15, ConnectionProblem = 16, BeaconOn = 17, DontDistur = 18,
     DisconnectNotification = 19, CloseNotification = 20,
-    SystemsStatusOk = 21, SystemsStatusMinorFailures = 22, SystemsStatusMajorFailures = 23
+    SystemsStatusOk = 21, SystemsStatusMinorFailures = 22, SystemsStatusMajorFailures = 23,
+    ActivateUser = 24,
+    Background = 25,
+    CreateApp = 26,
+    ExitApp = 27,
+    ExitAppForce = 28,
+    ExitToLogin = 29,
+    FullReconnect = 30,
+    InternetProblemRegibster = 31,
+    InternetProblemUnregibster = 32,
+    LocationInit = 33,
+    LocationSettings = 34,
+    NOT = 35,
+    Normal = 36,
+    Register = 37,
+    SOSConnecting = 38,
+    SOSConnectionProblem = 39,
+    SOSNotConnect = 40,
+    SOSReady = 41,
+    SOSSendSos = 42,
+    SOSSosMonitoring = 43,
+    StartServer = 44,
+    StartService = 45,
+    StartTRBOServiceRecive = 46,
+    StopPort = 47,
+    StopService = 48,
+    Unregibster = 49,
+    UnregistrationSip = 50,
+    UpdateNotify = 51,
+    connect_to_server = 52,
+    register_service = 53,
+    send_event_log = 54,
+    stop_logging = 55
 };
 
 /// <summary>
@@ -115,14 +153,29 @@ public enum MessageImageSizeType
     SizeOriginal = 6,
     /// <summary> Размер для thumb </summary>
     SizeThumb = 7,
-    _1024x768 = 8
+    _1024x768 = 8,
+    Large = 9,
+    Medium = 10,
+    Small = 11,
+    PlaceHolder = 12,
+    Tiny = 13,
+    ProfileSmall = 14,
+    Real = 15,
+    VS_240 = 16,
+    VS_960 = 17,
+    VS_1280 = 18,
+    VS_1920 = 19,
+    VS_2048 = 20
 }
 
 public enum DataSessionType
 {
     None = 0,
     Upload = 1,
-    Download = 2
+    Download = 2,
+    Audio = 3,
+    UDP = 4,
+    tcp = 5
 }
 
 /// <summary>
@@ -190,7 +243,8 @@ public enum FileAttachmentType
     /// <summary> расширение для watchAlarm </summary>
     watchAlarm = 6,
     /// <summary> расширение для watchLicens </summary>
-    watchLicens = 7
+    watchLicens = 7,
+    Message = 8
 }
 
 /// <summary>
@@ -241,7 +295,19 @@ public enum SendingType
     Download = 10, AttachState = 11, FirstAid = 12, Emergency = 13, Firefighters = 14, Police = 15, ReportIncident = 16,
     ChekInTimer = 17, Location = 18, ChekInTimerStart = 19, ChekInTimerReset = 20, ChekInTimerStop = 21,
     ChekInTimerAlarm = 22,
-    Mandown = 23, NoMovements = 24, Shake = 25, LowBattery = 26, DNDStart = 27, DNDStop = 28, NFC = 29, RemoveMessage = 30
+    Mandown = 23, NoMovements = 24, Shake = 25, LowBattery = 26, DNDStart = 27, DNDStop = 28, NFC = 29, RemoveMessage = 30,
+    Empty = 31,
+    Fire_Markup = 32,
+    Invitation = 33,
+    Messages = 34,
+    NormalPTT = 35,
+    Police_Markup = 36,
+    Report = 37,
+    TimeWarningLocation = 38,
+    TimeWarningLocationButton = 39,
+    TimeWarningLocationResetButton = 40,
+    TimeWarningLocationStopButton = 41,
+    TimeWarningNotidy = 42
 }
 
 /// <summary>
@@ -249,7 +315,40 @@ public enum SendingType
 /// </summary>
 public enum LogsState
 {
-    Error = 0, OK = 1, Send = 2, Diagnostic = 3, Receive = 4, RTPStatistics = 5
+    Error = 0, OK = 1, Send = 2, Diagnostic = 3, Receive = 4, RTPStatistics = 5,
+    All = 6,
+    AppState = 7,
+    Debug = 8,
+    Dev = 9,
+    Fatal = 10,
+    Info = 11,
+    Information = 12,
+    Login = 13,
+    Message = 14,
+    Normal = 15,
+    Server = 16,
+    Service = 17,
+    Warning = 18,
+    uploadImportant = 19,
+    Console = 20,
+    ErorrState = 21,
+    Ex = 22,
+    General = 23,
+    Status = 24,
+    Add = 25,
+    Ble = 26,
+    Call = 27,
+    Empty = 28,
+    ErrorLog = 29,
+    Exception = 30,
+    LogDebug = 31,
+    Null = 32,
+    Request = 33,
+    System = 34,
+    Text = 35,
+    Warn = 36,
+    exceptions = 37,
+    the_User = 38
 }
 
 /// <summary>
@@ -257,7 +356,13 @@ public enum LogsState
 /// </summary>
 public enum SelectImageType
 {
-    Blue = 0, Bg = 1, Select = 2, Green = 3, Yellow = 4, Gray = 5, Error = 6
+    Blue = 0, Bg = 1, Select = 2, Green = 3, Yellow = 4, Gray = 5, Error = 6,
+    Emergency = 7,
+    GSM = 8,
+    Hardware = 9,
+    None = 10,
+    SOS = 11,
+    Wait = 12
 }
 
 /// <summary>
@@ -274,7 +379,31 @@ public enum FastEnum
 public enum ButtonGattType
 {
     PTTDown = 1, PTTUp = 2, PTT2Down = 3, PTT2Up = 4, AlarmUp = 5, AlarmDown = 6
-    , Left_Up = 7, Left_Down = 8, Right_Up = 9, Right_Down = 10, Mute_Up = 11, Mute_Down = 12, None = 0
+    , Left_Up = 7, Left_Down = 8, Right_Up = 9, Right_Down = 10, Mute_Up = 11, Mute_Down = 12, None = 0,
+    no_action = 13,
+    OrangeDown = 14,
+    OrangeUp = 15,
+    OCW_OrangeDown = 16,
+    OCW_OrangeUp = 17,
+    OCW_PTTDowm = 18,
+    OCW_PTTUp = 19,
+    FrontRight_Down = 20,
+    FrontRight_Up = 21,
+    FrontLeft_Down = 22,
+    FrontLeft_Up = 23,
+    AINA_OrangeDown = 24,
+    AINA_OrangeUp = 25,
+    PttButton1 = 26,
+    PttButton1Up = 27,
+    Alarm = 28,
+    Alarm3S = 29,
+    Alarm3SUp = 30,
+    ChannelUp = 31,
+    ChannelUpUp = 32,
+    ChannelUp3S = 33,
+    ChannelUp3SUp = 34,
+    ChannelDown = 35,
+    ChannelDownUp = 36
 }
 
 /// <summary>
@@ -290,7 +419,13 @@ public enum EventClickType
     LongClick = 3,
     /// <summary> Отпускание нажатия </summary>
     Click = 4,
-    None = 0
+    None = 0,
+    ButtonClick = 5,
+    ButtonDown = 6,
+    ButtonNone = 7,
+    ButtonUp = 8,
+    NotDefine = 9,
+    Pressed = 10
 }
 
 
@@ -299,7 +434,13 @@ public enum EventClickType
 /// </summary>
 public enum RadioState
 {
-    Active = 1, Disconnect = 2, Unregister = 3, Off = 0
+    Active = 1, Disconnect = 2, Unregister = 3, Off = 0,
+    AreaNoDisplay = 4,
+    Monitoring = 5,
+    OFF_NOTREGISTERED = 6,
+    Online = 7,
+    Returns = 8,
+    confirmedRadio = 9
 }
 
 /// <summary>
@@ -322,7 +463,12 @@ public enum InThePocketMode
 /// </summary>
 public enum OffsetLevelType
 {
-    Default = 0, Level_1 = 1, Level_2 = 2, Level_3 = 3
+    Default = 0, Level_1 = 1, Level_2 = 2, Level_3 = 3,
+    FirstLevel = 4,
+    Full = 5,
+    Item = 6,
+    NullLevel = 7,
+    Topcond = 8
 }
 
 /// <summary>
@@ -395,7 +541,39 @@ public enum OpenFileType
     Json = 22,
     Download = 23,
     PreviewBig = 24,
-    LogsPortSip = 25
+    LogsPortSip = 25,
+    AllFiles = 26,
+    AppDirectory = 27,
+    ImageVideo = 28,
+    Jpeg = 29,
+    Mp4 = 30,
+    OpenServers = 31,
+    Other = 32,
+    TextFile = 33,
+    AppAudio = 34,
+    Records = 35,
+    Txt = 36,
+    Docs = 37,
+    Office = 38,
+    Doc = 39,
+    Script = 40,
+    AppAssert = 41,
+    Archive = 42,
+    Documents = 43,
+    File = 44,
+    GALLERY = 45,
+    Images = 46,
+    JsonAll = 47,
+    Media = 48,
+    MessageInfo = 49,
+    Music = 50,
+    PUBLIC_DOWNLOAD = 51,
+    Photo = 52,
+    Picture = 53,
+    SendFile = 54,
+    Undefined = 55,
+    Videos = 56,
+    Voice = 57
 }
 
 /// <summary>

@@ -209,6 +209,8 @@ public class EventManager
     public static Action ShakeState;
     public static Action UpdateTable;
     public static Action NoMovementsState;
+    public static Action GPSAction;
+    public static Action<string, FileStateType> UploadDownloadEvent;
     public static Action<string, string, string> AlarmInfoEvent;
     public static Action<int> ChannelChangedEvent;
     public static Action ShowAppOnLockScreenyChanged;

@@ -11,7 +11,10 @@ public enum AppType
     /// <summary>
     /// Value 3 is used for the watch client.
     /// </summary>
-    WatchClient = 3
+    WatchClient = 3,
+    AppLako = 4,
+    TRBO_SOS = 5,
+    Prinoren = 6
 }
 
 /// <summary>
@@ -31,7 +34,33 @@ public enum ButtonType
     RTT = 5,
     PlayBackRecords = 6,
     None = 7,
-    Unknown = 8
+    Unknown = 8,
+    Button = 9,
+    CH_NEXT = 10,
+    CH_PREV = 11,
+    PTT = 12,
+    Pressed = 13,
+    Ptt = 14,
+    RELEACE = 15,
+    SOS = 16,
+    no_action = 17,
+    MAN_DOWN = 18,
+    PTT_X = 19,
+    Up = 20,
+    Down = 21,
+    RecentsPTT = 22,
+    HardButton0 = 23,
+    HardButton1 = 24,
+    HardButtonAlarm = 25,
+    HardButtonChannelUp = 26,
+    HardButtonChannelDown = 27,
+    HardButtonRtt = 28,
+    HardButtonPlayBack = 29,
+    HardButtonNone = 30,
+    Playback = 31,
+    ChUp = 32,
+    ChDown = 33,
+    PhoneCall = 34
 }
 
 
@@ -50,7 +79,8 @@ public enum ButtonTypeState
     Error = 7,
     CancelTalk = 8,
     None = 9,
-    Waiting = 10
+    Waiting = 10,
+    LoadingInvite = 11
 }
 
 public enum CallsEventType
@@ -91,7 +121,10 @@ public enum FileStateType
     WaitingUpload = 21,
     Upload = 22,
     Exists = 23,
-    NeedPrew = 24
+    NeedPrew = 24,
+    Completed = 25,
+    Error = 26,
+    Retry = 27
 }
 
 /// <summary>
@@ -120,7 +153,8 @@ public enum IpType
     /// <summary>
     /// none is 0, so default(IpType) is none.
     /// </summary>
-    none = 0
+    none = 0,
+    NotConnected = 3
 }
 
 public enum ConnectionInterface
@@ -130,7 +164,9 @@ public enum ConnectionInterface
     Bluetooth = 3,
     Ethernet = 4,
     VPN = 5,
-    None = 0
+    None = 0,
+    Unknown = 6,
+    Disconnect = 7
 }
 
 /// <summary>
@@ -141,7 +177,10 @@ public enum LocationModeType
     GPSWiFiMobile = 1, //WiFi/A-GPS/GPS
     WiFiMobile = 2, //WiFi/A-GPS
     NoGPS = 3, //No GPS use Mapquest
-    Dynamic = 4
+    Dynamic = 4,
+    HighAccuracy = 5,
+    OffMode = 6,
+    SavingModeType = 7
 }
 
 public enum PhoneCall
@@ -154,7 +193,12 @@ public enum PhoneCall
     Offhook = 2, //передача данных или не идёт вызов вообще  
     Ringing = 3, //Звонит телефон    
     Disable = 4,
-    DisableSilently = 5
+    DisableSilently = 5,
+    Start = 6,
+    End = 7,
+    IncomingCall = 8,
+    OutgoingCall = 9,
+    Nothing = 10
 }
 
 /// <summary>
@@ -164,7 +208,17 @@ public enum PTTModeType
 {
     One = 1, /// Одно нажатие включает микрофон
     PressRelease = 2, /// Нажимая удерживаем включенным, отжимаем - выключаем
-    RightBottom = 3
+    RightBottom = 3,
+    PTTDisable = 4,
+    PTTEnable = 5,
+    ONLY_BUTTON = 6,
+    oneButton = 7,
+    Alarm = 8,
+    HardwareButton = 9,
+    Log = 10,
+    PTT = 11,
+    Start = 12,
+    keyevent_acion_down = 13
 }
 
 /// <summary>
@@ -184,7 +238,9 @@ public enum MessageItemType
 /// </summary>
 public enum ProblemType
 {
-    NoProblem = 0, ConnectionProblem = 1, WaitingForConnection = 2
+    NoProblem = 0, ConnectionProblem = 1, WaitingForConnection = 2,
+    Error = 3,
+    OK = 4
 }
 
 /// <summary>
@@ -192,7 +248,11 @@ public enum ProblemType
 /// </summary>
 public enum AudioDeviceType
 {
-    None = 0, Bluetooth = 1, Earpiece = 2, Speaker = 3
+    None = 0, Bluetooth = 1, Earpiece = 2, Speaker = 3,
+    Earbud = 4,
+    StreamPlayout = 5,
+    VOICE = 6,
+    WiredHeadset = 7
 }
 
 /// <summary>
@@ -250,7 +310,23 @@ public enum CallMode
     videoMonitor = 4, //Video Monitor
     audioMonitor = 5, //Audio Monitor
     lw = 6, //Lone Worker
-    unknown = -1
+    unknown = -1,
+    ALARM = 7,
+    CallModeVideoReceivOnly = 8,
+    Video = 9,
+    Single = 10,
+    IndividualPTT = 11,
+    Call = 12,
+    ConferenceCall = 13,
+    DuplexCall = 14,
+    LoneWorker = 15,
+    LoneWorkerWindow = 16,
+    PrivateCall = 17,
+    SimpleCall = 18,
+    SimpleSip = 19,
+    SingleCall = 20,
+    audiovideo = 21,
+    call_alert = 22
 }
 
 /// <summary>
@@ -265,6 +341,7 @@ public enum AlarmEventType
     None = 5,
     LowBattery = 6,
     CheckIn = 7,
+    BleFail = 8
 
 }
 
@@ -303,7 +380,10 @@ public enum ProtocolDataType
 /// </summary>
 public enum SessionState
 {
-    Closed = 0, Opened = 1, Opening = 2, Closing = 3
+    Closed = 0, Opened = 1, Opening = 2, Closing = 3,
+    Ready = 4,
+    close = 5,
+    stoped = 6
 }
 
 /// <summary>
@@ -366,7 +446,13 @@ public enum ConnectionManagerWindow
 {
     Head = 1,
     RedudadancyList = 2,
-    Prioriry = 3
+    Prioriry = 3,
+    All = 4,
+    Connections = 5,
+    EditServer = 6,
+    PriorityConnection = 7,
+    ProfileServer = 8,
+    RedundancyServer = 9
 }
 
 public enum ContactsModeType
@@ -386,7 +472,11 @@ public enum GsmType
     GSM_3G = 1,
     GSM_4G = 2,
     GSM_5G = 3,
-    None = 4
+    None = 4,
+    ERROR = 5,
+    Gsm = 6,
+    All = 7,
+    NoSignal = 8
 }
 
 /// <summary>
@@ -398,7 +488,8 @@ public enum LWStateType
     Start = 1,
     Completed = 2,
     Reset = 3,
-    Init = 4
+    Init = 4,
+    None = 5
 }
 
 public enum LocationTypePriority
@@ -450,5 +541,9 @@ public enum RegisterActivatedType
     EMail = 2,
     Audio = 3,
     Login = 4,
-    None = 0
+    None = 0,
+    CallMe = 5,
+    New = 6,
+    Reset = 7,
+    WhatsApp = 8
 }

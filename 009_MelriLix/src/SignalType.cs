@@ -7,5 +7,13 @@ public enum SignalType
     good,
     fair,
     poor,
-    nosignal
+    nosignal,
+    NONE,
+    WEAK,
+    Excellent,
+    SignalNot,
+    Signal20,
+    Signal40,
+    Signal70,
+    Signal100
 }

@@ -8,5 +8,9 @@ public enum StreamVideoQualityType
     SD,
     HD,
     _360p_VGA,
-    Auto
+    Auto,
+    GreatQuality,
+    LowQuality,
+    MedQuality,
+    Null
 }

@@ -8,5 +8,14 @@ public enum TypeElementInput
     InputText = 3,
     None = 4,
     ImageLanguage = 5,
-    Radio = 6
+    Radio = 6,
+    BoxButton = 7,
+    ChekBox = 8,
+    DescriptionButton = 9,
+    DetailButton = 10,
+    Language = 11,
+    LanguageButton = 12,
+    RadioBt = 13,
+    SwitchButton = 14,
+    input = 15
 }

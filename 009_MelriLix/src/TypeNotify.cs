@@ -46,7 +46,29 @@ public enum TypeNotify
     HightPriority = 9101,
     MediumPriority = 9102,
     LowPriority = 9103,
-    PreAlarm = 9104
+    PreAlarm = 9104,
+    AddToConferenceTimeOut = 9105,
+    AlaramError = 9106,
+    AlertCallPop = 9107,
+    AttNameCancel = 9108,
+    AttNameVerify = 9109,
+    AttNameWait = 9110,
+    AutoAnswerError = 9111,
+    CallBusy = 9112,
+    CallConnecting = 9113,
+    CallExtension = 9114,
+    CallFailed = 9115,
+    CallHold = 9116,
+    CallIncoming = 9117,
+    CallMissed = 9118,
+    CallOutgoing = 9119,
+    CallRejected = 9120,
+    CallRinging = 9121,
+    CallerDisconnch = 9122,
+    Info = 9123,
+    MandownDetect = 9124,
+    MessageOther = 9125,
+    SosMessage = 9126
 
 
 }

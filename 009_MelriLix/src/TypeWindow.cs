@@ -19,4 +19,5 @@ public enum TypeWindow
     DuplexCall = 13,
     VideoCall = 14,
     LW = 15,
+    Fail2 = 16
 }

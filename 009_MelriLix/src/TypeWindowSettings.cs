@@ -34,4 +34,6 @@ public enum TypeWindowSettings
     Records = 25,
     Theme = 26,
     PTTMode = 27,
+    AlarmWindow = 28,
+    WinList = 29
 }

@@ -97,10 +97,10 @@ namespace AndroidBase
 			case OpenFileType.Doc:
 				mimeType = "application/pdf";
 				break;
-			case OpenFileType.Zip:
+			case OpenFileType.ZIP:
 				mimeType = "application/zip";
 				break;
-			case OpenFileType.Gzip:
+			case OpenFileType.GZIP:
 				mimeType = "application/gzip";
 				break;
 			case OpenFileType.Json:
@@ -113,7 +113,7 @@ namespace AndroidBase
 				intentType = Intent.ActionOpenDocument;
 				mimeType = "application/javascript";
 				break;
-			case OpenFileType.Xml:
+			case OpenFileType.XML:
 				intentType = Intent.ActionOpenDocument;
 				mimeType = "application/xml";
 				break;

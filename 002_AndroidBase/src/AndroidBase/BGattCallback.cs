@@ -146,7 +146,7 @@ namespace AndroidBase
                             #region service PTTZ
                             else if (pomstr.Equals(Constants.PTTZ_SERVICE.ToString(), StringComparison.InvariantCultureIgnoreCase))
                             {
-                                DeviceName = BLEDeviceName.PttZ;
+                                DeviceName = BLEDeviceName.pttz;
                                 EnableNotificationPTTZ(gatt, service);
                             }
                             #endregion
@@ -399,13 +399,13 @@ namespace AndroidBase
                             ActionButton = ButtonType.PTT;
                             break;
                         case ButtonGattType.FrontRight_Up:
-                            ActionButton = ButtonType.PTT_Up;
+                            ActionButton = ButtonType.PTTUp;
                             break;
                         case ButtonGattType.FrontLeft_Down:
                             ActionButton = ButtonType.PTT;
                             break;
                         case ButtonGattType.FrontLeft_Up:
-                            ActionButton = ButtonType.PTT_Up;
+                            ActionButton = ButtonType.PTTUp;
                             break;
                     }
 

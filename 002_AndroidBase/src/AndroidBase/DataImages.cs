@@ -92,7 +92,7 @@ namespace AndroidBase
                 {
                     // Only unknown users get an initial in the title. For a trimmed name of "  bob
                     // " the title is "B". Any other type gets an empty title.
-                    if (userInfo.TypeUser == TypeSwich.UnKnown)
+                    if (userInfo.TypeUser == TypeSwich.unknown)
                     {
                         var txt = userInfo.UserName.Trim();
                         var imgTitleTxt = "";
@@ -116,7 +116,7 @@ namespace AndroidBase
             {
                 icoPath = DataImages.GetIcoVerify(userInfo.UniqueKey, userInfo.TypeUser, ref icoStateColor);
                 // Unknown users never show an icon, even when a path was resolved.
-                icoPath = userInfo.TypeUser == TypeSwich.UnKnown ? "" : icoPath;
+                icoPath = userInfo.TypeUser == TypeSwich.unknown ? "" : icoPath;
                 // A state color from GetIcoVerify wins. The state lookup is only a fallback when
                 // that color comes back empty.
                 if (string.IsNullOrEmpty(icoStateColor))

@@ -216,7 +216,7 @@ namespace AndroidBase
                         }
                         if (netInfo.HasTransport(Android.Net.TransportType.Vpn))
                         {
-                            connectivityType = ConnectionInterface.Vpn;
+                            connectivityType = ConnectionInterface.VPN;
                             return connectivityType;
                         }
                     }
@@ -238,7 +238,7 @@ namespace AndroidBase
                         }
                         else if (netInfo.Type == Android.Net.ConnectivityType.Vpn)
                         {
-                            connectivityType = ConnectionInterface.Vpn;
+                            connectivityType = ConnectionInterface.VPN;
 
                         }
                         else
@@ -267,7 +267,7 @@ namespace AndroidBase
 
                 IPAddress adr = null;
                 if (AppData.IpInfo == null
-                    || AppData.IpInfo.MyIpType == IpType.None)
+                    || AppData.IpInfo.MyIpType == IpType.none)
                 {
                     serverIp = "0";
                     return;
@@ -317,7 +317,7 @@ namespace AndroidBase
                         // matches the current network type. DoGetHostEntry may still return the
                         // other family when no match exists.
                         adr =
-                            AppData.IpInfo.MyIpType == IpType.Ipv4
+                            AppData.IpInfo.MyIpType == IpType.IpV4
                             ? DoGetHostEntry(ipAdressValue, AddressFamily.InterNetwork)
                             : DoGetHostEntry(ipAdressValue, AddressFamily.InterNetworkV6);
                         if (adr == null)
@@ -328,7 +328,7 @@ namespace AndroidBase
                 });
                 if (adr != null)
                 {
-                    if (AppData.IpInfo.MyIpType == IpType.Ipv4)
+                    if (AppData.IpInfo.MyIpType == IpType.IpV4)
                     {
                         serverIp = adr.ToString();
                     }
@@ -446,12 +446,12 @@ namespace AndroidBase
                     }
                     else
                     {
-                        var type2 = IpType.Ipv4;
+                        var type2 = IpType.IpV4;
                         // The network is treated as IPv6 only when the host name resolves to
                         // loopback and the DNS server is IPv6. Every other case counts as IPv4.
                         if (myIpv4.Equals("127.0.0.1"))
                         {
-                            type2 = dns4.AddressFamily == AddressFamily.InterNetwork ? IpType.Ipv4 : IpType.Ipv6;
+                            type2 = dns4.AddressFamily == AddressFamily.InterNetwork ? IpType.IpV4 : IpType.Ipv6;
                         }
                         info = new IpConnectionType
                         {

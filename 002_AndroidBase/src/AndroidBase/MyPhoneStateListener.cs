@@ -25,7 +25,7 @@ namespace AndroidBase
                 case NetworkType.Gsm:
                 case NetworkType.Cdma:
                 case NetworkType.OneXrtt:
-                    return GsmType._2G;
+                    return GsmType.GSM_2G;
                 case NetworkType.Umts:
                 case NetworkType.Hsdpa:
                 case NetworkType.Hspa:
@@ -36,11 +36,11 @@ namespace AndroidBase
                 case NetworkType.Evdo0:
                 case NetworkType.EvdoA:
                 case NetworkType.EvdoB:
-                    return GsmType._3G;
+                    return GsmType.GSM_3G;
                 case NetworkType.Lte:
-                    return GsmType._4G;
+                    return GsmType.GSM_4G;
                 case NetworkType.Nr:
-                    return GsmType._5G;
+                    return GsmType.GSM_5G;
                 default:
                     return GsmType.ERROR;
             }
@@ -93,7 +93,7 @@ namespace AndroidBase
             TryCatchMethod.ActionTryCatch(() =>
             {
                 SignalType signalType = SignalType.NONE;
-                if (gsmType == GsmType._4G)
+                if (gsmType == GsmType.GSM_4G)
                 {
                     // 4G example: -90 dBm is WEAK, while the same value on 3G is GOOD.
                     if (asu <= -95)
@@ -101,9 +101,9 @@ namespace AndroidBase
                     else if (asu < -85)
                         signalType = SignalType.WEAK;
                     else if (asu < -75)
-                        signalType = SignalType.GOOD;
+                        signalType = SignalType.good;
                     else if (asu < -65)
-                        signalType = SignalType.GREAT;
+                        signalType = SignalType.great;
                     else
                         signalType = SignalType.Excellent;
                 }
@@ -114,9 +114,9 @@ namespace AndroidBase
                     else if (asu < -100)
                         signalType = SignalType.WEAK;
                     else if (asu < -85)
-                        signalType = SignalType.GOOD;
+                        signalType = SignalType.good;
                     else if (asu < -70)
-                        signalType = SignalType.GREAT;
+                        signalType = SignalType.great;
                     else
                         signalType = SignalType.Excellent;
                 }

@@ -109,7 +109,7 @@ namespace AndroidBase
             } catch (Exception e)
             {
                 var stackTrace = e.StackTrace;
-                EventManager.AddLog?.Invoke(stackTrace, LogsState.error);
+                EventManager.AddLog?.Invoke(stackTrace, LogsState.Error);
             }
             return false;
         }

@@ -99,7 +99,7 @@ namespace AndroidBase
 
         void DeviceConnected(bool state)
         {
-            SetLoudspeakerStatus(state ? AudioDeviceType.Bluetooth : AudioDeviceType.Speakerphone, false);
+            SetLoudspeakerStatus(state ? AudioDeviceType.Bluetooth : AudioDeviceType.Speaker, false);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace AndroidBase
                                 {
                                     if (_phoneCallState == PhoneCall.End)
                                     {
-                                        SetLoudspeakerStatus(AudioDeviceType.Speakerphone, false);
+                                        SetLoudspeakerStatus(AudioDeviceType.Speaker, false);
                                     }
                                 });
                             };
@@ -465,7 +465,7 @@ namespace AndroidBase
                     return;
                 }
                 _PTTtalk = value;
-                SetLoudspeakerStatus(AudioDeviceType.Speakerphone, false);
+                SetLoudspeakerStatus(AudioDeviceType.Speaker, false);
             }
         }
         public bool GroupListener
@@ -481,7 +481,7 @@ namespace AndroidBase
                     return;
                 }
                 _groupListener = value;
-                SetLoudspeakerStatus(AudioDeviceType.Speakerphone, false);
+                SetLoudspeakerStatus(AudioDeviceType.Speaker, false);
             }
         }
 
@@ -554,7 +554,7 @@ namespace AndroidBase
             set
             {
                 _playerState = value;
-                SetLoudspeakerStatus(AudioDeviceType.Speakerphone, false);
+                SetLoudspeakerStatus(AudioDeviceType.Speaker, false);
             }
         }
 

@@ -193,13 +193,13 @@ namespace AndroidBase
                 string appName = "";
                 switch (AppData.CurrentApp)
                 {
-                    case AppType.Mobile:
+                    case AppType.MobileClient:
                         appName = "TRBOnet Mobile";
                         break;
-                    case AppType.Watch:
+                    case AppType.WatchClient:
                         appName = "TRBOnet Watch Mobile";
                         break;
-                    case AppType.Sos:
+                    case AppType.SOS:
                         appName = "TRBO.SOS";
                         break;
                 }
@@ -216,13 +216,13 @@ namespace AndroidBase
             string appName = "";
             switch (AppData.CurrentApp)
             {
-                case AppType.Mobile:
+                case AppType.MobileClient:
                     appName = "TRBOnet Mobile";
                     break;
-                case AppType.Watch:
+                case AppType.WatchClient:
                     appName = "TRBOnet Watch Mobile";
                     break;
-                case AppType.Sos:
+                case AppType.SOS:
                     appName = "TRBO.SOS";
                     break;
             }

@@ -480,7 +480,7 @@ namespace AndroidBase
             var result = BLEDeviceName.Other;
             if (string.IsNullOrEmpty(name) || name.ToLower().Contains("v.alrt"))
             {
-                return BLEDeviceName.None;
+                return BLEDeviceName.none;
             }
             // The first three families match on a case-insensitive substring, so order decides
             // overlaps. For example "APTTZ" contains both "PTTZ" and "APTT" and is classed as
@@ -489,21 +489,21 @@ namespace AndroidBase
             {
                 if (name.IndexOf(type, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    return BLEDeviceName.Pttz;
+                    return BLEDeviceName.pttz;
                 }
             }
             foreach (var type in DeviceAinaName)
             {
                 if (name.IndexOf(type, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    return BLEDeviceName.Aina;
+                    return BLEDeviceName.aina;
                 }
             }
             foreach (var type in DeviceComusystems)
             {
                 if (name.IndexOf(type, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    return BLEDeviceName.Comusystems;
+                    return BLEDeviceName.comusystems;
                 }
             }
             // Inrico names must match exactly, ignoring case. "BM001" is Inrico, but "BM001-2"
@@ -512,7 +512,7 @@ namespace AndroidBase
             {
                 if (name.Equals(type, StringComparison.OrdinalIgnoreCase))
                 {
-                    return BLEDeviceName.Inrico;
+                    return BLEDeviceName.inrico;
                 }
             }
             return result;

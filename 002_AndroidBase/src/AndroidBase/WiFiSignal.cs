@@ -50,11 +50,11 @@ namespace AndroidBase
                 }
                 else if (strength < -70)
                 {
-                    signalType = SignalType.GOOD;
+                    signalType = SignalType.good;
                 }
                 else if (strength < -50)
                 {
-                    signalType = SignalType.GREAT;
+                    signalType = SignalType.great;
                 }
                 else
                 {

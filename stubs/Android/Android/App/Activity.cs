@@ -1,15 +1,32 @@
 // Stand-in for the Android platform (Mono.Android): android.app.Activity. The host (AndroidHost.Activities)
 // creates activities and calls their lifecycle on the main thread; StartActivity starts the named activity,
-// Finish ends the current one and brings back the one below it.
+// Finish ends the current one and brings back the one below it. StartActivityForResult gets OnActivityResult
+// when the started activity finishes; RequestPermissions answers "granted" on the main thread.
+// The content view sits in a frame with the platform id android.R.id.content.
 using System;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
+using Android.Views;
 
 namespace Android.App
 {
-    public class Activity : Android.Views.ContextThemeWrapper
+    public enum Result
     {
+        Canceled = 0,
+        Ok = -1,
+        FirstUser = 1,
+    }
+
+    public class Activity : Android.Views.ContextThemeWrapper, Android.Views.Window.ICallback
+    {
+        Android.Views.Window _window;
+        Android.Widget.FrameLayout _content;
+
         public Activity() : base(Application.Context) { }
+
+        protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : this() { }
 
         public virtual Intent Intent { get; set; }
 
@@ -19,38 +36,183 @@ namespace Android.App
 
         public override Context ApplicationContext => Application.Context;
 
-        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
-        internal void PerformStart() => OnStart();
+        public virtual Application Application => Application.Context as Application;
+
+        /// <summary>The lifecycle state the host has brought this activity to (0 none/destroyed, 1 created, 2 started, 3 resumed).</summary>
+        internal int HostState { get; private set; }
+
+        internal Activity ResultTo;
+        internal int ResultRequestCode = -1;
+        internal Result ResultCodeValue = Result.Canceled;
+        internal Intent ResultDataValue;
+
+        internal virtual void HostStateChanged(int state) => HostState = state;
+
+        internal void PerformCreate(Bundle savedInstanceState)
+        {
+            OnCreate(savedInstanceState);
+            HostStateChanged(1);
+            OnPostCreate(savedInstanceState);
+        }
+        internal void PerformStart() { OnStart(); HostStateChanged(2); }
         internal void PerformRestart() => OnRestart();
-        internal void PerformResume() => OnResume();
-        internal void PerformPause() => OnPause();
-        internal void PerformStop() => OnStop();
-        internal void PerformDestroy() => OnDestroy();
+        internal void PerformResume() { OnResume(); HostStateChanged(3); OnPostResume(); }
+        internal void PerformPause() { HostStateChanged(2); OnPause(); }
+        internal void PerformStop() { HostStateChanged(1); OnStop(); }
+        internal void PerformDestroy() { HostStateChanged(0); OnDestroy(); }
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
+        protected virtual void OnPostResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnSaveInstanceState(Bundle outState) { }
+        protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+        protected virtual void OnUserLeaveHint() { }
 
         public virtual void OnBackPressed() => Finish();
+        public virtual void OnAttachedToWindow() { }
+        public virtual void OnDetachedFromWindow() { }
+        public virtual void OnWindowFocusChanged(bool hasFocus) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
+        public virtual void OnLowMemory() { }
+        public virtual void OnPictureInPictureModeChanged(bool isInPictureInPictureMode, Android.Content.Res.Configuration newConfig) { }
+        public virtual void OnMultiWindowModeChanged(bool isInMultiWindowMode, Android.Content.Res.Configuration newConfig) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
+        public virtual View OnCreateView(string name, Context context, Android.Util.IAttributeSet attrs) => null;
+        public virtual View OnCreateView(View parent, string name, Context context, Android.Util.IAttributeSet attrs) => null;
+
+        public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back)
+            {
+                OnBackPressed();
+                return true;
+            }
+            return false;
+        }
+        public virtual bool OnKeyUp([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyLongPress([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
+
+        /// <summary>A key from the device: OnKeyDown or OnKeyUp by its action.</summary>
+        public virtual bool DispatchKeyEvent(KeyEvent e)
+        {
+            if (e == null)
+                return false;
+            return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : e.Action == KeyEventActions.Up && OnKeyUp(e.KeyCode, e);
+        }
+
+        public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
 
         /// <summary>The views shown by this activity (null before SetContentView).</summary>
         public Android.Views.View ContentView { get; private set; }
 
         public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
 
-        public virtual void SetContentView(int layoutResID) => ContentView = Android.Views.LayoutInflater.From(this).Inflate(layoutResID, null, false);
+        public Android.Views.Window Window => _window ??= new Android.Views.Window(this);
 
-        public virtual void SetContentView(Android.Views.View view) => ContentView = view;
+        public IWindowManager WindowManager => Android.Views.WindowManagerImpl.Instance;
 
-        public T FindViewById<T>(int id) where T : Android.Views.View => ContentView?.FindViewById<T>(id);
+        public virtual FragmentManager FragmentManager => null;
 
-        public Android.Views.View FindViewById(int id) => ContentView?.FindViewById(id);
+        public ActionBar ActionBar => null;
+
+        public string Title { get; set; }
+
+        public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
+
+        public virtual bool IsTaskRoot => AndroidHost.Activities.IsBottom(this);
+
+        public ComponentName CallingActivity => ResultTo == null ? null : new ComponentName(this, ResultTo.GetType());
+
+        public int TaskId => 1;
+
+        public bool IsInPictureInPictureMode => false;
+
+        public bool IsInMultiWindowMode => false;
+
+        public virtual void SetContentView(int layoutResID) => SetContentView(Android.Views.LayoutInflater.From(this).Inflate(layoutResID, null, false));
+
+        public virtual void SetContentView(Android.Views.View view)
+        {
+            if (_content == null)
+                _content = new Android.Widget.FrameLayout(this) { Id = Android.Resource.Id.Content };
+            if (ContentView != null)
+                _content.RemoveView(ContentView);
+            ContentView = view;
+            if (view != null)
+                _content.AddView(view);
+            Window.DecorView = _content;
+        }
+
+        public virtual void SetContentView(Android.Views.View view, ViewGroup.LayoutParams @params)
+        {
+            SetContentView(view);
+            if (view != null)
+                view.LayoutParameters = @params;
+        }
+
+        public T FindViewById<T>(int id) where T : Android.Views.View => _content?.FindViewById<T>(id);
+
+        public Android.Views.View FindViewById(int id) => _content?.FindViewById(id);
 
         public virtual void Finish() => AndroidHost.Activities.Finish(this);
+
+        public void FinishAffinity() => AndroidHost.Activities.FinishAll(this);
+
+        public void FinishAndRemoveTask() => AndroidHost.Activities.FinishAll(this);
+
+        public virtual bool MoveTaskToBack(bool nonRoot)
+        {
+            AndroidHost.Device.Show("MoveTaskToBack: " + GetType().Name);
+            return true;
+        }
+
+        public void Recreate() { }
+
+        public void SetResult([GeneratedEnum] Result resultCode) => SetResult(resultCode, null);
+
+        public void SetResult([GeneratedEnum] Result resultCode, Intent data)
+        {
+            ResultCodeValue = resultCode;
+            ResultDataValue = data;
+        }
+
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.Activities.Start(this, intent, requestCode);
+
+        public virtual void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
+
+        public override void StartActivity(Type type) => StartActivity(new Intent(this, type));
+
+        /// <summary>Every permission is granted on the stand-in device: the answer comes on the main thread.</summary>
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            var results = new Permission[permissions?.Length ?? 0];
+            Looper.MainLooper.Enqueue(() => OnRequestPermissionsResult(requestCode, permissions ?? new string[0], results), 0, null);
+        }
+
+        public virtual bool ShouldShowRequestPermissionRationale(string permission) => false;
+
+        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
+
+        public void SetShowWhenLocked(bool showWhenLocked) { }
+
+        public void SetTurnScreenOn(bool turnScreenOn) { }
+
+        public void SetTheme(int resid) { }
+
+        public override void SetTheme(int resid, bool dummy) { }
+
+        public void EnterPictureInPictureMode() { }
+
+        public bool EnterPictureInPictureMode(PictureInPictureParams @params) => false;
 
         /// <summary>Runs now when on the main thread, else posts to its queue.</summary>
         public void RunOnUiThread(Action action)
@@ -60,6 +222,33 @@ namespace Android.App
             else
                 Looper.MainLooper.Enqueue(action, 0, null);
         }
+
+        public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        public void Hide() { }
+        public void Show() { }
+    }
+
+    public sealed class PictureInPictureParams : Java.Lang.Object
+    {
+        public sealed class Builder : Java.Lang.Object
+        {
+            public Builder SetAspectRatio(Android.Util.Rational aspectRatio) => this;
+            public PictureInPictureParams Build() => new PictureInPictureParams();
+        }
+    }
+}
+
+namespace Android.Util
+{
+    public sealed class Rational : Java.Lang.Object
+    {
+        public Rational(int numerator, int denominator) { Numerator = numerator; Denominator = denominator; }
+        public int Numerator { get; }
+        public int Denominator { get; }
     }
 }
 
@@ -69,5 +258,30 @@ namespace Android.Views
     {
         public ContextThemeWrapper() { }
         public ContextThemeWrapper(Context @base) : base(@base) { }
+        public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { }
+    }
+}
+
+namespace Android
+{
+    /// <summary>android.R: the platform's own resource ids.</summary>
+    public sealed partial class Resource
+    {
+        public sealed partial class Id
+        {
+            public const int Content = 16908290;
+            public const int Text1 = 16908308;
+            public const int Text2 = 16908309;
+            public const int Home = 16908332;
+        }
+
+        public sealed partial class Layout
+        {
+            public const int SimpleListItem1 = 17367043;
+            public const int SimpleSpinnerItem = 17367048;
+            public const int SimpleSpinnerDropDownItem = 17367049;
+            public const int SimpleDropDownItem1Line = 17367050;
+            public const int SelectDialogSingleChoice = 17367058;
+        }
     }
 }

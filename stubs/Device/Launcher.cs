@@ -1,0 +1,519 @@
+// Stand-in for the device: the launcher. Sets the Android stand-in up for the loaded app (storage root, the
+// package name from AndroidManifest.xml beside the dll, the app's Resources folder for its layouts), starts
+// the activity marked [Activity(MainLauncher = true)] through AndroidHost.Activities and prints the screen.
+// Then it reads commands from stdin, one a line; each runs on the main thread, then the launcher waits until
+// the main thread is idle and prints the screen again. Screens go to stdout, the app's own console lines to
+// stderr. When stdin closes (or on `quit`) it exits with 0.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using AndroidHost;
+using HostDevice = AndroidHost.Device;
+
+namespace Device
+{
+    static class Launcher
+    {
+        public const string Help =
+            "commands:\n" +
+            "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
+            "                      or a dialog's button or list item by its text\n" +
+            "  type ID TEXT        set the text of that EditText\n" +
+            "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
+            "  screen              print the screen again\n" +
+            "  wait MS             let the main thread run for MS milliseconds\n" +
+            "  ptt down|up         the hardware PTT key (the generic PTT button broadcast)\n" +
+            "  location LAT LON    a location fix\n" +
+            "  nfc ID              an NFC tag holding ID, to the current activity\n" +
+            "  notification        tap the last notification\n" +
+            "  quit                exit\n" +
+            "lines starting with # are skipped";
+
+        const int MainTimeout = 30000;
+
+        static TextWriter Out;
+        static readonly List<string> _printed = new List<string>();
+        static readonly Dictionary<int, string> _idNames = new Dictionary<int, string>();
+        static readonly Dictionary<Type, PropertyInfo> _checked = new Dictionary<Type, PropertyInfo>();
+
+        public static int Run(string appPath, string root)
+        {
+            Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
+            Console.SetOut(Console.Error);
+            var dir = Path.GetDirectoryName(appPath);
+
+            if (root != null)
+                HostDevice.Root = Path.GetFullPath(root);
+            HostDevice.Print = line => { lock (_printed) _printed.Add(line); };
+
+            var manifestPath = Path.Combine(dir, "AndroidManifest.xml");
+            var manifest = File.Exists(manifestPath) ? XDocument.Load(manifestPath) : null;
+            var package = (string)manifest?.Root?.Attribute("package");
+            if (!string.IsNullOrEmpty(package))
+                HostDevice.PackageName = package;
+
+            var app = Assembly.LoadFrom(appPath);
+            Type[] types;
+            try { types = app.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+
+            var resource = types.FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null && t.GetNestedType("Id") != null)
+                ?? types.FirstOrDefault(t => t.Name == "Resource" && t.DeclaringType == null);
+            foreach (var f in resource?.GetNestedType("Id")?.GetFields(BindingFlags.Public | BindingFlags.Static) ?? new FieldInfo[0])
+                if (f.FieldType == typeof(int))
+                    _idNames.TryAdd((int)(f.IsLiteral ? f.GetRawConstantValue() : f.GetValue(null)), f.Name);
+            Layouts.Folder = Path.Combine(dir, "Resources");
+
+            var main = MainActivity(types, manifest, app);
+            if (main == null)
+            {
+                Console.Error.WriteLine("no activity with [Activity(MainLauncher = true)] in " + appPath);
+                return 2;
+            }
+            Out.WriteLine("device: " + Path.GetFileName(appPath) + ", package " + HostDevice.PackageName + ", storage " + HostDevice.Root + ", starting " + main.FullName);
+            // As the home screen starts an app: MAIN, LAUNCHER, a new task.
+            OnMain(() => Activities.Launch(main, new Intent(Application.Context, main).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask)));
+            Settle();
+            Screen();
+
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                Out.WriteLine("> " + line);
+                if (line == "quit")
+                    break;
+                try
+                {
+                    if (!Command(line))
+                        continue;
+                }
+                catch (Exception e)
+                {
+                    Report(e);
+                }
+                Settle();
+                Screen();
+            }
+            Out.Flush();
+            System.Environment.Exit(0);
+            return 0;
+        }
+
+        /// <summary>Runs one command; false when there is no screen to print after it.</summary>
+        static bool Command(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var arg = parts.Length > 1 ? parts[1] : null;
+            switch (parts[0])
+            {
+                case "help":
+                    Out.WriteLine(Help);
+                    return false;
+                case "screen":
+                    return true;
+                case "wait":
+                    Thread.Sleep(int.Parse(arg ?? "0", CultureInfo.InvariantCulture));
+                    return true;
+                case "tap" when arg != null:
+                    OnMain(() => Tap(line.Substring(line.IndexOf(' ') + 1).Trim()));
+                    return true;
+                case "type" when arg != null:
+                    var text = line.Substring(line.IndexOf(arg, line.IndexOf(' ')) + arg.Length);
+                    OnMain(() => Enter(arg, text.StartsWith(" ") ? text.Substring(1) : text));
+                    return true;
+                case "back":
+                    OnMain(Back);
+                    return true;
+                case "ptt" when arg == "down" || arg == "up":
+                    // A device without a known vendor's PTT key sends the generic PTT button broadcasts; the
+                    // apps' receivers (002's and 005's PttButtonReceiver with PTTFactory/PTTBase) listen for them.
+                    var action = arg == "down" ? "android.intent.action.ACTION_PTT_BUTTON_DOWN" : "android.intent.action.ACTION_PTT_BUTTON_UP";
+                    OnMain(() => Application.Context.SendBroadcast(new Intent(action)));
+                    return true;
+                case "location" when parts.Length == 3:
+                    var lat = double.Parse(arg, CultureInfo.InvariantCulture);
+                    var lon = double.Parse(parts[2], CultureInfo.InvariantCulture);
+                    OnMain(() => CallHost("AndroidHost.Locations", "Fix", lat, lon));
+                    return true;
+                case "nfc" when arg != null:
+                    OnMain(() => Nfc(line.Substring(line.IndexOf(' ') + 1).Trim()));
+                    return true;
+                case "notification":
+                    OnMain(Notification);
+                    return true;
+                default:
+                    Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");
+                    return false;
+            }
+        }
+
+        static Type MainActivity(Type[] types, XDocument manifest, Assembly app)
+        {
+            foreach (var t in types)
+            {
+                if (t.IsAbstract || !typeof(Activity).IsAssignableFrom(t))
+                    continue;
+                try
+                {
+                    foreach (var a in t.CustomAttributes)
+                        if (a.AttributeType.Name == "ActivityAttribute" && a.NamedArguments.Any(n => n.MemberName == "MainLauncher" && Equals(n.TypedValue.Value, true)))
+                            return t;
+                }
+                catch (Exception) { }
+            }
+            // Else the manifest's activity with the MAIN action.
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            var name = manifest?.Descendants("activity")
+                .FirstOrDefault(a => a.Descendants("action").Any(x => (string)x.Attribute(android + "name") == Intent.ActionMain))
+                ?.Attribute(android + "name")?.Value;
+            return name == null ? null : app.GetType(name.StartsWith(".") ? HostDevice.PackageName + name : name);
+        }
+
+        // ---- the commands (on the main thread)
+
+        static void Tap(string id)
+        {
+            foreach (var dialog in Dialogs().Reverse())
+            {
+                var view = Find(HostView(dialog), id);
+                if (view != null)
+                {
+                    Click(view);
+                    return;
+                }
+                foreach (var which in new[] { -1, -2, -3 })
+                {
+                    var button = Invoke(dialog, "GetButton", which) as View;
+                    if (button != null && button.Visibility == ViewStates.Visible && string.Equals((button as TextView)?.Text, id, StringComparison.OrdinalIgnoreCase))
+                    {
+                        Click(button);
+                        return;
+                    }
+                }
+                var items = Get(dialog, "HostItems") as string[];
+                var index = items == null ? -1 : Array.FindIndex(items, x => string.Equals(x, id, StringComparison.OrdinalIgnoreCase));
+                if (index >= 0)
+                {
+                    Invoke(dialog, "HostClickItem", index);
+                    return;
+                }
+            }
+            var v = Find(ContentView(Activities.Current), id);
+            if (v == null)
+                Out.WriteLine("! no visible view " + id);
+            else
+                Click(v);
+        }
+
+        static void Click(View view)
+        {
+            if (!view.Enabled)
+                Out.WriteLine("! " + Describe(view) + " is disabled: not tapped");
+            else if (!view.PerformClick())
+                Out.WriteLine("! " + Describe(view) + " has no click listener");
+        }
+
+        static void Enter(string id, string text)
+        {
+            var view = Dialogs().Reverse().Select(d => Find(HostView(d), id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
+            if (view is TextView tv)
+                tv.Text = text;
+            else
+                Out.WriteLine("! no visible text field " + id);
+        }
+
+        static void Back()
+        {
+            var dialog = Dialogs().LastOrDefault();
+            if (dialog != null)
+                Invoke(dialog, dialog.GetType().GetMethod("OnBackPressed", System.Type.EmptyTypes) != null ? "OnBackPressed" : "Cancel");
+            else
+                Activities.Current?.OnBackPressed();
+        }
+
+        static void Nfc(string id)
+        {
+            // As a tag written by the app's own NFCReader.WriteToTag: one well-known record, type text/plain, the id as ASCII.
+            var recordType = System.Type.GetType("Android.Nfc.NdefRecord, Mono.Android");
+            var messageType = System.Type.GetType("Android.Nfc.NdefMessage, Mono.Android");
+            if (recordType == null || messageType == null)
+                throw new NotSupportedException("the Android stand-in has no Android.Nfc.NdefRecord/NdefMessage yet");
+            var record = Activator.CreateInstance(recordType, (short)1, Encoding.ASCII.GetBytes("text/plain"), new byte[0], Encoding.ASCII.GetBytes(id));
+            var records = Array.CreateInstance(recordType, 1);
+            records.SetValue(record, 0);
+            var message = (IParcelable)Activator.CreateInstance(messageType, new object[] { records });
+            var intent = new Intent("android.nfc.action.NDEF_DISCOVERED");
+            intent.PutExtra("android.nfc.extra.NDEF_MESSAGES", new IParcelable[] { message });
+            CallHost("AndroidHost.Activities", "NewIntent", Activities.Current, intent);
+        }
+
+        static void Notification()
+        {
+            var last = GetHost("AndroidHost.Notifications", "Last");
+            if (last == null)
+            {
+                Out.WriteLine("! no notification");
+                return;
+            }
+            var pending = Get(last, "ContentIntent");
+            if (pending == null)
+                Out.WriteLine("! the last notification has no content intent");
+            else
+                Invoke(pending, "Send");
+        }
+
+        // ---- the screen
+
+        static void Screen()
+        {
+            string text = null;
+            if (!OnMain(() => text = Describe(), 10000))
+                text = "=== (main thread busy)\n";
+            var sb = new StringBuilder(text);
+            lock (_printed)
+            {
+                foreach (var line in _printed)
+                    sb.Append("  * ").AppendLine(line);
+                _printed.Clear();
+            }
+            Out.Write(sb.ToString());
+        }
+
+        static string Describe()
+        {
+            var sb = new StringBuilder();
+            var activity = Activities.Current;
+            sb.AppendLine("=== " + (activity == null ? "(no activity)" : activity.GetType().Name));
+            var root = ContentView(activity);
+            if (root != null)
+                Tree(sb, root, 1);
+            foreach (var dialog in Dialogs())
+            {
+                var title = Get(dialog, "HostTitle") as string;
+                var message = Get(dialog, "HostMessage") as string;
+                sb.Append("  [dialog]");
+                if (!string.IsNullOrEmpty(title))
+                    sb.Append(" \"" + Flat(title) + "\"");
+                if (!string.IsNullOrEmpty(message))
+                    sb.Append(" \"" + Flat(message) + "\"");
+                sb.AppendLine();
+                var view = HostView(dialog);
+                if (view != null)
+                    Tree(sb, view, 2);
+                if (Get(dialog, "HostItems") is string[] items)
+                    foreach (var item in items)
+                        sb.AppendLine("    item \"" + Flat(item) + "\"");
+                foreach (var which in new[] { -1, -3, -2 })
+                    if (Invoke(dialog, "GetButton", which) is TextView button && button.Visibility == ViewStates.Visible)
+                        sb.AppendLine("    button \"" + Flat(button.Text) + "\"" + (button.Enabled ? "" : " [disabled]"));
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Visible views: those with an id or a text get a line; a group without an id only holds its children.</summary>
+        static void Tree(StringBuilder sb, View view, int depth)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return;
+            bool line = IdName(view) != null || !string.IsNullOrEmpty((view as TextView)?.Text);
+            if (line)
+                sb.Append(new string(' ', depth * 2)).AppendLine(Describe(view));
+            if (view is ViewGroup group)
+                for (int i = 0; i < group.ChildCount; i++)
+                    Tree(sb, group.GetChildAt(i), line ? depth + 1 : depth);
+        }
+
+        static string Describe(View view)
+        {
+            var sb = new StringBuilder(view.GetType().Name);
+            var id = IdName(view);
+            if (id != null)
+                sb.Append(" #").Append(id);
+            if (view is TextView tv)
+                sb.Append(" \"").Append(Flat(tv.Text)).Append('"');
+            var isChecked = Checked(view);
+            if (isChecked != null)
+                sb.Append(isChecked.Value ? " [checked]" : " [unchecked]");
+            if (!view.Enabled)
+                sb.Append(" [disabled]");
+            if (view.Selected)
+                sb.Append(" [selected]");
+            return sb.ToString();
+        }
+
+        static string IdName(View view)
+        {
+            if (view.Id != View.NoId && _idNames.TryGetValue(view.Id, out var name))
+                return name;
+            if (!string.IsNullOrEmpty(view.IdName))
+                return view.IdName;
+            return view.Id != View.NoId && view.Id != 0 ? "0x" + view.Id.ToString("x") : null;
+        }
+
+        static bool? Checked(View view)
+        {
+            var type = view.GetType();
+            if (!_checked.TryGetValue(type, out var p))
+            {
+                p = type.GetProperty("Checked", BindingFlags.Public | BindingFlags.Instance);
+                if (p != null && p.PropertyType != typeof(bool))
+                    p = null;
+                _checked[type] = p;
+            }
+            return p == null ? null : (bool)p.GetValue(view);
+        }
+
+        static string Flat(string s) => (s ?? "").Replace("\r", "").Replace("\n", "\\n");
+
+        /// <summary>The first visible view with that id name (exact, else ignoring case), in screen order;
+        /// "NAME[N]" is the N-th (from 0) of the views with that name, as in a list's rows.</summary>
+        static View Find(View root, string id)
+        {
+            int index = 0, open = id.LastIndexOf('[');
+            if (open > 0 && id.EndsWith("]") && int.TryParse(id.Substring(open + 1, id.Length - open - 2), out index))
+                id = id.Substring(0, open);
+            var all = new List<View>();
+            Visible(root, all);
+            var exact = all.Where(v => IdName(v) == id).ToList();
+            if (exact.Count == 0)
+                exact = all.Where(v => string.Equals(IdName(v), id, StringComparison.OrdinalIgnoreCase)).ToList();
+            return index >= 0 && index < exact.Count ? exact[index] : null;
+        }
+
+        static void Visible(View view, List<View> all)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+                return;
+            all.Add(view);
+            if (view is ViewGroup group)
+                for (int i = 0; i < group.ChildCount; i++)
+                    Visible(group.GetChildAt(i), all);
+        }
+
+        // ---- what the Android stand-in gives the host (see /tmp/android_requests_device.md: reached by name)
+
+        static View ContentView(Activity activity) => activity?.ContentView;
+
+        static IEnumerable<object> Dialogs() => (GetHost("AndroidHost.Dialogs", "Open") as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+
+        static View HostView(object dialog) => Get(dialog, "HostView") as View;
+
+        static MemberInfo HostMember(string type, string name) =>
+            System.Type.GetType(type + ", Mono.Android")?.GetMember(name, BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
+
+        static object GetHost(string type, string name) => HostMember(type, name) switch
+        {
+            PropertyInfo p => p.GetValue(null),
+            FieldInfo f => f.GetValue(null),
+            _ => null,
+        };
+
+        static object CallHost(string type, string name, params object[] args)
+        {
+            if (!(HostMember(type, name) is MethodInfo m))
+                throw new NotSupportedException("the Android stand-in has no " + type + "." + name + " yet");
+            return Unwrap(() => m.Invoke(null, args));
+        }
+
+        static object Get(object target, string name)
+        {
+            if (target == null)
+                return null;
+            var t = target.GetType();
+            var p = t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            if (p != null)
+                return p.GetValue(target);
+            return t.GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(target);
+        }
+
+        static object Invoke(object target, string name, params object[] args)
+        {
+            var m = target?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
+            return m == null ? null : Unwrap(() => m.Invoke(target, args.Select((a, i) => Convert(a, m.GetParameters()[i].ParameterType)).ToArray()));
+        }
+
+        static object Convert(object value, System.Type type) =>
+            value == null || type.IsInstanceOfType(value) ? value : type.IsEnum ? Enum.ToObject(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+
+        static object Unwrap(Func<object> call)
+        {
+            try { return call(); }
+            catch (TargetInvocationException e) when (e.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        // ---- the main thread
+
+        /// <summary>Runs the action on the main thread and waits for it (up to the timeout); its exception is reported.</summary>
+        static bool OnMain(Action action, int timeout = MainTimeout)
+        {
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            Application.SynchronizationContext.Post(_ =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+                finally { done.Set(); }
+            }, null);
+            if (!done.Wait(timeout))
+            {
+                Out.WriteLine("! the main thread did not answer in " + timeout / 1000 + " s");
+                return false;
+            }
+            if (error != null)
+                Report(error);
+            return true;
+        }
+
+        /// <summary>Waits until the main thread has had nothing to do at two checks in a row (50 ms apart), at most 10 s.</summary>
+        static void Settle()
+        {
+            var waitIdle = HostMember("AndroidHost.Activities", "WaitIdle") as MethodInfo;
+            var clock = Stopwatch.StartNew();
+            for (int quiet = 0; quiet < 2 && clock.ElapsedMilliseconds < 10000;)
+            {
+                Thread.Sleep(50);
+                bool idle;
+                if (waitIdle != null)
+                    idle = (bool)waitIdle.Invoke(null, new object[] { 10000 });
+                else
+                {
+                    // Without the stand-in's WaitIdle: an empty item posted now runs at once only when nothing is queued before it.
+                    var probe = Stopwatch.StartNew();
+                    OnMain(() => { }, 10000);
+                    idle = probe.ElapsedMilliseconds < 5;
+                }
+                quiet = idle ? quiet + 1 : 0;
+            }
+        }
+
+        static void Report(Exception e)
+        {
+            if (e is TargetInvocationException && e.InnerException != null)
+                e = e.InnerException;
+            Out.WriteLine("! " + e.GetType().Name + ": " + e.Message);
+            if (!(e is NotSupportedException))
+                Console.Error.WriteLine(e);
+        }
+    }
+}
