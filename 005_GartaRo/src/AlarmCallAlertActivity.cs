@@ -136,7 +136,7 @@ namespace GartaRo
                 MainController.Instance.AlarmCallAlert.ViewWillDisappear();
                 // Images loaded through DataImages are released when the screen hides and loaded
                 // again on the next show.
-                DataImages.UnloadResources();
+                DataImages.UnloadResources(ResType.Alarm);
             }
 
             TryCatchMethod.ActionTryCatch(HideFragmentBridge);

@@ -369,7 +369,7 @@ namespace GartaRo
                     {
                         // The icon caption is shown only on the lone-worker window. Every other
                         // window gets an empty string whatever value is passed.
-                        AlarmCallAlertActivity.NewInstance().LabelIcoText.Text = AppData.AlarmSourse.CurrentWindow != TypeWindow.LoneWorker ? String.Empty : value;
+                        AlarmCallAlertActivity.NewInstance().LabelIcoText.Text = AppData.AlarmSourse.CurrentWindow != TypeWindow.LW ? String.Empty : value;
 
                         // Uniform auto-size lets a long caption shrink to fit the label instead of
                         // being cut off.
@@ -563,7 +563,7 @@ namespace GartaRo
                         layout.UserNameLayout.Visibility = ViewStates.Visible;
                         break;
 
-                    case TypeWindow.LoneWorker:
+                    case TypeWindow.LW:
                         layout.Fast.Visibility = ViewStates.Gone;
                         layout.UserNameLayout.Visibility = ViewStates.Gone;
                         break;
@@ -652,7 +652,7 @@ namespace GartaRo
                                 MainController.Instance.PlayCallAlert();
                                 break;
 
-                            case TypeWindow.LoneWorker:
+                            case TypeWindow.LW:
                             case TypeWindow.confirm_window:
                                 break;
                         }
@@ -804,7 +804,7 @@ namespace GartaRo
                     {
                         HangUp();
                         AppData.PTTData.PTTSessionId = -1;
-                        AppData.PTTData.DuplexCall = CallsEventType.Idle;
+                        AppData.PTTData.DuplexCall = CallsEventType.none;
                         AppData.PTTData.CurrentStateButton = ButtonTypeState.connected_success;
                     }
 
@@ -982,7 +982,7 @@ namespace GartaRo
                 NavigationUi.Instance.AppActivityMain.UserState.Visibility = ViewStates.Gone;
                 NavigationUi.Instance.AppActivityMain.LabelNavigate.Text = title;
 
-                NavigationUi.Instance.AppActivityMain.LabelNavigate.Gravity = AppData.AlarmSourse.CurrentWindow == TypeWindow.LoneWorker ? GravityFlags.CenterVertical : GravityFlags.Center;
+                NavigationUi.Instance.AppActivityMain.LabelNavigate.Gravity = AppData.AlarmSourse.CurrentWindow == TypeWindow.LW ? GravityFlags.CenterVertical : GravityFlags.Center;
 
                 AlarmCallAlertActivity.NewInstance().TopImageElement.SetBackgroundColor(colorElement);
                 AlarmCallAlertActivity.NewInstance().SetColorBar(colorElement);
@@ -1142,7 +1142,7 @@ namespace GartaRo
             {
                 _imageObj.ClearAnimation();
 
-                if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LoneWorker && LoneWorker.LWState == LWStateType.horn)
+                if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LW && LoneWorker.LWState == LWStateType.horn)
                     return;
 
                 Animation alphaAnimation = AnimationUtils.LoadAnimation(NavigationUi.Instance.CurrentContext, Resource.Animation.alpha_on_animation);
@@ -1158,7 +1158,7 @@ namespace GartaRo
             {
                 _imageObj.ClearAnimation();
 
-                if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LoneWorker && LoneWorker.LWState == LWStateType.horn)
+                if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LW && LoneWorker.LWState == LWStateType.horn)
                     return;
 
                 Animation alphaAnimation = AnimationUtils.LoadAnimation(NavigationUi.Instance.CurrentContext, Resource.Animation.alpha_off_animation);
@@ -1243,7 +1243,7 @@ namespace GartaRo
                 // The map is shown only for a known user in normal mode on a non-lone-worker
                 // window, and only when a position (MapInfo) is present. In every other case the
                 // map is hidden.
-                if (!AppData.SimplifiedMode && AppData.AlarmSourse.CurrentWindow != TypeWindow.LoneWorker && AppData.AlarmSourse.CurrentType == TypeSwich.user && AppData.RadioList.ContainsKey(AppData.AlarmSourse.UniqueKey))
+                if (!AppData.SimplifiedMode && AppData.AlarmSourse.CurrentWindow != TypeWindow.LW && AppData.AlarmSourse.CurrentType == TypeSwich.user && AppData.RadioList.ContainsKey(AppData.AlarmSourse.UniqueKey))
                 {
                     var radioObj = AppData.RadioList[AppData.AlarmSourse.UniqueKey];
 

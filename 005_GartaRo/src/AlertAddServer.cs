@@ -9,7 +9,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Java.Lang;
 using Google.Android.Material.TextField;
-using Google.Android.Material.ProgressIndicator;
 using AndroidX.CardView.Widget;
 using AndroidX.RecyclerView.Widget;
 

@@ -20,7 +20,6 @@ using Java.Lang;
 using Android.Runtime;
 using Android.Graphics;
 using Android.Content.Res;
-using AndroidX.AppCompat.Graphics.Drawable;
 using Android.Text;
 using PortSip;
 using Android.Net.Wifi;
@@ -180,7 +179,7 @@ namespace GartaRo
 
 				// Picks the first enabled feature as the starting selection, in the order LW,
 				// ManDown, Shake, NoMovements. If none is enabled, the previous selection stays.
-				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.LWState_Alarm)
+				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.Alarm)
 					_teloSelectSafety = TypeTeloSelectSafety.LW;
 				else if (AppData.CurrentRegisterService.ManDown)
 					_teloSelectSafety = TypeTeloSelectSafety.Mandown;
@@ -228,7 +227,7 @@ namespace GartaRo
 			get
 			{
 				int count = 0;
-				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.LWState_Alarm)
+				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.Alarm)
 					count++;
 				if (AppData.CurrentRegisterService.ManDown)
 					count++;
@@ -260,7 +259,7 @@ namespace GartaRo
 				// These four checks must stay the same as those in GetSafetyCount and
 				// OpenTeloSelectSafety, or the "n/total" text will disagree with what the arrows
 				// can reach.
-				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.LWState_Alarm)
+				if ((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.Alarm)
 				{
 					count++;
 					isLWIndex = count;
@@ -292,7 +291,7 @@ namespace GartaRo
 							infoText = string.Format("{0}/{1}", isLWIndex.ToString(), count.ToString());
 							// For LW the On/Off text reflects whether the lone-worker alarm is
 							// running, not a stored setting as for the other three.
-							activity = (LoneWorker.LWState == LWStateType.LWState_Alarm);
+							activity = (LoneWorker.LWState == LWStateType.Alarm);
 							activitityText = activity ? Localize.CurrentLanguage.On : Localize.CurrentLanguage.Off;
 						}
 						break;
@@ -300,7 +299,7 @@ namespace GartaRo
 						{
 							titleText = Localize.CurrentLanguage.Shake.ToUpper();
 							infoText = string.Format("{0}/{1}", isShIndex.ToString(), count.ToString());
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
 							activitityText = activity ? Localize.CurrentLanguage.On : Localize.CurrentLanguage.Off;
 						}
 						break;
@@ -308,14 +307,14 @@ namespace GartaRo
 						{
 							titleText = Localize.CurrentLanguage.ManDown.ToUpper();
 							infoText = string.Format("{0}/{1}", isMDIndex.ToString(), count.ToString());
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown);
 							activitityText = activity ? Localize.CurrentLanguage.On : Localize.CurrentLanguage.Off;
 						}
 						break;
 					case TypeTeloSelectSafety.NoMovements:
 						{
 							titleText = Localize.CurrentLanguage.Menu_NoMovements.ToUpper();
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
 							activitityText = activity ? Localize.CurrentLanguage.On : Localize.CurrentLanguage.Off;
 							infoText = string.Format("{0}/{1}", isNMIndex.ToString(), count.ToString());
 						}
@@ -339,25 +338,25 @@ namespace GartaRo
 					// the inverse. The redraw below then shows the new On/Off state.
 					case TypeTeloSelectSafety.Shake:
 						{
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff);
-							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff, !activity);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
+							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, !activity);
 						}break;
 					case TypeTeloSelectSafety.Mandown:
 						{
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff);
-							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff, !activity);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown);
+							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown, !activity);
 						}break;
 					case TypeTeloSelectSafety.NoMovements:
 						{
-							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff);
-							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff, !activity);
+							activity = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
+							MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, !activity);
 						}break;
 					case TypeTeloSelectSafety.LW:
 						{
 							// For LW this key has an effect only while the alarm is active. It
 							// then opens the alarm screen and returns early, so DrawSelectSafety
 							// is skipped because the window has changed.
-							activity = (LoneWorker.LWState == LWStateType.LWState_Alarm);
+							activity = (LoneWorker.LWState == LWStateType.Alarm);
 							if (activity)
 							{
 								OpenStartedLW();
@@ -391,7 +390,7 @@ namespace GartaRo
 			{
 				case TypeTeloSelectSafety.LW:
 					{
-						if (LoneWorker.LWState == LWStateType.LWState_Alarm)
+						if (LoneWorker.LWState == LWStateType.Alarm)
 							OpenTeloLWAlarm();
 						else OpenTeloLW();
 					}

@@ -17,7 +17,6 @@ using Android.Graphics;
 using Java.Lang;
 using Android.Widget;
 using Android.Media;
-using Javax.Crypto;
 using Actions = Android.Views.InputMethods.Actions;
 using Java.Util;
 using AndroidX.ViewPager.Widget;
@@ -25,20 +24,16 @@ using Android.Content.Res;
 using AndroidX.DrawerLayout.Widget;
 using Xamarin.Essentials;
 using Android.Provider;
-using Android.Icu.Text;
 using AndroidX.Core.View;
 using AndroidX.CardView.Widget;
 using Android.Content.PM;
 using Android.Gms.Maps.Model;
-using Android.Speech.Tts;
 using System.Timers;
-using AndroidX.RecyclerView.Widget.Helper;
 using System.Threading.Tasks;
 using Color = Android.Graphics.Color;
 using View = Android.Views.View;
 using Android.Telephony;
 using Location = Android.Locations.Location;
-using Android.Icu.Lang;
 using System.Threading;
 using Android.Locations;
 using Android.Gms.Location;
@@ -47,7 +42,6 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Java.IO;
 using static Android.Hardware.Camera;
-using Java.Lang.Ref;
 using Ringtone = Android.Media.Ringtone;
 
 namespace GartaRo
@@ -494,12 +488,12 @@ namespace GartaRo
                                 NotificationController.Instance.ClearByType(TypeNotify.Call);
                                 _window = "RecentCallsActivity";
                                 break;
-                            case (int)TypeNotify.MissedCall:
-                                NotificationController.Instance.ClearByType(TypeNotify.MissedCall);
+                            case (int)TypeNotify.CallMissed:
+                                NotificationController.Instance.ClearByType(TypeNotify.CallMissed);
                                 _window = "RecentCallsActivity";
                                 break;
-                            case (int)TypeNotify.IncomingCall:
-                                NotificationController.Instance.ClearByType(TypeNotify.IncomingCall);
+                            case (int)TypeNotify.CallIncoming:
+                                NotificationController.Instance.ClearByType(TypeNotify.CallIncoming);
                                 _window = "RecentCallsActivity";
                                 break;
                             // A private incoming call only clears its notification and leaves the
@@ -508,8 +502,8 @@ namespace GartaRo
                             case (int)TypeNotify.IncomingPrivateCall:
                                 NotificationController.Instance.ClearByType(TypeNotify.IncomingPrivateCall);
                                 break;
-                            case (int)TypeNotify.OutgoingCall:
-                                NotificationController.Instance.ClearByType(TypeNotify.OutgoingCall);
+                            case (int)TypeNotify.CallOutgoing:
+                                NotificationController.Instance.ClearByType(TypeNotify.CallOutgoing);
                                 _window = "RecentCallsActivity";
                                 break;
                             case (int)TypeNotify.IncomingGroupCall:
@@ -519,7 +513,7 @@ namespace GartaRo
                             case (int)TypeNotify.Chat:
                             case (int)TypeNotify.IncomingChat:
                             case (int)TypeNotify.MissedChat:
-                            case (int)TypeNotify.SOSMessage:
+                            case (int)TypeNotify.SosMessage:
                                 _window = "MessagesActivity";
                                 // When text messaging is disabled on the server the messages list
                                 // is still chosen, because _window was set just above; the check
@@ -559,7 +553,7 @@ namespace GartaRo
                         // target is not opened twice.
                         if (open)
                         {
-                            OpenWindow(_window, animation: true, back: true);
+                            OpenWindow(_window);
                             _window = string.Empty;
                         }
                         return true;
@@ -621,10 +615,10 @@ namespace GartaRo
                 if (!AppData.CurrentRegisterService.ManDown) MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown, false);
                 if (!AppData.CurrentRegisterService.NoMovements) MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, false);
                 if (!AppData.CurrentRegisterService.Shake) MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, false);
-                if (!AppData.CurrentRegisterService.DND) MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DND, false);
+                if (!AppData.CurrentRegisterService.DND) MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDist, false);
                 // When the server forbids turning location off, a stored Off mode is forced back
                 // On; any other mode is kept as it is.
-                if (!AppData.CurrentRegisterService.AllowDisableLocation && MainController.Instance.Settings.GetSetLocationModeType == LocationModeType.Off)
+                if (!AppData.CurrentRegisterService.AllowDisableLocation && MainController.Instance.Settings.GetSetLocationModeType == LocationModeType.OffMode)
                     MainController.Instance.Settings.GetSetLocationModeType = LocationModeType.On;
                 UpdateButtons(registerServer);
             });
@@ -929,11 +923,11 @@ namespace GartaRo
             {                
                 switch (alarmEvent)
                 {
-                    case AlarmEventType.Sos:
-                        SendAlarMD(SendingType.Sos);
+                    case AlarmEventType.Alarm:
+                        SendAlarMD(SendingType.Alarm);
                         break;
                     case AlarmEventType.ManDown:
-                        SendAlarMD(SendingType.ManDown);
+                        SendAlarMD(SendingType.Mandown);
                         break;
                     case AlarmEventType.NoMovements:
                         SendAlarMD(SendingType.NoMovements);
@@ -959,7 +953,7 @@ namespace GartaRo
             {
                 switch (alarm)
                 {
-                    case SendingType.ManDown:
+                    case SendingType.Mandown:
                         if (!AppData.CurrentRegisterService.ManDown) return;
                         // The title shows the remaining countdown held in _counter, in seconds.
                         title = Localize.CurrentLanguage.Dialog_AlarmTitle + " " + _counter.ToString() + " " + Localize.CurrentLanguage.Sec;
@@ -989,6 +983,24 @@ namespace GartaRo
             }
         }        
 
+        /// <summary>
+        /// Man down: the countdown dialog is shown and the alarm goes out when it reaches zero,
+        /// unless the user cancels it first.
+        /// </summary>
+        private static void StartMandownTimer()
+        {
+            ShowAlarmDialog(SendingType.Mandown);
+        }
+
+        /// <summary>
+        /// Cancel button of the alarm countdown dialog: the countdown and the alarm sound stop and
+        /// nothing is sent.
+        /// </summary>
+        private static void StopLoneWorkerAlarm()
+        {
+            CancelMandown();
+        }
+
         private static void CancelMandownTimer()
         {
             TryCatchMethod.ActionTryCatch(() =>
@@ -1007,7 +1019,7 @@ namespace GartaRo
                 {
                     // Man down does not send at once; the countdown timer gives the user a chance
                     // to cancel before the alarm is sent.
-                    case SendingType.ManDown:
+                    case SendingType.Mandown:
                         MainController.Instance.SoundControl.AlarmPlay();
                         StartMandownTimer();
                         break;
@@ -1084,7 +1096,7 @@ namespace GartaRo
                 MainController.Instance.FailDetectorController?.CancelMandown();
                 MainController.Instance.SoundControl?.AlarmStop();
                 CancelMandownTimer();
-                MainController.Instance.NoAlert(SendingType.ManDown);
+                MainController.Instance.NoAlert(SendingType.Mandown);
             });
         }
 

@@ -839,6 +839,22 @@ namespace GartaRo
             return value;
         }
 
+        /// <summary>
+        /// A long press that no handler claimed goes on to the default handling.
+        /// </summary>
+        protected bool OnKeyLong(Keycode keyCode, KeyEvent e)
+        {
+            return base.OnKeyLongPress(keyCode, e);
+        }
+
+        /// <summary>
+        /// Handler of KeyEventClick: the key event is logged.
+        /// </summary>
+        void OnKeyEvenyClick(Keycode keyCode, EventClickType clickType)
+        {
+            EventManager.AddLog?.Invoke("KeyEvent keyCode=" + ((int)keyCode).ToString() + " " + clickType.ToString(), LogsState.LogDebug);
+        }
+
         protected void VolumeMinus(Stream stream = Stream.VoiceCall)
         {
             TryCatchMethod.ActionTryCatch(() =>

@@ -27,12 +27,9 @@ using static Android.App.ActivityManager;
 using static Android.Widget.TextView;
 using System.Threading;
 using Android.Graphics.Drawables;
-using static AndroidX.AppCompat.Widget.SearchView;
 using static Android.Provider.Settings;
 using Java.Util;
-using Android.Print;
 using Android.Text;
-using ZXing.Mobile;
 using ZXing.Common;
 using Android.Locations;
 using static Android.Views.View;
@@ -41,14 +38,12 @@ using Color = Android.Graphics.Color;
 using LocalizeBase;
 using AndroidA = Android.Views.Animations;
 using Android.Animation;
-using AndroidX.Lifecycle;
 using System.Runtime.CompilerServices;
 using GartaRo;
 using static Android.Media.AudioManager;
 using Android.Bluetooth.LE;
 using static Android.Widget.PopupMenu;
 using Android.Content.Res;
-using Android.Speech;
 using Android.Util;
 using static Android.Views.ViewGroup;
 using AndroidX.CoordinatorLayout.Widget;
@@ -63,7 +58,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                UpdateBar(BotBarItems.Message);
+                UpdateBar(BotBarItems.Messages);
             });
         }
         void UpdateIndexJobs()
@@ -494,7 +489,7 @@ namespace GartaRo
                 _DNDButton.Visibility = state ? ViewStates.Visible : ViewStates.Gone;
                 if (state)
                 {
-                    SetDND(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DONTDISTTURB));
+                    SetDND(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDist));
                     UpdateTitles();
                 }
             });
@@ -612,7 +607,7 @@ namespace GartaRo
 
                 // The off icon is the same in day and night mode. Only the on icon depends on the
                 // theme.
-                _LWIco.SetImageResource(LoneWorker.LWState == LWStateType.Off ? Resource.Drawable.lone_worker_off_day : night ? Resource.Drawable.lone_worker_on_night : Resource.Drawable.lone_worker_on_day);
+                _LWIco.SetImageResource(LoneWorker.LWState == LWStateType.Stop ? Resource.Drawable.lone_worker_off_day : night ? Resource.Drawable.lone_worker_on_night : Resource.Drawable.lone_worker_on_day);
                 _LWRight.SetImageResource(night ? Resource.Drawable.list_arrow_white : Resource.Drawable.list_arrow_white);
                 _LWLeft.SetImageResource(night ? Resource.Drawable.lone_worker_grey_day : Resource.Drawable.lone_worker_grey_day);
             });

@@ -787,7 +787,7 @@ namespace GartaRo
 			SourseConnect sourse = new SourseConnect()
 			{
 				CurrentMode = CallMode.LoneWorkerWindow,
-				CurrentWindow = TypeWindow.LWWindow
+				CurrentWindow = TypeWindow.LW
 			};
 
 			switch (lWState)

@@ -268,8 +268,8 @@ namespace GartaRo
                 TeloPrew.Visibility = state ? ViewStates.Visible : ViewStates.Gone;
                 TeloNext.Visibility = state ? ViewStates.Visible : ViewStates.Gone;
 
-                TeloPrew.SetImageDrawable(DataImages.GetIcoDrawable(path + "telo_back.png", ResType.Telo));
-                TeloNext.SetImageDrawable(DataImages.GetIcoDrawable(path + "telo_next.png", ResType.Telo));
+                TeloPrew.SetImageDrawable(DataImages.GetIcoDrawable(path + "telo_back.png", ResType.Telo, null));
+                TeloNext.SetImageDrawable(DataImages.GetIcoDrawable(path + "telo_next.png", ResType.Telo, null));
             });
         }
 

@@ -14,12 +14,10 @@ using Environment = Android.OS.Environment;
 using System.IO;
 using Android.Nfc.Tech;
 using Android.Graphics;
-using Android.Icu.Text;
 using Android.Text;
 using Color = Android.Graphics.Color;
 using Android.Provider;
 using Android.Media;
-using Java.Security;
 using Android.Bluetooth;
 using Android.Net;
 using Android.Text.Method;
@@ -188,7 +186,7 @@ namespace GartaRo
         {
             if (stateRight)
             {
-                TeloClose.SetImageDrawable(DataImages.GetIcoDrawable(pathRight));
+                TeloClose.SetImageDrawable(DataImages.GetIcoDrawable(pathRight, ResType.All, null));
                 TeloClose.Visibility = ViewStates.Visible;
             }
             else
@@ -201,7 +199,7 @@ namespace GartaRo
         {
             if (stateLeft)
             {
-                TeloAccept2.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft));
+                TeloAccept2.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft, ResType.All, null));
                 TeloAccept2.Visibility = ViewStates.Visible;
             }
             else
@@ -214,7 +212,7 @@ namespace GartaRo
         {
             if (stateLeft)
             {
-                TeloAccept.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft));
+                TeloAccept.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft, ResType.All, null));
                 TeloAccept.Visibility = ViewStates.Visible;
             }
             else
@@ -374,7 +372,7 @@ namespace GartaRo
                     }
                     path += ".png";
 
-                    TeloWifi.SetImageDrawable(DataImages.GetIcoDrawable(path));
+                    TeloWifi.SetImageDrawable(DataImages.GetIcoDrawable(path, ResType.All, null));
                 }
             });
         }
@@ -384,7 +382,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 string path = "Telo/search.png";
-                TeloSearch?.SetImageDrawable(DataImages.GetIcoDrawable(path));
+                TeloSearch?.SetImageDrawable(DataImages.GetIcoDrawable(path, ResType.All, null));
             });
         }
 
@@ -410,7 +408,7 @@ namespace GartaRo
                 }
 
                 TeloNetwType.Visibility = ViewStates.Visible;
-                TeloNetwType.SetImageDrawable(DataImages.GetIcoDrawable(path));
+                TeloNetwType.SetImageDrawable(DataImages.GetIcoDrawable(path, ResType.All, null));
 
                 string path2 = "Telo/Network/";
                 switch (signalType)
@@ -429,7 +427,7 @@ namespace GartaRo
 
                 path2 += ".png";
 
-                TeloNetw.SetImageDrawable(DataImages.GetIcoDrawable(path2));
+                TeloNetw.SetImageDrawable(DataImages.GetIcoDrawable(path2, ResType.All, null));
             });
         }
 
@@ -478,7 +476,7 @@ namespace GartaRo
 
                 path += ".png";
                 
-                TeloBatt.SetImageDrawable(DataImages.GetIcoDrawable(path));
+                TeloBatt.SetImageDrawable(DataImages.GetIcoDrawable(path, ResType.All, null));
             });
         }
 
@@ -498,7 +496,7 @@ namespace GartaRo
                 path += "telo_problem";
                 path += ".png";
 
-                TeloConnPr.SetImageDrawable(DataImages.GetIcoDrawable(path));
+                TeloConnPr.SetImageDrawable(DataImages.GetIcoDrawable(path, ResType.All, null));
             });
         }
 
@@ -520,7 +518,7 @@ namespace GartaRo
                     if (CurrentWindow == "AlarmCallAlertActivity")
                     {
                         //Лон ворк
-                        if (AppData.AlarmSourse.CurrentWindow == TypeWindow.Love_worker)
+                        if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LW)
                         {
                             return TypeTeloWindow.LWAlarm;
                         }
@@ -617,7 +615,7 @@ namespace GartaRo
 
             switch (AppData.AlarmSourse.CurrentWindow)
             {
-                case TypeWindow.Love_worker:
+                case TypeWindow.LW:
                     pathLeft1 += "telo_ok.png";
                     break;
                 case TypeWindow.ScanIncoming:
@@ -663,7 +661,7 @@ namespace GartaRo
         private void DrawAlarm(string info, string name, string id)
         {
             // Lone-worker alarms get their own screen instead of the generic alarm text.
-            if (AppData.AlarmSourse.CurrentWindow == TypeWindow.Love_worker)
+            if (AppData.AlarmSourse.CurrentWindow == TypeWindow.LW)
             {
                 OpenTeloLWAlarm();
             }

@@ -15,9 +15,6 @@ using Android.Net;
 using Android.Text;
 using Android.Widget;
 using Android.Locations;
-using Java.Nio.Channels;
-using static Java.Util.Jar.Attributes;
-using Android.Graphics.Fonts;
 
 namespace GartaRo
 {

@@ -602,7 +602,7 @@ namespace GartaRo
 
                 if (AppData.CurrentRegisterService.Shake)
                 {
-                    isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeDetection);
+                    isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
                 }
 
                 DrawTelloCenter(Localize.CurrentLanguage.State);
@@ -624,8 +624,8 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeDetection);
-                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeDetection, !isOn);
+                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
+                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, !isOn);
 
                 SetShakeInfo();
             });
@@ -635,8 +635,8 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeDetection);
-                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeDetection, !isOn);
+                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
+                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, !isOn);
 
                 SetShakeInfo();
             });
@@ -710,7 +710,7 @@ namespace GartaRo
 
                 if (AppData.CurrentRegisterService.NoMovements)
                 {
-                    isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovments);
+                    isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
                 }
 
                 DrawTelloCenter(Localize.CurrentLanguage.State);
@@ -726,8 +726,8 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovments);
-                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovments, !isOn);
+                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
+                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, !isOn);
 
                 SetNMInfo();
             });
@@ -737,8 +737,8 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovments);
-                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovments, !isOn);
+                bool isOn = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
+                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, !isOn);
 
                 SetNMInfo();
             });
@@ -1221,7 +1221,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                _barLW.Visibility = (LoneWorker.LWState == LWStateType.Null) || (string.IsNullOrEmpty(val)) ? ViewStates.Gone : ViewStates.Visible;
+                _barLW.Visibility = (LoneWorker.LWState == LWStateType.None) || (string.IsNullOrEmpty(val)) ? ViewStates.Gone : ViewStates.Visible;
                 _textLW.Text = val;
             });
         }

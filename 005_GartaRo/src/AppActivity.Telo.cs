@@ -12,7 +12,6 @@ using AndroidBase;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Java.Lang;
-using Java.Security;
 using Java.Util;
 
 namespace GartaRo
@@ -99,7 +98,7 @@ namespace GartaRo
 		{
 			if (stateLeft)
 			{
-				TeloDialogLeft2.SetImageDrawable(pathLeft.GetIcoDrawable(ResType.Raw));
+				TeloDialogLeft2.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft, ResType.Raw, null));
 				TeloDialogLeft2.Visibility = ViewStates.Visible;
 				return;
 			}
@@ -110,7 +109,7 @@ namespace GartaRo
 		{
 			if (stateLeft)
 			{
-				TeloDialogLeft.SetImageDrawable(pathLeft.GetIcoDrawable(ResType.Raw));
+				TeloDialogLeft.SetImageDrawable(DataImages.GetIcoDrawable(pathLeft, ResType.Raw, null));
 				TeloDialogLeft.Visibility = ViewStates.Visible;
 				return;
 			}
@@ -121,7 +120,7 @@ namespace GartaRo
 		{
 			if (stateRight)
 			{
-				TeloDialogRight.SetImageDrawable(pathRight.GetIcoDrawable(ResType.Raw));
+				TeloDialogRight.SetImageDrawable(DataImages.GetIcoDrawable(pathRight, ResType.Raw, null));
 				TeloDialogRight.Visibility = ViewStates.Visible;
 				return;
 			}

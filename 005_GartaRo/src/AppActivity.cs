@@ -15,7 +15,6 @@ using Android.Provider;
 using Android.Net;
 using Android.Util;
 using Android.Database;
-using Android.Telecom;
 using Android.Net.Wifi;
 using Java.Util.Concurrent;
 using Android.Bluetooth;
@@ -23,17 +22,13 @@ using Android.Gms.Vision.Barcodes;
 using Android.Gms.Vision;
 using Android.OS.Storage;
 using MelriLix;
-using Android.App.Roles;
-using Android.Print;
 using System.Runtime;
 using Android.Content.Res;
 using Android.Telephony;
 using Android.Media;
-using Android.Icu.Text;
 using System.Dynamic;
 using Android.Bluetooth.LE;
 using Android.Hardware;
-using Android.Webkit;
 using System.Linq;
 using System.Threading;
 using Android.Nfc;
@@ -70,6 +65,9 @@ namespace GartaRo
         public Action BarIco3Click;
         public Action BarIco4Click;
         public Action BarIco5Click;
+        public Action RightClick;
+        public Action LeftClick;
+        public Action SipDialerClick;
         public Action<string> QueryTextChange;
         public Action SearchClose;
         public Action VolumeClick;
@@ -289,7 +287,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (MainController.Instance.Settings.GetNightModeType == NightModeType.Auto)
+                if (MainController.Instance.Settings.GetNightModeType == NightModeType.System)
                 {
                     EventManager.UpdateNightMode?.Invoke();
                 }
@@ -419,10 +417,10 @@ namespace GartaRo
                 SpeeUI();
                 SetMainBg();
                 SetButtonsMenu(_curentFragmentName);
-                SetDND(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDisturb));
+                SetDND(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDist));
                 SetNoMovements(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements));
                 SetManDown(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown));
-                SetShake(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeGesture));
+                SetShake(MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake));
                 ShowBotBar(_barState);
                 SetLW();
             });
@@ -581,36 +579,36 @@ namespace GartaRo
                         {
                             if (AppData.CurrentRegisterService.ChangeSafetyActivation)
                             {
-                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff);
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown);
                                 SetManDown(state);
-                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDownOnOff, state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ManDown, state);
                             }
                         };
                         _NoMovementsButton.Click += (o, e) =>
                         {
                             if (AppData.CurrentRegisterService.ChangeSafetyActivation)
                             {
-                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff);
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
                                 SetNoMovements(state);
-                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovementOnOff, state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, state);
                             }
                         };
                         _shakeButton.Click += (o, e) =>
                         {
                             if (AppData.CurrentRegisterService.ChangeSafetyActivation)
                             {
-                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff);
+                                bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
                                 SetShake(state);
-                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShakeOnOff, state);
+                                MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, state);
                             }
                         };
                         // DND has no permission check. Besides storing the setting, it also pushes the state
                         // to MainController.SetDND.
                         _DNDButton.Click += (o, e) =>
                         {
-                            bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DND);
+                            bool state = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDist);
                             SetDND(state);
-                            MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DND, state);
+                            MainController.Instance.Settings.ValueSetting(SwitchElemetnName.DontDist, state);
                             MainController.Instance.SetDND(state);
                         };
                         _LWButton.Click += (o, e) =>
@@ -737,7 +735,7 @@ namespace GartaRo
                         });
                         TryCatchMethod.ActionTryCatch(() =>
                         {
-                            EventManager.KeyEventClick += OnKeyEvenyClick;
+                            KeyEventClick += OnKeyEvenyClick;
                         });
                         // Push title and body come from the intent extras. ShowNotification shows
                         // a dialog only when both are non-empty, then clears them.

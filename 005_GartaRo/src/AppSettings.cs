@@ -54,7 +54,7 @@ namespace GartaRo
         {
             // None means "use the stored quality", so callers can reapply the saved setting
             // without knowing it.
-            if (streamVideo == StreamVideoQualityType.None)
+            if (streamVideo == StreamVideoQualityType.none)
                 streamVideo = GetSetStreamVideoQuality;
 
             TryCatchMethod.ActionTryCatch(() =>
@@ -68,15 +68,15 @@ namespace GartaRo
                 // at 15 fps for every quality level.
                 switch (streamVideo)
                 {
-                    case StreamVideoQualityType.High:
+                    case StreamVideoQualityType.HD:
                         iWidth = 1280; iHeight = 720;
                         bitrateKbps = 1800;
                         break;
-                    case StreamVideoQualityType.Medium:
+                    case StreamVideoQualityType.SD:
                         iWidth = 640; iHeight = 480;
                         bitrateKbps = 1000;
                         break;
-                    case StreamVideoQualityType.Low:
+                    case StreamVideoQualityType.LD:
                     default:
                         iWidth = 176; iHeight = 144;
                         bitrateKbps = 350;
@@ -322,16 +322,16 @@ namespace GartaRo
             if (!ActiveSettings.Contains(SwitchElemetnHeader.Configuration))
                 return items;
 
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.ShowQRSettings, ElementText = Localize.CurrentLanguage.Settings_ShowQRSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.ShowQRSettings, ElementText = Localize.CurrentLanguage.Settings_ShowQRSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level_2 });
 
             // QR scanning needs both a camera and Google Play Services reporting Success.
             // Otherwise only show, save and load are offered.
             if (AppData.HasCamera && LoadingActivity.PlayServiceStatus == PlayServiceType.Success)
-                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.ScanQrSettings, ElementText = Localize.CurrentLanguage.Settings_ScanQrSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level2 });
+                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.ScanQRSettings, ElementText = Localize.CurrentLanguage.Settings_ScanQrSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level_2 });
 
 
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.SaveSettings, ElementText = Localize.CurrentLanguage.Settings_SaveSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level2 });
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.LoadSettings, ElementText = Localize.CurrentLanguage.Settings_LoadSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.SaveSettings, ElementText = Localize.CurrentLanguage.Settings_SaveSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level_2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Configuration, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.Configuration, CurrentSwitchElemetn = SwitchElemetnName.LoadSettings, ElementText = Localize.CurrentLanguage.Settings_LoadSettings.ToUpper(), DetailText = "", OffsetItem = OffsetLevelType.Level_2 });
 
             return items;
         }
@@ -423,9 +423,9 @@ namespace GartaRo
 
             // Only the duplex audio, duplex video and RTT ringtones get rows. The alarm name is
             // computed above but no row displays it.
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneDuplexAudio, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneDuplexAudio, DetailText = ringtoneDuplexAudioName });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneDuplexVideo, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneDuplexVideo, DetailText = ringtoneDuplexVideoName });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneRTT, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneRTT, DetailText = ringtoneRTTName });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneDuplexAudio, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneDuplexAudio, DetailText = ringtoneDuplexAudioName });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneDuplexVideo, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneDuplexVideo, DetailText = ringtoneDuplexVideoName });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.AudioRingtone, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.RingtoneRTT, ElementText = Localize.CurrentLanguage.SettingsList_RingtoneRTT, DetailText = ringtoneRTTName });
             return items;
         }
         #endregion
@@ -439,9 +439,9 @@ namespace GartaRo
         {
             List<TypeElementSettingsInfo> items = new List<TypeElementSettingsInfo>();
 
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreenSettings, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.UnlockScreenPTT, ElementText = Localize.CurrentLanguage.SettingsList_UnlockScreenPTT, DetailText = Localize.CurrentLanguage.SettingsList_UnlockScreenPTTDETAIL });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreenSettings, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.UnlockScreenAlarm, ElementText = Localize.CurrentLanguage.SettingsList_UnlockScreenAlarm, DetailText = Localize.CurrentLanguage.SettingsList_UnlockScreenAlarmDETAIL });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreenSettings, OffsetItem = OffsetLevelType.Level2, CurrentSwitchElemetn = SwitchElemetnName.ShowOnLockScreen, ElementText = Localize.CurrentLanguage.SettingsList_ShowOnLockScreen, DetailText = Localize.CurrentLanguage.SettingsList_ShowOnLockScreenDETAIL });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreen, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.UnlockScreenPTT, ElementText = Localize.CurrentLanguage.SettingsList_UnlockScreenPTT, DetailText = Localize.CurrentLanguage.SettingsList_UnlockScreenPTTDETAIL });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreen, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.UnlockScreenAlarm, ElementText = Localize.CurrentLanguage.SettingsList_UnlockScreenAlarm, DetailText = Localize.CurrentLanguage.SettingsList_UnlockScreenAlarmDETAIL });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.LockScreen, OffsetItem = OffsetLevelType.Level_2, CurrentSwitchElemetn = SwitchElemetnName.ShowAppOnLockScreen, ElementText = Localize.CurrentLanguage.SettingsList_ShowOnLockScreen, DetailText = Localize.CurrentLanguage.SettingsList_ShowOnLockScreenDETAIL });
             return items;
         }
 
@@ -474,16 +474,16 @@ namespace GartaRo
 
             try
             {
-                items.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.PushNotification, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.PushNotification, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_AppSystemPushItem, DetailText = Localize.CurrentLanguage.SettingsList_AppSystemPushItemDetail });
+                items.Add(new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.PushNotification, Header = false, Description = true, CurrentOpenWindow = TypeWindowSettings.Push, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_AppSystemPushItem, DetailText = Localize.CurrentLanguage.SettingsList_AppSystemPushItemDetail });
 
                 if (!ActiveSettings.Contains(SwitchElemetnHeader.PushNotification))
                     return items;
 
-                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PushNotification, CurrentSwitchElemetn = SwitchElemetnName.PushNotifyIp, ElementText = Localize.CurrentLanguage.SettingsList_PushNotifyIPItem, IsCodec = false, DetailText = Localize.CurrentLanguage.SettingsList_PushNotifyIPItemDetail });
+                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PushNotification, CurrentSwitchElemetn = SwitchElemetnName.IPpushNotification, ElementText = Localize.CurrentLanguage.SettingsList_PushNotifyIPItem, IsCodec = false, DetailText = Localize.CurrentLanguage.SettingsList_PushNotifyIPItemDetail });
 
                 // The disconnect-notification switch is offered only on API level 20 and above.
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 20)
-                    items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PushNotification, CurrentSwitchElemetn = SwitchElemetnName.PushNotifyDisconnect, ElementText = Localize.CurrentLanguage.SettingsList_PushNotifyDisconnectItem, IsCodec = false, DetailText = Localize.CurrentLanguage.SettingsList_PushNotifyDisconnectItemDetail });
+                    items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PushNotification, CurrentSwitchElemetn = SwitchElemetnName.DisconnectPushNotification, ElementText = Localize.CurrentLanguage.SettingsList_PushNotifyDisconnectItem, IsCodec = false, DetailText = Localize.CurrentLanguage.SettingsList_PushNotifyDisconnectItemDetail });
 
                 return items;
             }
@@ -507,17 +507,17 @@ namespace GartaRo
         {
             List<TypeElementSettingsInfo> items = new List<TypeElementSettingsInfo>()
             {
-                new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.WorkOnBackgroundMode,Header = false, Description = true,CurrentOpenWindow = TypeWindowSettings.WorkOnBackgroundMode, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_BACKGROUNGMODE, DetailText = Localize.CurrentLanguage.SettingsList_BACKGROUNGMODEDetail }
+                new TypeElementSettingsInfo() { CurrentElement = TypeElementInput.None, HeaderType = SwitchElemetnHeader.WorkOnBackground,Header = false, Description = true,CurrentOpenWindow = TypeWindowSettings.BackgroundType, CurrentSwitchElemetn = SwitchElemetnName.None, ElementText = Localize.CurrentLanguage.SettingsList_BACKGROUNGMODE, DetailText = Localize.CurrentLanguage.SettingsList_BACKGROUNGMODEDetail }
             };
             try
             {
                 
-                if (!ActiveSettings.Contains(SwitchElemetnHeader.WorkOnBackgroundMode))
+                if (!ActiveSettings.Contains(SwitchElemetnHeader.WorkOnBackground))
                     return items;
 
-                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.WorkOnBackgroundMode, CurrentSwitchElemetn = SwitchElemetnName.BGAlways, CurrentOpenWindow = TypeWindowSettings.WorkOnBackgroundMode, ElementText = Localize.CurrentLanguage.SettingsList_BGAlways, DetailText = Localize.CurrentLanguage.SettingsList_BGAlwaysDetail });
-                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.WorkOnBackgroundMode, CurrentSwitchElemetn = SwitchElemetnName.BGDestroy, CurrentOpenWindow = TypeWindowSettings.WorkOnBackgroundMode, ElementText = Localize.CurrentLanguage.SettingsList_BGDestroy, DetailText = Localize.CurrentLanguage.SettingsList_BGDestroyDetail });
-                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.WorkOnBackgroundMode, CurrentSwitchElemetn = SwitchElemetnName.BGPause, CurrentOpenWindow = TypeWindowSettings.WorkOnBackgroundMode, ElementText = Localize.CurrentLanguage.SettingsList_BGPause, DetailText = Localize.CurrentLanguage.SettingsList_SettingsList_BGPauseDetail });
+                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.WorkOnBackground, CurrentSwitchElemetn = SwitchElemetnName.BgModeAlways, CurrentOpenWindow = TypeWindowSettings.BackgroundType, ElementText = Localize.CurrentLanguage.SettingsList_BGAlways, DetailText = Localize.CurrentLanguage.SettingsList_BGAlwaysDetail });
+                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.WorkOnBackground, CurrentSwitchElemetn = SwitchElemetnName.BgModeDestroy, CurrentOpenWindow = TypeWindowSettings.BackgroundType, ElementText = Localize.CurrentLanguage.SettingsList_BGDestroy, DetailText = Localize.CurrentLanguage.SettingsList_BGDestroyDetail });
+                items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.WorkOnBackground, CurrentSwitchElemetn = SwitchElemetnName.BgModePause, CurrentOpenWindow = TypeWindowSettings.BackgroundType, ElementText = Localize.CurrentLanguage.SettingsList_BGPause, DetailText = Localize.CurrentLanguage.SettingsList_SettingsList_BGPauseDetail });
 
                 return items;
             }
@@ -568,10 +568,10 @@ namespace GartaRo
                             _curentLocationMode = LocationModeType.GPS;
                             break;
                         case 2:
-                            _curentLocationMode = LocationModeType.BatterySaving;
+                            _curentLocationMode = LocationModeType.SavingModeType;
                             break;
                         case 3:
-                            _curentLocationMode = LocationModeType.Off;
+                            _curentLocationMode = LocationModeType.OffMode;
                             break;
                         default:
                             _curentLocationMode = LocationModeType.GPS;
@@ -583,9 +583,9 @@ namespace GartaRo
                 // When the registered service forbids disabling location, a stored or cached Off
                 // is shown and cached as BatterySaving. This is checked on every read, not only on
                 // the first load.
-                if (!AppData.CurrentRegisterService.AllowDisableLocation && _curentLocationMode == LocationModeType.Off)
+                if (!AppData.CurrentRegisterService.AllowDisableLocation && _curentLocationMode == LocationModeType.OffMode)
                 {
-                    _curentLocationMode = LocationModeType.BatterySaving;
+                    _curentLocationMode = LocationModeType.SavingModeType;
                 }
 
                 return _curentLocationMode.Value;
@@ -622,7 +622,7 @@ namespace GartaRo
                         else
                         {
                             _actionWaite = OpenSettingsSavingModeEvent;
-                            NewLocationModeType?.Invoke(LocationModeType.BatterySaving);
+                            NewLocationModeType?.Invoke(LocationModeType.SavingModeType);
                         }
                         break;
                     // Off needs no hardware check and is committed immediately.
@@ -769,7 +769,7 @@ namespace GartaRo
             {
                 _actionWaite = null;
 
-                _curentLocationMode = LocationModeType.Off;
+                _curentLocationMode = LocationModeType.OffMode;
                 SetInt((int)_curentLocationMode, CurentLocationModeKey);
                 Synchronize();
 
@@ -794,7 +794,7 @@ namespace GartaRo
                 else
                 {
 
-                    _curentLocationMode = LocationModeType.BatterySaving;
+                    _curentLocationMode = LocationModeType.SavingModeType;
                     SetInt((int)_curentLocationMode, CurentLocationModeKey);
                     Synchronize();
 
@@ -871,10 +871,10 @@ namespace GartaRo
             if (!ActiveSettings.Contains(SwitchElemetnHeader.MapType))
                 return items;
 
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Hybrid, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Hybrid, DetailText = Localize.CurrentLanguage.SettingsList_HybridTextGoogle });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Satellite, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Satellite, DetailText = Localize.CurrentLanguage.SettingsList_SatelliteTextGoogle });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Terrain, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Terrain, DetailText = Localize.CurrentLanguage.SettingsList_TerrainText });
-            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.CheckBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Normal, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Normal, DetailText = Localize.CurrentLanguage.SettingsList_NormalText });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Hybrid, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Hybrid, DetailText = Localize.CurrentLanguage.SettingsList_HybridTextGoogle });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Satellite, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Satellite, DetailText = Localize.CurrentLanguage.SettingsList_SatelliteTextGoogle });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Terrain, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Terrain, DetailText = Localize.CurrentLanguage.SettingsList_TerrainText });
+            items.Add(new TypeElementSettingsInfo { CurrentElement = TypeElementInput.ChekBox, HeaderType = SwitchElemetnHeader.MapType, CurrentSwitchElemetn = SwitchElemetnName.Normal, CurrentOpenWindow = TypeWindowSettings.MapType, ElementText = Localize.CurrentLanguage.SettingsList_Normal, DetailText = Localize.CurrentLanguage.SettingsList_NormalText });
 
             return items;
         }
@@ -1083,14 +1083,14 @@ namespace GartaRo
                 return items;
 
             if (!AppData.SupportDevice)
-                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.PttButtons, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.HardwearExternal, ElementText = Localize.CurrentLanguage.SettingsList_HardwearExternal, DetailText = Localize.CurrentLanguage.SettingsList_HardwearExternalDetaile, OffsetItem = OffsetLevelType.Level2 });
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.PttButtons, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.KeyСodeButtons, ElementText = Localize.CurrentLanguage.Settings_KeyСodeButtons.ToUpper(), DetailText = Localize.CurrentLanguage.Settings_KeyСodeButtonsDetails, OffsetItem = OffsetLevelType.Level2 });
+                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Ptt, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.HardwearExternal, ElementText = Localize.CurrentLanguage.SettingsList_HardwearExternal, DetailText = Localize.CurrentLanguage.SettingsList_HardwearExternalDetaile, OffsetItem = OffsetLevelType.Level_2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Ptt, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.KeyCodeButtons, ElementText = Localize.CurrentLanguage.Settings_KeyСodeButtons.ToUpper(), DetailText = Localize.CurrentLanguage.Settings_KeyСodeButtonsDetails, OffsetItem = OffsetLevelType.Level_2 });
             if (SupportBle)
-                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.PttButtons, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.RemapBleButtons, ElementText = Localize.CurrentLanguage.Settings_RemapBleButtons.ToUpper(), DetailText = Localize.CurrentLanguage.Settings_RemapBleButtonsDetails, OffsetItem = OffsetLevelType.Level2 });
+                items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Ptt, CurrentElement = TypeElementInput.Button, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.RemapBleButtons, ElementText = Localize.CurrentLanguage.Settings_RemapBleButtons.ToUpper(), DetailText = Localize.CurrentLanguage.Settings_RemapBleButtonsDetails, OffsetItem = OffsetLevelType.Level_2 });
 
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.PttButtons, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.HardweareVolume, ElementText = Localize.CurrentLanguage.SettingsList_HardweareVolume, DetailText = Localize.CurrentLanguage.SettingsList_HardweareVolumeDetaile, OffsetItem = OffsetLevelType.Level2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Ptt, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.PttButtons, CurrentSwitchElemetn = SwitchElemetnName.HardweareVolume, ElementText = Localize.CurrentLanguage.SettingsList_HardweareVolume, DetailText = Localize.CurrentLanguage.SettingsList_HardweareVolumeDetaile, OffsetItem = OffsetLevelType.Level_2 });
             // This row is grouped under CommonButtons even though it is built in the PTT section.
-            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.PttButtons, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.CommonButtons, CurrentSwitchElemetn = SwitchElemetnName.MediaButtons, ElementText = Localize.CurrentLanguage.SettingsMediaButtons, DetailText = Localize.CurrentLanguage.SettingsMediaButtonsDetail, OffsetItem = OffsetLevelType.Level2 });
+            items.Add(new TypeElementSettingsInfo { CurrentOpenWindow = TypeWindowSettings.Ptt, CurrentElement = TypeElementInput.Switch, HeaderType = SwitchElemetnHeader.CommonButtons, CurrentSwitchElemetn = SwitchElemetnName.MediaButtons, ElementText = Localize.CurrentLanguage.SettingsMediaButtons, DetailText = Localize.CurrentLanguage.SettingsMediaButtonsDetail, OffsetItem = OffsetLevelType.Level_2 });
             return items;
         }
 

@@ -9,6 +9,7 @@ namespace GartaRo
 		OnResume, 
 		OnPause, 
 		Destroy, 
-		OnStop
+		OnStop,
+		NotInit
 	}
 }

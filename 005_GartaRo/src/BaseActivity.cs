@@ -180,7 +180,7 @@ namespace GartaRo
                         ScreenBrightness = MainController.Instance.Settings.Brightness;
                     }
 
-                    var idleBrightnessSaving = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.IdleBrightnessSaving);
+                    var idleBrightnessSaving = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.BrightnessSaving);
 
                     // Idle saving is only turned on when the switch is on and write-settings
                     // permission was granted.
@@ -238,7 +238,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                var showWhenLocked = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShowWhenLocked);
+                var showWhenLocked = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.ShowAppOnLockScreen);
                 if (showWhenLocked)
                 {
                     CurrentWindows.AddFlags(WindowManagerFlags.ShowWhenLocked);

@@ -41,7 +41,10 @@ namespace GartaRo
 			delete_Chat,
 			pinOn,
 			pinOff,
-			recentLast
+			recentLast,
+			allUsers,
+			archivied,
+			hasArchiviedNew
 		};
 		public enum menuButtonType
 		{
@@ -196,7 +199,7 @@ namespace GartaRo
 		/// Hides every toolbar button, then shows them in the order given, so the array must not be
 		/// longer than ListButtons.
 		/// </summary>
-		public void SetStateButtons(addAndFilterType[] buttons)
+		public void SetStateButtons(params addAndFilterType[] buttons)
 		{
 			var listButtons = NavigationUi.Instance.AppActivityMain.ListButtons;
 			foreach (var button in listButtons)

@@ -381,7 +381,7 @@ namespace GartaRo
                     if (!bluetoothState.Value) { currentStatus = StateLocationText.BluetoothDisable; break; }
                     if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                     {
-                        if (!locationPermit.Value) { currentStatus = StateLocationText.LocationPermition; break; }
+                        if (!locationPermit.Value) { currentStatus = StateLocationText.LocationPermissionDenied; break; }
 
                         if (!locationEnabled.Value) { currentStatus = StateLocationText.LocationDisable; break; }
                     }
@@ -391,7 +391,7 @@ namespace GartaRo
                 switch (currentStatus)
                 {
                     case StateLocationText.BluetoothDisable: showMessage = Localize.CurrentLanguage.iBeaconBluetoothDisable; break;
-                    case StateLocationText.LocationPermition: showMessage = Localize.CurrentLanguage.iBeaconLocationPermisiion; break;
+                    case StateLocationText.LocationPermissionDenied: showMessage = Localize.CurrentLanguage.iBeaconLocationPermisiion; break;
                     case StateLocationText.LocationDisable: showMessage = Localize.CurrentLanguage.iBeaconLocationDisable; break;
                 }
 

@@ -283,7 +283,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                var pos = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.NewLabel);
+                var pos = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.NewMessage);
                 if (pos >= 0)
                 {
                     pos++;
@@ -368,7 +368,7 @@ namespace GartaRo
                 {
                     pos = LastPos[exp];
                     if (_list.Count > pos && _list[pos].Item2 != null
-                        && _list[pos].Item2.CurrentType == MessageItemType.MessageData
+                        && _list[pos].Item2.CurrentType == MessageItemType.Message
                         && _list[pos].Item2.UUID == exp)
                     {
                         pos = LastPos[exp];
@@ -379,7 +379,7 @@ namespace GartaRo
 
                 if (!string.IsNullOrEmpty(uuid))
                 {
-                    pos = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.MessageData
+                    pos = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.Message
                         && !string.IsNullOrEmpty(t.Item2.UUID) && t.Item2.UUID == uuid);
                     if (pos >= 0)
                     {
@@ -390,7 +390,7 @@ namespace GartaRo
 
                 if (!string.IsNullOrEmpty(attUUID))
                 {
-                    var posAtt = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.MessageData
+                    var posAtt = _list.FindLastIndex(t => t.Item2 != null && t.Item2.CurrentType == MessageItemType.Message
                     && t.Item2.Attachment != null && (t.Item2.Attachment.AttachUUID == attUUID || t.Item2.Attachment.EmptyAttachUUID == attUUID));
                     // A match found through the attachment UUID is cached but not returned; pos
                     // stays at the UUID lookup result.
@@ -445,7 +445,7 @@ namespace GartaRo
         public MessageType GetItem(int position)
         {
             if (position < 0 || _list.Count <= position) return null;
-            if (_list[position].Item2.CurrentType == MessageItemType.MessageData)
+            if (_list[position].Item2.CurrentType == MessageItemType.Message)
             {
                 var ch = AppData.GetChat(GetChatId);
                 var mes = ch.GetMessage(_list[position].Item2.UUID);
@@ -456,7 +456,7 @@ namespace GartaRo
         public MessageType GetItem(string uuid)
         {
             var pos = GetPositionByUUID(uuid, string.Empty);
-            if (_list[pos].Item2.CurrentType == MessageItemType.MessageData)
+            if (_list[pos].Item2.CurrentType == MessageItemType.Message)
             {
                 var ch = AppData.GetChat(GetChatId);
                 var mes = ch.GetMessage(_list[pos].Item2.UUID);
@@ -576,7 +576,7 @@ namespace GartaRo
                     SetDate(holder, item);
                     SetDataRes(holder);
                 }
-                else if (item.CurrentType == MessageItemType.NewLabel)
+                else if (item.CurrentType == MessageItemType.NewMessage)
                 {
                     holderSendRecv.Holder.ReceiveHolder.ContainerLayout.Visibility = ViewStates.Gone;
                     holderSendRecv.Holder.SendHolder.ContainerLayout.Visibility = ViewStates.Gone;
@@ -1237,7 +1237,7 @@ namespace GartaRo
                 var item = GetItem(pos);
                 int lastID = 0;
                 while (pos < _list.Count &&
-                    ((item.CurrentType != MessageItemType.Loading && item.CurrentType != MessageItemType.Date && item.CurrentType != MessageItemType.NewLabel) || lastID < 0))
+                    ((item.CurrentType != MessageItemType.Loading && item.CurrentType != MessageItemType.Date && item.CurrentType != MessageItemType.NewMessage) || lastID < 0))
                 {
                     item = GetItem(pos);
                     try
@@ -1448,7 +1448,7 @@ namespace GartaRo
                 SetFileStatus(item.Attachment, holder, item.ISender);
                 SetEvent(holder, item, chatId);
                 SetReply(holder, item, chatId);
-                var showImageAnaluz = item.ISender && (item.MessageState == MessageState.Error || item.MessageState == MessageState.Encrypted);
+                var showImageAnaluz = item.ISender && (item.MessageState == MessageState.Failure || item.MessageState == MessageState.Encrypted);
 
                 SetItemRes(holder, item.ISender, emptyText || showImageAnaluz);
                 var maxWidth = MaxWidth;
@@ -1530,7 +1530,7 @@ namespace GartaRo
                     case MessageState.Sended:
                         imgState = nightMode ? Resource.Drawable.adb_state_sending_dark : Resource.Drawable.adb_state_sending;
                         break;
-                    case MessageState.Received:
+                    case MessageState.Delivered:
                         imgState = nightMode ? Resource.Drawable.adb_state_delivered_dark : Resource.Drawable.adb_state_delivered;
                         break;
                     case MessageState.Sending:
@@ -1541,7 +1541,7 @@ namespace GartaRo
                         showResend = ViewStates.Visible;
                         imgState = nightMode ? Resource.Drawable.adb_state_nodelivered_dark : Resource.Drawable.adb_state_nodelivered;
                         break;
-                    case MessageState.Error:
+                    case MessageState.Failure:
                         showResend = ViewStates.Visible;
                         imgState = nightMode ? Resource.Drawable.adb_state_nodelivered_dark : Resource.Drawable.adb_state_nodelivered;
                         break;
@@ -1936,7 +1936,7 @@ namespace GartaRo
                 if (SelectedItemUUID != uuid) return;
                 int pos = GetPositionByUUID(uuid, string.Empty);
                 var item = GetItem(pos);
-                if (item.CurrentType != MessageItemType.MessageData) return;
+                if (item.CurrentType != MessageItemType.Message) return;
                 if (holder == null) holder = Recycler.FindViewHolderForAdapterPosition(pos);
                 if (holder == null) return;
                 var holderSendRecv = holder as InitHolderRes;

@@ -161,7 +161,7 @@ namespace GartaRo {
 							FirstAddress = item.Used;
 							line.Visibility = ViewStates.Visible;
 							checkBox.Visibility = enableEdit ? ViewStates.Visible : ViewStates.Gone;
-							var icoShareId = nightMode ? Resource.Drawable.bg_orange_share_dark : Resource.Drawable.bg_orange_share;
+							icoShareId = nightMode ? Resource.Drawable.bg_orange_share_dark : Resource.Drawable.bg_orange_share;
 							icoShare.SetImageResource(icoShareId);
 
 							// The box is set before the listener is attached, so setting it does

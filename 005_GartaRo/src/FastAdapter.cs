@@ -5,6 +5,7 @@ using Android.Widget;
 using AndroidX.Core.Content;
 using System;
 using System.Collections.Generic;
+using HelperLib;
 
 namespace GartaRo
 {
@@ -49,7 +50,7 @@ namespace GartaRo
                 Android.Graphics.Color color = Android.Graphics.Color.White;
                 switch (item.ElemtntType)
                 {
-                    case FastEnum.Add:
+                    case HelperLib.FastEnum.Add:
                         color = new Android.Graphics.Color(ContextCompat.GetColor(_context, nightMode ? Resource.Color.darkenGreenNight : Resource.Color.darkenGreen));
                         break;
                     default:

@@ -9,6 +9,7 @@ using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using System;
 using System.Collections.Generic;
+using HelperLib;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace GartaRo
@@ -161,9 +162,9 @@ namespace GartaRo
                 var item = _adapter.GetItem(itemclickEvent.Position);
                 switch (item.ElemtntType)
                 {
-                    case FastEnum.Add:
+                    case HelperLib.FastEnum.Add:
                         return;
-                    case FastEnum.Custom:
+                    case HelperLib.FastEnum.Text:
                         break;
                     default:
                         return;
@@ -187,10 +188,10 @@ namespace GartaRo
                 var item = _adapter.GetItem(itemclickEvent.Position);
                 switch (item.ElemtntType)
                 {
-                    case FastEnum.Add:
+                    case HelperLib.FastEnum.Add:
                         ShowAdd();
                         return;
-                    case FastEnum.Custom:
+                    case HelperLib.FastEnum.Text:
                         break;
                     default:
                         return;
@@ -217,7 +218,7 @@ namespace GartaRo
                 var itemAdd = new FastItemType
                 {
                     Text = Localize.CurrentLanguage.ADD,
-                    ElemtntType = FastEnum.Add
+                    ElemtntType = HelperLib.FastEnum.Add
                 };
 
                 foreach (var item in AppData.FastMessages)
@@ -225,7 +226,7 @@ namespace GartaRo
                     listItems.Add(new FastItemType
                     {
                         Text = item,
-                        ElemtntType = FastEnum.Custom
+                        ElemtntType = HelperLib.FastEnum.Text
                     });
                 }
 

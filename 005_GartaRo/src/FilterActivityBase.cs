@@ -15,7 +15,6 @@ using System.Diagnostics;
 using Android.Runtime;
 using Android.Content.Res;
 using static Android.App.ActionBar;
-using Java.Security;
 
 namespace GartaRo
 {

@@ -30,7 +30,7 @@ namespace GartaRo
         //---------------------------------------------------------------------------
         public override void OpenDialog(int id = 0)
         {
-            CurrentWinwow = TypeWindow.Map;
+            CurrentWinwow = TypeWindow.FilterMap;
             // The passed id is ignored. Every orientation other than the two portrait ones,
             // including landscape and sensor modes, gets the horizontal layout.
             id = (AppActivity.Orientation != ScreenOrientation.Portrait && AppActivity.Orientation != ScreenOrientation.ReversePortrait) ? Resource.Layout.HorzFilter : Resource.Layout.Filter;

@@ -38,7 +38,7 @@ namespace GartaRo
         //---------------------------------------------------------------------------
         public override void OpenDialog(int id = 0)
         {
-            CurrentWinwow = TypeWindow.Radio;
+            CurrentWinwow = TypeWindow.FiltertRadio;
             // The passed id is discarded. Any orientation that is not portrait or reverse portrait
             // picks the horizontal radio layout.
             id = (AppActivity.Orientation != ScreenOrientation.Portrait && AppActivity.Orientation != ScreenOrientation.ReversePortrait) ? Resource.Layout.RadioHorzFilter : Resource.Layout.RadioFilter;

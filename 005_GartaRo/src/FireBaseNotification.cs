@@ -135,7 +135,7 @@ namespace GartaRo
                     if (!string.IsNullOrEmpty(notificationType.Command))
                     {
                         startApp = true;
-                        ParseInfo.InputMessage(notificationType.Command);
+                        ParseInfo.InputMessage(notificationType.Command, 0);
                         if (TRBOnetMobileService.Instance != null)
                         return;
 

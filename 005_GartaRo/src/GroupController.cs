@@ -9,13 +9,16 @@ namespace GartaRo
     /// </summary>
     public class GroupController : GroupControllerBase
     {
-        public static GroupController Instance;
+        private static GroupController _instance;
+        /// <summary>
+        /// The one group controller, made on first use.
+        /// </summary>
+        public static GroupController Instance => _instance ?? (_instance = new GroupController());
 
         private readonly LocalGroup _localGroup;
 
         public GroupController()
         {
-            Instance = this;
             _localGroup = new LocalGroup(this);
         }
 

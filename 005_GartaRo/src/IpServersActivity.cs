@@ -4,6 +4,7 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Android.Runtime;
 using AndroidBase;
 using System;
 using System.Collections.Generic;
@@ -957,7 +958,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -974,7 +975,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -991,7 +992,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -1008,7 +1009,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -1025,7 +1026,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -1041,7 +1042,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -1057,7 +1058,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }
@@ -1073,7 +1074,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     string message = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(message);
+                    EventManager.AddLog?.Invoke(message, LogsState.Error);
                     return null;
                 }
             }

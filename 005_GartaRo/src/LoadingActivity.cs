@@ -16,8 +16,6 @@ using AndroidX.Core.Content;
 using Firebase;
 using Firebase.Iid;
 using Firebase.Messaging;
-using Google.Android.Material.BottomNavigation;
-using Google.Android.Material.FloatingActionButton;
 using Java.Lang;
 using PortSip;
 using System;

@@ -1,5 +1,4 @@
 using Android.Views;
-using Android.Webkit;
 using AndroidX.RecyclerView.Widget;
 
 namespace GartaRo

@@ -57,7 +57,7 @@ namespace GartaRo
                     NotificationController.Instance.HideCheckInTimerNotification();
                     // The alarm window is closed only when it is currently showing the lone-worker
                     // alarm, leaving other alarms open.
-                    if(AppData.AlarmSourse.CurrentWindow == TeloMenuItem.TypeWindow.LWAlarm)
+                    if(AppData.AlarmSourse.CurrentWindow == TypeWindow.LW)
                         MainController.Instance.AlarmCallAlert.CloseWindow();
                 }
             });

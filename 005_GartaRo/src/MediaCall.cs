@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Media;
-using Android.Telecom;
 using Android.Views;
 using Java.Net;
 

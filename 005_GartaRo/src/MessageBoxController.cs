@@ -197,8 +197,8 @@ namespace GartaRo
 
                 var id = AppData.ChatControllerData.ChatId;
                 var mkt = AppData.GetChactMKT;
-                string type;
-                var iconKey = AndroidBase.DataImages.GetIcoVerify(mkt.UniqueKey, mkt.TypeUser, out type);
+                string type = string.Empty;
+                var iconKey = AndroidBase.DataImages.GetIcoVerify(mkt.UniqueKey, mkt.TypeUser, ref type);
                 var iconKeyState = DataImageBase.GetIcoState(mkt.UniqueKey, mkt.TypeUser);
                 //------------------------------
                 var chat = AppData.GetChat(id);
@@ -770,10 +770,10 @@ namespace GartaRo
                         //-------------------------------
                         MessageBoxActivity.Instance.SetStateButtons(new BaseFragment.addAndFilterType[]
                     {
-                        existReply?BaseFragment.addAndFilterType.replyButton:BaseFragment.addAndFilterType.allUsers,
-                        existText?BaseFragment.addAndFilterType.copyButton:BaseFragment.addAndFilterType.allUsers,
-                        existAttach?BaseFragment.addAndFilterType.saveButton:BaseFragment.addAndFilterType.allUsers,
-                        existForward?BaseFragment.addAndFilterType.forwardButton:BaseFragment.addAndFilterType.allUsers
+                        existReply?BaseFragment.addAndFilterType.reply:BaseFragment.addAndFilterType.allUsers,
+                        existText?BaseFragment.addAndFilterType.copy:BaseFragment.addAndFilterType.allUsers,
+                        existAttach?BaseFragment.addAndFilterType.save:BaseFragment.addAndFilterType.allUsers,
+                        existForward?BaseFragment.addAndFilterType.forward:BaseFragment.addAndFilterType.allUsers
 
                     });
 
@@ -804,7 +804,7 @@ namespace GartaRo
                         MessageBoxActivity.Instance.SetStateButtons(new BaseFragment.addAndFilterType[]
                     {
                         existSessionPTT?BaseFragment.addAndFilterType.ptt:BaseFragment.addAndFilterType.allUsers,
-                       existCall?BaseFragment.addAndFilterType.call:BaseFragment.addAndFilterType.allUsers,
+                       existCall?BaseFragment.addAndFilterType.duplex:BaseFragment.addAndFilterType.allUsers,
                         existVideoCall?BaseFragment.addAndFilterType.videoCall:BaseFragment.addAndFilterType.allUsers,
 
                         BaseFragment.addAndFilterType.searchButton,
@@ -905,14 +905,14 @@ namespace GartaRo
             message += "&lastMessageId=" + chat.LastMessageId.ToString();
 
             string extension = string.Empty;
-            long id = MainController.Instance.SendMessageOutDialog(message, out extension, false);
+            long id = MainController.Instance.SendMessageOutDialog(message, ref extension, false);
             if (!AppData.MessageSendingState.ContainsKey(id))
             {
                 AppData.MessageSendingState.Add(id, new MessageSendingStateType()
                 {
                     ExtensionValue = extension,
                     RequestId = 0,
-                    CurrentTypeMessage = SendingType.MESSAGE,
+                    CurrentTypeMessage = SendingType.Message,
                     MessageKeyId = chat.Mkt,
                     ChatId = chatId
                 });
@@ -948,7 +948,7 @@ namespace GartaRo
                     // size counts UTF-8 bytes, not characters. Non-Latin text can take two or more
                     // bytes per character, so it uses up the thumbnail budget faster than its
                     // length suggests.
-                    byte[] bytes = Encoding.UTF8.GetBytes(text);
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
                     size = bytes.Length;
                 }
 
@@ -1006,7 +1006,7 @@ Convert.ToBase64String(fileBytes);
                     message += "replyMessageId=" + replyUUID + "\r\n";
 
                 string extension = string.Empty;
-                retVal = MainController.Instance.SendMessageOutDialog(message, out extension, false);
+                retVal = MainController.Instance.SendMessageOutDialog(message, ref extension, false);
                 Console.WriteLine("Added messsaaa=" + retVal.ToString());
                 
                 // A negative packet id means the message was not queued. No sending-state entry is
@@ -1022,7 +1022,7 @@ Convert.ToBase64String(fileBytes);
                         ExtensionValue = extension,
                         UUID = uuid,
                         RequestId = requestId,
-                        CurrentTypeMessage = SendingType.MESSAGE,
+                        CurrentTypeMessage = SendingType.Message,
                         MessageKeyId = chatInfo.Mkt,
                         ChatId = chatId
                     });
@@ -1315,12 +1315,12 @@ Convert.ToBase64String(fileBytes);
                 if (packetId < 0)
                 {
                     // Устанавливаем состояние сообщению - не отравлено
-                    newMessage.MessageState = MessageState.NOT_SENDED;
+                    newMessage.MessageState = MessageState.NotSent;
                     if (newMessage.Attachment != null)
                         newMessage.Attachment.State = FileStateType.FILE_ERROR_SEND_REQUEST;
                 }
                 else if (AppData.CurrentProtocolVersion < 28 && newMessage.Attachment != null)
-                    AppData.AddMessageAttachState(newMessage.Attachment.AttachUUID, chatId, newMessage.UUID);
+                    AppData.AddMessageAttachState(newMessage.Attachment.AttachUUID, chatId, newMessage.UUID, newMessage.ISender);
 
                 // The history and the list are changed on the main thread. The message shows at
                 // once in WAIT_AQUEUED, whatever the network outcome.
@@ -1369,9 +1369,9 @@ Convert.ToBase64String(fileBytes);
                 MainThread.Work(() =>
                {
                    MessageBoxActivity.Instance.SetStateSendButton();
-                   string type;
+                   string type = string.Empty;
 
-                   var iconKey = AndroidBase.DataImages.GetIcoVerify(info.UniqueKey, info.TypeUser, out type);
+                   var iconKey = AndroidBase.DataImages.GetIcoVerify(info.UniqueKey, info.TypeUser, ref type);
                    var iconKeyState = DataImageBase.GetIcoState(info.UniqueKey, info.TypeUser);
                    //-----------------------------
                    ShowInputBar();

@@ -2,6 +2,7 @@ using AndroidBase;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using CryptoTRBOApp;
 
 namespace GartaRo
 {

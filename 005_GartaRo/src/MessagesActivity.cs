@@ -130,10 +130,10 @@ namespace GartaRo
 
                     _AndType = new BaseFragment.addAndFilterType[]
                         {
-                            _pin == true ?  BaseFragment.addAndFilterType.unpinChat : BaseFragment.addAndFilterType.pinChat,
+                            _pin == true ?  BaseFragment.addAndFilterType.pinOff : BaseFragment.addAndFilterType.pinOn,
                             BaseFragment.addAndFilterType.delete_Chat,
-                            _mute == true ? BaseFragment.addAndFilterType.soundon : BaseFragment.addAndFilterType.mute,
-                            _archive == true ? BaseFragment.addAndFilterType.unArchived : BaseFragment.addAndFilterType.archive
+                            _mute == true ? BaseFragment.addAndFilterType.muteOff : BaseFragment.addAndFilterType.muteOn,
+                            _archive == true ? BaseFragment.addAndFilterType.archiveOff : BaseFragment.addAndFilterType.archive
                         };
                 }
                 else

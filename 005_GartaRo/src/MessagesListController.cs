@@ -6,6 +6,16 @@ namespace GartaRo
    public class MessagesListController : MelriLix.MessagesControllerBase
    {
       /// <summary>
+      /// The window the list is shown in, as set by the screen that opens it.
+      /// </summary>
+      public TypeWindow CurrentType;
+
+      public void SetType(TypeWindow type)
+      {
+         CurrentType = type;
+      }
+
+      /// <summary>
       /// Backed by the ShowSystemMessages setting, read on each access.
       /// </summary>
       protected override bool HideSystemNames

@@ -3,11 +3,11 @@ using Android.Content;
 using AndroidX.AppCompat.Widget;
 using Google.Android.Material.Snackbar;
 using Android.Text;
-using Android.Text.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidBase;
 using MelriLix;
+using static TryCatchMethod;
 using Timer = System.Timers.Timer;
 using Point = Android.Graphics.Point;
 
@@ -22,7 +22,7 @@ namespace GartaRo
         public string SearchText;
         private Timer _timerQuery;
 
-        protected override bool HideSystemNames => MainController.Instance.Settings.ValueSetting(SwitchElemetnName.HideSystemName);
+        protected override bool HideSystemNames => MainController.Instance.Settings.ValueSetting(SwitchElemetnName.HideSystemNames);
 
         public override void ViewWillAppear()
         {

@@ -1,4 +1,3 @@
-using Google.Android.Material.Behavior;
 using Google.Android.Material.AppBar;
 using Java.Lang;
 

@@ -16,21 +16,15 @@ using Android.Provider;
 using AndroidX.Core.App;
 using System.IO;
 using AndroidX.Core.Content;
-using AndroidX.Core.Net;
 using Android;
 using Android.Media;
 using Android.Net;
 using Android.Util;
 using static Android.OS.PowerManager;
-using static AndroidX.Core.Content.PM.ShortcutManagerCompat;
 using AndroidBase;
-using Android.Graphics.Pdf;
-using static Android.Icu.Text.Transliterator;
-using Android.Icu.Text;
 using MelriLix;
 using AndroidX.AppCompat.App;
 using System.Diagnostics;
-using Android.Speech;
 using Android.Animation;
 using Android.Views.InputMethods;
 
@@ -46,6 +40,10 @@ namespace GartaRo
         private static NavigationUi _instance;
 
         public Context CurrentContext;
+        /// <summary>
+        /// The configuration (keyboard, orientation) of the current context.
+        /// </summary>
+        public Android.Content.Res.Configuration CurrentConfiguration => CurrentContext.Resources.Configuration;
         public Activity CurrentActivity;
         public LoginActivity Login;
         public AppActivity AppActivityMain;
@@ -243,7 +241,7 @@ namespace GartaRo
         /// are raised together through ActivityResultOk. If any file was over the size limit, a
         /// dialog is shown as well, so a multi-select can produce both outcomes.
         /// </summary>
-        public void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data, string currentWindow)
+        public void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data, string currentWindow = null)
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
@@ -700,7 +698,7 @@ namespace GartaRo
             catch (Exception ex)
             {
                 var reason = ex.StackTrace;
-                EventManager.AddLog?.Invoke(reason);
+                EventManager.AddLog?.Invoke(reason, LogsState.Error);
             }
 
         }
@@ -954,7 +952,7 @@ namespace GartaRo
                 {
 
                     var reason = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(reason);
+                    EventManager.AddLog?.Invoke(reason, LogsState.Error);
                     _scaledDensity = null;
                     return 0;
                 }
@@ -981,7 +979,7 @@ namespace GartaRo
                 catch (Exception ex)
                 {
                     var reason = ex.StackTrace;
-                    EventManager.AddLog?.Invoke(reason);
+                    EventManager.AddLog?.Invoke(reason, LogsState.Error);
                     _displayDensity = null;
                     return 0;
                 }
@@ -1019,7 +1017,7 @@ namespace GartaRo
                     catch (Exception ex)
                     {
                         var reason = ex.StackTrace;
-                        EventManager.AddLog?.Invoke(reason);
+                        EventManager.AddLog?.Invoke(reason, LogsState.Error);
                     }
                 }
 
@@ -1138,7 +1136,7 @@ namespace GartaRo
                     catch (Exception ex)
                     {
                         var reason = ex.StackTrace;
-                        EventManager.AddLog?.Invoke(reason);
+                        EventManager.AddLog?.Invoke(reason, LogsState.Error);
                     }
                 }
                 return _navigationBarHeight.Value;

@@ -9,7 +9,6 @@ using Android.Content.Res;
 using Android.Net;
 using Android.Media;
 using Android.Bluetooth;
-using Android.Telecom;
 using Android.App;
 using Java.Util;
 using Android.Graphics.Drawables;

@@ -4,9 +4,7 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidBase;
 using Com.Portsip;
-using Google.Android.Material.Navigation;
 using Java.IO;
-using Org.Apache.Http.Client.Params;
 using Org.Webrtc;
 using PortSIP;
 
@@ -334,7 +332,7 @@ namespace GartaRo
 
         private void VolumeClick()
         {
-            if (AppData.PTTData.PTTSessionId != -1 && AppData.PTTData.CurrentStateButton == ButtonTypeState.buttonListener)
+            if (AppData.PTTData.PTTSessionId != -1 && AppData.PTTData.CurrentStateButton == ButtonTypeState.Listener)
             {
                 SetChannelOutputVolumeScaling(AppData.PTTData.PTTSessionId, VolumeValue);
             }
@@ -530,7 +528,7 @@ namespace GartaRo
                 MainControllersBase.MicStateValue = value;
                 // The button state is recomputed when the microphone was the blocking reason or
                 // when no call is active.
-                if (AppData.PTTData.CurrentStateButton == ButtonTypeState.micDisable || AppData.PTTData.PTTSessionId == -1)
+                if (AppData.PTTData.CurrentStateButton == ButtonTypeState.MicrofoneOff || AppData.PTTData.PTTSessionId == -1)
                 {
                     TalkDebug("MicPermision!!! 1");
                     PTTState();
@@ -773,41 +771,41 @@ namespace GartaRo
             PTTStateButton result = base.SetButton();
             switch (result)
             {
-                case PTTStateButton.PushToTalk:
+                case PTTStateButton.Ptt:
                     Id = buttonDownClicked ? _imagePttSelected : _imagePtt;
                     break;
-                case PTTStateButton.PushToListen:
+                case PTTStateButton.Listener:
                     // A locked listener shows the lock image whether or not the button is pressed.
                     if (AppData.PTTData.LockedPTT)
                         Id = buttonDownClicked ? _imagePttListenerLock : _imagePttListenerLock;
                     else
                         Id = buttonDownClicked ? _imagePttListenerSelected : _imagePttListener;
                     break;
-                case PTTStateButton.CallDuplex:
+                case PTTStateButton.DuplexCall:
                     Id = buttonDownClicked ? _imageDuplexCallSelected : _imageDuplexCall;
                     break;
-                case PTTStateButton.CallVideo:
+                case PTTStateButton.VideoCall:
                     Id = buttonDownClicked ? _imageVideoCallSelected : _imageVideoCall;
                     break;
-                case PTTStateButton.RTTRequest:
+                case PTTStateButton.RTT:
                     Id = buttonDownClicked ? _imageRTTSelected : _imageRTT;
                     break;
-                case PTTStateButton.PushToTalkDisable:
+                case PTTStateButton.PttDisabled:
                     Id = _imagePttDisabled;
                     break;
-                case PTTStateButton.CallDuplexDisable:
+                case PTTStateButton.DuplexCallDisabled:
                     Id = _imageDuplexCallDisabled;
                     break;
-                case PTTStateButton.CallVideoDisable:
+                case PTTStateButton.VideoCallDisabled:
                     Id = _imageVideoCallDisabled;
                     break;
-                case PTTStateButton.RTTRequestDisable:
+                case PTTStateButton.RTTDisabled:
                     Id = _imageRTTDisabled;
                     break;
-                case PTTStateButton.EndDuplexCall:
+                case PTTStateButton.DuplexEndCall:
                     Id = buttonDownClicked ? _imageDuplexEndCallSelected : _imageDuplexEndCall;
                     break;
-                case PTTStateButton.MicDisable:
+                case PTTStateButton.MicOff:
                     Id = _imageMicOff;
                     break;
                 case PTTStateButton.Error:
@@ -845,19 +843,19 @@ namespace GartaRo
                     {
                         switch (value)
                         {
-                            case SelectImageType.BG_B:
+                            case SelectImageType.Bg:
                                 PTTActivity.ButtonSelectElement.SetImageResource(_imageBg);
                                 break;
-                            case SelectImageType.BGBLUE_B:
+                            case SelectImageType.Blue:
                                 PTTActivity.ButtonSelectElement.SetImageResource(_imageBlue);
                                 break;
-                            case SelectImageType.BGBGREEN_B:
+                            case SelectImageType.Green:
                                 PTTActivity.ButtonSelectElement.SetImageResource(_imageGreen);
                                 break;
-                            case SelectImageType.BGSELECT_B:
+                            case SelectImageType.Select:
                                 PTTActivity.ButtonSelectElement.SetImageResource(_imageSelect);
                                 break;
-                            case SelectImageType.BGYELLOW_B:
+                            case SelectImageType.Yellow:
                                 PTTActivity.ButtonSelectElement.SetImageResource(_imageYellow);
                                 break;
                             default:
@@ -1068,7 +1066,7 @@ namespace GartaRo
                 // redraw the entry.
                 if (AppData.InternetConnection)
                 {
-                    MainController.Instance.Group.RejectGroup(messageKeyType);
+                    MainController.Instance.Group.RejectGroup(messageKeyType, false);
                     if (AppData.GroupList.ContainsKey(messageKeyType.UniqueKey))
                     {
                         AppData.GroupList[messageKeyType.UniqueKey].IndexUpdate++;
@@ -1194,15 +1192,15 @@ namespace GartaRo
             //базовый вызов
             if (base.AddRecentDuplexCall(item, callsType, duplexCall, video))
             {
-                if(callsType == CallsEventType.SessionReject)
+                if(callsType == CallsEventType.rejected)
                 {
                     callsType = duplexCall;
                 }
-                if(callsType == CallsEventType.CallMiss && duplexCall == CallsEventType.Responding)
+                if(callsType == CallsEventType.missing && duplexCall == CallsEventType.Responding)
                 {
                     callsType = duplexCall;
                 }
-                MainController.Instance.RecentCalls.AddVoice(item, callsType, AppData.PTTData.PTTSessionId, video ? RecentCallsEnum.Video : RecentCallsEnum.Duplex);
+                MainController.Instance.RecentCalls.AddVoice(item, callsType, AppData.PTTData.PTTSessionId, video ? RecentCallsEnum.video : RecentCallsEnum.duplex);
             }
             return true;
         }
@@ -1833,15 +1831,15 @@ namespace GartaRo
                 base.CheckDisplayScaling();
                 switch (_scalingTypeVideo)
                 {
-                    case ScalingVideoType.FILL:
+                    case ScalingVideoType.Fill:
                         PTTActivity.ViewRemoteVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectFill);
                         PTTActivity.ViewLocalVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectFill);
                         break;
-                    case ScalingVideoType.FIT:
+                    case ScalingVideoType.Fit:
                         PTTActivity.ViewRemoteVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectFit);
                         PTTActivity.ViewLocalVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectFit);
                         break;
-                    case ScalingVideoType.BALANCED:
+                    case ScalingVideoType.Balanced:
                         PTTActivity.ViewRemoteVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectBalanced);
                         PTTActivity.ViewLocalVideo.SetScalingType(Com.Portsip.PortSIPVideoRenderer.ScalingType.ScaleAspectBalanced);
                         break;
@@ -2078,7 +2076,7 @@ namespace GartaRo
             {
                 if (AppData.CurrentRegisterService.PrivateVideoCall)
                 {
-                    bool val = MainController.Instance.Settings.ValueSetting(Settings.SwitchElemetnName.StayActive);
+                    bool val = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.KeepScreen);
                     if (_isInitVideo)
                     {
                         bool send = true;
@@ -2104,7 +2102,7 @@ namespace GartaRo
                                 
                                 MainController.Instance.Settings.SetVideoSize(GetStreamVideoValue(AppData.GetPttMKT));
 
-                                _scalingTypeVideo = ScalingVideoType.FIT;
+                                _scalingTypeVideo = ScalingVideoType.Fit;
                                 SetCamSize();
                                 StartTimerHideButton();
 
@@ -2351,13 +2349,13 @@ namespace GartaRo
                     SetChangeAlpha();
                     switch (base.ActualStreamVideo)
                     {
-                        case StreamVideoQualityType.High:
+                        case StreamVideoQualityType.HD:
                             PTTActivity.VideoStreamIco.SetImageResource(Resource.Drawable.ptt_button_size_green);
                             break;
-                        case StreamVideoQualityType.Low:
+                        case StreamVideoQualityType.LD:
                             PTTActivity.VideoStreamIco.SetImageResource(Resource.Drawable.ptt_button_sbs);
                             break;
-                        case StreamVideoQualityType.Standard:
+                        case StreamVideoQualityType.SD:
                             PTTActivity.VideoStreamIco.SetImageResource(Resource.Drawable.ptt_button_size_gray);
                             break;
                         default:
@@ -2376,13 +2374,13 @@ namespace GartaRo
                     PTTActivity.ChangeVoiceIco.SetImageResource(speakerButton ? Resource.Drawable.ptt_button_speaker : Resource.Drawable.ptt_button_phone);
                     switch (_scalingTypeVideo)
                     {
-                        case ScalingVideoType.BALANCED:
+                        case ScalingVideoType.Balanced:
                             PTTActivity.ChangeSizeIco.SetImageResource(Resource.Drawable.ptt_button_cropmedium);
                             break;
-                        case ScalingVideoType.FILL:
+                        case ScalingVideoType.Fill:
                             PTTActivity.ChangeSizeIco.SetImageResource(Resource.Drawable.ptt_button_place_video_green);
                             break;
-                        case ScalingVideoType.FIT:
+                        case ScalingVideoType.Fit:
                             PTTActivity.ChangeSizeIco.SetImageResource(Resource.Drawable.ptt_button_place_video);
                             break;
                         default:
@@ -2549,7 +2547,7 @@ namespace GartaRo
         /// A headset means a wired one, or Bluetooth when the Bluetooth setting is on and a device
         /// is connected. The speaker toggle is ignored while a headset is present.
         /// </summary>
-        protected override bool Headset => AndroidBase.BluetoothRecever.HasWiredHeadset || (MainController.Instance.Settings.ValueSetting(Settings.SwitchElemetnName.bluetooth) && AndroidBase.BluetoothRecever.ConnectedState);
+        protected override bool Headset => AndroidBase.BluetoothRecever.HasWiredHeadset || (MainController.Instance.Settings.ValueSetting(SwitchElemetnName.BluetoothHeadset) && AndroidBase.BluetoothRecever.ConnectedState);
 
         protected override void ClosePttWindow()
         {

@@ -7,6 +7,7 @@ namespace GartaRo
 	{
 		Success = 1, 
 		Update, 
-		None
+		None,
+		Disable = 4
 	}
 }

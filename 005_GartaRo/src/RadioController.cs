@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using AndroidBase;
+using MelriLix.Portable;
 using Timer = System.Timers.Timer;
 
 namespace GartaRo
@@ -400,7 +401,7 @@ namespace GartaRo
                             switch (СurrentTypeSwitch)
                             {
                                 case TypeSwich.radios:
-                                    base.AddDataRadio(null, true);
+                                    base.AddDataRadio(null, true, false);
                                     break;
                                 case TypeSwich.Group:
                                     // Groups go through this class's own overload here, while
@@ -415,7 +416,7 @@ namespace GartaRo
                         catch (Exception ex)
                         {
                             string st = ex.StackTrace;
-                            EventManager.AddLog?.Invoke(st);
+                            EventManager.AddLog?.Invoke(st, LogsState.Error);
                         }
                     });
                 }
@@ -627,7 +628,7 @@ namespace GartaRo
             catch (Exception e)
             {
                 string st = e.StackTrace;
-                EventManager.AddLog?.Invoke(st);
+                EventManager.AddLog?.Invoke(st, LogsState.Error);
                 return true;
             }
         }
@@ -672,7 +673,7 @@ namespace GartaRo
             catch (Exception e)
             {
                 string st = e.StackTrace;
-                EventManager.AddLog?.Invoke(st);
+                EventManager.AddLog?.Invoke(st, LogsState.Error);
             }
         }
 

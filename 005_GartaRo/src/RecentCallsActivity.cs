@@ -69,10 +69,10 @@ namespace GartaRo
                     // Back from details returns to the full list; back from a conversation steps
                     // back out of the records. On the list view there is no back step, so nothing
                     // happens.
-                    case TypeWindow.TabDetais:
+                    case TypeWindow.RecentDetails:
                         MainController.Instance.RecentCalls.AddAllData();
                         break;
-                    case TypeWindow.TabConversation:
+                    case TypeWindow.RecentRecords:
                         MainController.Instance.RecentCalls.RecordsBack();
                         break;
                 }
@@ -100,7 +100,7 @@ namespace GartaRo
 
                 switch (MainController.Instance.RecentCalls.CurrentType)
                 {
-                    case TypeWindow.TabTable:
+                    case TypeWindow.RecentRoot:
                         NavigationUi.Instance.AppActivityMain.OpenMenuEvent();
                         SetDefaulNavigation();
                         SetStateButtons();
@@ -119,7 +119,7 @@ namespace GartaRo
                             SetStateButtons(new addAndFilterType[] { addAndFilterType.removeButton });
                         }
                         break;
-                    case TypeWindow.TabDetais:
+                    case TypeWindow.RecentDetails:
                         NavigationUi.Instance.AppActivityMain.LabelNavigate.Text = MainController.Instance.RecentCalls.GetDetailName;
                         // The menu button is reset before MenuBackClick is attached, so the button
                         // does exactly one back step instead of opening the menu as well.
@@ -131,7 +131,7 @@ namespace GartaRo
                         SetStateButtons(new addAndFilterType[] { addAndFilterType.removeButton });
                         SetMenuButtonIco(menuButtonType.back);
                         break;
-                    case TypeWindow.TabConversation:
+                    case TypeWindow.RecentRecords:
                         NavigationUi.Instance.AppActivityMain.LabelNavigate.Text = MainController.Instance.RecentCalls.GetDetailName;
                         NavigationUi.Instance.AppActivityMain.MenuButtonClickEvent = null;
                         NavigationUi.Instance.AppActivityMain.MenuButtonClickEvent += MenuBackClick;
@@ -227,13 +227,13 @@ namespace GartaRo
                 string title = string.Empty;
                 switch (MainController.Instance.RecentCalls.CurrentType)
                 {
-                    case TypeWindow.TabDetais:
+                    case TypeWindow.RecentDetails:
                         title = Localize.CurrentLanguage.ShowDetails.ToUpper();
                         break;
-                    case TypeWindow.TabConversation:
+                    case TypeWindow.RecentRecords:
                         title = Localize.CurrentLanguage.ConversationDetails.ToUpper();
                         break;
-                    case TypeWindow.TabTable:
+                    case TypeWindow.RecentRoot:
                         title = Localize.CurrentLanguage.Menu_RecentCalls;
                         break;
                 }

@@ -14,7 +14,6 @@ using System.IO;
 using Android.Media;
 using System.Collections.Generic;
 using AndroidBase;
-using Java.Security;
 using MelriLix;
 using Android.Runtime;
 
@@ -46,7 +45,7 @@ namespace GartaRo
         {
             get
             {
-                return MainController.Instance.RecentCalls.CurrentType == TypeWindow.Root;
+                return MainController.Instance.RecentCalls.CurrentType == TypeWindow.RecentRoot;
             }
         }
 
@@ -58,7 +57,7 @@ namespace GartaRo
         {
             get
             {
-                return MainController.Instance.RecentCalls.CurrentType == TypeWindow.RecentCallsRecords;
+                return MainController.Instance.RecentCalls.CurrentType == TypeWindow.RecentRecords;
             }
         }
 
@@ -297,7 +296,7 @@ namespace GartaRo
                             if(info.CallsEnum == RecentCallsEnum.Accepted 
                                 || info.CallsEnum == RecentCallsEnum.Outgoing 
                                 || info.CallsEnum == RecentCallsEnum.Incoming
-                                || info.CallsEnum == RecentCallsEnum.TypeCallPTT
+                                || info.CallsEnum == RecentCallsEnum.ptt
                                 || info.CallsEnum == RecentCallsEnum.FastVideoPlay)
                             {
                                 color = ColorInfo.ColorAlarm;
@@ -347,13 +346,13 @@ namespace GartaRo
                                     holder.ImgIcoType.SetImageResource(Theme ? Resource.Drawable.ic_issue : Resource.Drawable.ic_issue_w);
                                     break;
                                     
-                                case CallsEventType.Incoming:
+                                case CallsEventType.incoming:
                                     holder.ImgIcoType.SetImageResource(Theme ? Resource.Drawable.ic_input : Resource.Drawable.ic_input_w);
                                     break;
-                                case CallsEventType.MissCall:
+                                case CallsEventType.missing:
                                     holder.ImgIcoType.SetImageResource(Theme ? Resource.Drawable.ic_phone_miss : Resource.Drawable.ic_phone_miss_w);
                                     break;
-                                case CallsEventType.Outgoing:
+                                case CallsEventType.outgoing:
                                     holder.ImgIcoType.SetImageResource(Theme ? Resource.Drawable.ic_output : Resource.Drawable.ic_output_w);
                                     break;
                                 case CallsEventType.RealtimeText:

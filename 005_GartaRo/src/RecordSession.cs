@@ -35,7 +35,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 string f = GetTimeStamp;
-                filePath = AndroidBase.AndroidFileManager.GetFilePath(f, ".aac", OpenFileType.Voice);
+                filePath = AndroidBase.AndroidFileManager.GetFilePath(f, ".aac", OpenFileType.Voice, true, true);
                 TryCatchMethod.ActionTryCatch(() =>
                 {
                     if (File.Exists(filePath))

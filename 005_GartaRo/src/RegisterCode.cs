@@ -23,5 +23,22 @@ namespace AndroidBase
         {
             return Encoding.UTF8.GetString(Convert.FromBase64String(content.Trim()));
         }
+
+        /// <summary>
+        /// The SOS sign-up: the server's register code is read like a QR line. The server stand-in
+        /// takes no sign-ups, so this plain form is the only one here; the SIP id is not part of it.
+        /// </summary>
+        public static string Decode(string sipId, string code)
+        {
+            return DecodeQR(code, 16);
+        }
+
+        /// <summary>
+        /// The account password: the activation code the user typed, then the code's own part.
+        /// </summary>
+        public static string CalcPass(string activateCode, string code)
+        {
+            return activateCode + code;
+        }
     }
 }

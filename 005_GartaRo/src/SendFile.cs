@@ -3,7 +3,6 @@ using Android.Media;
 using Android.Provider;
 using Android.Runtime;
 using AndroidBase;
-using Org.Json;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -143,7 +142,7 @@ namespace GartaRo
 
         public override string PathFileBigPrev(string name, string ext)
         {
-            return AndroidFileManager.GetFilePath(name, ext, OpenFileType.SendFile);
+            return AndroidFileManager.GetFilePath(name, ext, OpenFileType.SendFile, true, true);
         }
 
         /// <summary>
@@ -320,7 +319,7 @@ namespace GartaRo
                     case ProtocolDataType.TCP:
                         ReceiveData = true;
                         break;
-                    case ProtocolDataType.UDP:
+                    case ProtocolDataType.UPD:
                         UDPClient.Instance.ReceiveData();
                         break;
                 }
@@ -506,7 +505,7 @@ namespace GartaRo
                                         timestamp = timestampValue
                                     };
 
-                                    byte[] packetheader = CreatePacket(header);
+                                    byte[] packetheader = CreatePacket(header, false);
                                     byte[] sendPacket = CreateBytePacket(packetheader, packet);
                                     if (RedundancyConnection.TLSState && !string.IsNullOrEmpty(CurrentProtocol.UploadInline))
                                         sendPacket = GetUploadDataPacket(sendPacket, CurrentProtocol.UploadInline);
@@ -689,7 +688,7 @@ namespace GartaRo
                                         timestamp = SourceStream.Position - packet.Length
                                     };
 
-                                    byte[] packetheader = CreatePacket(header);
+                                    byte[] packetheader = CreatePacket(header, false);
                                     byte[] sendPacket = CreateBytePacket(packetheader, packet);
                                     if (RedundancyConnection.TLSState && !string.IsNullOrEmpty(CurrentProtocol.UploadInline))
                                         sendPacket = GetUploadDataPacket(sendPacket, CurrentProtocol.UploadInline);
@@ -767,12 +766,12 @@ namespace GartaRo
                     //--------------------------------
                     switch (AppData.ConnectionState)
                     {
-                        case ProblemType.No:
+                        case ProblemType.NoProblem:
                             try
                             {
                                 switch (CurrentProtocol.DataType)
                                 {
-                                    case ProtocolDataType.UDP:
+                                    case ProtocolDataType.UPD:
                                         // A LocalPort of -1 means a connected UdpClient, whose
                                         // send must not name an endpoint. Otherwise the stored
                                         // remote endpoint is used.
@@ -882,7 +881,7 @@ namespace GartaRo
                     case ProtocolDataType.TCP:
                         TCPClient.Instance.CloseConnection();
                         break;
-                    case ProtocolDataType.UDP:
+                    case ProtocolDataType.UPD:
                         UDPClient.Instance.CloseConnection();
                         break;
                 }
@@ -896,7 +895,7 @@ namespace GartaRo
             {
                 // The listener runs on its own thread, which StopThread aborts through
                 // _threadConnection.
-                _threadConnection = new Thread(() => UDPClient.Instance.StartListener(CurrentProtocol.Address, CurrentProtocol.Port));
+                _threadConnection = new Thread(() => UDPClient.Instance.StartListener(CurrentProtocol.Address, CurrentProtocol.Port, false));
                 _threadConnection.Start();
             });
         }

@@ -460,7 +460,7 @@ namespace GartaRo
                     PortSIPSDK = new PortSipLib(TRBOnetMobileService.Instance, this);
                     var localIP = "0.0.0.0";
                     int localSIPPort = GetAvailablePort(MainController.Instance.FirstVoIPValue);
-                    var pathLog = AndroidFileManager.GetFilePath("portsip", "", OpenFileType.Other);
+                    var pathLog = AndroidFileManager.GetFilePath("portsip", "", OpenFileType.Other, false, false);
                     bool enableLogs = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.PortSipAllLogs);
                     bool enableLogsDebug = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.PortSipDebugLogs);
                     bool enableLogsInfo = MainController.Instance.Settings.ValueSetting(SwitchElemetnName.PortSipInfoLogs);

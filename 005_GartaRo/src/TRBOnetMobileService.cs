@@ -607,7 +607,7 @@ namespace GartaRo
                         info.message = Localize.CurrentLanguage.Service_ConnectedGPSOn;
 
                         break;
-                    case ServiceConnectionParamType.IBeaconOn:
+                    case ServiceConnectionParamType.BeaconOn:
                         info.stateColor = Color.ParseColor("#ff" + DataImageBase.ColorBeaconYelow);
                         info.message = Localize.CurrentLanguage.Service_ConnectedBeaconOn;
                         break;
@@ -706,7 +706,7 @@ namespace GartaRo
                             _lastStateNotification = currentType;
                         }
                         break;
-                    case ServiceConnectionParamType.IBeaconOn:
+                    case ServiceConnectionParamType.BeaconOn:
                         if (_currentState != ServiceConnectionParamType.ConnectionSipClose &&
                                   _currentState != ServiceConnectionParamType.ConnectionSipTimeout &&
                                   _currentState != ServiceConnectionParamType.ConnectionSipProblem && !AppData.DontDist)
@@ -823,7 +823,7 @@ namespace GartaRo
                         this.SetState(ServiceConnectionParamType.CloseAppPost);
 
                         return;
-                    case ServiceConnectionParamType.UpdateNotifications:
+                    case ServiceConnectionParamType.UpdateNotify:
                         NotificationController.Instance.UpdateConnectionState();
                         break;
                     default:
@@ -894,7 +894,7 @@ namespace GartaRo
             Action action = delegate
             {
                 base.OnTaskRemoved(rootIntent);
-                if (MainController.Instance.ServiceConnect.ServiceState == ServiceConnectionType.Offline && TRBOnetMobileService.Instance == null)
+                if (MainController.Instance.ServiceConnect.ServiceState == ServiceStateType.Disconnect && TRBOnetMobileService.Instance == null)
                     this.SendBroadcast(StopServiceReceiver.RestartAppIntent);
             };
             action.ActionTryCatch();

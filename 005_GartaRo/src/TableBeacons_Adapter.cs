@@ -123,16 +123,16 @@ namespace GartaRo
             var ico = "ibeacon_";
             switch (item.Quality)
             {
-                case BeaconQuality.excellent:
+                case BeaconQuality.Excellent:
                     ico += "excellent.png";
                     break;
-                case BeaconQuality.good:
+                case BeaconQuality.Good:
                     ico += "good.png";
                     break;
-                case BeaconQuality.fair:
+                case BeaconQuality.Fair:
                     ico += "fair.png";
                     break;
-                case BeaconQuality.weak:
+                case BeaconQuality.Weak:
                     ico += "weak.png";
                     break;
             }

@@ -104,7 +104,7 @@ namespace GartaRo
         /// Only refreshes visible rows, and only when id is empty; any other id just triggers
         /// NotifyDataSetChanged.
         /// </summary>
-        public void Update(string id)
+        public void Update(string id = "")
         {
             TryCatchMethod.ActionTryCatch(() =>
             {

@@ -10,7 +10,6 @@ using GartaRo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZXing.Mobile;
 
 namespace GartaRo
 {

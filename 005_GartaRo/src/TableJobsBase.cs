@@ -76,7 +76,7 @@ namespace GartaRo {
 
             AppData.TaskId = value.TaskId;
 
-            AppActivity.OpenWindow (typeof (TaskBoxActivity).Name, removePreviousWindow: true);
+            AppActivity.OpenWindow (typeof (TaskBoxActivity).Name);
         }
 
         public override int TableItemsCount { get { return TableItemsDict.Count; } }

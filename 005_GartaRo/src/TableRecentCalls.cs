@@ -56,7 +56,7 @@ namespace GartaRo
 			{
 				switch(MainController.Instance.RecentCalls.CurrentType)
 				{
-					case TypeWindow.RecordsCalls:
+					case TypeWindow.RecentRecords:
 						// Any open confirmation is cancelled first, so only one delete dialog
 						// exists at a time.
 						CloseAlerts();
@@ -134,7 +134,7 @@ namespace GartaRo
 				int historyPos = 0;
 				switch(MainController.Instance.RecentCalls.CurrentType)
 				{
-					case TypeWindow.RecentCalls:
+					case TypeWindow.RecentRoot:
 						
 						historyPos = _adapter.GetItem(position);
 						
@@ -158,7 +158,7 @@ namespace GartaRo
 						}
 						break;
 						
-					case TypeWindow.RecordsCalls:
+					case TypeWindow.RecentRecords:
 						
 						historyPos = _adapter.GetItem(position);
 						// Only entries with at least one recording open the recordings view.
@@ -546,16 +546,16 @@ namespace GartaRo
 				
 				switch(MainController.Instance.Settings.GetSetMapType)
 				{
-					case MapTypes.HYBRID:
+					case MapTypes.Hybrid:
 						mapt = GoogleMaps.GoogleMap.MapTypeHybrid;
 						break;
-					case MapTypes.SATELLITE:
+					case MapTypes.Satellite:
 						mapt = GoogleMaps.GoogleMap.MapTypeSatellite;
 						break;
-					case MapTypes.TERRAIN:
+					case MapTypes.Terrain:
 						mapt = GoogleMaps.GoogleMap.MapTypeTerrain;
 						break;
-					case MapTypes.STANDARD:
+					case MapTypes.Standard:
 						mapt = GoogleMaps.GoogleMap.MapTypeNormal;
 						break;
 					default:

@@ -164,7 +164,7 @@ namespace GartaRo
             // an option. An OffsetItem value outside these cases keeps the default of 10.
             switch (item.OffsetItem)
             {
-                case OffsetLevelType.Zero: {
+                case OffsetLevelType.Default: {
                     if (item.Header) {
                         xOffset = 10f;
                     }
@@ -176,15 +176,15 @@ namespace GartaRo
                     }
                         break;
                     }
-                case OffsetLevelType.Level1: {
+                case OffsetLevelType.Level_1: {
                     xOffset = 10f;
                     break;
                 }
-                case OffsetLevelType.Level2: {
+                case OffsetLevelType.Level_2: {
                     xOffset = 20f;
                     break;
                 }
-                case OffsetLevelType.Level3: {
+                case OffsetLevelType.Level_3: {
                     xOffset = 30f;
                     break;
                 }
@@ -592,13 +592,13 @@ namespace GartaRo
                     holder.ElementText.SetTextColor(_colorText);
                     break;
                 }
-                case TypeElementInput.LanguageImage: {
+                case TypeElementInput.ImageLanguage: {
                     var iso = Localize.GetIcolanguage( MainController.Instance.CurrentLanguageString);
                     holder.LanguageImage.SetImageDrawable(AndroidBase.DataImages.GetIcoDrawable(iso, AndroidBase.ResType.LocalFlags, null, null, NavigationUi.Instance.HeightIco));
                     holder.LanguageImage.Visibility = ViewStates.Visible;
                     break;
                 }
-                case TypeElementInput.CheckBox: {
+                case TypeElementInput.ChekBox: {
                     bool currentValue = MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn);
                     // On API 16 and later a CheckBox is shown. Below that, the RadioButton stands
                     // in for it.
@@ -614,7 +614,7 @@ namespace GartaRo
                   
                     break;
                 }
-                case TypeElementInput.RadioBox: {
+                case TypeElementInput.Radio: {
                     bool currentValue = MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn);
 
                     holder.RadioItem.Checked = currentValue;

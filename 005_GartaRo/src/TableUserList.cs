@@ -7,11 +7,11 @@ using AndroidBase;
 using MelriLix;
 using AndroidX.RecyclerView.Widget;
 using Android.Text;
-using Android.Text.Util;
 using Android.Telephony;
 using Xamarin.Essentials;
 using AndroidX.Fragment.App;
 using Timer = System.Timers.Timer;
+using static TryCatchMethod;
 
 namespace GartaRo
 {
@@ -97,7 +97,7 @@ namespace GartaRo
                 // name and target system. Any other type opens nothing.
                 switch (item.CurrentItemType)
                 {
-                    case MessageUserItemType.Individual:
+                    case MessageUserItemType.RadioItem:
                         {
                             // The dictionary indexer throws when the key is absent; ActionTryCatch
                             // then absorbs it and no chat opens.
@@ -107,7 +107,7 @@ namespace GartaRo
                             sipid = radio.SipId;
                         }
                         break;
-                    case MessageUserItemType.Group:
+                    case MessageUserItemType.GroupItem:
                         {
                             ts = TypeSwich.GroupCall;
                             radio = AppData.GroupList[item.Key];
@@ -117,7 +117,7 @@ namespace GartaRo
                             sipid = radio.SipId;
                         }
                         break;
-                    case MessageUserItemType.Dispetcher:
+                    case MessageUserItemType.DispatcherItem:
                         {
                             radio = AppData.DispatcherList[item.Key];
                             ts = TypeSwich.Dispatcher;

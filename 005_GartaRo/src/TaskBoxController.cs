@@ -29,7 +29,7 @@ namespace GartaRo
                     {
                         // Status changes need a working connection and a loaded status list; with
                         // either missing the user only gets a "try later" message.
-                        if (AppData.ConnectionState != ProblemType.None || AppData.TaskStatusList.Count == 0)
+                        if (AppData.ConnectionState != ProblemType.NoProblem || AppData.TaskStatusList.Count == 0)
                             MainController.Instance.ShowDialogOk(Localize.CurrentLanguage.Task_PleaseTryLater, null, Localize.CurrentLanguage.Task_SorryThisActionIsUnavailable);
                         else
                             MainController.Instance.ChangeTaskStatus.Open(type.State, type.Name, AppData.TaskId);

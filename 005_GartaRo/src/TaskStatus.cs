@@ -10,11 +10,8 @@ using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
 using PortSip;
 using MelriLix;
-using static Android.Provider.Telephony;
-using static Java.Util.Jar.Attributes;
 using Button = Android.Widget.Button;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
-using static Android.Print.PrintAttributes;
 
 namespace GartaRo
 {

@@ -54,7 +54,7 @@ namespace GartaRo
             {
                 // Returns without calling BeginReceive, so receiving stops until StartListener is
                 // called again.
-                if (SendFileBase.CurrentProtocol.SessionState != SessionState.Connected) return;
+                if (SendFileBase.CurrentProtocol.SessionState != SessionState.Opened) return;
                 // True while a data packet is being handed to AddDataPacket. A callback that
                 // arrives then returns without re-arming the receive.
                 if (_waiteCoppy) return;

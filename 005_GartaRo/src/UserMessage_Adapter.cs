@@ -73,17 +73,17 @@ namespace GartaRo
 				switch(mkt.TypeUser)
 				{
 					case TypeSwich.Radio:
-						hiden = HidenItems.Contains(MessageUserItemType.Radio);
+						hiden = HidenItems.Contains(MessageUserItemType.RadioTitle);
 						itemType = MessageUserItemType.RadioItem;
 						oldlist = _listRadio;
 						break;
 					case TypeSwich.Group:
-						hiden = HidenItems.Contains(MessageUserItemType.TalkGroup);
+						hiden = HidenItems.Contains(MessageUserItemType.GroupTitle);
 						itemType = MessageUserItemType.GroupItem;
 						oldlist = _listGroup;
 						break;
 					case TypeSwich.Dispatcher:
-						hiden = HidenItems.Contains(MessageUserItemType.Dispatcher);
+						hiden = HidenItems.Contains(MessageUserItemType.DispatcherTitle);
 						itemType = MessageUserItemType.DispatcherItem;
 						oldlist = _listDispatcher;
 						break;
@@ -91,7 +91,7 @@ namespace GartaRo
 
 				// The redraw is skipped only when both the contact's own section and favourites
 				// are folded, since the contact may appear in either.
-				hiden = hiden && HidenItems.Contains(MessageUserItemType.Favorites);
+				hiden = hiden && HidenItems.Contains(MessageUserItemType.FavoriteTitle);
 
 				if(_result)
 				{
@@ -201,12 +201,12 @@ namespace GartaRo
 
 				if(_listFavorites.Count > 0)
 				{
-					var hidenB = HidenItems.Contains(MessageUserItemType.Favorites);
+					var hidenB = HidenItems.Contains(MessageUserItemType.FavoriteTitle);
 					var resultlist = ListInSearch(_listFavorites, search, hidenB);
 
 					if(resultlist.Count > 0)
 					{
-						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.Favorites, TittleItem = MessageUserItemType.Row });
+						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.FavoriteTitle, TittleItem = MessageUserItemType.Row });
 					}
 
 					if(!hidenB)
@@ -218,11 +218,11 @@ namespace GartaRo
 
 				if(_listDispatcher.Count > 0)
 				{
-					var hidenB = HidenItems.Contains(MessageUserItemType.Dispatcher);
+					var hidenB = HidenItems.Contains(MessageUserItemType.DispatcherTitle);
 					var resultlist = ListInSearch(_listDispatcher, search, hidenB);
 					if(resultlist.Count > 0)
 					{
-						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.Dispatcher, TittleItem = MessageUserItemType.Row });
+						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.DispatcherTitle, TittleItem = MessageUserItemType.Row });
 					}
 
 					if(!hidenB)
@@ -234,11 +234,11 @@ namespace GartaRo
 
 				if(_listGroup.Count > 0)
 				{
-					var hidenB = HidenItems.Contains(MessageUserItemType.TalkGroup);
+					var hidenB = HidenItems.Contains(MessageUserItemType.GroupTitle);
 					var resultlist = ListInSearch(_listGroup, search, hidenB);
 					if(resultlist.Count > 0)
 					{
-						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.TalkGroup, TittleItem = MessageUserItemType.Row });
+						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.GroupTitle, TittleItem = MessageUserItemType.Row });
 					}
 
 					if(!hidenB)
@@ -250,11 +250,11 @@ namespace GartaRo
 
 				if(_listRadio.Count > 0)
 				{
-					var hidenB = HidenItems.Contains(MessageUserItemType.Radio);
+					var hidenB = HidenItems.Contains(MessageUserItemType.RadioTitle);
 					var resultlist = ListInSearch(_listRadio, search, hidenB);
 					if(resultlist.Count > 0)
 					{
-						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.Radio, TittleItem = MessageUserItemType.Row });
+						result.Add(new MessageUserItem { CurrentItemType = MessageUserItemType.RadioTitle, TittleItem = MessageUserItemType.Row });
 					}
 
 					if(!hidenB)
@@ -307,19 +307,19 @@ namespace GartaRo
 				ListItems = null;
 				switch(typeItem)
 				{
-					case MessageUserItemType.Radio:
+					case MessageUserItemType.RadioTitle:
 						_listRadio.Clear();
 						_listRadio.AddRange(list);
 						break;
-					case MessageUserItemType.TalkGroup:
+					case MessageUserItemType.GroupTitle:
 						_listGroup.Clear();
 						_listGroup.AddRange(list);
 						break;
-					case MessageUserItemType.Dispatcher:
+					case MessageUserItemType.DispatcherTitle:
 						_listDispatcher.Clear();
 						_listDispatcher.AddRange(list);
 						break;
-					case MessageUserItemType.Favorites:
+					case MessageUserItemType.FavoriteTitle:
 						_listFavorites.Clear();
 						_listFavorites.AddRange(list);
 						break;
@@ -428,19 +428,19 @@ namespace GartaRo
 
 			switch(typeItem)
 			{
-				case MessageUserItemType.AddNewChat:
+				case MessageUserItemType.AddGroup:
 					holder.TextButton.Text = Localize.CurrentLanguage.NewGroupChat;
 					break;
-				case MessageUserItemType.Favorites:
+				case MessageUserItemType.FavoriteTitle:
 					holder.TextTitle.Text = Localize.CurrentLanguage.Favorites.ToUpper();
 					break;
-				case MessageUserItemType.Radio:
+				case MessageUserItemType.RadioTitle:
 					holder.TextTitle.Text = Localize.CurrentLanguage.Radio_Radios.ToUpper();
 					break;
-				case MessageUserItemType.TalkGroup:
+				case MessageUserItemType.GroupTitle:
 					holder.TextTitle.Text = Localize.CurrentLanguage.Radio_TalkGroups.ToUpper();
 					break;
-				case MessageUserItemType.Dispatcher:
+				case MessageUserItemType.DispatcherTitle:
 					holder.TextTitle.Text = Localize.CurrentLanguage.Radio_Dispatchers.ToUpper();
 					break;
 				case MessageUserItemType.RadioItem:
@@ -495,16 +495,16 @@ namespace GartaRo
 							var list = ListItems;
 							switch(typeItem)
 							{
-								case MessageUserItemType.Favorites:
+								case MessageUserItemType.FavoriteTitle:
 									NotifyItemRangeInserted(position + 1, FavotiteCount);
 									break;
-								case MessageUserItemType.Radio:
+								case MessageUserItemType.RadioTitle:
 									NotifyItemRangeInserted(position + 1, RadioCount);
 									break;
-								case MessageUserItemType.Dispatcher:
+								case MessageUserItemType.DispatcherTitle:
 									NotifyItemRangeInserted(position + 1, DispatcherCount);
 									break;
-								case MessageUserItemType.TalkGroup:
+								case MessageUserItemType.GroupTitle:
 									NotifyItemRangeInserted(position + 1, GroupCount);
 									break;
 							}
@@ -515,16 +515,16 @@ namespace GartaRo
 							var list = ListItems;
 							switch(typeItem)
 							{
-								case MessageUserItemType.Favorites:
+								case MessageUserItemType.FavoriteTitle:
 									NotifyItemRangeRemoved(position + 1, countFavorite);
 									break;
-								case MessageUserItemType.Radio:
+								case MessageUserItemType.RadioTitle:
 									NotifyItemRangeRemoved(position + 1, countRadio);
 									break;
-								case MessageUserItemType.Dispatcher:
+								case MessageUserItemType.DispatcherTitle:
 									NotifyItemRangeRemoved(position + 1, countdispatcher);
 									break;
-								case MessageUserItemType.TalkGroup:
+								case MessageUserItemType.GroupTitle:
 									NotifyItemRangeRemoved(position + 1, countgroup);
 									break;
 							}

@@ -6,7 +6,6 @@ using MelriLix;
 using Android.Widget;
 using Java.Lang;
 using Android.Text;
-using Android.Text.Util;
 using Android.Text.Method;
 using Android.Runtime;
 using Android.Util;

@@ -601,6 +601,22 @@ namespace GartaRo
             }
         }
 
+        /// <summary>
+        /// The SOS settings dialog has no section headers to tap open: the safety and logs
+        /// sections are opened before it is built.
+        /// </summary>
+        public void GetSafetyLogsConfig()
+        {
+            if (!ActiveSettings.Contains(SwitchElemetnHeader.Safety))
+            {
+                ActiveSettings.Add(SwitchElemetnHeader.Safety);
+            }
+            if (!ActiveSettings.Contains(SwitchElemetnHeader.Logs))
+            {
+                ActiveSettings.Add(SwitchElemetnHeader.Logs);
+            }
+        }
+
         protected override void CreateTable()
         {
             // Rows are built in a fixed order that sets the on-screen section order. Each builder

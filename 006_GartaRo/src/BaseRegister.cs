@@ -371,7 +371,7 @@ namespace GartaRo
 
 
 
-        protected void RegisterFailureAlert(string statusText, int statusCode, string sipMessage)
+        protected void RegisterFailureAlert(string statusText, int statusCode, string sipMessage = "")
         {
             TryCatchMethod.ActionTryCatch(() =>
             {

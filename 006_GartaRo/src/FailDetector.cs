@@ -228,7 +228,7 @@ namespace GartaRo
         /// <summary>
         /// A nullable setting; null means the switch has no stored value.
         /// </summary>
-        protected override bool AutoCloseMandownState => MainController.Instance.Settings.ValueSetting<SwitchElemetnName, bool?>(
+        protected override bool AutoCloseMandownState => MainController.Instance.Settings.ValueSetting(
                     SwitchElemetnName.Switch_AutoCloseAlarm_MandownSecurity);
 
         public override void ConsoleValue(string value)

@@ -858,14 +858,14 @@ namespace GartaRo
                     case -1000:
                         TryCatchMethod.ActionTryCatch(() =>
                         {
-                            AlertAddServer.Instance.ShowAlert(profileName);
+                            AlertAddServer.Instance.ShowAlert(profileName, "", "", "", "", "", "", true);
                         });
                         break;
 
                     case -4000:
                         TryCatchMethod.ActionTryCatch(() =>
                         {
-                            AlertAddProfile.Instance.ShowAlert(profileName);
+                            AlertAddProfile.Instance.ShowAlert(profileName, "", "", "", "", "");
                         });
                         break;
                     case -5000:

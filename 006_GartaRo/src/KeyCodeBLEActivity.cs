@@ -16,8 +16,6 @@ using static Android.App.ActivityManager;
 using Android.Graphics;
 using AndroidX.Core.Content;
 using Android.Content.PM;
-using Android.Graphics.Drawables.Shapes;
-using Android.Net.Wifi.P2p;
 using static Xamarin.Essentials.Permissions;
 using AndroidX.AppCompat.Widget;
 

@@ -388,6 +388,20 @@ namespace GartaRo
             });
         }
 
+        /// <summary>
+        /// The sign-up button leaves the login screen for the first sign-up screen.
+        /// </summary>
+        void NewSignIn(object sender, EventArgs e)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var nextScreen = new Intent(Android.App.Application.Context, typeof(RegisterStart));
+                nextScreen.SetFlags(ActivityFlags.ClearWhenTaskReset);
+                NavigationUi.Instance.Login.StartActivity(nextScreen);
+                NavigationUi.Instance.Login.Finish();
+            });
+        }
+
         protected override void InitEvent()
         {
             TryCatchMethod.ActionTryCatch(() =>

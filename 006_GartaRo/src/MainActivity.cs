@@ -174,7 +174,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 _hideToastShow = true;
-                string textPress = LocalizeBase.Localize.CurrentLanguage.GoBack;
+                string textPress = Localize.CurrentLanguage.GoBack;
 
                 _toastBack = Android.Widget.Toast.MakeText(NavigationUi.Instance.CurrentContext, textPress, ToastLength.Short);
                 _toastBack.SetGravity(GravityFlags.Bottom, 0, 30);
@@ -2230,12 +2230,12 @@ namespace GartaRo
                             EventManager.LocationPermissionAction?.Invoke(true);
                             // When location is granted, location tracking restarts using the
                             // current location mode setting. When it is denied, tracking stops.
-                            LocationService.Instance.ChechSettings(MainController.Instance.Settings.GetSetLocationModeType);
+                            GartaRo.LocationService.Instance.ChechSettings(MainController.Instance.Settings.GetSetLocationModeType);
                         }
                         else
                         {
                             EventManager.LocationPermissionAction?.Invoke(false);
-                            LocationService.Instance.Stop();
+                            GartaRo.LocationService.Instance.Stop();
                         }
                         return;
                     }
@@ -2261,7 +2261,7 @@ namespace GartaRo
             });
         }
 
-        protected GartaRo.Main.SensorEventListener _accelerometerEventListener;
+        protected GartaRo.SensorEventListener _accelerometerEventListener;
 
         protected Android.Hardware.Sensor AccelerometerSensor => SensorsManager?.GetDefaultSensor(Android.Hardware.SensorType.Accelerometer);
         protected Android.Hardware.SensorManager SensorsManager => NavigationUi.Instance.CurrentContext.GetSystemService(Context.SensorService) as Android.Hardware.SensorManager;
@@ -2276,7 +2276,7 @@ namespace GartaRo
             }
             TryCatchMethod.ActionTryCatch(() =>
             {
-                _accelerometerEventListener = new GartaRo.Main.SensorEventListener()
+                _accelerometerEventListener = new GartaRo.SensorEventListener()
                 {
                     Context = NavigationUi.Instance.CurrentContext,
                     OnDisplayRotation = (int rotation) =>

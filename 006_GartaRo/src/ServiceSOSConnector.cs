@@ -18,8 +18,8 @@ namespace GartaRo
     public class ServiceSOSConnector : FragmentActivity, IServiceConnection
     {
         private const string TRBOnetAccessibilityServiceReceiver = "AccessibilityServiceReceiver";
-        public const string TRBOSOSServiceString = "TRBOSOSService";
-        public const string TRBOnetMobileProcessString = "com.trbonet.trbosos";
+        public static string TRBOSOSServiceString => typeof(TRBOSOSService).Name;
+        public static string TRBOnetMobileProcessString => Application.Context.PackageName;
 
         public Action ServiceConnected;
         public Action ServiceDisconnected;

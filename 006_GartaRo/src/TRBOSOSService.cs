@@ -105,7 +105,7 @@ namespace GartaRo
                 }
 
                 // Connecting and Connected count as enabled, along with On.
-                if (adapter.State == State.On || adapter.State == State.Connected || adapter.State == State.Connecting)
+                if (adapter.State == Android.Bluetooth.State.On || adapter.State == Android.Bluetooth.State.Connected || adapter.State == Android.Bluetooth.State.Connecting)
                 {
                     return true;
                 }
@@ -460,7 +460,7 @@ namespace GartaRo
                     case ServiceConnectionParamType.StopService:
                         Sip.UnregisterSIP();
                         ReceiverController.Instance.UnregisterReceivers();
-                        LocationService.Instance.DisconnectLocation();
+                        GartaRo.LocationService.Instance.DisconnectLocation();
                         s.address = "";
                         AudioServiceNormal();
                         MainController.Instance.ServiceConnect.StopServiceTRBO(null);
@@ -471,11 +471,11 @@ namespace GartaRo
                         NotificationController.Instance.UpdateConnectionState();
                         break;
                     case ServiceConnectionParamType.LocationSettings:
-                        LocationService.Instance.OpenSettings();
+                        GartaRo.LocationService.Instance.OpenSettings();
                         s.address = "";
                         break;
                     case ServiceConnectionParamType.LocationInit:
-                        LocationService.Instance.InitLocation();
+                        GartaRo.LocationService.Instance.InitLocation();
                         ReceiverController.Instance.RegisterReceivers();
                         s.address = "";
                         break;
@@ -490,7 +490,7 @@ namespace GartaRo
                         // Leaves the foreground before StopSelf, and true also removes the ongoing
                         // notification.
                         StopForeground(true);
-                        LocationService.Instance.DisconnectLocation();
+                        GartaRo.LocationService.Instance.DisconnectLocation();
                         AudioServiceNormal();
                         ReceiverController.Instance.UnregisterReceivers();
                         NotificationController.Instance.ClearAll();
@@ -561,7 +561,7 @@ namespace GartaRo
             KeepCpuRun(false);
             TryCatchMethod.ActionTryCatch(Sip.UnregisterSIP);
             TryCatchMethod.ActionTryCatch(NotificationController.Instance.ClearAll);
-            TryCatchMethod.ActionTryCatch(LocationService.Instance.DisconnectLocation);
+            TryCatchMethod.ActionTryCatch(GartaRo.LocationService.Instance.DisconnectLocation);
             TryCatchMethod.ActionTryCatch(AudioServiceNormal);
             TryCatchMethod.ActionTryCatch(() =>
             {

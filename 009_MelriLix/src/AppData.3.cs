@@ -65,6 +65,10 @@ public class AppData
     public static bool KirisunEnable = false;
     private static bool _simplifiedMode = false;
     public static bool SupportDevice = false;
+    /// <summary>
+    /// The maximum of the volume seek bars.
+    /// </summary>
+    public static int VolumeSeekBar = 100;
     public static bool HardweareButtonPTTState
     {
         get
@@ -2370,6 +2374,22 @@ public class AppData
             ptt = ButtonGattType.PTT2Up;
         }
         return ptt;
+    }
+    /// <summary>
+    /// Name of an alarm service in the BLE button's choice list.
+    /// </summary>
+    public static string GetNameByTypeBLE(SendingType type)
+    {
+        switch (type)
+        {
+            case SendingType.Emergency: return Localize.CurrentLanguage.Emergency;
+            case SendingType.Police: return Localize.CurrentLanguage.Police;
+            case SendingType.Firefighters: return Localize.CurrentLanguage.Firefighters;
+            case SendingType.FirstAid: return Localize.CurrentLanguage.FirstAID;
+            case SendingType.ReportIncident: return Localize.CurrentLanguage.ReportIncident;
+            case SendingType.ChekInTimer: return Localize.CurrentLanguage.CheckInTimer;
+            default: return Localize.CurrentLanguage.None;
+        }
     }
     public static Dictionary<ButtonType, string> BLEButtons = new Dictionary<ButtonType, string>();
     public static ButtonType GetBLEButton(string keyCode)

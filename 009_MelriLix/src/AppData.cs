@@ -51,7 +51,7 @@ public class TypeItem
     public ElementTableType CurrentType;
     public string SortedIndex;
     public long IndexUpdate;
-    public string IcoName, TextInfo, DetailTextInfo, UserName, UniqueKey, ID, TargetSystem;
+    public string IcoName, TextInfo, DetailTextInfo, UserName, UniqueKey, ID, TargetSystem, ServerName;
     public TypeSwich CurrentTypeCell = TypeSwich.Radio;
 }
 
@@ -919,6 +919,7 @@ public class TaskType
 public class ChatControllerWindowData
 {
     public string ChatId;
+    public User FriendInfo = new User(){UniqueKey = "BADB229", DisplayName = "User"};
 }
 
 public class TypeElementSettingsInfo

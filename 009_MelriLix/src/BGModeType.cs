@@ -17,5 +17,9 @@ public enum BGModeType
     OffMode = 7,
     Points = 8,
     RouteBackground = 9,
-    SmartMode = 10
+    SmartMode = 10,
+    Active = 11,
+    Mode2 = 12,
+    Mode3 = 13,
+    _2_On = 14
 }

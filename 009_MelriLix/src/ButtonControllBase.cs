@@ -98,6 +98,25 @@ public class ButtonControllBase
 	protected virtual int IndexTimer { get; set; }
 
 	/// <summary>
+	/// Steps the chosen timer one place up or down in Timers; the ends stay where they are.
+	/// </summary>
+	public void SetTimerNext()
+	{
+		if (IndexTimer < Timers.Count - 1)
+		{
+			IndexTimer++;
+		}
+	}
+
+	public void SetTimerPrew()
+	{
+		if (IndexTimer > 0)
+		{
+			IndexTimer--;
+		}
+	}
+
+	/// <summary>
 	/// Seconds of the pre-alarm effect at the end of a countdown.
 	/// </summary>
 	protected virtual int DurationEffect { get { return 0; } }

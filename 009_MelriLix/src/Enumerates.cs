@@ -131,7 +131,28 @@ public enum ServiceConnectionParamType
     connect_to_server = 52,
     register_service = 53,
     send_event_log = 54,
-    stop_logging = 55
+    stop_logging = 55,
+    AcceptLocationPermission = 56,
+    AddConnectivityChange = 57,
+    AvailableService = 58,
+    CloseAppPost = 59,
+    Connect = 60,
+    ConnectAlertAndTRBO = 61,
+    ConnectedServiceGpsOff = 62,
+    ConnectedServiceGpsOn = 63,
+    ConnectedServiceWithoutLocation = 64,
+    ConnectionSipClose = 65,
+    ConnectionSipProblem = 66,
+    ConnectionSipTimeout = 67,
+    DisconnectSIPDisable = 68,
+    HideApp = 69,
+    IdNone = 70,
+    MainLoginOld = 71,
+    MainOld = 72,
+    ModeDontDistFalse = 73,
+    ModeDontDistTrue = 74,
+    OpenLocationSettings = 75,
+    RestartTRBO = 76
 };
 
 /// <summary>
@@ -175,7 +196,11 @@ public enum DataSessionType
     Download = 2,
     Audio = 3,
     UDP = 4,
-    tcp = 5
+    tcp = 5,
+    Picture = 6,
+    Read = 7,
+    Write = 8,
+    UDP_Audio = 9
 }
 
 /// <summary>
@@ -244,7 +269,8 @@ public enum FileAttachmentType
     watchAlarm = 6,
     /// <summary> расширение для watchLicens </summary>
     watchLicens = 7,
-    Message = 8
+    Message = 8,
+    FileAsk = 9
 }
 
 /// <summary>
@@ -307,7 +333,12 @@ public enum SendingType
     TimeWarningLocationButton = 39,
     TimeWarningLocationResetButton = 40,
     TimeWarningLocationStopButton = 41,
-    TimeWarningNotidy = 42
+    TimeWarningNotidy = 42,
+    BeaconNFC = 43,
+    LoneWorkerAlert = 44,
+    LoneWorkerStart = 45,
+    PreLWEmergency = 46,
+    StartAlarm = 47
 }
 
 /// <summary>
@@ -425,7 +456,10 @@ public enum EventClickType
     ButtonNone = 7,
     ButtonUp = 8,
     NotDefine = 9,
-    Pressed = 10
+    Pressed = 10,
+    ButtonPress1 = 11,
+    ButtonPress2 = 12,
+    LongDown = 13
 }
 
 
@@ -455,7 +489,11 @@ public enum InThePocketMode
     /// <summary> Устройство в кармане боком </summary>
     Horizontal = 3,
     Hybrid = 4,
-    No_Sound = 5
+    No_Sound = 5,
+    Low = 6,
+    Medium = 7,
+    High = 8,
+    VeryHigh = 9
 }
 
 /// <summary>
@@ -476,7 +514,11 @@ public enum OffsetLevelType
 /// </summary>
 public enum GroupConnectionState
 {
-    Connected = 1, Connection = 2, Disconnected = 3
+    Connected = 1, Connection = 2, Disconnected = 3,
+    Idle = 4,
+    Monitoring = 5,
+    NotActive = 6,
+    Speaking = 7
 }
 
 /// <summary>
@@ -488,7 +530,16 @@ public enum BotBarItems
     /// No explicit values, so the numbers follow declaration order from Recent = 0. Reordering
     /// changes stored values.
     /// </summary>
-    Recent, Contacts, Jobs, Maps, Messages, Beacons, NFC, SipDialer, Statistics, Diagnostic, Empty, Settings
+    Recent, Contacts, Jobs, Maps, Messages, Beacons, NFC, SipDialer, Statistics, Diagnostic, Empty, Settings,
+    Zero,
+    First,
+    Third,
+    Fourth,
+    Fifth,
+    Sixth,
+    Tenth,
+    Empty_True,
+    NotifyForm
 }
 
 
@@ -594,4 +645,8 @@ public enum RecentCallsEnum
     duplex = 8,
     video = 9,
     lw = 10,
+    Accepted = 11,
+    Outgoing = 12,
+    Incoming = 13,
+    FastVideoPlay = 14
 };

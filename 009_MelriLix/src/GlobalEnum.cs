@@ -80,7 +80,8 @@ public enum ButtonTypeState
     CancelTalk = 8,
     None = 9,
     Waiting = 10,
-    LoadingInvite = 11
+    LoadingInvite = 11,
+    connected_success = 12
 }
 
 public enum CallsEventType
@@ -94,7 +95,12 @@ public enum CallsEventType
     cancellTimer = 7,
     noanswered = 8,
     none = 9,
-    calling = 10
+    calling = 10,
+    Responding = 11,
+    Me = 12,
+    RealtimeText = 13,
+    Dispatcher = 14,
+    FastVideo = 15
 }
 
 /// <summary>
@@ -124,7 +130,19 @@ public enum FileStateType
     NeedPrew = 24,
     Completed = 25,
     Error = 26,
-    Retry = 27
+    Retry = 27,
+    BigFileReady = 28,
+    CloudReady = 29,
+    Download = 30,
+    ErrorDownload = 31,
+    ErrorUpload = 32,
+    FILE_ERROR_SEND_REQUEST = 33,
+    FILE_WAIT_TRANSFER = 34,
+    GetInfo = 35,
+    PreviewDownload = 36,
+    PreviewReady = 37,
+    ResendUpload = 38,
+    Undefined = 39
 }
 
 /// <summary>
@@ -140,7 +158,10 @@ public enum MessageState
     NotSent = 3,
     Read = 4,
     Sending = 6,
-    Failure = 9
+    Failure = 9,
+    Sended = 10,
+    Encrypted = 11,
+    WAIT_AQUEUED = 12
 }
 
 /// <summary>
@@ -180,7 +201,15 @@ public enum LocationModeType
     Dynamic = 4,
     HighAccuracy = 5,
     OffMode = 6,
-    SavingModeType = 7
+    SavingModeType = 7,
+    GPS = 8,
+    On = 9,
+    GPS_and_Services = 10,
+    Location_without_Services = 11,
+    Only_Services = 12,
+    gps = 13,
+    network = 14,
+    passive = 15
 }
 
 public enum PhoneCall
@@ -230,7 +259,8 @@ public enum MessageItemType
     NewMessage = 2,
     Message = 3,
     Loading = 4,
-    Empty = 5
+    Empty = 5,
+    UnDecrypt = 6
 }
 
 /// <summary>
@@ -240,7 +270,8 @@ public enum ProblemType
 {
     NoProblem = 0, ConnectionProblem = 1, WaitingForConnection = 2,
     Error = 3,
-    OK = 4
+    OK = 4,
+    Red = 5
 }
 
 /// <summary>
@@ -282,7 +313,18 @@ public enum MapTypes
 /// </summary>
 public enum JobStateType
 {
-    New = 1, Cancelled = 2, Assigned = 3, Completed = 4, InProgress = 5, Rejected = 6, Unassigned = 7, Accepted =8, Removed = 9
+    New = 1, Cancelled = 2, Assigned = 3, Completed = 4, InProgress = 5, Rejected = 6, Unassigned = 7, Accepted =8, Removed = 9,
+    ClosedCompleted = 10,
+    ClosedIncomplete = 11,
+    EnrouteToBreak = 12,
+    EnrouteToMaintenance = 13,
+    EnrouteToSchool = 14,
+    HydroExcavationCall = 15,
+    IncompleteJob = 16,
+    JobComplete = 17,
+    JobLinking = 18,
+    OnSite = 19,
+    UpdatedToNeoLink = 20
 }
 
 /// <summary>
@@ -341,7 +383,8 @@ public enum AlarmEventType
     None = 5,
     LowBattery = 6,
     CheckIn = 7,
-    BleFail = 8
+    BleFail = 8,
+    Off = 9
 
 }
 
@@ -383,7 +426,9 @@ public enum SessionState
     Closed = 0, Opened = 1, Opening = 2, Closing = 3,
     Ready = 4,
     close = 5,
-    stoped = 6
+    stoped = 6,
+    Transfer = 7,
+    TransferPicture = 8
 }
 
 /// <summary>
@@ -417,7 +462,15 @@ public enum BeaconHardware
     GPS = 3,
     Bluetooth = 4,
     Destroy = 5,
-    Update = 6
+    Update = 6,
+    AppClose = 7,
+    Disabled = 8,
+    Location = 9,
+    Logout = 10,
+    Lsl = 11,
+    StartBeacon = 12,
+    State = 13,
+    Touch = 14
 }
 
 /// <summary>
@@ -428,7 +481,8 @@ public enum BeaconQuality
     Excellent = 1,
     Good = 2,
     Fair = 3,
-    Weak = 4
+    Weak = 4,
+    Bad = 5
 }
 
 /// <summary>
@@ -452,7 +506,13 @@ public enum ConnectionManagerWindow
     EditServer = 6,
     PriorityConnection = 7,
     ProfileServer = 8,
-    RedundancyServer = 9
+    RedundancyServer = 9,
+    Select = 10,
+    List = 11,
+    Buttom = 12,
+    Profile = 13,
+    Redundancy = 14,
+    Close = 15
 }
 
 public enum ContactsModeType
@@ -460,7 +520,8 @@ public enum ContactsModeType
     PTT = 1,
     Messages = 2,
     None = 3,
-    All = 4
+    All = 4,
+    MyDevices = 5
 }
 
 /// <summary>
@@ -489,13 +550,18 @@ public enum LWStateType
     Completed = 2,
     Reset = 3,
     Init = 4,
-    None = 5
+    None = 5,
+    Alarm = 6,
+    ServerRun = 7,
+    horn = 8
 }
 
 public enum LocationTypePriority
 {
     Location = 0,
-    Indoor = 1
+    Indoor = 1,
+    PHONE_PRIORITY = 2,
+    RADIO_PRIORITY = 3
 }
 
 /// <summary>
@@ -513,7 +579,8 @@ public enum PlayBackRecordType
 {
     Full = 0,
     Trim = 1,
-    Disabled = 2
+    Disabled = 2,
+    LiveMode = 3
 }
 
 public enum PlayBackRecordsIntervalType

@@ -14,4 +14,5 @@ public enum MessageUserItemType
     RadioItem = 7,
     GroupItem = 8,
     DispatcherItem = 9,
+    Row = 10
 }

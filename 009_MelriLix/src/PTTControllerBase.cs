@@ -4578,6 +4578,19 @@ public class PTTControllerBase
     {
     }
 
+    /// <summary>
+    /// True when the device reports a hardware keyboard; the platform controller answers.
+    /// </summary>
+    public virtual bool ComponentHasInputDevice => false;
+
+    /// <summary>
+    /// A hardware PTT key press (down) or release.
+    /// </summary>
+    public virtual void PTTHardButton(bool down, PTTModeType PTTMode)
+    {
+        HardPTTClick(down, PTTMode);
+    }
+
     public virtual bool PttButtonState
     {
         get

@@ -12,5 +12,6 @@ public enum StateIco
     BeaconWithoutRadio = 7,
     active = 2,
     inactive = 1,
-    withoutGpsBeacon = 10
+    withoutGpsBeacon = 10,
+    Empty = 11
 }

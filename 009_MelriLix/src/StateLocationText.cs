@@ -7,4 +7,5 @@ public enum StateLocationText
     LocationDisable = 2,
     Enabled = 3,
     BluetoothDisable = 4,
+    NoTest = 5
 }

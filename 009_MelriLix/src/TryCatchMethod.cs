@@ -4,9 +4,9 @@ using System;
 /// Runs an action and logs the stack trace of any exception instead of rethrowing, so callers
 /// continue after a failure.
 /// </summary>
-public class TryCatchMethod
+public static class TryCatchMethod
 {
-    public static void ActionTryCatch(Action action)
+    public static void ActionTryCatch(this Action action)
     {
         try
         {
@@ -16,6 +16,23 @@ public class TryCatchMethod
         {
             var log = e.StackTrace;
             EventManager.AddLog?.Invoke(log, LogsState.Error);
+        }
+    }
+
+    /// <summary>
+    /// As ActionTryCatch(action); actionError, when given, also gets the exception.
+    /// </summary>
+    public static void ActionTryCatch(Action action, Action<Exception> actionError = null)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            var log = e.StackTrace;
+            EventManager.AddLog?.Invoke(log, LogsState.Error);
+            actionError?.Invoke(e);
         }
     }
 }

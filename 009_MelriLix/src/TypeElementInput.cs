@@ -17,5 +17,7 @@ public enum TypeElementInput
     LanguageButton = 12,
     RadioBt = 13,
     SwitchButton = 14,
-    input = 15
+    input = 15,
+    Text = 16,
+    ImageBox = 17
 }

@@ -68,7 +68,18 @@ public enum TypeNotify
     Info = 9123,
     MandownDetect = 9124,
     MessageOther = 9125,
-    SosMessage = 9126
+    SosMessage = 9126,
+    ALERT = 9127,
+    Chat = 9128,
+    IncomingChat = 9129,
+    IncomingGroupCall = 9130,
+    IncomingPrivateCall = 9131,
+    MissedChat = 9132,
+    NewMessage = 9133,
+    Notify = 9134,
+    OutgoingPrivateCall = 9135,
+    SendTaskUpdate = 9136,
+    Task = 9137
 
 
 }

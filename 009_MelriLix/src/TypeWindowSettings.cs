@@ -35,5 +35,7 @@ public enum TypeWindowSettings
     Theme = 26,
     PTTMode = 27,
     AlarmWindow = 28,
-    WinList = 29
+    WinList = 29,
+    AudioRingtone = 30,
+    MapType = 31
 }

@@ -5,7 +5,6 @@
 // the main thread is idle and prints the screen again. Screens go to stdout, the app's own console lines to
 // stderr. When stdin closes (or on `quit`) it exits with 0.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
@@ -17,6 +16,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
+using Android.Nfc;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -30,7 +30,7 @@ namespace Device
         public const string Help =
             "commands:\n" +
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
-            "                      or a dialog's button or list item by its text\n" +
+            "                      or a dialog's button or list item, or another view, by its text\n" +
             "  type ID TEXT        set the text of that EditText\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
@@ -47,7 +47,6 @@ namespace Device
         static TextWriter Out;
         static readonly List<string> _printed = new List<string>();
         static readonly Dictionary<int, string> _idNames = new Dictionary<int, string>();
-        static readonly Dictionary<Type, PropertyInfo> _checked = new Dictionary<Type, PropertyInfo>();
 
         public static int Run(string appPath, string root)
         {
@@ -149,7 +148,7 @@ namespace Device
                 case "location" when parts.Length == 3:
                     var lat = double.Parse(arg, CultureInfo.InvariantCulture);
                     var lon = double.Parse(parts[2], CultureInfo.InvariantCulture);
-                    OnMain(() => CallHost("AndroidHost.Locations", "Fix", lat, lon));
+                    OnMain(() => Locations.Fix(lat, lon));
                     return true;
                 case "nfc" when arg != null:
                     OnMain(() => Nfc(line.Substring(line.IndexOf(' ') + 1).Trim()));
@@ -166,17 +165,8 @@ namespace Device
         static Type MainActivity(Type[] types, XDocument manifest, Assembly app)
         {
             foreach (var t in types)
-            {
-                if (t.IsAbstract || !typeof(Activity).IsAssignableFrom(t))
-                    continue;
-                try
-                {
-                    foreach (var a in t.CustomAttributes)
-                        if (a.AttributeType.Name == "ActivityAttribute" && a.NamedArguments.Any(n => n.MemberName == "MainLauncher" && Equals(n.TypedValue.Value, true)))
-                            return t;
-                }
-                catch (Exception) { }
-            }
+                if (!t.IsAbstract && typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>(false)?.MainLauncher == true)
+                    return t;
             // Else the manifest's activity with the MAIN action.
             XNamespace android = "http://schemas.android.com/apk/res/android";
             var name = manifest?.Descendants("activity")
@@ -191,58 +181,67 @@ namespace Device
         {
             foreach (var dialog in Dialogs().Reverse())
             {
-                var view = Find(HostView(dialog), id);
+                var view = Find(dialog.HostView, id);
                 if (view != null)
                 {
                     Click(view);
                     return;
                 }
-                foreach (var which in new[] { -1, -2, -3 })
+                var button = Buttons(dialog).FirstOrDefault(b => string.Equals(b.Text, id, StringComparison.OrdinalIgnoreCase));
+                if (button != null)
                 {
-                    var button = Invoke(dialog, "GetButton", which) as View;
-                    if (button != null && button.Visibility == ViewStates.Visible && string.Equals((button as TextView)?.Text, id, StringComparison.OrdinalIgnoreCase))
-                    {
-                        Click(button);
-                        return;
-                    }
+                    Click(button);
+                    return;
                 }
-                var items = Get(dialog, "HostItems") as string[];
+                var items = dialog.HostItems;
                 var index = items == null ? -1 : Array.FindIndex(items, x => string.Equals(x, id, StringComparison.OrdinalIgnoreCase));
                 if (index >= 0)
                 {
-                    Invoke(dialog, "HostClickItem", index);
+                    dialog.HostClickItem(index);
+                    return;
+                }
+                view = FindText(dialog.HostView, id);
+                if (view != null)
+                {
+                    Click(view);
                     return;
                 }
             }
-            var v = Find(ContentView(Activities.Current), id);
+            var v = Find(ContentView(Activities.Current), id) ?? FindText(ContentView(Activities.Current), id);
             if (v == null)
                 Out.WriteLine("! no visible view " + id);
             else
                 Click(v);
         }
 
+        /// <summary>As a touch: the view, else the nearest view around it that takes the click (a list row gives its list's item click).</summary>
         static void Click(View view)
         {
             if (!view.Enabled)
+            {
                 Out.WriteLine("! " + Describe(view) + " is disabled: not tapped");
-            else if (!view.PerformClick())
-                Out.WriteLine("! " + Describe(view) + " has no click listener");
+                return;
+            }
+            for (View v = view; v != null; v = v.Parent)
+                if (v.PerformClick())
+                    return;
+            Out.WriteLine("! " + Describe(view) + " has no click listener");
         }
 
         static void Enter(string id, string text)
         {
-            var view = Dialogs().Reverse().Select(d => Find(HostView(d), id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
-            if (view is TextView tv)
-                tv.Text = text;
+            var view = Dialogs().Reverse().Select(d => Find(d.HostView, id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
+            if (view is EditText field)
+                field.Text = text;
             else
-                Out.WriteLine("! no visible text field " + id);
+                Out.WriteLine(view == null ? "! no visible view " + id : "! " + Describe(view) + " is not a text field");
         }
 
         static void Back()
         {
             var dialog = Dialogs().LastOrDefault();
             if (dialog != null)
-                Invoke(dialog, dialog.GetType().GetMethod("OnBackPressed", System.Type.EmptyTypes) != null ? "OnBackPressed" : "Cancel");
+                dialog.OnBackPressed();
             else
                 Activities.Current?.OnBackPressed();
         }
@@ -250,32 +249,21 @@ namespace Device
         static void Nfc(string id)
         {
             // As a tag written by the app's own NFCReader.WriteToTag: one well-known record, type text/plain, the id as ASCII.
-            var recordType = System.Type.GetType("Android.Nfc.NdefRecord, Mono.Android");
-            var messageType = System.Type.GetType("Android.Nfc.NdefMessage, Mono.Android");
-            if (recordType == null || messageType == null)
-                throw new NotSupportedException("the Android stand-in has no Android.Nfc.NdefRecord/NdefMessage yet");
-            var record = Activator.CreateInstance(recordType, (short)1, Encoding.ASCII.GetBytes("text/plain"), new byte[0], Encoding.ASCII.GetBytes(id));
-            var records = Array.CreateInstance(recordType, 1);
-            records.SetValue(record, 0);
-            var message = (IParcelable)Activator.CreateInstance(messageType, new object[] { records });
-            var intent = new Intent("android.nfc.action.NDEF_DISCOVERED");
-            intent.PutExtra("android.nfc.extra.NDEF_MESSAGES", new IParcelable[] { message });
-            CallHost("AndroidHost.Activities", "NewIntent", Activities.Current, intent);
+            var record = new NdefRecord(NdefRecord.TnfWellKnown, Encoding.ASCII.GetBytes("text/plain"), new byte[0], Encoding.ASCII.GetBytes(id));
+            var intent = new Intent(NfcAdapter.ActionNdefDiscovered);
+            intent.PutExtra(NfcAdapter.ExtraNdefMessages, new IParcelable[] { new NdefMessage(new[] { record }) });
+            Activities.NewIntent(Activities.Current, intent);
         }
 
         static void Notification()
         {
-            var last = GetHost("AndroidHost.Notifications", "Last");
+            var last = Notifications.Last;
             if (last == null)
-            {
                 Out.WriteLine("! no notification");
-                return;
-            }
-            var pending = Get(last, "ContentIntent");
-            if (pending == null)
+            else if (last.ContentIntent == null)
                 Out.WriteLine("! the last notification has no content intent");
             else
-                Invoke(pending, "Send");
+                last.ContentIntent.Send();
         }
 
         // ---- the screen
@@ -305,35 +293,33 @@ namespace Device
                 Tree(sb, root, 1);
             foreach (var dialog in Dialogs())
             {
-                var title = Get(dialog, "HostTitle") as string;
-                var message = Get(dialog, "HostMessage") as string;
+                var title = dialog.HostTitle;
+                var message = dialog.HostMessage;
                 sb.Append("  [dialog]");
                 if (!string.IsNullOrEmpty(title))
                     sb.Append(" \"" + Flat(title) + "\"");
                 if (!string.IsNullOrEmpty(message))
                     sb.Append(" \"" + Flat(message) + "\"");
                 sb.AppendLine();
-                var view = HostView(dialog);
-                if (view != null)
-                    Tree(sb, view, 2);
-                if (Get(dialog, "HostItems") is string[] items)
-                    foreach (var item in items)
-                        sb.AppendLine("    item \"" + Flat(item) + "\"");
-                foreach (var which in new[] { -1, -3, -2 })
-                    if (Invoke(dialog, "GetButton", which) is TextView button && button.Visibility == ViewStates.Visible)
-                        sb.AppendLine("    button \"" + Flat(button.Text) + "\"" + (button.Enabled ? "" : " [disabled]"));
+                if (dialog.HostView != null)
+                    Tree(sb, dialog.HostView, 2);
+                foreach (var item in dialog.HostItems ?? new string[0])
+                    sb.AppendLine("    item \"" + Flat(item) + "\"");
+                foreach (var button in Buttons(dialog))
+                    sb.AppendLine("    button \"" + Flat(button.Text) + "\"" + (button.Enabled ? "" : " [disabled]"));
             }
             return sb.ToString();
         }
 
-        /// <summary>Visible views: those with an id or a text get a line; a group without an id only holds its children.</summary>
+        /// <summary>Visible views: those with an id or a text and a list's rows get a line; another group only holds its children.</summary>
         static void Tree(StringBuilder sb, View view, int depth)
         {
             if (view.Visibility != ViewStates.Visible)
                 return;
-            bool line = IdName(view) != null || !string.IsNullOrEmpty((view as TextView)?.Text);
+            bool row = view.Parent is AdapterView || view.Parent is AndroidX.RecyclerView.Widget.RecyclerView;
+            bool line = row || IdName(view) != null || !string.IsNullOrEmpty((view as TextView)?.Text);
             if (line)
-                sb.Append(new string(' ', depth * 2)).AppendLine(Describe(view));
+                sb.Append(new string(' ', depth * 2)).Append(Describe(view)).AppendLine(row ? " (row " + view.Parent.IndexOfChild(view) + ")" : "");
             if (view is ViewGroup group)
                 for (int i = 0; i < group.ChildCount; i++)
                     Tree(sb, group.GetChildAt(i), line ? depth + 1 : depth);
@@ -347,9 +333,8 @@ namespace Device
                 sb.Append(" #").Append(id);
             if (view is TextView tv)
                 sb.Append(" \"").Append(Flat(tv.Text)).Append('"');
-            var isChecked = Checked(view);
-            if (isChecked != null)
-                sb.Append(isChecked.Value ? " [checked]" : " [unchecked]");
+            if (view is CompoundButton cb)
+                sb.Append(cb.Checked ? " [checked]" : " [unchecked]");
             if (!view.Enabled)
                 sb.Append(" [disabled]");
             if (view.Selected)
@@ -361,22 +346,7 @@ namespace Device
         {
             if (view.Id != View.NoId && _idNames.TryGetValue(view.Id, out var name))
                 return name;
-            if (!string.IsNullOrEmpty(view.IdName))
-                return view.IdName;
-            return view.Id != View.NoId && view.Id != 0 ? "0x" + view.Id.ToString("x") : null;
-        }
-
-        static bool? Checked(View view)
-        {
-            var type = view.GetType();
-            if (!_checked.TryGetValue(type, out var p))
-            {
-                p = type.GetProperty("Checked", BindingFlags.Public | BindingFlags.Instance);
-                if (p != null && p.PropertyType != typeof(bool))
-                    p = null;
-                _checked[type] = p;
-            }
-            return p == null ? null : (bool)p.GetValue(view);
+            return string.IsNullOrEmpty(view.IdName) ? null : view.IdName;
         }
 
         static string Flat(string s) => (s ?? "").Replace("\r", "").Replace("\n", "\\n");
@@ -396,6 +366,14 @@ namespace Device
             return index >= 0 && index < exact.Count ? exact[index] : null;
         }
 
+        /// <summary>The first visible text view showing that text (ignoring case), for a view without an id.</summary>
+        static View FindText(View root, string text)
+        {
+            var all = new List<View>();
+            Visible(root, all);
+            return all.FirstOrDefault(v => v is TextView tv && string.Equals(tv.Text, text, StringComparison.OrdinalIgnoreCase));
+        }
+
         static void Visible(View view, List<View> all)
         {
             if (view == null || view.Visibility != ViewStates.Visible)
@@ -406,59 +384,25 @@ namespace Device
                     Visible(group.GetChildAt(i), all);
         }
 
-        // ---- what the Android stand-in gives the host (see /tmp/android_requests_device.md: reached by name)
+        // ---- what the Android stand-in gives the host
 
         static View ContentView(Activity activity) => activity?.ContentView;
 
-        static IEnumerable<object> Dialogs() => (GetHost("AndroidHost.Dialogs", "Open") as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+        static IEnumerable<Dialog> Dialogs() => AndroidHost.Dialogs.Open;
 
-        static View HostView(object dialog) => Get(dialog, "HostView") as View;
-
-        static MemberInfo HostMember(string type, string name) =>
-            System.Type.GetType(type + ", Mono.Android")?.GetMember(name, BindingFlags.Public | BindingFlags.Static).FirstOrDefault();
-
-        static object GetHost(string type, string name) => HostMember(type, name) switch
+        /// <summary>An alert dialog's visible buttons: positive, neutral, negative.</summary>
+        static IEnumerable<Button> Buttons(Dialog dialog)
         {
-            PropertyInfo p => p.GetValue(null),
-            FieldInfo f => f.GetValue(null),
-            _ => null,
-        };
-
-        static object CallHost(string type, string name, params object[] args)
-        {
-            if (!(HostMember(type, name) is MethodInfo m))
-                throw new NotSupportedException("the Android stand-in has no " + type + "." + name + " yet");
-            return Unwrap(() => m.Invoke(null, args));
-        }
-
-        static object Get(object target, string name)
-        {
-            if (target == null)
-                return null;
-            var t = target.GetType();
-            var p = t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (p != null)
-                return p.GetValue(target);
-            return t.GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(target);
-        }
-
-        static object Invoke(object target, string name, params object[] args)
-        {
-            var m = target?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
-            return m == null ? null : Unwrap(() => m.Invoke(target, args.Select((a, i) => Convert(a, m.GetParameters()[i].ParameterType)).ToArray()));
-        }
-
-        static object Convert(object value, System.Type type) =>
-            value == null || type.IsInstanceOfType(value) ? value : type.IsEnum ? Enum.ToObject(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
-
-        static object Unwrap(Func<object> call)
-        {
-            try { return call(); }
-            catch (TargetInvocationException e) when (e.InnerException != null)
+            foreach (var which in new[] { DialogInterface.ButtonPositive, DialogInterface.ButtonNeutral, DialogInterface.ButtonNegative })
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                var button = dialog switch
+                {
+                    Android.App.AlertDialog a => a.GetButton(which),
+                    AndroidX.AppCompat.App.AlertDialog x => x.GetButton(which),
+                    _ => null,
+                };
+                if (button != null && button.Visibility == ViewStates.Visible)
+                    yield return button;
             }
         }
 
@@ -488,32 +432,18 @@ namespace Device
         /// <summary>Waits until the main thread has had nothing to do at two checks in a row (50 ms apart), at most 10 s.</summary>
         static void Settle()
         {
-            var waitIdle = HostMember("AndroidHost.Activities", "WaitIdle") as MethodInfo;
             var clock = Stopwatch.StartNew();
             for (int quiet = 0; quiet < 2 && clock.ElapsedMilliseconds < 10000;)
             {
                 Thread.Sleep(50);
-                bool idle;
-                if (waitIdle != null)
-                    idle = (bool)waitIdle.Invoke(null, new object[] { 10000 });
-                else
-                {
-                    // Without the stand-in's WaitIdle: an empty item posted now runs at once only when nothing is queued before it.
-                    var probe = Stopwatch.StartNew();
-                    OnMain(() => { }, 10000);
-                    idle = probe.ElapsedMilliseconds < 5;
-                }
-                quiet = idle ? quiet + 1 : 0;
+                quiet = Activities.WaitIdle(10000) ? quiet + 1 : 0;
             }
         }
 
         static void Report(Exception e)
         {
-            if (e is TargetInvocationException && e.InnerException != null)
-                e = e.InnerException;
             Out.WriteLine("! " + e.GetType().Name + ": " + e.Message);
-            if (!(e is NotSupportedException))
-                Console.Error.WriteLine(e);
+            Console.Error.WriteLine(e);
         }
     }
 }

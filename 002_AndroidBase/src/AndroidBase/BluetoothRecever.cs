@@ -4,6 +4,7 @@ using Android.Bluetooth;
 using Android.Content;
 using Android.Media;
 using MelriLix;
+using State = Android.Bluetooth.State;
 
 namespace AndroidBase
 {

@@ -8,7 +8,8 @@ namespace HelperLib
         /// Declared first, so Text is the default value of an unassigned ElemtntType.
         /// </summary>
         Text,
-        ContactType
+        ContactType,
+        Add
     }
 
     public class FastItemType

@@ -1,12 +1,18 @@
 // Stand-in for the Android platform: the host's activity stack. StartActivity(intent) comes here: an intent
 // naming an Activity type creates it and runs OnCreate/OnStart/OnResume on the main thread, after pausing and
-// stopping the one shown before; Finish runs OnPause/OnStop/OnDestroy and brings back the previous one.
+// stopping the one shown before; Finish runs OnPause/OnStop/OnDestroy and brings back the previous one
+// (with OnActivityResult first when it was started for a result). Launch modes: an activity marked SingleTask/
+// SingleInstance that is already in the stack comes back to the top (the ones above it finish) and gets
+// OnNewIntent; SingleTop (mode or intent flag) on top gets OnNewIntent; ClearTask|NewTask clears the stack.
 // Any other intent (a chooser, a URL, another app) is printed as one line.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 
 namespace AndroidHost
@@ -19,6 +25,17 @@ namespace AndroidHost
         public static Activity Current
         {
             get { lock (_stack) return _stack.Count == 0 ? null : _stack[_stack.Count - 1]; }
+        }
+
+        /// <summary>All activities, bottom first.</summary>
+        public static IReadOnlyList<Activity> Stack
+        {
+            get { lock (_stack) return _stack.ToList(); }
+        }
+
+        internal static bool IsBottom(Activity a)
+        {
+            lock (_stack) return _stack.Count > 0 && _stack[0] == a;
         }
 
         /// <summary>Runs an action on the main thread and waits for it.</summary>
@@ -38,7 +55,14 @@ namespace AndroidHost
             return true;
         }
 
-        internal static void Start(Context from, Intent intent)
+        /// <summary>Delivers a new intent to an activity (OnNewIntent) on the main thread, as for an NFC tag.</summary>
+        public static void NewIntent(Activity activity, Intent intent)
+        {
+            if (activity != null)
+                OnMain(() => activity.PerformNewIntent(intent));
+        }
+
+        internal static void Start(Context from, Intent intent, int requestCode = -1)
         {
             var type = intent?.Component?.ManagedType;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
@@ -46,15 +70,55 @@ namespace AndroidHost
                 Device.Show("StartActivity: " + intent);
                 return;
             }
-            Looper.MainLooper.Enqueue(() => Launch(type, intent), 0, null);
+            Looper.MainLooper.Enqueue(() => Launch(type, intent, requestCode >= 0 ? from as Activity : null, requestCode), 0, null);
         }
 
+        static LaunchMode ModeOf(Type type) => type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
+
         /// <summary>Creates and shows an activity of this type (as the launcher does for the MAIN one).</summary>
-        public static Activity Launch(Type type, Intent intent = null)
+        public static Activity Launch(Type type, Intent intent = null) => Launch(type, intent, null, -1);
+
+        static Activity Launch(Type type, Intent intent, Activity resultTo, int requestCode)
         {
-            var activity = (Activity)Activator.CreateInstance(type);
-            activity.Intent = intent ?? new Intent(Application.Context, type);
+            intent ??= new Intent(Application.Context, type);
+            var mode = ModeOf(type);
+            var flags = intent.Flags;
             var previous = Current;
+            if ((flags & ActivityFlags.ClearTask) != 0 && (flags & ActivityFlags.NewTask) != 0)
+            {
+                foreach (var a in Stack)
+                    Close(a);
+            }
+            else
+            {
+                Activity existing;
+                lock (_stack)
+                    existing = _stack.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
+                bool singleTop = mode == LaunchMode.SingleTop || (flags & ActivityFlags.SingleTop) != 0;
+                if (existing != null && (mode == LaunchMode.SingleTask || mode == LaunchMode.SingleInstance || (flags & ActivityFlags.ClearTop) != 0 || (singleTop && existing == previous)))
+                {
+                    if (existing == previous)
+                    {
+                        existing.PerformPause();
+                        existing.PerformNewIntent(intent);
+                        existing.PerformResume();
+                        return existing;
+                    }
+                    previous?.PerformPause();
+                    foreach (var above in Stack.SkipWhile(a => a != existing).Skip(1))
+                        Close(above, above == previous);
+                    existing.PerformNewIntent(intent);
+                    existing.PerformRestart();
+                    existing.PerformStart();
+                    existing.PerformResume();
+                    return existing;
+                }
+            }
+            previous = Current;
+            var activity = (Activity)Activator.CreateInstance(type, true);
+            activity.Intent = intent;
+            activity.ResultTo = resultTo;
+            activity.ResultRequestCode = requestCode;
             if (previous != null)
                 previous.PerformPause();
             lock (_stack)
@@ -64,6 +128,20 @@ namespace AndroidHost
             activity.PerformResume();
             previous?.PerformStop();
             return activity;
+        }
+
+        // Ends an activity that is not on screen (or was paused already).
+        static void Close(Activity a, bool paused = false)
+        {
+            a.IsFinishing = true;
+            lock (_stack)
+                _stack.Remove(a);
+            if (!paused && a.HostState >= 3)
+                a.PerformPause();
+            if (a.HostState >= 2)
+                a.PerformStop();
+            a.PerformDestroy();
+            a.IsDestroyed = true;
         }
 
         internal static void Finish(Activity activity)
@@ -79,16 +157,28 @@ namespace AndroidHost
                 lock (_stack)
                     _stack.Remove(activity);
                 var next = wasTop ? Current : null;
+                if (activity.ResultTo != null && activity.ResultRequestCode >= 0)
+                    activity.ResultTo.PerformActivityResult(activity.ResultRequestCode, activity.ResultCodeValue, activity.ResultDataValue);
                 if (next != null)
                 {
                     next.PerformRestart();
                     next.PerformStart();
                     next.PerformResume();
                 }
-                activity.PerformStop();
+                if (activity.HostState >= 2)
+                    activity.PerformStop();
                 activity.PerformDestroy();
                 activity.IsDestroyed = true;
             }, 0, null);
+        }
+
+        /// <summary>FinishAffinity: this activity and every one below it finish.</summary>
+        internal static void FinishAll(Activity activity)
+        {
+            var all = Stack.ToList();
+            int index = all.IndexOf(activity);
+            for (int i = index; i >= 0; i--)
+                Finish(all[i]);
         }
 
         /// <summary>The back key: the current activity's OnBackPressed.</summary>

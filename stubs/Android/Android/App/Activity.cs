@@ -19,7 +19,7 @@ namespace Android.App
         FirstUser = 1,
     }
 
-    public class Activity : Android.Views.ContextThemeWrapper, Android.Views.Window.ICallback
+    public class Activity : Android.Views.ContextThemeWrapper
     {
         Android.Views.Window _window;
         Android.Widget.FrameLayout _content;
@@ -120,8 +120,6 @@ namespace Android.App
 
         public IWindowManager WindowManager => Android.Views.WindowManagerImpl.Instance;
 
-        public virtual FragmentManager FragmentManager => null;
-
         public ActionBar ActionBar => null;
 
         public string Title { get; set; }
@@ -207,8 +205,6 @@ namespace Android.App
         public void SetTurnScreenOn(bool turnScreenOn) { }
 
         public void SetTheme(int resid) { }
-
-        public override void SetTheme(int resid, bool dummy) { }
 
         public void EnterPictureInPictureMode() { }
 

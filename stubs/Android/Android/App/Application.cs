@@ -1,4 +1,4 @@
-// Stand-in for the Android platform (Mono.Android): android.app.Application, Service and the manifest attributes.
+// Stand-in for the Android platform (Mono.Android): android.app.Application and the manifest attributes of receivers.
 using System;
 using System.Threading;
 using Android.Content;
@@ -28,12 +28,6 @@ namespace Android.App
         public virtual void OnCreate() { }
     }
 
-    public abstract class Service : ContextWrapper
-    {
-        public virtual void OnCreate() { }
-        public abstract IBinder OnBind(Intent intent);
-        public virtual void OnDestroy() { }
-    }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute

@@ -123,6 +123,15 @@ namespace Android.Bluetooth
 
         public bool CancelDiscovery() => false;
 
+        public interface ILeScanCallback : Android.Runtime.IJavaObject
+        {
+            void OnLeScan(BluetoothDevice device, int rssi, byte[] scanRecord);
+        }
+
+        /// <summary>The old LE scan: nothing is in range, no callback comes.</summary>
+        public bool StartLeScan(ILeScanCallback callback) => IsEnabled;
+
+        public void StopLeScan(ILeScanCallback callback) { }
 
         public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
 

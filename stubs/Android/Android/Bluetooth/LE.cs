@@ -13,6 +13,29 @@ namespace Android.Bluetooth.LE
     {
     }
 
+    public enum ScanMode
+    {
+        Opportunistic = -1,
+        LowPower = 0,
+        Balanced = 1,
+        LowLatency = 2,
+    }
+
+    public sealed class ScanFilter : Java.Lang.Object
+    {
+    }
+
+    public sealed class ScanSettings : Java.Lang.Object
+    {
+        public sealed class Builder : Java.Lang.Object
+        {
+            public Builder SetScanMode([GeneratedEnum] ScanMode scanMode) => this;
+            public Builder SetReportDelay(long reportDelayMillis) => this;
+            public Builder SetCallbackType([GeneratedEnum] ScanCallbackType callbackType) => this;
+            public ScanSettings Build() => new ScanSettings();
+        }
+    }
+
     public class ScanResult : Java.Lang.Object
     {
         public ScanResult(BluetoothDevice device, int rssi, bool isConnectable)
@@ -35,6 +58,7 @@ namespace Android.Bluetooth.LE
     public sealed class BluetoothLeScanner : Java.Lang.Object
     {
         public void StartScan(ScanCallback callback) { }
+        public void StartScan(IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback) { }
         public void StopScan(ScanCallback callback) { }
     }
 }

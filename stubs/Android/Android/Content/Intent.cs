@@ -13,6 +13,16 @@ namespace Android.Content
         SingleTop = 536870912,
         NoHistory = 1073741824,
         ReorderToFront = 131072,
+        ClearTask = 32768,
+        ExcludeFromRecents = 8388608,
+        BroughtToFront = 4194304,
+        ResetTaskIfNeeded = 2097152,
+        ClearWhenTaskReset = 524288,
+        NewDocument = 524288,
+        MultipleTask = 134217728,
+        FromBackground = 4,
+        IncludeStoppedPackages = 32,
+        ReceiverForeground = 268435456,
         NoAnimation = 65536,
         GrantReadUriPermission = 1,
         GrantWriteUriPermission = 2,
@@ -44,6 +54,32 @@ namespace Android.Content
         public const string ActionPackageFullyRemoved = "android.intent.action.PACKAGE_FULLY_REMOVED";
         public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
         public const string ActionMediaButton = "android.intent.action.MEDIA_BUTTON";
+        public const string ActionCallButton = "android.intent.action.CALL_BUTTON";
+        public const string ActionVoiceCommand = "android.intent.action.VOICE_COMMAND";
+        public const string ActionSearchLongPress = "android.intent.action.SEARCH_LONG_PRESS";
+        public const string ActionAssist = "android.intent.action.ASSIST";
+        public const string ActionCall = "android.intent.action.CALL";
+        public const string ActionSendto = "android.intent.action.SENDTO";
+        public const string ActionPick = "android.intent.action.PICK";
+        public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
+        public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
+        public const string ActionUserPresent = "android.intent.action.USER_PRESENT";
+        public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
+        public const string ActionLocaleChanged = "android.intent.action.LOCALE_CHANGED";
+        public const string ActionTimezoneChanged = "android.intent.action.TIMEZONE_CHANGED";
+        public const string ActionTimeChanged = "android.intent.action.TIME_SET";
+        public const string ActionAirplaneModeChanged = "android.intent.action.AIRPLANE_MODE";
+        public const string ActionMyPackageReplaced = "android.intent.action.MY_PACKAGE_REPLACED";
+        public const string ActionCloseSystemDialogs = "android.intent.action.CLOSE_SYSTEM_DIALOGS";
+        public const string ExtraAssistContext = "android.intent.extra.ASSIST_CONTEXT";
+        public const string ExtraText = "android.intent.extra.TEXT";
+        public const string ExtraStream = "android.intent.extra.STREAM";
+        public const string ExtraSubject = "android.intent.extra.SUBJECT";
+        public const string ExtraEmail = "android.intent.extra.EMAIL";
+        public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
+        public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
+        public const string ExtraLocalOnly = "android.intent.extra.LOCAL_ONLY";
+        public const string CategoryHome = "android.intent.category.HOME";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
@@ -97,6 +133,7 @@ namespace Android.Content
         public Intent PutExtra(string name, float value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, byte[] value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, string[] value) { E.PutRaw(name, value); return this; }
+        public Intent PutExtra(string name, int[] value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { E.PutRaw(name, value); return this; }
         public Intent PutExtra(string name, IParcelable[] value) { E.PutRaw(name, value); return this; }
@@ -108,6 +145,21 @@ namespace Android.Content
         public int GetIntExtra(string name, int defaultValue) => _extras?.Raw(name) is int i ? i : defaultValue;
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras?.Raw(name) is bool b ? b : defaultValue;
         public Java.Lang.Object GetParcelableExtra(string name) => _extras?.Raw(name) as Java.Lang.Object;
+        public IParcelable[] GetParcelableArrayExtra(string name) => _extras?.Raw(name) as IParcelable[];
+        public long GetLongExtra(string name, long defaultValue) => _extras?.Raw(name) is long l ? l : defaultValue;
+        public double GetDoubleExtra(string name, double defaultValue) => _extras?.Raw(name) is double d ? d : defaultValue;
+        public float GetFloatExtra(string name, float defaultValue) => _extras?.Raw(name) is float f ? f : defaultValue;
+        public byte[] GetByteArrayExtra(string name) => _extras?.Raw(name) as byte[];
+        public int[] GetIntArrayExtra(string name) => _extras?.Raw(name) as int[];
+        public string[] GetStringArrayExtra(string name) => _extras?.Raw(name) as string[];
+        public Bundle GetBundleExtra(string name) => _extras?.Raw(name) as Bundle;
+        public void RemoveExtra(string name) => _extras?.Remove(name);
+        public Intent SetPackage(string packageName) { Package = packageName; return this; }
+        public Intent SetClassName(Context packageContext, string className) { Component = new ComponentName(packageContext, className); return this; }
+        public Intent SetClassName(string packageName, string className) { Component = new ComponentName(packageName, className); return this; }
+        public string Package { get; set; }
+        public string Scheme => Data?.Scheme;
+        public ClipData ClipData { get; set; }
 
         public static Intent CreateChooser(Intent target, string title)
         {

@@ -47,6 +47,12 @@ namespace Android.Content
             }
         }
 
+        internal static bool Delete(string name)
+        {
+            lock (_byName)
+                return _byName.Remove(name ?? "");
+        }
+
         public IDictionary<string, object> All
         {
             get { lock (_values) return new Dictionary<string, object>(_values); }

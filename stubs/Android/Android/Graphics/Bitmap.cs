@@ -42,6 +42,8 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
 
+        public static Bitmap CreateBitmap(Bitmap src) => new Bitmap(src.Width, src.Height, src.Encoded);
+
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
             bool swap = m != null && (((int)Math.Round(m.Rotation / 90.0)) & 1) != 0;
@@ -174,6 +176,50 @@ namespace Android.Graphics
         public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         public int Width() => Right - Left;
         public int Height() => Bottom - Top;
+        public void Set(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public bool Contains(int x, int y) => x >= Left && x < Right && y >= Top && y < Bottom;
+        public int CenterX() => (Left + Right) / 2;
+        public int CenterY() => (Top + Bottom) / 2;
+    }
+
+    public class Point : Java.Lang.Object
+    {
+        public int X, Y;
+        public Point() { }
+        public Point(int x, int y) { X = x; Y = y; }
+    }
+
+    public enum TypefaceStyle
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldItalic = 3,
+    }
+
+    [System.Flags]
+    public enum PaintFlags
+    {
+        AntiAlias = 1,
+        UnderlineText = 8,
+        StrikeThruText = 16,
+    }
+
+    /// <summary>A font by name and style; no glyphs are loaded.</summary>
+    public class Typeface : Java.Lang.Object
+    {
+        Typeface(string family, TypefaceStyle style) { Family = family; Style = style; }
+        internal string Family { get; }
+        public TypefaceStyle Style { get; }
+        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
+        public static readonly Typeface Default = new Typeface("sans-serif", TypefaceStyle.Normal);
+        public static readonly Typeface DefaultBold = new Typeface("sans-serif", TypefaceStyle.Bold);
+        public static readonly Typeface Monospace = new Typeface("monospace", TypefaceStyle.Normal);
+        public static readonly Typeface SansSerif = new Typeface("sans-serif", TypefaceStyle.Normal);
+        public static readonly Typeface Serif = new Typeface("serif", TypefaceStyle.Normal);
+        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface(family?.Family ?? "sans-serif", style);
+        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName, style);
+        public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path) => new Typeface(path, TypefaceStyle.Normal);
     }
 
     public class RectF : Java.Lang.Object
@@ -181,6 +227,13 @@ namespace Android.Graphics
         public float Left, Top, Right, Bottom;
         public RectF() { }
         public RectF(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public RectF(Rect r) : this(r.Left, r.Top, r.Right, r.Bottom) { }
+        public float Width() => Right - Left;
+        public float Height() => Bottom - Top;
+        public float CenterX() => (Left + Right) / 2;
+        public float CenterY() => (Top + Bottom) / 2;
+        public bool Contains(float x, float y) => x >= Left && x < Right && y >= Top && y < Bottom;
+        public void Set(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
     }
 
     public class Path : Java.Lang.Object
@@ -199,13 +252,54 @@ namespace Android.Graphics
         }
     }
 
+    public class Xfermode : Java.Lang.Object
+    {
+    }
+
+    public class PorterDuffXfermode : Xfermode
+    {
+        public PorterDuffXfermode(PorterDuff.Mode mode) { Mode = mode; }
+        internal PorterDuff.Mode Mode { get; }
+    }
+
     public class Paint : Java.Lang.Object
     {
         public enum Style
         {
             Fill = 0,
             Stroke = 1,
+            FillAndStroke = 2,
         }
+
+        public enum Align
+        {
+            Left = 0,
+            Center = 1,
+            Right = 2,
+        }
+
+        public Paint() { }
+
+        public Paint(PaintFlags flags) { AntiAlias = (flags & PaintFlags.AntiAlias) != 0; }
+
+        public float TextSize { get; set; } = 12;
+
+        public Align TextAlign { get; set; }
+
+        public Typeface Typeface { get; set; }
+
+        public int Alpha { get; set; } = 255;
+
+        public Xfermode SetXfermode(Xfermode xfermode) => xfermode;
+
+        public Typeface SetTypeface(Typeface typeface) => Typeface = typeface;
+
+        public void SetARGB(int a, int r, int g, int b) => Color = new Color(r, g, b, a);
+
+        /// <summary>No font is loaded: each character is taken as half the text size wide.</summary>
+        public float MeasureText(string text) => (text ?? "").Length * TextSize / 2;
+
+        public void GetTextBounds(string text, int start, int end, Rect bounds) => bounds?.Set(0, -(int)TextSize, (int)((end - start) * TextSize / 2), 0);
 
         Style _style;
 
@@ -231,6 +325,38 @@ namespace Android.Graphics
         public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
 
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { }
+
+        public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint) { }
+
+        public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint) { }
+
+        public void DrawBitmap(Bitmap bitmap, Matrix matrix, Paint paint) { }
+
+        public void DrawARGB(int a, int r, int g, int b) { }
+
+        public void DrawColor(Color color) { }
+
+        public void DrawRect(RectF rect, Paint paint) { }
+
+        public void DrawRect(Rect r, Paint paint) { }
+
+        public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
+
+        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) { }
+
+        public void DrawText(string text, float x, float y, Paint paint) { }
+
+        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { }
+
+        public int Save() => 1;
+
+        public void Restore() { }
+
+        public void Translate(float dx, float dy) { }
+
+        public void Rotate(float degrees) { }
+
+        public void ClipRect(RectF rect) { }
 
     }
 }

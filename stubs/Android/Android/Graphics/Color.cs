@@ -23,6 +23,12 @@ namespace Android.Graphics
         public byte G => (byte)(_argb >> 8);
         public byte B => (byte)_argb;
 
+        public int ToArgb() => _argb;
+
+        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
+
+        public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
+
 
 
 
@@ -67,6 +73,10 @@ namespace Android.Graphics
         public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
         public static Color Transparent => new Color(0);
         public static Color WhiteSmoke => new Color(unchecked((int)0xFFF5F5F5));
+        public static Color Purple => new Color(unchecked((int)0xFF800080));
+        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
+        public static Color DarkGray => new Color(unchecked((int)0xFFA9A9A9));
+        public static Color LightGray => new Color(unchecked((int)0xFFD3D3D3));
 
         public static implicit operator int(Color c) => c._argb;
 

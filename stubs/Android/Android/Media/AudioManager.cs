@@ -9,7 +9,21 @@ namespace Android.Media
     public enum Stream
     {
         VoiceCall = 0,
+        System = 1,
+        Ring = 2,
         Music = 3,
+        Alarm = 4,
+        Notification = 5,
+    }
+
+    [Flags]
+    public enum VolumeNotificationFlags
+    {
+        ShowUi = 1,
+        AllowRingerModes = 2,
+        PlaySound = 4,
+        RemoveSoundAndVibrate = 8,
+        Vibrate = 16,
     }
 
     public enum Mode
@@ -20,6 +34,7 @@ namespace Android.Media
 
     public enum AudioFocus
     {
+        None = 0,
         Gain = 1,
         GainTransient = 2,
         GainTransientMayDuck = 3,
@@ -53,13 +68,21 @@ namespace Android.Media
 
     public enum AudioUsageKind
     {
+        Unknown = 0,
+        Media = 1,
         VoiceCommunication = 2,
+        Alarm = 4,
+        Notification = 5,
+        NotificationRingtone = 6,
+        NotificationCommunicationInstant = 8,
     }
 
     public enum AudioContentType
     {
         Speech = 1,
         Music = 2,
+        Movie = 3,
+        Sonification = 4,
     }
 
     public sealed class AudioDeviceInfo : Java.Lang.Object
@@ -108,7 +131,31 @@ namespace Android.Media
             void OnAudioFocusChange([GeneratedEnum] AudioFocus focusChange);
         }
 
+        public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
+        public const string ActionScoAudioStateUpdated = "android.media.ACTION_SCO_AUDIO_STATE_UPDATED";
+        public const string ExtraScoAudioState = "android.media.extra.SCO_AUDIO_STATE";
+
         readonly Dictionary<string, string> _parameters = new Dictionary<string, string>();
+        readonly Dictionary<Stream, int> _volumes = new Dictionary<Stream, int>();
+
+        /// <summary>Volume steps of each stream as on a common phone; the device starts at half of each.</summary>
+        public int GetStreamMaxVolume([GeneratedEnum] Stream streamType) => streamType == Stream.VoiceCall ? 5 : streamType == Stream.Music ? 15 : 7;
+
+        public int GetStreamMinVolume([GeneratedEnum] Stream streamType) => streamType == Stream.VoiceCall ? 1 : 0;
+
+        public int GetStreamVolume([GeneratedEnum] Stream streamType)
+        {
+            lock (_volumes)
+                return _volumes.TryGetValue(streamType, out var v) ? v : GetStreamMaxVolume(streamType) / 2;
+        }
+
+        public void SetStreamVolume([GeneratedEnum] Stream streamType, int index, [GeneratedEnum] VolumeNotificationFlags flags)
+        {
+            lock (_volumes)
+                _volumes[streamType] = Math.Max(GetStreamMinVolume(streamType), Math.Min(GetStreamMaxVolume(streamType), index));
+        }
+
+        public bool IsStreamMute([GeneratedEnum] Stream streamType) => GetStreamVolume(streamType) == 0;
 
         public Mode Mode { get; set; } = Mode.Normal;
         public bool SpeakerphoneOn { get; set; }

@@ -37,18 +37,6 @@ namespace Android.OS
     {
     }
 
-    public interface IBinder : IJavaObject
-    {
-    }
-
-    public interface IInterface : IJavaObject
-    {
-        IBinder AsBinder();
-    }
-
-    public class Binder : Java.Lang.Object, IBinder
-    {
-    }
 
     /// <summary>Key/value extras. Values keep their .NET type; Get wraps them as Java objects.</summary>
     public sealed class Bundle : Java.Lang.Object, IParcelable
@@ -77,6 +65,34 @@ namespace Android.OS
 
         internal void PutRaw(string key, object value) => _values[key] = value;
 
+        public string GetString(string key) => Raw(key) as string;
+        public string GetString(string key, string defaultValue) => Raw(key) as string ?? defaultValue;
+        public int GetInt(string key) => Raw(key) is int i ? i : 0;
+        public int GetInt(string key, int defaultValue) => Raw(key) is int i ? i : defaultValue;
+        public long GetLong(string key) => Raw(key) is long l ? l : 0;
+        public long GetLong(string key, long defaultValue) => Raw(key) is long l ? l : defaultValue;
+        public bool GetBoolean(string key) => Raw(key) is bool b && b;
+        public bool GetBoolean(string key, bool defaultValue) => Raw(key) is bool b ? b : defaultValue;
+        public double GetDouble(string key) => Raw(key) is double d ? d : 0;
+        public float GetFloat(string key) => Raw(key) is float f ? f : 0;
+        public byte[] GetByteArray(string key) => Raw(key) as byte[];
+        public string[] GetStringArray(string key) => Raw(key) as string[];
+        public Bundle GetBundle(string key) => Raw(key) as Bundle;
+        public Java.Lang.Object GetParcelable(string key) => Raw(key) as Java.Lang.Object;
+        public void PutString(string key, string value) => PutRaw(key, value);
+        public void PutInt(string key, int value) => PutRaw(key, value);
+        public void PutLong(string key, long value) => PutRaw(key, value);
+        public void PutBoolean(string key, bool value) => PutRaw(key, value);
+        public void PutDouble(string key, double value) => PutRaw(key, value);
+        public void PutFloat(string key, float value) => PutRaw(key, value);
+        public void PutByteArray(string key, byte[] value) => PutRaw(key, value);
+        public void PutStringArray(string key, string[] value) => PutRaw(key, value);
+        public void PutBundle(string key, Bundle value) => PutRaw(key, value);
+        public void PutParcelable(string key, IParcelable value) => PutRaw(key, value);
+        public void PutAll(Bundle bundle) { if (bundle != null) foreach (var k in bundle.KeySet()) PutRaw(k, bundle.Raw(k)); }
+        public void Clear() => _values.Clear();
+        public int Size() => _values.Count;
+
         public Java.Lang.Object Get(string key)
         {
             var v = Raw(key);
@@ -102,6 +118,15 @@ namespace Android.OS
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(AndroidHost.Device.Dir("sdcard"));
 
 
+        /// <summary>The app may manage all files on the stand-in device.</summary>
+        public static bool IsExternalStorageManager => true;
+
+        public const string MediaMounted = "mounted";
+
+        public static string ExternalStorageState => MediaMounted;
+
+        public static Java.IO.File DataDirectory => new Java.IO.File(AndroidHost.Device.Dir("data"));
+
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(AndroidHost.Device.Dir("sdcard", type ?? ""));
     }
 
@@ -120,6 +145,19 @@ namespace Android.OS
 
         public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
 
+        public static PowerManager FromContext(Android.Content.Context context) => (PowerManager)context.GetSystemService(Android.Content.Context.PowerService);
+
+        /// <summary>The app is not held back by battery optimisation here.</summary>
+        public bool IsIgnoringBatteryOptimizations(string packageName) => true;
+
+        public bool IsInteractive => true;
+
+        public bool IsScreenOn => true;
+
+        public bool IsPowerSaveMode => false;
+
+        public bool IsDeviceIdleMode => false;
+
         public class WakeLock : Java.Lang.Object
         {
             int _count;
@@ -128,6 +166,7 @@ namespace Android.OS
             public void Acquire(long timeout) => _count++;
             public void Release() => _count = Math.Max(0, _count - 1);
             public void Release(WakeLockFlags flags) => Release();
+            public void SetReferenceCounted(bool value) { }
         }
     }
 }

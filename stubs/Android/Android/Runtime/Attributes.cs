@@ -34,4 +34,10 @@ namespace Java.Interop
     public interface IJavaPeerable : IDisposable
     {
     }
+
+    public static class JavaObjectExtensions
+    {
+        /// <summary>The object as T when it is one (managed objects are their own Java peers here), else null.</summary>
+        public static T JavaCast<T>(this Android.Runtime.IJavaObject instance) where T : class, Android.Runtime.IJavaObject => instance as T;
+    }
 }

@@ -33,8 +33,33 @@ namespace Android.Telephony
         Nr = 20,
     }
 
+    public enum SimState
+    {
+        Unknown = 0,
+        Absent = 1,
+        PinRequired = 2,
+        PukRequired = 3,
+        NetworkLocked = 4,
+        Ready = 5,
+    }
+
+    public enum PhoneType
+    {
+        None = 0,
+        Gsm = 1,
+        Cdma = 2,
+        Sip = 3,
+    }
+
     public class TelephonyManager : Java.Lang.Object
     {
+        public const string ActionPhoneStateChanged = "android.intent.action.PHONE_STATE";
+        public const string ExtraState = "state";
+        public const string ExtraIncomingNumber = "incoming_number";
+
+        public SimState SimState => SimState.Absent;
+
+        public PhoneType PhoneType => PhoneType.None;
 
         public CallState CallState => CallState.Idle;
 

@@ -142,7 +142,7 @@ namespace AndroidHost
         /// <summary>The name of a resource id in the app's Resource.KIND class ("Layout", "Id", "String" ...).</summary>
         public static string NameOf(string kind, int id)
         {
-            foreach (var t in AllTypes().Where(t => t.Name == kind && t.DeclaringType?.Name == "Resource"))
+            foreach (var t in AllTypes().Where(t => t.Name == kind && t.DeclaringType?.Name == "Resource" && t.DeclaringType != typeof(Android.Resource)))
                 foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Static))
                     if (f.FieldType == typeof(int) && (int)f.GetValue(null) == id)
                         return f.Name;
@@ -160,6 +160,25 @@ namespace AndroidHost
                 return value;
             var s = XDocument.Load(path).Root.Elements("string").FirstOrDefault(x => (string)x.Attribute("name") == name);
             return s == null ? value : s.Value;
+        }
+
+        /// <summary>The value of a &lt;KIND name="NAME"&gt; element in any values/*.xml ("color", "dimen", "string" ...), or null.</summary>
+        public static string Value(string kind, string name)
+        {
+            var dir = Path.Combine(Folder, "values");
+            if (!Directory.Exists(dir))
+                return null;
+            foreach (var file in Directory.GetFiles(dir, "*.xml"))
+            {
+                try
+                {
+                    var e = XDocument.Load(file).Root?.Elements(kind).FirstOrDefault(x => (string)x.Attribute("name") == name);
+                    if (e != null)
+                        return e.Value.Trim();
+                }
+                catch (System.Xml.XmlException) { }
+            }
+            return null;
         }
 
         /// <summary>The view class for a layout tag, or null.</summary>

@@ -62,3 +62,50 @@ namespace Java.IO
         public FileNotFoundException(string message) : base(message) { }
     }
 }
+
+namespace Java.IO
+{
+    public sealed class FileDescriptor : Java.Lang.Object
+    {
+        internal FileDescriptor(string path) { Path = path; }
+        internal string Path { get; }
+        public bool Valid() => Path != null;
+    }
+}
+
+namespace Java.IO
+{
+    public abstract class InputStream : Java.Lang.Object
+    {
+        public virtual int Read(byte[] b) => Read(b, 0, b.Length);
+
+        /// <summary>Bytes read, or -1 at the end (Java's convention).</summary>
+        public abstract int Read(byte[] b, int off, int len);
+
+        public virtual void Close() { }
+
+        protected override void Dispose(bool disposing) => Close();
+    }
+
+    public class FileInputStream : InputStream
+    {
+        readonly System.IO.FileStream _stream;
+
+        public FileInputStream(string name)
+        {
+            if (!System.IO.File.Exists(name))
+                throw new FileNotFoundException(name);
+            _stream = System.IO.File.OpenRead(name);
+        }
+
+        public FileInputStream(File file) : this(file?.AbsolutePath) { }
+
+        public override int Read(byte[] b, int off, int len)
+        {
+            int n = _stream.Read(b, off, len);
+            return n == 0 && len > 0 ? -1 : n;
+        }
+
+        public override void Close() => _stream.Dispose();
+    }
+}

@@ -81,5 +81,14 @@ namespace Java.Lang
         }
 
         public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+
+        public static long NanoTime() => (long)(System.Diagnostics.Stopwatch.GetTimestamp() * (1e9 / System.Diagnostics.Stopwatch.Frequency));
+
+        /// <summary>Ends the app's process (here: the process the app runs in).</summary>
+        public static void Exit(int status)
+        {
+            AndroidHost.Device.Show("System.exit(" + status + ")");
+            System.Environment.Exit(status);
+        }
     }
 }

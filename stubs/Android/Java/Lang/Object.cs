@@ -56,6 +56,8 @@ namespace Java.Lang
 
         public T JavaCast<T>() where T : class => this as T;
 
+        public Class Class => Class.FromType(GetType());
+
 
         public override string ToString() => BoxedValue != null ? Convert.ToString(BoxedValue, System.Globalization.CultureInfo.InvariantCulture) : GetType().FullName + "@" + GetHashCode().ToString("x");
 

@@ -20,6 +20,18 @@ namespace Android.Graphics.Drawables
 
         public virtual void Draw(Canvas canvas) { }
 
+        public virtual int Alpha { get; set; } = 255;
+
+        public int IntrinsicWidth => Bounds.Width() > 0 ? Bounds.Width() : -1;
+
+        public int IntrinsicHeight => Bounds.Height() > 0 ? Bounds.Height() : -1;
+
+        public Drawable Mutate() => this;
+
+        public virtual void SetColorFilter(Color color, PorterDuff.Mode mode) { }
+
+        public void ClearColorFilter() { }
+
     }
 
     public class BitmapDrawable : Drawable

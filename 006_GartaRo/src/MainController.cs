@@ -1,0 +1,947 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using AndroidBase;
+using PortSIP;
+
+namespace GartaRo
+{
+    /// <summary>
+    /// The SOS app's central controller. It holds the controllers that the screens, the service
+    /// and the SIP controller reach through it, drives the SIP SDK of the service
+    /// (TRBOSOSService.Sip) for the connection, the register message, the alarms and calls, and
+    /// gives MainControllersBase its Android side: main thread, dialogs, sounds, notifications,
+    /// service states and storage. The first use sets the app type and the text language.
+    /// </summary>
+    public class MainController : MainControllersBase
+    {
+        static MainController _instance;
+        public static MainController Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new MainController();
+                }
+                return _instance;
+            }
+        }
+
+        public MainController()
+        {
+            AppData.CurrentApp = AppType.SOS;
+            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
+            // is set: the stored one, or the device language on the first start.
+            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
+        }
+
+        #region Controllers
+        // Each controller is made on first use and then kept.
+        AppSettings _settings;
+        public AppSettings Settings => _settings ?? (_settings = new AppSettings());
+
+        SoundController _soundControl;
+        public SoundController SoundControl => _soundControl ?? (_soundControl = new SoundController());
+
+        SessionVoiceController _sessionVoice;
+        public SessionVoiceController SessionVoice => _sessionVoice ?? (_sessionVoice = new SessionVoiceController());
+
+        ServiceSOSConnector _serviceConnect;
+        public ServiceSOSConnector ServiceConnect => _serviceConnect ?? (_serviceConnect = new ServiceSOSConnector());
+
+        ReconnectionController _connector;
+        public ReconnectionController Connector => _connector ?? (_connector = new ReconnectionController());
+
+        WaitSender _waitSenderController;
+        public WaitSender WaitSenderController => _waitSenderController ?? (_waitSenderController = new WaitSender());
+
+        LoginController _login;
+        public LoginController Login => _login ?? (_login = new LoginController());
+
+        PTTController _ptt;
+        public PTTController PTT => _ptt ?? (_ptt = new PTTController());
+
+        ButtonController _mainViewController;
+        public ButtonController MainViewController => _mainViewController ?? (_mainViewController = new ButtonController());
+
+        FailDetector _failDetectorController;
+        public FailDetector FailDetectorController => _failDetectorController ?? (_failDetectorController = new FailDetector());
+
+        FlashTorch _flash;
+        public FlashTorch Flash => _flash ?? (_flash = new FlashTorch());
+
+        UpdateApp _updateAppController;
+        public UpdateApp UpdateAppController => _updateAppController ?? (_updateAppController = new UpdateApp());
+
+        static SipControllerSOS Sip => TRBOSOSService.Instance?.Sip;
+        static PortSipLib SDK => Sip?.PortSIPSDK;
+        #endregion
+
+        #region Events
+        protected static Action _reachabilityChanged;
+        protected static Action ReachabilityChangedAction
+        {
+            set
+            {
+                if (_reachabilityChanged != null)
+                {
+                    EventManager.ReachabilityChanged -= _reachabilityChanged;
+                }
+                if (value != null)
+                {
+                    EventManager.ReachabilityChanged += value;
+                }
+                _reachabilityChanged = value;
+            }
+        }
+
+        public override void InitEventControllers()
+        {
+            base.InitEventControllers();
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                ReachabilityChangedAction = Connector.ReachabilityChanged;
+                WaitSenderController.Init();
+                SessionVoice.InitFirst();
+            });
+        }
+        #endregion
+
+        #region Platform
+        public override void OnMainThread(Action action)
+        {
+            MainThread.Work(action);
+        }
+
+        static Context CurrentContext => NavigationUi.Instance.CurrentContext ?? Application.Context;
+
+        public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
+
+        public BuildVersionCodes TargetVersion => Application.Context.ApplicationInfo.TargetSdkVersion;
+
+        public override string AppName => "TRBO.SOS";
+
+        public override string BundleVersion
+        {
+            get
+            {
+                var version = string.Empty;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    var context = Application.Context;
+                    version = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
+                });
+                return version;
+            }
+        }
+
+        const string LanguageKey = "LanguageKey";
+        /// <summary>
+        /// The language code ("en", "ru", ...). Setting it stores it and switches the texts.
+        /// </summary>
+        public override string CurrentLanguageString
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_currentLanguage))
+                {
+                    TryCatchMethod.ActionTryCatch(() =>
+                    {
+                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
+                    });
+                    if (string.IsNullOrEmpty(_currentLanguage))
+                    {
+                        _currentLanguage = GetLocalize(CultureInfo.CurrentUICulture.Name);
+                    }
+                }
+                return _currentLanguage;
+            }
+            set
+            {
+                _currentLanguage = value;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    DataValues.Instance.SetString(value, LanguageKey);
+                    DataValues.Instance.Synchronize();
+                });
+                Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(value));
+                EventManager.UpdateLanguage?.Invoke();
+            }
+        }
+
+        public override string Token => DataValues.Instance.TokenValue;
+        protected override string Provider => "FCM";
+
+        public override bool AvailableConnection
+        {
+            get
+            {
+                try
+                {
+                    return IpController.Instance.AvailableConnection(CurrentContext);
+                }
+                catch
+                {
+                    return false;
+                }
+            }
+        }
+
+        public override string GetAddress(string ipAdressValue, bool addresValue = false)
+        {
+            return IpController.Instance.GetAddress(ipAdressValue, CurrentContext, addresValue);
+        }
+
+        public override long GetRequestID()
+        {
+            return DataValues.Instance.GetRequestID;
+        }
+
+        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
+        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
+        protected override bool LocationEnabled => LocationService.Instance.LocationEnable;
+
+        protected override double GetLWTimeLeft => LWTimer.LeftValue;
+        protected override int GetTimeLW => ButtonControllBase.Timers[DataValues.Instance.IndexTimer];
+
+        public bool IsFrontCamera(int deviceId)
+        {
+            bool result = false;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var info = new Android.Hardware.Camera.CameraInfo();
+                Android.Hardware.Camera.GetCameraInfo(deviceId, info);
+                result = info.Facing == Android.Hardware.CameraFacing.Front;
+            });
+            return result;
+        }
+
+        public override void SaveLog()
+        {
+            DataValues.Instance.SaveLog();
+        }
+
+        protected override void SaveProfile(string profileName)
+        {
+            MessageParser.Instance.SaveAllIps(profileName);
+        }
+
+        protected override List<AllConnectionType> ParseDataIPS(string content)
+        {
+            return MessageParser.Instance.ParseDataIPS(content);
+        }
+
+        /// <summary>
+        /// Keeps the transport (TLS or UDP) found for a server of a profile.
+        /// </summary>
+        public override void SaveProfileType(bool tls, string profile = "", int index = -1)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                MessageParser.Instance.SetServerConnectionType(profile, RedundancyConnection.GetServerNameById(profile, index), tls);
+            });
+        }
+
+        /// <summary>
+        /// The signed-in user stays connected: the next start connects without the login screen.
+        /// </summary>
+        public void AutoConnect()
+        {
+            DataValues.Instance.AutoConnect = true;
+            DataValues.Instance.AutoStart = AppData.LoginActive = false;
+        }
+
+        /// <summary>
+        /// Stops the service when the last screen of the app goes.
+        /// </summary>
+        public void StopService()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                ServiceConnect.StartServiceParam(ServiceConnectionParamType.StopService);
+            });
+        }
+        #endregion
+
+        #region Buttons
+        // The alarm buttons that the server gave at the last register, so the main screen shows
+        // them before the next register reply.
+        public override void SaveButtons()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var s = AppData.CurrentRegisterService;
+                var data = DataValues.Instance;
+                data.SetInt(s.Emergancy ? 1 : 0, "ButtonEmergancyKey");
+                data.SetInt(s.Police ? 1 : 0, "ButtonPoliceKey");
+                data.SetInt(s.Fire ? 1 : 0, "ButtonFireKey");
+                data.SetInt(s.FirstAid ? 1 : 0, "ButtonFirstAidKey");
+                data.SetInt(s.ReportIncident ? 1 : 0, "ButtonReportKey");
+                data.SetInt(s.LW ? 1 : 0, "ButtonLWKey");
+                data.SetInt(s.PTT ? 1 : 0, "ButtonPTTKey");
+                data.SetString(s.EmergancyCaption ?? string.Empty, "ButtonEmergancyCaptionKey");
+                data.SetString(s.PoliceCaption ?? string.Empty, "ButtonPoliceCaptionKey");
+                data.SetString(s.FireCaption ?? string.Empty, "ButtonFireCaptionKey");
+                data.SetString(s.FirstAidCaption ?? string.Empty, "ButtonFirstAidCaptionKey");
+                data.SetString(s.ReportCaption ?? string.Empty, "ButtonReportCaptionKey");
+                data.SetString(s.LWCaption ?? string.Empty, "ButtonLWCaptionKey");
+                data.SetString(s.PTTCaption ?? string.Empty, "ButtonPTTCaptionKey");
+                data.Synchronize();
+            });
+        }
+
+        /// <summary>
+        /// Reads the buttons kept by SaveButtons into the register services, in the order the
+        /// register reply gives them.
+        /// </summary>
+        public void GetButtons()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var s = AppData.CurrentRegisterService;
+                var data = DataValues.Instance;
+                s.Emergancy = data.IntForKey("ButtonEmergancyKey") == 1;
+                s.Police = data.IntForKey("ButtonPoliceKey") == 1;
+                s.Fire = data.IntForKey("ButtonFireKey") == 1;
+                s.FirstAid = data.IntForKey("ButtonFirstAidKey") == 1;
+                s.ReportIncident = data.IntForKey("ButtonReportKey") == 1;
+                s.LW = data.IntForKey("ButtonLWKey") == 1;
+                s.PTT = data.IntForKey("ButtonPTTKey") == 1;
+                s.EmergancyCaption = data.StringForKey("ButtonEmergancyCaptionKey");
+                s.PoliceCaption = data.StringForKey("ButtonPoliceCaptionKey");
+                s.FireCaption = data.StringForKey("ButtonFireCaptionKey");
+                s.FirstAidCaption = data.StringForKey("ButtonFirstAidCaptionKey");
+                s.ReportCaption = data.StringForKey("ButtonReportCaptionKey");
+                s.LWCaption = data.StringForKey("ButtonLWCaptionKey");
+                s.PTTCaption = data.StringForKey("ButtonPTTCaptionKey");
+                AppData.RegisterEventService.Clear();
+                if (s.Emergancy) AppData.RegisterEventService.Add(SendingType.Emergency);
+                if (s.Police) AppData.RegisterEventService.Add(SendingType.Police);
+                if (s.Fire) AppData.RegisterEventService.Add(SendingType.Firefighters);
+                if (s.FirstAid) AppData.RegisterEventService.Add(SendingType.FirstAid);
+            });
+        }
+
+        /// <summary>
+        /// New buttons from the server are shown at once.
+        /// </summary>
+        protected override void SetButtons()
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    if (NavigationUi.Instance.AppActivityMain == null) return;
+                    NavigationUi.Instance.AppActivityMain.SetButtons();
+                    MainViewController.SetText();
+                });
+            });
+        }
+        #endregion
+
+        #region Dialogs, sounds, notifications
+        static Context DialogContext => (Context)NavigationUi.Instance.CurrentActivity ?? NavigationUi.Instance.CurrentContext;
+
+        public override void ShowDialogOk(string text, Action action = null, string title = "TRBOnet Mobile", string positive = "")
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    var builder = new AlertDialog.Builder(DialogContext);
+                    builder.SetTitle(title);
+                    builder.SetMessage(text);
+                    builder.SetCancelable(false);
+                    builder.SetPositiveButton(string.IsNullOrEmpty(positive) ? Localize.CurrentLanguage.Ok : positive, (sender, e) => action?.Invoke());
+                    builder.Create().Show();
+                });
+            });
+        }
+
+        /// <summary>
+        /// A question with up to three buttons. An empty caption of the first two takes the OK and
+        /// Cancel text; the caption "null" leaves its button out, and the third button is shown
+        /// only with a caption.
+        /// </summary>
+        public Dialog ShowDialogOkNo(string text, Action action, string title = "TRBOnet Mobile", string okString = "", string noString = "", Action noAction = null, string netralString = "", Action netralAction = null)
+        {
+            Dialog dialog = null;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var builder = new AlertDialog.Builder(DialogContext);
+                builder.SetTitle(title);
+                builder.SetMessage(text);
+                if (okString != "null")
+                {
+                    builder.SetPositiveButton(string.IsNullOrEmpty(okString) ? Localize.CurrentLanguage.Ok : okString, (sender, e) => action?.Invoke());
+                }
+                if (noString != "null")
+                {
+                    builder.SetNegativeButton(string.IsNullOrEmpty(noString) ? Localize.CurrentLanguage.Cancel : noString, (sender, e) => noAction?.Invoke());
+                }
+                if (!string.IsNullOrEmpty(netralString) && netralString != "null")
+                {
+                    builder.SetNeutralButton(netralString, (sender, e) => netralAction?.Invoke());
+                }
+                dialog = builder.Create();
+                dialog.Show();
+            });
+            return dialog;
+        }
+
+        Dialog _dispatcherNoAnswerDialog;
+        /// <summary>
+        /// When the main screen comes back while a report still waits for a dispatcher
+        /// (RTTWaiteDispatcher), the user is told that no one answered; OK ends the wait.
+        /// </summary>
+        public void ShowDispatcherNoAnswerDialog()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (!AppData.RTTWaiteDispatcher) return;
+                _dispatcherNoAnswerDialog?.Dismiss();
+                _dispatcherNoAnswerDialog = ShowDialogOkNo(Localize.CurrentLanguage.RTTNoAnswer, DispatcherNoAnswerCancel, AppName, "", "null");
+            });
+        }
+
+        public void DispatcherNoAnswerCancel()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                AppData.RTTWaiteDispatcher = false;
+                _dispatcherNoAnswerDialog?.Dismiss();
+                _dispatcherNoAnswerDialog = null;
+            });
+        }
+
+        protected override void ShowToast(string title, string reason)
+        {
+            NotificationController.Instance.ShowToast(title, reason);
+        }
+
+        protected override void ShowAlarmNotification(string message, SendingType sendingType)
+        {
+            NotificationController.Instance.ShowAlarmNotification(message, sendingType);
+        }
+
+        public override void InternetProblemShow(bool show)
+        {
+            NotificationController.Instance.InternetProblemShow(show);
+        }
+
+        /// <summary>
+        /// The alarm was taken by the server: its sound and vibration end.
+        /// </summary>
+        public override void NoAlert(SendingType type)
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.AlarmStop());
+        }
+
+        public override void VibrateAlarm()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.Vibrate());
+        }
+
+        public override void PlayAlarm()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.PlayAlarm());
+        }
+
+        public override void AlarmStop()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.AlarmStop());
+        }
+
+        public override void PlayEnd()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.PlayEnd());
+        }
+
+        public override void PlayIncomingTalk()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.PlayIncomingTalk());
+        }
+
+        public override void PlayErrorPTT()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.PlayErrorPTT());
+        }
+
+        public override void PlayErrorNotify()
+        {
+            TryCatchMethod.ActionTryCatch(() => SoundControl.PlayErrorNotify());
+        }
+        #endregion
+
+        #region SIP
+        public override long AddExtensionHeader(long sessionId, string methodName, string extension, string valueExt)
+        {
+            var sdk = SDK;
+            if (sdk == null) return -1;
+            return sdk.addSipMessageHeader(sessionId, methodName, 1, extension, valueExt);
+        }
+
+        public override long ModifyHeaderValue(long sessionId, string methodName, string extension, string valueExt)
+        {
+            var sdk = SDK;
+            if (sdk == null) return -1;
+            return sdk.modifySipMessageHeader(sessionId, methodName, 1, extension, valueExt);
+        }
+
+        public override void RemoveHeaderValue(long header)
+        {
+            if (header < 0) return;
+            SDK?.removeAddedSipMessageHeader(header);
+        }
+
+        public override void ClearAddExtensionHeaders()
+        {
+            SDK?.clearAddedSipMessageHeaders();
+        }
+
+        /// <summary>
+        /// Sends an out-of-dialog MESSAGE through the SDK and returns its message id (negative on
+        /// failure). The extension value is the CSeq ("n MESSAGE") it goes out with. Before the
+        /// SIP register only forced messages (the register message, data sessions) are sent; the
+        /// register message carries the push token header.
+        /// </summary>
+        public override long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message, ref string extensionValue, bool forceSend = false)
+        {
+            long result = -1;
+            string ext = string.Empty;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = SDK;
+                if (sdk == null || !AppData.SIPInitialized) return;
+                if (!forceSend && !AppData.SIPRegistered) return;
+                ext = GetExtensionMessageValue;
+                ExtensionHeader(-1, "MESSAGE", "CSeq", ext);
+                if (message.StartsWith("extention=register\r\n", StringComparison.Ordinal))
+                {
+                    AddedToken("MESSAGE");
+                }
+                var bytes = Encoding.UTF8.GetBytes(message);
+                result = sdk.sendOutOfDialogMessage(to, mimeType, subMimeType, false, bytes, bytes.Length);
+            });
+            extensionValue = ext;
+            return result;
+        }
+
+        public long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message)
+        {
+            var extensionValue = string.Empty;
+            return SendMessageOutDialog(to, mimeType, subMimeType, message, ref extensionValue);
+        }
+
+        public override long SendMessage(long id, string mimeType, string subMimeType, string message)
+        {
+            long result = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = SDK;
+                if (sdk == null) return;
+                var bytes = Encoding.UTF8.GetBytes(message);
+                result = sdk.sendMessage(id, mimeType, subMimeType, bytes, bytes.Length);
+            });
+            return result;
+        }
+
+        protected override int SendOptions(string address, string data)
+        {
+            var sdk = SDK;
+            if (sdk == null) return -1;
+            return sdk.sendOptions(address, data);
+        }
+
+        /// <summary>
+        /// Sent on the user's location request; the location waits in the queue when it cannot go
+        /// out now.
+        /// </summary>
+        public bool SendLocationUser()
+        {
+            return SendLocationAlarm(GetBeacon, true);
+        }
+
+        public override void LocationRequestServer()
+        {
+            SendLocationAlarm(GetBeacon, true);
+        }
+
+        /// <summary>
+        /// Alarms and events that cannot go out now (not registered, or the send failed) are kept
+        /// by the WaitSender and sent when the connection is back.
+        /// </summary>
+        public override void SendWaitAlarm(Func<bool> methodCall, SendingType sendingType)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.SIPRegistered && AppData.SIPInitialized && AppData.SIPRegisterData && AvailableConnection && methodCall())
+                {
+                    return;
+                }
+                WaitSenderController.AddToWait(methodCall, sendingType);
+            });
+        }
+
+        public override long Call(string address, bool mute, bool audio, CallMode callMode)
+        {
+            long sessionId = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = SDK;
+                if (sdk == null || !AppData.SIPRegistered) return;
+                sessionId = sdk.call(address, audio, callMode == CallMode.videoCall || callMode == CallMode.videoMonitor);
+            });
+            return sessionId;
+        }
+
+        public override int HangUp(long sessionId)
+        {
+            int result = -1;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = Sip;
+                if (sip?.PortSIPSDK == null) return;
+                result = sip.PortSIPSDK.hangUp(sessionId);
+                sip.RemoveSession(sessionId);
+            });
+            return result;
+        }
+
+        /// <summary>
+        /// Drops the INVITE headers that CreateInviteExtension added for the last call.
+        /// </summary>
+        public override void ResetExtension()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                RemoveHeaderValue(_extDuplex);
+                RemoveHeaderValue(_extVoiceCall);
+                RemoveHeaderValue(_extVoiceTarget);
+                RemoveHeaderValue(_extVoiceTargetSystem);
+                RemoveHeaderValue(_extPTTState);
+                _extDuplex = _extVoiceCall = _extVoiceTarget = _extVoiceTargetSystem = _extPTTState = -1;
+            });
+        }
+
+        /// <summary>
+        /// A monitor request that comes before the main screen is up waits in
+        /// MainActivity.WaiteRemoteMonitor; MainActivity starts it with force once shown.
+        /// </summary>
+        public override void StartRemovedMonitor(MessageKeyType userKey, bool force, CallMode callMode)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (userKey == null) return;
+                if (!force && NavigationUi.Instance.AppActivityMain == null)
+                {
+                    AppData.MonitorType = callMode;
+                    MainActivity.WaiteRemoteMonitor = userKey;
+                    return;
+                }
+                base.StartRemovedMonitor(userKey, force, callMode);
+                AppData.MonitorSessionId = Call(AppData.Adress, false, true, callMode);
+            });
+        }
+        #endregion
+
+        #region Connection
+        /// <summary>
+        /// Starts the SIP engine of the service and shows the connecting state before the connect
+        /// steps of the base class (ConnectionAction, SetUser, RegisterServer).
+        /// </summary>
+        public override void ConnectToServer(string serverIp)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (!AppData.SIPRegistered)
+                {
+                    AppData.SIPRegisterData = false;
+                }
+                ServiceConnect.StartServiceParam(ServiceConnectionParamType.SOSConnecting);
+                Sip?.InitializeSIP();
+            });
+            base.ConnectToServer(serverIp);
+        }
+
+        protected override bool SetUser(string domain, out string serverIp, Action action)
+        {
+            if (!base.SetUser(domain, out serverIp, action)) return false;
+            if (AppData.SIPRegistered) return true;
+            int result = -1;
+            string ip = serverIp;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = SipValue;
+                result = SDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
+            });
+            if (result != 0)
+            {
+                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
+                ConnectionFailure(408);
+                return false;
+            }
+            UserSetting = true;
+            return true;
+        }
+
+        public override void RegisterServer(int expires, int retryTimes)
+        {
+            base.RegisterServer(expires, retryTimes);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = SDK;
+                if (sdk == null)
+                {
+                    ConnectionFailure(408);
+                    return;
+                }
+                AddedToken("REGISTER");
+                var result = sdk.registerServer(expires, retryTimes);
+                if (result != 0)
+                {
+                    AddLog("registerServer failure:" + result.ToString(), LogsState.Diagnostic);
+                    ConnectionFailure(408);
+                }
+            });
+        }
+
+        public override void RefreshRegisterServer()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sdk = SDK;
+                if (sdk == null) return;
+                AddedToken("REGISTER");
+                sdk.refreshRegistration(0);
+            });
+        }
+
+        /// <summary>
+        /// A register refresh starts the connection check of the reconnection controller.
+        /// </summary>
+        protected override void RefreshRegisterEvent()
+        {
+            Connector.RefreshRegister();
+        }
+
+        /// <summary>
+        /// The SIP register answer. The first one of a connection is followed by the register
+        /// message (extention=register); refreshes only confirm the link.
+        /// </summary>
+        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    AppData.SIPRegistered = true;
+                    AppData.InternetConnection = true;
+                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
+                    if (!AppData.SIPRegisterData)
+                    {
+                        MessageRegister();
+                    }
+                });
+            });
+        }
+
+        /// <summary>
+        /// While a login screen is up it shows the failure itself; otherwise the connection is
+        /// tried again.
+        /// </summary>
+        public override void OnRegisterFailure(string statusText, int statusCode, string sipMessage)
+        {
+            base.OnRegisterFailure(statusText, statusCode, sipMessage);
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                AppData.SIPRegistered = false;
+                if (!AppData.LoginActive)
+                {
+                    ConnectionFailure(statusCode);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The server accepted the register message: the service shows the ready state and starts
+        /// location, its receivers and the network watch; the login screen opens the main screen.
+        /// </summary>
+        public override void ConnectOk()
+        {
+            base.ConnectOk();
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    NotificationController.Instance.InternetProblemHide();
+                    ServiceConnect.StartServiceParam(ServiceConnectionParamType.SOSReady);
+                    ServiceConnect.StartServiceParam(ServiceConnectionParamType.LocationInit);
+                    ServiceConnect.StartServiceParam(ServiceConnectionParamType.ConnectivityChange);
+                    if (AppData.LoginActive && NavigationUi.Instance.CurrentActivity is LoginActivity)
+                    {
+                        Login.ConnectOk();
+                    }
+                });
+            });
+        }
+
+        public override void ConnectFailure(long protocolVersion)
+        {
+            base.ConnectFailure(protocolVersion);
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    if (AppData.LoginActive && NavigationUi.Instance.CurrentActivity is LoginActivity)
+                    {
+                        Login.ConnectFailure();
+                    }
+                });
+            });
+        }
+
+        public override void ConnectorReconnect(int time)
+        {
+            Connector.Reconnect(true, time);
+        }
+
+        /// <summary>
+        /// A full reconnect also restarts the SIP engine. A login screen makes its own connection,
+        /// so there only the engine is stopped.
+        /// </summary>
+        public override void Reconnect(bool full)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    StopTimerReconnect();
+                    if (full)
+                    {
+                        Sip?.UnregisterSIP();
+                    }
+                    AppData.SIPRegistered = false;
+                    AppData.SIPRegisterData = false;
+                    if (AppData.LoginActive) return;
+                    if (!AvailableConnection)
+                    {
+                        AppData.InternetConnection = false;
+                        InternetProblemShow(true);
+                        WaiteConnect();
+                        return;
+                    }
+                    ConnectToServer(RedundancyConnection.IpAdressValue);
+                });
+            });
+        }
+
+        /// <summary>
+        /// Sends a check message; its failure (see SipBase) counts as a lost registration, its
+        /// success hides the connection problem.
+        /// </summary>
+        public override void CheckServer()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (!AppData.SIPRegistered) return;
+                var extentionValue = string.Empty;
+                var extentionCode = SendMessageOutDialog("extention=check\r\n", ref extentionValue);
+                if (extentionCode > 0 && !AppData.MessageSendingState.ContainsKey(extentionCode))
+                {
+                    AppData.MessageSendingState.Add(extentionCode, new MessageSendingStateType
+                    {
+                        ExtensionValue = extentionValue,
+                        RequestId = 0,
+                        CurrentTypeMessage = SendingType.Check
+                    });
+                }
+            });
+        }
+
+        public override void AddToken(string token)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (string.IsNullOrEmpty(token) || token.Equals(DataValues.Instance.TokenValue)) return;
+                DataValues.Instance.TokenValue = token;
+                AddedDeviceToken = true;
+                // The new token goes to the server with the next register.
+                if (AppData.SIPRegistered)
+                {
+                    StartRefreshRegister();
+                }
+            });
+        }
+
+        void StopTimers()
+        {
+            StopWaiteServerAnswer();
+            StopWaiteMessageRegister();
+            StopTimerReconnect();
+            StopWaiteConnect();
+            StopWaiteSetUser();
+            StopConnection();
+            StopRefreshRegister();
+            CheckServerTimerStop();
+            TimerReconnectServerStop();
+        }
+
+        /// <summary>
+        /// Before the service stops: the controller's events, timers, queue and receivers end.
+        /// </summary>
+        public override void UnregisterService()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                UnregisterEventBase();
+                StopTimers();
+                Connector.StopTimers();
+                WaitSenderController.Close();
+                ReachabilityChangedAction = null;
+                ReceiverController.Instance.UnregisterReceivers();
+            });
+        }
+
+        /// <summary>
+        /// The service has closed itself (ExitApp): the screens go too.
+        /// </summary>
+        public override void ExitAppService()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                UnregisterService();
+                NavigationUi.Instance.AppActivityMain?.Finish();
+                ServiceConnect.StopServiceTRBO(null);
+            });
+        }
+
+        /// <summary>
+        /// Signs out: the connection ends, the next start shows the login screen, and the main
+        /// screen hands over to it.
+        /// </summary>
+        public override void ExitToLogin()
+        {
+            base.ExitToLogin();
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                StopTimers();
+                DataValues.Instance.AutoConnect = false;
+                if (NavigationUi.Instance.AppActivityMain != null)
+                {
+                    NavigationUi.Instance.AppActivityMain.OpenLogin();
+                }
+                else
+                {
+                    Sip?.UnregisterSIP();
+                }
+            });
+        }
+        #endregion
+    }
+}

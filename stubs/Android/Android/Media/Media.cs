@@ -1,0 +1,522 @@
+// Stand-in for the Android platform (Mono.Android): android.media playback and recording. There is no sound
+// hardware: a started player plays nothing and completes at once (unless it loops); a sound pool loads and
+// "plays" its sounds; the microphone (AudioRecord) hears silence at the real pace; the recorder writes an
+// empty file; ringtones play nothing. Codecs: the device has none (creating one fails as on a device without it).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.Media
+{
+    public enum MediaError
+    {
+        Unknown = 1,
+        ServerDied = 100,
+    }
+
+    public enum MediaInfo
+    {
+        Unknown = 1,
+    }
+
+    public class MediaPlayer : Java.Lang.Object
+    {
+        public interface IOnCompletionListener : IJavaObject
+        {
+            void OnCompletion(MediaPlayer mp);
+        }
+
+        public interface IOnErrorListener : IJavaObject
+        {
+            bool OnError(MediaPlayer mp, [GeneratedEnum] MediaError what, int extra);
+        }
+
+        public interface IOnPreparedListener : IJavaObject
+        {
+            void OnPrepared(MediaPlayer mp);
+        }
+
+        public class ErrorEventArgs : EventArgs
+        {
+            public ErrorEventArgs(bool handled, MediaError what, int extra) { Handled = handled; What = what; Extra = extra; }
+            public bool Handled { get; set; }
+            public MediaError What { get; }
+            public int Extra { get; }
+        }
+
+        IOnCompletionListener _completion;
+        IOnErrorListener _error;
+        IOnPreparedListener _prepared;
+        object _run;
+
+        public event EventHandler Completion;
+
+        public event EventHandler Prepared;
+
+        public event EventHandler<ErrorEventArgs> Error;
+
+        public bool IsPlaying { get; private set; }
+
+        public bool Looping { get; set; }
+
+        public int Duration => 0;
+
+        public int CurrentPosition => 0;
+
+        public int AudioSessionId { get; set; } = 1;
+
+        public PlaybackParams PlaybackParams { get; set; } = new PlaybackParams();
+
+        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer();
+
+        public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new MediaPlayer();
+
+        public void SetOnCompletionListener(IOnCompletionListener listener) => _completion = listener;
+
+        public void SetOnErrorListener(IOnErrorListener listener) => _error = listener;
+
+        public void SetOnPreparedListener(IOnPreparedListener listener) => _prepared = listener;
+
+        public void SetDataSource(string path) { }
+
+        public void SetDataSource(Context context, Android.Net.Uri uri) { }
+
+        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { }
+
+        public void SetDataSource(Java.IO.FileDescriptor fd) { }
+
+        public void SetDataSource(Android.Content.Res.AssetFileDescriptor afd) { }
+
+        public void SetAudioStreamType([GeneratedEnum] Stream streamtype) { }
+
+        public void SetAudioAttributes(AudioAttributes attributes) { }
+
+        public void SetVolume(float leftVolume, float rightVolume) { }
+
+        public void SetWakeMode(Context context, WakeLockFlags mode) { }
+
+        public void Prepare() { }
+
+        /// <summary>Prepared at once: the listener hears it on the main thread.</summary>
+        public void PrepareAsync() => Looper.MainLooper.Enqueue(() =>
+        {
+            _prepared?.OnPrepared(this);
+            Prepared?.Invoke(this, EventArgs.Empty);
+        }, 0, null);
+
+        /// <summary>Plays nothing: a player that does not loop completes at once (on the main thread).</summary>
+        public void Start()
+        {
+            IsPlaying = true;
+            if (Looping)
+                return;
+            var token = _run = new object();
+            Looper.MainLooper.Enqueue(() =>
+            {
+                if (_run != token)
+                    return;
+                IsPlaying = false;
+                _completion?.OnCompletion(this);
+                Completion?.Invoke(this, EventArgs.Empty);
+            }, 0, token);
+        }
+
+        public void Pause() => IsPlaying = false;
+
+        public void Stop()
+        {
+            IsPlaying = false;
+            _run = null;
+        }
+
+        public void SeekTo(int msec) { }
+
+        public void Reset() => Stop();
+
+        public void Release() => Stop();
+    }
+
+    public class SoundPool : Java.Lang.Object
+    {
+        public interface IOnLoadCompleteListener : IJavaObject
+        {
+            void OnLoadComplete(SoundPool soundPool, int sampleId, int status);
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            public Builder SetMaxStreams(int maxStreams) => this;
+            public Builder SetAudioAttributes(AudioAttributes attributes) => this;
+            public SoundPool Build() => new SoundPool(20, Stream.Music, 0);
+        }
+
+        IOnLoadCompleteListener _listener;
+        int _nextSound, _nextStream;
+
+        public SoundPool(int maxStreams, [GeneratedEnum] Stream streamType, int srcQuality) { }
+
+        public void SetOnLoadCompleteListener(IOnLoadCompleteListener listener) => _listener = listener;
+
+        /// <summary>The sound is "loaded" at once: the listener hears it on the main thread.</summary>
+        public int Load(string path, int priority) => Loaded();
+
+        public int Load(Context context, int resId, int priority) => Loaded();
+
+        public int Load(Android.Content.Res.AssetFileDescriptor afd, int priority) => Loaded();
+
+        public System.Threading.Tasks.Task<int> LoadAsync(Java.IO.FileDescriptor fd, long offset, long length, int priority) => System.Threading.Tasks.Task.FromResult(Loaded());
+
+        int Loaded()
+        {
+            int id = ++_nextSound;
+            Looper.MainLooper.Enqueue(() => _listener?.OnLoadComplete(this, id, 0), 0, null);
+            return id;
+        }
+
+        public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate) => soundID > 0 ? ++_nextStream : 0;
+
+        public void Stop(int streamID) { }
+
+        public void Pause(int streamID) { }
+
+        public void SetVolume(int streamID, float leftVolume, float rightVolume) { }
+
+        public bool Unload(int soundID) => true;
+
+        public void AutoPause() { }
+
+        public void AutoResume() { }
+
+        public void Release() { }
+    }
+
+    public enum AudioSource
+    {
+        Default = 0,
+        Mic = 1,
+        VoiceUplink = 2,
+        VoiceDownlink = 3,
+        VoiceCall = 4,
+        Camcorder = 5,
+        VoiceRecognition = 6,
+        VoiceCommunication = 7,
+        Unprocessed = 9,
+    }
+
+    public enum ChannelIn
+    {
+        Default = 1,
+        Mono = 16,
+        Stereo = 12,
+    }
+
+    public enum ChannelOut
+    {
+        Default = 1,
+        Mono = 4,
+        Stereo = 12,
+    }
+
+    public enum Encoding
+    {
+        Default = 1,
+        Pcm16bit = 2,
+        Pcm8bit = 3,
+        PcmFloat = 4,
+    }
+
+    public enum RecordState
+    {
+        Stopped = 1,
+        Recording = 3,
+    }
+
+    public enum State
+    {
+        Uninitialized = 0,
+        Initialized = 1,
+    }
+
+    /// <summary>The microphone: it hears silence, delivered at the real pace of the recording format.</summary>
+    public class AudioRecord : Java.Lang.Object
+    {
+        readonly int _sampleRate, _channels, _bytesPerSample;
+
+        public AudioRecord([GeneratedEnum] AudioSource audioSource, int sampleRateInHz, [GeneratedEnum] ChannelIn channelConfig, [GeneratedEnum] Encoding audioFormat, int bufferSizeInBytes)
+        {
+            _sampleRate = sampleRateInHz;
+            _channels = channelConfig == ChannelIn.Stereo ? 2 : 1;
+            _bytesPerSample = audioFormat == Encoding.Pcm8bit ? 1 : audioFormat == Encoding.PcmFloat ? 4 : 2;
+            SampleRate = sampleRateInHz;
+        }
+
+        public static int GetMinBufferSize(int sampleRateInHz, [GeneratedEnum] ChannelIn channelConfig, [GeneratedEnum] Encoding audioFormat) =>
+            Math.Max(256, sampleRateInHz / 25 * (channelConfig == ChannelIn.Stereo ? 2 : 1) * (audioFormat == Encoding.Pcm8bit ? 1 : 2));
+
+        public State State => State.Initialized;
+
+        public RecordState RecordingState { get; private set; } = RecordState.Stopped;
+
+        public int SampleRate { get; }
+
+        public int AudioSessionId => 1;
+
+        public void StartRecording() => RecordingState = RecordState.Recording;
+
+        public void Stop() => RecordingState = RecordState.Stopped;
+
+        public void Release() => RecordingState = RecordState.Stopped;
+
+        int Wait(int bytes)
+        {
+            if (RecordingState != RecordState.Recording)
+                return -3;
+            int perSecond = Math.Max(1, _sampleRate * _channels * _bytesPerSample);
+            System.Threading.Thread.Sleep((int)(1000L * bytes / perSecond));
+            return bytes;
+        }
+
+        public int Read(byte[] audioData, int offsetInBytes, int sizeInBytes)
+        {
+            int n = Wait(sizeInBytes);
+            if (n > 0)
+                Array.Clear(audioData, offsetInBytes, sizeInBytes);
+            return n;
+        }
+
+        public int Read(short[] audioData, int offsetInShorts, int sizeInShorts)
+        {
+            int n = Wait(sizeInShorts * 2);
+            if (n <= 0)
+                return n;
+            Array.Clear(audioData, offsetInShorts, sizeInShorts);
+            return sizeInShorts;
+        }
+    }
+
+    public enum AudioEncoder
+    {
+        Default = 0,
+        AmrNb = 1,
+        AmrWb = 2,
+        Aac = 3,
+        HeAac = 4,
+        AacEld = 5,
+        Vorbis = 6,
+        Opus = 7,
+    }
+
+    public enum OutputFormat
+    {
+        Default = 0,
+        ThreeGpp = 1,
+        Mpeg4 = 2,
+        AmrNb = 3,
+        AmrWb = 4,
+        AacAdts = 6,
+        Webm = 9,
+        Ogg = 11,
+    }
+
+    public enum VideoEncoder
+    {
+        Default = 0,
+        H263 = 1,
+        H264 = 2,
+        Mpeg4Sp = 3,
+        Vp8 = 4,
+        Hevc = 5,
+    }
+
+    public enum VideoSource
+    {
+        Default = 0,
+        Camera = 1,
+        Surface = 2,
+    }
+
+    public enum MediaRecorderInfo
+    {
+        Unknown = 1,
+        MaxDurationReached = 800,
+        MaxFilesizeReached = 801,
+    }
+
+    /// <summary>The recorder: Start creates the output file, empty (nothing is heard).</summary>
+    public class MediaRecorder : Java.Lang.Object
+    {
+        public interface IOnInfoListener : IJavaObject
+        {
+            void OnInfo(MediaRecorder mr, [GeneratedEnum] MediaRecorderInfo what, int extra);
+        }
+
+        string _path;
+
+        public MediaRecorder() { }
+
+        public MediaRecorder(Context context) { }
+
+        public void SetAudioSource([GeneratedEnum] AudioSource audioSource) { }
+        public void SetVideoSource([GeneratedEnum] VideoSource videoSource) { }
+        public void SetOutputFormat([GeneratedEnum] OutputFormat outputFormat) { }
+        public void SetAudioEncoder([GeneratedEnum] AudioEncoder audioEncoder) { }
+        public void SetVideoEncoder([GeneratedEnum] VideoEncoder videoEncoder) { }
+        public void SetAudioSamplingRate(int samplingRate) { }
+        public void SetAudioEncodingBitRate(int bitRate) { }
+        public void SetAudioChannels(int numChannels) { }
+        public void SetVideoEncodingBitRate(int bitRate) { }
+        public void SetVideoFrameRate(int rate) { }
+        public void SetVideoSize(int width, int height) { }
+        public void SetOrientationHint(int degrees) { }
+        public void SetMaxDuration(int maxDurationMs) { }
+        public void SetOutputFile(string path) => _path = path;
+        public void SetOutputFile(Java.IO.File file) => _path = file?.AbsolutePath;
+        public void SetOnInfoListener(IOnInfoListener listener) { }
+        public Android.Views.Surface Surface => new Android.Views.Surface();
+        public void Prepare() { }
+
+        public void Start()
+        {
+            if (_path != null)
+                File.WriteAllBytes(_path, new byte[0]);
+        }
+
+        public void Stop() { }
+        public void Reset() => _path = null;
+        public void Release() => _path = null;
+        public int MaxAmplitude => 0;
+    }
+
+    public enum RingtoneType
+    {
+        Ringtone = 1,
+        Notification = 2,
+        Alarm = 4,
+        All = 7,
+    }
+
+    public static class RingtoneManager
+    {
+        public const string ExtraRingtonePickedUri = "android.intent.extra.ringtone.PICKED_URI";
+        public const string ExtraRingtoneType = "android.intent.extra.ringtone.TYPE";
+        public const string ExtraRingtoneTitle = "android.intent.extra.ringtone.TITLE";
+        public const string ExtraRingtoneExistingUri = "android.intent.extra.ringtone.EXISTING_URI";
+        public const string ActionRingtonePicker = "android.intent.action.RINGTONE_PICKER";
+
+        public static Android.Net.Uri GetDefaultUri([GeneratedEnum] RingtoneType type) =>
+            Android.Net.Uri.Parse(type == RingtoneType.Alarm ? "content://settings/system/alarm_alert" : type == RingtoneType.Notification ? "content://settings/system/notification_sound" : "content://settings/system/ringtone");
+
+        public static Ringtone GetRingtone(Context context, Android.Net.Uri ringtoneUri) => new Ringtone(ringtoneUri);
+    }
+
+    /// <summary>A ringtone: plays nothing, remembers whether it was started.</summary>
+    public class Ringtone : Java.Lang.Object
+    {
+        internal Ringtone(Android.Net.Uri uri) { Uri = uri; }
+        internal Android.Net.Uri Uri { get; }
+        public bool IsPlaying { get; private set; }
+        public bool Looping { get; set; }
+        public float Volume { get; set; } = 1;
+        public AudioAttributes AudioAttributes { get; set; }
+        public Stream StreamType { get; set; }
+        public string GetTitle(Context context) => Uri?.LastPathSegment;
+        public void Play() => IsPlaying = true;
+        public void Stop() => IsPlaying = false;
+    }
+
+    public sealed class PlaybackParams : Java.Lang.Object
+    {
+        public float Speed { get; private set; } = 1;
+        public float Pitch { get; private set; } = 1;
+        public PlaybackParams SetSpeed(float speed) { Speed = speed; return this; }
+        public PlaybackParams SetPitch(float pitch) { Pitch = pitch; return this; }
+    }
+
+    public enum ThumbnailKind
+    {
+        MiniKind = 1,
+        FullScreenKind = 2,
+        MicroKind = 3,
+    }
+
+    /// <summary>No video decoder here: a video gives no thumbnail (null), as for a file that cannot be read.</summary>
+    public static class ThumbnailUtils
+    {
+        public static Android.Graphics.Bitmap CreateVideoThumbnail(string filePath, [GeneratedEnum] ThumbnailKind kind) => null;
+
+        public static System.Threading.Tasks.Task<Android.Graphics.Bitmap> CreateVideoThumbnailAsync(string filePath, [GeneratedEnum] ThumbnailKind kind) => System.Threading.Tasks.Task.FromResult<Android.Graphics.Bitmap>(null);
+    }
+
+    public enum MetadataKey
+    {
+        Duration = 9,
+        Mimetype = 12,
+        VideoWidth = 18,
+        VideoHeight = 19,
+        VideoRotation = 24,
+    }
+
+    /// <summary>Reads no media: every key is unknown (null).</summary>
+    public class MediaMetadataRetriever : Java.Lang.Object
+    {
+        public void SetDataSource(string path) { }
+        public void SetDataSource(Context context, Android.Net.Uri uri) { }
+        public string ExtractMetadata([GeneratedEnum] MetadataKey keyCode) => null;
+        public Android.Graphics.Bitmap GetFrameAtTime(long timeUs) => null;
+        public Android.Graphics.Bitmap FrameAtTime => null;
+        public void Release() { }
+    }
+
+    public class MediaScannerConnection : Java.Lang.Object
+    {
+        public interface IOnScanCompletedListener : IJavaObject
+        {
+            void OnScanCompleted(string path, Android.Net.Uri uri);
+        }
+
+        /// <summary>Nothing indexes media here; the listener hears each path as scanned, with no content URI.</summary>
+        public static void ScanFile(Context context, string[] paths, string[] mimeTypes, IOnScanCompletedListener callback)
+        {
+            if (callback == null || paths == null)
+                return;
+            foreach (var p in paths)
+                callback.OnScanCompleted(p, null);
+        }
+    }
+}
+
+namespace Android.Media.Audiofx
+{
+    public class AudioEffect : Java.Lang.Object
+    {
+        public bool Enabled { get; set; }
+        public int SetEnabled(bool enabled)
+        {
+            Enabled = enabled;
+            return 0;
+        }
+        public void Release() { }
+    }
+
+    /// <summary>The device has no noise suppressor, echo canceler or gain control.</summary>
+    public class NoiseSuppressor : AudioEffect
+    {
+        public static bool IsAvailable => false;
+        public static NoiseSuppressor Create(int audioSession) => null;
+    }
+
+    public class AcousticEchoCanceler : AudioEffect
+    {
+        public static bool IsAvailable => false;
+        public static AcousticEchoCanceler Create(int audioSession) => null;
+    }
+
+    public class AutomaticGainControl : AudioEffect
+    {
+        public static bool IsAvailable => false;
+        public static AutomaticGainControl Create(int audioSession) => null;
+    }
+}
