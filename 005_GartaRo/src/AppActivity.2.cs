@@ -17,7 +17,6 @@ using Android.Graphics;
 using Java.Lang;
 using Android.Widget;
 using Android.Media;
-using Actions = Android.Views.InputMethods.Actions;
 using Java.Util;
 using AndroidX.ViewPager.Widget;
 using Android.Content.Res;

@@ -909,7 +909,7 @@ namespace GartaRo
                         else
                         {
                             if (NavigationUi.Instance != null && NavigationUi.Instance.CurrentActivity != null
-                                   && NavigationUi.Instance.CurrentActivity.GetType().Equals(typeof(AndroidBase.LoginActivity)))
+                                   && NavigationUi.Instance.CurrentActivity.GetType().Equals(typeof(LoginActivity)))
                             {
                                 NotificationController.Instance.ClearAll();
                                 MainController.Instance.ServiceConnect.StopServiceTRBO();

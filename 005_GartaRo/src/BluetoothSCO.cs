@@ -38,7 +38,7 @@ namespace GartaRo
                         ConnectedSCOTime = AppData.DataTimeNow;
 
 
-                        GartaRo.AudioSessionReceiver.SystemAudioService.BluetoothScoOn = true;
+                        global::GartaRo.AudioSessionReceiver.SystemAudioService.BluetoothScoOn = true;
                         BleAction?.Invoke(true);
                     }
                     // A missing extra reads as -1 and is treated the same as a disconnect.

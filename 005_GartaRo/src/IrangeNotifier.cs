@@ -44,4 +44,24 @@ namespace GartaRo
             });
         }
     }
+    // Raises the region events of the monitor callbacks
+    public class MonitorNotifier : Java.Lang.Object, IMonitorNotifier
+    {
+        public event EventHandler<MonitorEventArgs> EnterRegionComplete;
+        public event EventHandler<MonitorEventArgs> ExitRegionComplete;
+
+        public void DidDetermineStateForRegion(int state, Region region)
+        {
+        }
+
+        public void DidEnterRegion(Region region)
+        {
+            EnterRegionComplete?.Invoke(this, new MonitorEventArgs { Region = region });
+        }
+
+        public void DidExitRegion(Region region)
+        {
+            ExitRegionComplete?.Invoke(this, new MonitorEventArgs { Region = region });
+        }
+    }
 }

@@ -28,7 +28,6 @@ using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using Class = Java.Lang.Class;
 using Environment = Android.OS.Environment;
 using File = Java.IO.File;
-using Process = Java.Lang.Process;
 using Thread = System.Threading.Thread;
 using Exception = System.Exception;
 using Rect = Android.Graphics.Rect;

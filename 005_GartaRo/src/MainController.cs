@@ -31,6 +31,46 @@ namespace GartaRo
             }
         }
 
+        public MainController()
+        {
+            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
+            // is set: the stored one, or the device language on the first start.
+            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
+        }
+
+        const string LanguageKey = "LanguageKey";
+        /// <summary>
+        /// The language code ("en", "ru", ...), kept in DataValues; AppSettings switches the texts
+        /// when it changes.
+        /// </summary>
+        public override string CurrentLanguageString
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_currentLanguage))
+                {
+                    TryCatchMethod.ActionTryCatch(() =>
+                    {
+                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
+                    });
+                    if (string.IsNullOrEmpty(_currentLanguage))
+                    {
+                        _currentLanguage = GetLocalize(System.Globalization.CultureInfo.CurrentUICulture.Name);
+                    }
+                }
+                return _currentLanguage;
+            }
+            set
+            {
+                _currentLanguage = value;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    DataValues.Instance.SetString(value, LanguageKey);
+                    DataValues.Instance.Synchronize();
+                });
+            }
+        }
+
         #region Controllers
         // Each controller is made on first use, so a window that is never opened costs nothing.
         AppSettings _settings;
@@ -88,6 +128,9 @@ namespace GartaRo
 
         LogsController _logs;
         public LogsController Logs => _logs ?? (_logs = new LogsController());
+
+        TaskController _jobs;
+        public TaskController Jobs => _jobs ?? (_jobs = new TaskController());
 
         TaskBoxController _taskBoxElement;
         public TaskBoxController TaskBoxElement => _taskBoxElement ?? (_taskBoxElement = new TaskBoxController());
@@ -272,7 +315,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (AppData.CurrentRegisterService.Location && Settings.GetSetLocationModeType != LocationModeType.Off && !Settings.LocationHardwareState)
+                if (AppData.CurrentRegisterService.Location && Settings.GetSetLocationModeType != LocationModeType.OffMode && !Settings.LocationHardwareState)
                 {
                     NavigationUi.Instance.EnablelocationModule();
                 }
@@ -566,8 +609,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 bool state = filter != Android.App.InterruptionFilter.All && filter != Android.App.InterruptionFilter.Unknown;
-                if (state == Settings.ValueSetting(SwitchElemetnName.DND)) return;
-                Settings.ValueSetting(SwitchElemetnName.DND, state);
+                if (state == Settings.ValueSetting(SwitchElemetnName.DontDist)) return;
+                Settings.ValueSetting(SwitchElemetnName.DontDist, state);
                 SetDND(state);
             });
         }

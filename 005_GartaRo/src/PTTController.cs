@@ -689,7 +689,7 @@ namespace GartaRo
                     PTTActivity.Instance?.SetColorBar(color1);
                     PTTActivity.TopImageElement.SetBackgroundColor(color1);
                     SetIcons();
-                    Android.Graphics.Color col = MainController.Instance.NightMode ? Infrastructure.ColorInfo.NightGrey : Infrastructure.ColorInfo.WhiteGrey;
+                    Android.Graphics.Color col = MainController.Instance.NightMode ? ColorInfo.NightGrey : ColorInfo.WhiteGrey;
                     PTTActivity.Instance?.SetNavigationBarColor(color1);
                 }
             });

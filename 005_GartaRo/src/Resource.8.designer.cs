@@ -966,6 +966,11 @@ namespace GartaRo
 			public const int user_name_layout = 0x7f080805;
 			public const int user_status_ico = 0x7f080806;
 			public const int viewFon = 0x7f080807;
+			public const int ChangeVoice = 0x7f080900;
+			public const int FileLayout = 0x7f080901;
+			public const int ReplyLayout = 0x7f080902;
+			public const int ReplyName = 0x7f080903;
+			public const int ReplyText = 0x7f080904;
 		}
 
 		public partial class Layout
@@ -1033,6 +1038,13 @@ namespace GartaRo
 			public const int view_fast = 0x7f0b003c;
 			public const int view_fast_item = 0x7f0b003d;
 			public const int view_input = 0x7f0b003e;
+			public const int BeaconItem = 0x7f0b0060;
+			public const int BeaconsList = 0x7f0b0061;
+			public const int MapsActivity = 0x7f0b0062;
+			public const int MessageBox = 0x7f0b0063;
+			public const int SettingsItem = 0x7f0b0064;
+			public const int ptt_activity = 0x7f0b0065;
+			public const int ptt_activity_port = 0x7f0b0066;
 		}
 
 		public partial class Mipmap

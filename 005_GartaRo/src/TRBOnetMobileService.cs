@@ -10,7 +10,6 @@ using AndroidX.Core.App;
 using System.Timers;
 using Java.Util;
 using AltBeaconOrg.BoundBeacon;
-using PriorityClass = Android.App.PriorityClass;
 using AndroidBase;
 using Android.Graphics;
 using Android.Media;

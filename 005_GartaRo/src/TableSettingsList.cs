@@ -101,7 +101,7 @@ namespace GartaRo
                 switch (item.CurrentElement)
                 {
                     case TypeElementInput.Switch:
-                    case TypeElementInput.CheckBox:
+                    case TypeElementInput.ChekBox:
                         bool value = MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn);
                         MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn, !value);
                         break;

@@ -824,5 +824,9 @@ namespace GartaRo
                 EventManager.AddLog?.Invoke(test, LogsState.All);
             }
         }
+        protected override void SetCurrentLanguage(string localize)
+        {
+            TryCatchMethod.ActionTryCatch(() => MainController.Instance.CurrentLanguageString = localize);
+        }
     }
 }

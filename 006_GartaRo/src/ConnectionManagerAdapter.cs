@@ -140,7 +140,7 @@ namespace GartaRo
 
                 switch (IpServersActivity.TypeConnectionWindow)
                 {
-                    case ConnectionManagerWindow.ProfileServer:
+                    case ConnectionManagerWindow.Connections:
 
                         //ставим доп данные бд
                         // заголовок ip и SipID
@@ -216,7 +216,7 @@ namespace GartaRo
                         }
 
                         break;
-                    case ConnectionManagerWindow.RedundancyServer:
+                    case ConnectionManagerWindow.EditServer:
 
                         //всегда
                         textTitle.Visibility = ViewStates.Visible;
@@ -271,7 +271,7 @@ namespace GartaRo
                         textTitle.Text = GetPositionName(position, textLocalize, ProfileName);
 
                         break;
-                    case ConnectionManagerWindow.All:
+                    case ConnectionManagerWindow.PriorityConnection:
 
                         //всегда
                         textTitle.Visibility = ViewStates.Visible;

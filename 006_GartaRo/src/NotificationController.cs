@@ -191,7 +191,7 @@ namespace GartaRo
                     color = ColorInfo.AppBasedarkRed;
 
                 _snackbar =
-                Snackbar.Make(NavigationUi.Instance.AppActivityMain.LayoutHeader, message, Snackbar.LengthInfinite);
+                Snackbar.Make(NavigationUi.Instance.AppActivityMain.LayoutHeader, message, Snackbar.LengthIndefinite);
                 View layoutFill = _snackbar.View;
 
                 TextView txt = (TextView)_snackbar.View.FindViewById(Resource.Id.snackbar_text);
@@ -345,7 +345,7 @@ namespace GartaRo
                 var nightMode = MainController.Instance.NightMode;
 
                 _snackbar =
-                Snackbar.Make(NavigationUi.Instance.AppActivityMain.TopLayoutPanel, message, Snackbar.LengthInfinite);
+                Snackbar.Make(NavigationUi.Instance.AppActivityMain.TopLayoutPanel, message, Snackbar.LengthIndefinite);
                 View layout = _snackbar.View;
 
                 TextView txt = (TextView)_snackbar.View.FindViewById(Resource.Id.snackbar_text);
@@ -851,7 +851,7 @@ namespace GartaRo
 
                 builder.SetContentTitle("TRBO.SOS")
                     .SetContentText(info.message)
-                    .SetSmallIcon(GartaRo.Resource.Drawable.LongIcon_small_notification_logo)
+                    .SetSmallIcon(global::GartaRo.Resource.Drawable.LongIcon_small_notification_logo)
                     .SetStyle(s)
                     .SetAutoCancel(false)
                     .SetOngoing(true)

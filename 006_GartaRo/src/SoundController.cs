@@ -12,7 +12,7 @@ using Stream = Android.Media.Stream;
 
 namespace GartaRo
 {
-    public class SoundController
+    public partial class SoundController
     {
         private Timer _timerVibrate, _timerFlashing, _timerNext;
 

@@ -32,6 +32,7 @@ namespace Device
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
             "                      or a dialog's button or list item, or another view, by its text\n" +
             "  type ID TEXT        set the text of that EditText\n" +
+            "  press ID / release ID  touch down / lift the finger on that view (press-and-hold buttons)\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
             "  wait MS             let the main thread run for MS milliseconds\n" +
@@ -135,6 +136,18 @@ namespace Device
                 case "type" when arg != null:
                     var text = line.Substring(line.IndexOf(arg, line.IndexOf(' ')) + arg.Length);
                     OnMain(() => Enter(arg, text.StartsWith(" ") ? text.Substring(1) : text));
+                    return true;
+                case "press" when arg != null:
+                case "release" when arg != null:
+                    var down = parts[0] == "press";
+                    OnMain(() =>
+                    {
+                        var v = Find(ContentView(Activities.Current), arg);
+                        if (v == null)
+                            Out.WriteLine("! no visible view " + arg);
+                        else
+                            v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, down ? MotionEventActions.Down : MotionEventActions.Up, 0, 0, 0));
+                    });
                     return true;
                 case "back":
                     OnMain(Back);

@@ -28,7 +28,8 @@ namespace PortSIP
         volatile bool _signalingSending, _signalingReceived;
         string _localIP = "127.0.0.1", _agent = "PortSIP stand-in";
         int _localPort;
-        long _lastId;
+        // Ids go on across restarts of the engine, as the app keeps its table of sent messages.
+        static long _lastId;
 
         string _user, _displayName, _domain;
         IPEndPoint _server;
@@ -114,7 +115,7 @@ namespace PortSIP
             work.Add(callback);
         }
 
-        long NextId() => ++_lastId;
+        long NextId() => Interlocked.Increment(ref _lastId);
 
         #endregion
 

@@ -1,5 +1,5 @@
 // Stand-in for Firebase (Firebase, Firebase.Iid, Firebase.Messaging). There is no push server: there is no token
-// unless a host gives one (AndroidHost.Firebase.Token), and no message arrives unless a host sends one
+// (the token tasks succeed with a null result) unless a host gives one (AndroidHost.Firebase.Token), and no message arrives unless a host sends one
 // (AndroidHost.Firebase.Message), which reaches the app's FirebaseMessagingService.
 using System;
 using System.Collections.Generic;
@@ -47,10 +47,8 @@ namespace Firebase.Iid
 
         public string Id => "stand-in";
 
-        /// <summary>Succeeds with the host's token; without one it fails as Play services do when offline.</summary>
-        public Android.Gms.Tasks.Task GetInstanceId() => AndroidHost.Firebase.Token != null
-            ? Android.Gms.Tasks.Task.FromResult(new InstanceIdResult(AndroidHost.Firebase.Token))
-            : Android.Gms.Tasks.Task.FromException(new Java.IO.IOException("SERVICE_NOT_AVAILABLE"));
+        /// <summary>Succeeds with the host's token; without one it succeeds with no result (null), so listeners still run.</summary>
+        public Android.Gms.Tasks.Task GetInstanceId() => Android.Gms.Tasks.Task.FromResult(AndroidHost.Firebase.Token != null ? new InstanceIdResult(AndroidHost.Firebase.Token) : null);
 
         public void DeleteInstanceId() { }
     }
@@ -104,9 +102,7 @@ namespace Firebase.Messaging
 
         public bool AutoInitEnabled { get; set; } = true;
 
-        public Android.Gms.Tasks.Task GetToken() => AndroidHost.Firebase.Token != null
-            ? Android.Gms.Tasks.Task.FromResult(new Java.Lang.String(AndroidHost.Firebase.Token))
-            : Android.Gms.Tasks.Task.FromException(new Java.IO.IOException("SERVICE_NOT_AVAILABLE"));
+        public Android.Gms.Tasks.Task GetToken() => Android.Gms.Tasks.Task.FromResult(AndroidHost.Firebase.Token != null ? new Java.Lang.String(AndroidHost.Firebase.Token) : null);
 
         public Android.Gms.Tasks.Task SubscribeToTopic(string topic) => Android.Gms.Tasks.Task.FromResult(null);
 

@@ -116,7 +116,18 @@ namespace Android.App
 
         public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
 
-        public Android.Views.Window Window => _window ??= new Android.Views.Window(this);
+        public Android.Views.Window Window
+        {
+            get
+            {
+                if (_window == null)
+                {
+                    _window = new Android.Views.Window(this);
+                    _window.DecorView = Content;
+                }
+                return _window;
+            }
+        }
 
         public IWindowManager WindowManager => Android.Views.WindowManagerImpl.Instance;
 
@@ -138,16 +149,27 @@ namespace Android.App
 
         public virtual void SetContentView(int layoutResID) => SetContentView(Android.Views.LayoutInflater.From(this).Inflate(layoutResID, null, false));
 
+        // The content frame (android.R.id.content) exists from the start, as on Android.
+        Android.Widget.FrameLayout Content
+        {
+            get
+            {
+                if (_content == null)
+                {
+                    _content = new Android.Widget.FrameLayout(this) { Id = Android.Resource.Id.Content };
+                    Window.DecorView = _content;
+                }
+                return _content;
+            }
+        }
+
         public virtual void SetContentView(Android.Views.View view)
         {
-            if (_content == null)
-                _content = new Android.Widget.FrameLayout(this) { Id = Android.Resource.Id.Content };
             if (ContentView != null)
-                _content.RemoveView(ContentView);
+                Content.RemoveView(ContentView);
             ContentView = view;
             if (view != null)
-                _content.AddView(view);
-            Window.DecorView = _content;
+                Content.AddView(view);
         }
 
         public virtual void SetContentView(Android.Views.View view, ViewGroup.LayoutParams @params)
@@ -157,9 +179,9 @@ namespace Android.App
                 view.LayoutParameters = @params;
         }
 
-        public T FindViewById<T>(int id) where T : Android.Views.View => _content?.FindViewById<T>(id);
+        public T FindViewById<T>(int id) where T : Android.Views.View => Content.FindViewById<T>(id);
 
-        public Android.Views.View FindViewById(int id) => _content?.FindViewById(id);
+        public Android.Views.View FindViewById(int id) => Content.FindViewById(id);
 
         public virtual void Finish() => AndroidHost.Activities.Finish(this);
 

@@ -83,6 +83,21 @@ namespace Android.App
             };
         }
 
+        public class AppTask : Java.Lang.Object
+        {
+            public void FinishAndRemoveTask()
+            {
+                var stack = AndroidHost.Activities.Stack;
+                if (stack.Count > 0)
+                    stack[stack.Count - 1].FinishAndRemoveTask();
+            }
+
+            public void MoveToFront() { }
+        }
+
+        /// <summary>The app's one task while it has activities.</summary>
+        public IList<AppTask> AppTasks => AndroidHost.Activities.Stack.Count == 0 ? new List<AppTask>() : new List<AppTask> { new AppTask() };
+
         public void KillBackgroundProcesses(string packageName) { }
 
         public void MoveTaskToFront(int taskId, MoveTaskFlags flags) { }

@@ -345,6 +345,7 @@ namespace Android.App
     public class AlarmManager : Java.Lang.Object
     {
         public const string ActionNextAlarmClockChanged = "android.app.action.NEXT_ALARM_CLOCK_CHANGED";
+        public const string ActionScheduleExactAlarmPermissionStateChanged = "android.app.action.SCHEDULE_EXACT_ALARM_PERMISSION_STATE_CHANGED";
         public const long IntervalFifteenMinutes = 900000;
         public const long IntervalHalfHour = 1800000;
         public const long IntervalHour = 3600000;

@@ -296,6 +296,11 @@ namespace Android.Graphics
 
         public void SetARGB(int a, int r, int g, int b) => Color = new Color(r, g, b, a);
 
+        /// <summary>No font is loaded: ascent and descent are fixed parts of the text size.</summary>
+        public float Ascent() => -0.93f * TextSize;
+
+        public float Descent() => 0.24f * TextSize;
+
         /// <summary>No font is loaded: each character is taken as half the text size wide.</summary>
         public float MeasureText(string text) => (text ?? "").Length * TextSize / 2;
 

@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): the main thread's message queue (Looper, Handler).
 // One "main" thread runs the queue: Handler.Post/PostDelayed, Activity.RunOnUiThread and
-// Application.SynchronizationContext all put work on it, in order of due time.
+// Application.SynchronizationContext all put work on it, in order of due time. An exception that escapes a
+// work item is printed and raised to AndroidEnvironment.UnhandledExceptionRaiser; the queue goes on.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -127,7 +128,11 @@ namespace Android.OS
                 }
                 catch (System.Exception ex)
                 {
-                    Console.WriteLine("main thread: " + ex);
+                    // An exception nothing caught: printed, then given to the app's
+                    // AndroidEnvironment.UnhandledExceptionRaiser handlers (as Xamarin does).
+                    AndroidHost.Device.Show("main thread: " + ex);
+                    try { Android.Runtime.AndroidEnvironment.Raise(ex); }
+                    catch (System.Exception inner) { AndroidHost.Device.Show("main thread: " + inner); }
                 }
                 lock (_items)
                     _busy = false;

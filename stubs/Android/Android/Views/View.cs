@@ -715,8 +715,8 @@ namespace Android.Views
         BlockDescendants = 393216,
     }
 
-    /// <summary>Layout callbacks: pre-draw and global-layout listeners run once on the main thread after they are added
-    /// (the views are "laid out" at once).</summary>
+    /// <summary>Layout callbacks on the main thread: a global-layout listener runs once after it is added (the views are
+    /// "laid out" at once); a pre-draw listener runs before the next frame, again each frame while it cancels it.</summary>
     public sealed class ViewTreeObserver : Java.Lang.Object
     {
         public interface IOnPreDrawListener : IJavaObject
@@ -738,15 +738,19 @@ namespace Android.Views
 
         public bool IsAlive => true;
 
+        /// <summary>The listener is asked before the next frame; while it answers false (frame cancelled) and stays
+        /// added, it is asked again a frame (16 ms) later.</summary>
         public void AddOnPreDrawListener(IOnPreDrawListener listener)
         {
             _preDraw.Add(listener);
-            Looper.MainLooper.Enqueue(() =>
-            {
-                if (_preDraw.Contains(listener))
-                    listener.OnPreDraw();
-            }, 0, null);
+            PreDraw(listener, 0);
         }
+
+        void PreDraw(IOnPreDrawListener listener, long delay) => Looper.MainLooper.Enqueue(() =>
+        {
+            if (_preDraw.Contains(listener) && !listener.OnPreDraw() && _preDraw.Contains(listener))
+                PreDraw(listener, 16);
+        }, delay, null);
 
         public void RemoveOnPreDrawListener(IOnPreDrawListener listener) => _preDraw.Remove(listener);
 

@@ -114,6 +114,12 @@ namespace AndroidX.Fragment.App
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
         public virtual void SetUserVisibleHint(bool isVisibleToUser) => UserVisibleHint = isVisibleToUser;
 
+        internal virtual void BeforeCreateView() { }
+        internal virtual void AfterCreateView() { }
+        internal virtual void AfterStart() { }
+        internal virtual void AfterStop() { }
+        internal virtual void AfterDestroyView() { }
+
         // Moves the fragment up to (or down to) a lifecycle state: 1 created (with its view), 2 started, 3 resumed.
         internal void MoveTo(int target, ViewGroup container)
         {
@@ -126,6 +132,7 @@ namespace AndroidX.Fragment.App
                         if (Activity != null)
                             OnAttach(Activity);
                         OnCreate(null);
+                        BeforeCreateView();
                         var view = OnCreateView(Android.Views.LayoutInflater.From((Context)Activity ?? Application.Context), container, null);
                         View = view;
                         if (view != null)
@@ -136,6 +143,7 @@ namespace AndroidX.Fragment.App
                                 view.Visibility = ViewStates.Gone;
                             OnViewCreated(view, null);
                         }
+                        AfterCreateView();
                         OnActivityCreated(null);
                         OnViewStateRestored(null);
                         State = 1;
@@ -143,6 +151,7 @@ namespace AndroidX.Fragment.App
                         break;
                     case 1:
                         OnStart();
+                        AfterStart();
                         State = 2;
                         Children?.MoveAll(2);
                         break;
@@ -165,6 +174,7 @@ namespace AndroidX.Fragment.App
                     case 2:
                         Children?.MoveAll(1);
                         OnStop();
+                        AfterStop();
                         State = 1;
                         break;
                     case 1:
@@ -175,6 +185,7 @@ namespace AndroidX.Fragment.App
                             View.Parent?.RemoveView(View);
                             View = null;
                         }
+                        AfterDestroyView();
                         OnDestroy();
                         OnDetach();
                         State = 0;
@@ -211,6 +222,14 @@ namespace AndroidX.Fragment.App
         }
 
         public virtual void OnAttachFragment(Fragment fragment) { }
+
+        /// <summary>The back key pops the fragment back stack first, then finishes the activity.</summary>
+        public override void OnBackPressed()
+        {
+            if (_fragments != null && _fragments.PopBackStackImmediate())
+                return;
+            base.OnBackPressed();
+        }
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -306,7 +325,7 @@ namespace AndroidX.Fragment.App
         internal void MoveAll(int state)
         {
             foreach (var f in _added.ToList())
-                f.MoveTo(Math.Max(state, state == 0 ? 0 : 1), Container(f.ContainerId));
+                f.MoveTo(state, Container(f.ContainerId));
         }
     }
 
@@ -479,35 +498,34 @@ namespace AndroidX.Fragment.App
                 Manager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
         }
 
-        public override void OnStart()
+        // As on Android, the dialog exists before OnCreateView (the fragment's view becomes its content afterwards);
+        // it is shown when the fragment starts, hidden when it stops and dismissed with its view.
+        internal override void BeforeCreateView()
         {
-            base.OnStart();
-            if (ShowsDialog && Dialog != null && !Dialog.IsShowing)
-                Dialog.Show();
-        }
-
-        public override void OnActivityCreated(Bundle savedInstanceState)
-        {
-            base.OnActivityCreated(savedInstanceState);
             if (!ShowsDialog || Dialog != null)
                 return;
-            Dialog = OnCreateDialog(savedInstanceState);
-            if (View != null && Dialog.HostView == null)
-                Dialog.SetContentView(View);
+            Dialog = OnCreateDialog(null);
             Dialog.SetCancelable(Cancelable);
             Dialog.SetOnCancelListener(this);
             Dialog.SetOnDismissListener(this);
         }
 
-        public override void OnStop()
+        internal override void AfterCreateView()
         {
-            base.OnStop();
-            Dialog?.Hide();
+            if (Dialog != null && View != null && Dialog.HostView == null)
+                Dialog.SetContentView(View);
         }
 
-        public override void OnDestroyView()
+        internal override void AfterStart()
         {
-            base.OnDestroyView();
+            if (ShowsDialog && Dialog != null && !Dialog.IsShowing)
+                Dialog.Show();
+        }
+
+        internal override void AfterStop() => Dialog?.Hide();
+
+        internal override void AfterDestroyView()
+        {
             var d = Dialog;
             Dialog = null;
             d?.Dismiss();

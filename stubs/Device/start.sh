@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Stand-in for the device with its server: builds and starts the dispatch server stand-in on 127.0.0.1
+# (port 5060 unless given) and an app on the device stand-in, which reads typed commands (`help`) from stdin.
+# Usage: bash stubs/Device/start.sh mobile|sos [port]
+set -euo pipefail
+cd "$(dirname "$0")/../.."
+unset BUILD_SLOT
+app=${1:-mobile}
+port=${2:-5060}
+case "$app" in
+  mobile) project=005_GartaRo/GartaRo.csproj; dll=005_GartaRo/bin/Debug/net10.0/GartaRo.dll ;;
+  sos) project=006_GartaRo/GartaRoSOS.csproj; dll=006_GartaRo/bin/Debug/net10.0/GartaRoSOS.dll ;;
+  *) echo "usage: $0 mobile|sos [port]" >&2; exit 2 ;;
+esac
+for p in "$project" stubs/Server/Server.csproj stubs/Device/Device.csproj; do
+  dotnet build -nologo -v q "$p" >&2
+done
+dotnet stubs/Server/bin/Debug/net10.0/DispatchServer.dll "$port" < /dev/null &
+server=$!
+trap 'kill $server 2>/dev/null' EXIT
+sleep 1
+dotnet stubs/Device/bin/Debug/net10.0/Device.dll "$dll" --root "$(mktemp -d)"
