@@ -9,14 +9,14 @@ using Android.Util;
 namespace GartaRo
 {
     /// <summary>
-    /// Registered for AlarmManager.ActionAlarm and ActionAlarmChanged; it is exported, so other
+    /// Registered for AlarmManager.ActionScheduleExactAlarmPermissionStateChanged and ActionNextAlarmClockChanged; it is exported, so other
     /// apps can send it these intents.
     /// </summary>
     [BroadcastReceiver(Enabled = true, Exported = true, Label = "Service Alarm")]
     [IntentFilter(new[]
     {
-        Android.App.AlarmManager.ActionAlarm,
-        Android.App.AlarmManager.ActionAlarmChanged,
+        Android.App.AlarmManager.ActionScheduleExactAlarmPermissionStateChanged,
+        Android.App.AlarmManager.ActionNextAlarmClockChanged,
     })]
     public class AlarmReceiver : BroadcastReceiver
     {

@@ -96,6 +96,9 @@ namespace AndroidX.CoordinatorLayout.Widget
         {
         }
 
+        internal override ViewGroup.LayoutParams OwnParams(ViewGroup.LayoutParams p) =>
+            p as LayoutParams ?? (p == null ? new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) : new LayoutParams(p.Width, p.Height));
+
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }

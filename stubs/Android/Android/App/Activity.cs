@@ -147,7 +147,7 @@ namespace Android.App
 
         public bool IsInMultiWindowMode => false;
 
-        public virtual void SetContentView(int layoutResID) => SetContentView(Android.Views.LayoutInflater.From(this).Inflate(layoutResID, null, false));
+        public virtual void SetContentView(int layoutResID) => SetContentView(Android.Views.LayoutInflater.From(this).Inflate(layoutResID, Content, false));
 
         // The content frame (android.R.id.content) exists from the start, as on Android.
         Android.Widget.FrameLayout Content

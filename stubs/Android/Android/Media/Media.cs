@@ -435,19 +435,12 @@ namespace Android.Media
         public PlaybackParams SetPitch(float pitch) { Pitch = pitch; return this; }
     }
 
-    public enum ThumbnailKind
-    {
-        MiniKind = 1,
-        FullScreenKind = 2,
-        MicroKind = 3,
-    }
-
     /// <summary>No video decoder here: a video gives no thumbnail (null), as for a file that cannot be read.</summary>
     public static class ThumbnailUtils
     {
-        public static Android.Graphics.Bitmap CreateVideoThumbnail(string filePath, [GeneratedEnum] ThumbnailKind kind) => null;
+        public static Android.Graphics.Bitmap CreateVideoThumbnail(string filePath, [GeneratedEnum] Android.Provider.ThumbnailKind kind) => null;
 
-        public static System.Threading.Tasks.Task<Android.Graphics.Bitmap> CreateVideoThumbnailAsync(string filePath, [GeneratedEnum] ThumbnailKind kind) => System.Threading.Tasks.Task.FromResult<Android.Graphics.Bitmap>(null);
+        public static System.Threading.Tasks.Task<Android.Graphics.Bitmap> CreateVideoThumbnailAsync(string filePath, [GeneratedEnum] Android.Provider.ThumbnailKind kind) => System.Threading.Tasks.Task.FromResult<Android.Graphics.Bitmap>(null);
     }
 
     public enum MetadataKey

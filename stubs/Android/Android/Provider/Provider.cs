@@ -110,4 +110,11 @@ namespace Android.Provider
             return path.Substring("/document/".Length);
         }
     }
+
+    public enum ThumbnailKind
+    {
+        MiniKind = 1,
+        FullScreenKind = 2,
+        MicroKind = 3,
+    }
 }

@@ -3,7 +3,9 @@
 // A tag names a view class: a stand-in widget ("TextView", "android.widget.TextView"), an AndroidX/Material
 // class by its Java name, or the app's own view class; an unknown tag becomes a plain View or ViewGroup.
 // android:id gives the view the app's Resource.Id value of that name; android:text and android:visibility
-// are read; "@string/NAME" comes from values/strings.xml.
+// are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
+// layout parameters of that group's kind from android:layout_width/height (match_parent -1, wrap_content -2,
+// a dp/sp/px size or @dimen/NAME in pixels), layout_weight and the layout_margin* attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +39,7 @@ namespace Android.Views
             var path = Path.Combine(AndroidHost.Layouts.Folder, "layout", name + ".xml");
             if (!File.Exists(path))
                 throw new Android.Content.Res.Resources.NotFoundException("layout/" + name + ".xml");
-            var top = Build(XDocument.Load(path).Root);
+            var top = Build(XDocument.Load(path).Root, root);
             if (root != null && attachToRoot)
             {
                 root.AddView(top);
@@ -46,7 +48,7 @@ namespace Android.Views
             return top;
         }
 
-        View Build(XElement e)
+        View Build(XElement e, ViewGroup parent)
         {
             if (e.Name.LocalName == "merge" || e.Name.LocalName == "include")
             {
@@ -55,11 +57,11 @@ namespace Android.Views
                     var layout = (string)e.Attribute("layout");
                     var inc = layout != null && layout.StartsWith("@layout/") ? Path.Combine(AndroidHost.Layouts.Folder, "layout", layout.Substring(8) + ".xml") : null;
                     if (inc != null && File.Exists(inc))
-                        return Build(XDocument.Load(inc).Root);
+                        return Build(XDocument.Load(inc).Root, parent);
                 }
                 var merged = new ViewGroup(_context);
                 foreach (var c in e.Elements())
-                    merged.AddView(Build(c));
+                    merged.AddView(Build(c, parent));
                 return merged;
             }
 
@@ -80,10 +82,44 @@ namespace Android.Views
             }
             if (view is Android.Widget.TextView tv && e.Attribute(AndroidNs + "text") != null)
                 tv.Text = AndroidHost.Layouts.Text((string)e.Attribute(AndroidNs + "text"));
+            if (parent != null)
+                view.LayoutParameters = Params(e, parent);
             if (view is ViewGroup group)
                 foreach (var c in e.Elements())
-                    group.AddView(Build(c));
+                    group.AddView(Build(c, group));
             return view;
+        }
+
+        // The layout_* attributes as layout parameters of the parent's kind.
+        ViewGroup.LayoutParams Params(XElement e, ViewGroup parent)
+        {
+            string A(string name) => (string)e.Attribute(AndroidNs + name);
+            var p = parent.OwnParams(new ViewGroup.LayoutParams(Size(A("layout_width")), Size(A("layout_height"))));
+            if (p is Android.Widget.LinearLayout.LayoutParams lp && A("layout_weight") != null)
+                lp.Weight = float.Parse(A("layout_weight"), System.Globalization.CultureInfo.InvariantCulture);
+            if (p is ViewGroup.MarginLayoutParams mp)
+            {
+                int M(string name, int fallback) => A(name) != null ? Size(A(name)) : fallback;
+                int all = M("layout_margin", 0);
+                mp.SetMargins(M("layout_marginLeft", M("layout_marginStart", all)), M("layout_marginTop", all),
+                    M("layout_marginRight", M("layout_marginEnd", all)), M("layout_marginBottom", all));
+            }
+            return p;
+        }
+
+        // A size attribute in pixels: match_parent/fill_parent -1, wrap_content -2 (also when missing), else the dp/sp/px value (0 if none).
+        static int Size(string value)
+        {
+            switch (value)
+            {
+                case null: case "wrap_content": return ViewGroup.LayoutParams.WrapContent;
+                case "match_parent": case "fill_parent": return ViewGroup.LayoutParams.MatchParent;
+            }
+            if (value.StartsWith("@dimen/"))
+                value = AndroidHost.Layouts.Value("dimen", value.Substring(7)) ?? "0";
+            var num = new string(value.TakeWhile(c => char.IsDigit(c) || c == '.' || c == '-').ToArray());
+            float.TryParse(num, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v);
+            return (int)Math.Round(value.EndsWith("dp") || value.EndsWith("dip") || value.EndsWith("sp") ? v * AndroidHost.Display.Density : v);
         }
 
         View Create(XElement e)

@@ -608,6 +608,7 @@ namespace Android.Views
             if (child == null)
                 return;
             child.Parent?.RemoveView(child);
+            child.LayoutParameters = OwnParams(child.LayoutParameters);
             if (index < 0 || index > _children.Count)
                 _children.Add(child);
             else
@@ -630,6 +631,10 @@ namespace Android.Views
         }
 
         public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
+
+        /// <summary>Layout parameters of this group's own kind for a child (Android's generateLayoutParams /
+        /// generateDefaultLayoutParams): the child's own when already of that kind.</summary>
+        internal virtual LayoutParams OwnParams(LayoutParams p) => p ?? new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 
         public virtual void RemoveView(View view)
         {

@@ -60,6 +60,9 @@ namespace Android.Widget
 
         public void SetVerticalGravity(GravityFlags gravity) { }
 
+        internal override ViewGroup.LayoutParams OwnParams(ViewGroup.LayoutParams p) =>
+            p as LayoutParams ?? (p == null ? new LayoutParams(Orientation == Orientation.Vertical ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) : new LayoutParams(p));
+
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -84,6 +87,9 @@ namespace Android.Widget
 
         public Android.Graphics.Drawables.Drawable Foreground { get; set; }
 
+        internal override ViewGroup.LayoutParams OwnParams(ViewGroup.LayoutParams p) =>
+            p as LayoutParams ?? (p == null ? new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) : new LayoutParams(p));
+
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
@@ -103,6 +109,9 @@ namespace Android.Widget
         public RelativeLayout(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context) { }
 
         public void SetGravity(GravityFlags gravity) { }
+
+        internal override ViewGroup.LayoutParams OwnParams(ViewGroup.LayoutParams p) =>
+            p as LayoutParams ?? (p == null ? new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) : new LayoutParams(p));
 
         public new class LayoutParams : MarginLayoutParams
         {

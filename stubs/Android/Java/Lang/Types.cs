@@ -31,12 +31,6 @@ namespace Java.Lang
         public override string ToString() => _value;
     }
 
-    public static class CharSequence
-    {
-        public static ICharSequence[] ArrayFromStringArray(string[] val) => val == null ? null : System.Array.ConvertAll(val, s => (ICharSequence)(s == null ? null : new String(s)));
-
-        public static string[] ArrayToStringArray(ICharSequence[] val) => val == null ? null : System.Array.ConvertAll(val, s => s?.ToString());
-    }
 
     public sealed class Class : Object
     {
@@ -56,8 +50,17 @@ namespace Java.Lang
         public Reflect.Method GetDeclaredMethod(string name, params Class[] parameterTypes) =>
             throw new NoSuchMethodException(name);
 
-        public Reflect.Method GetMethod(string name, params Class[] parameterTypes) =>
+        /// <summary>A public method without parameters, by its Java name: "getX" is the bound property X, "name" the method Name.</summary>
+        public Reflect.Method GetMethod(string name, params Class[] parameterTypes)
+        {
+            var property = name.StartsWith("get") && name.Length > 3 ? _type.GetProperty(name.Substring(3)) : null;
+            if (property != null && property.GetIndexParameters().Length == 0)
+                return new Reflect.Method(o => property.GetValue(o));
+            var method = _type.GetMethod(char.ToUpperInvariant(name[0]) + name.Substring(1), Type.EmptyTypes);
+            if (method != null)
+                return new Reflect.Method(o => method.Invoke(o, null));
             throw new NoSuchMethodException(name);
+        }
 
         public static Class ForName(string className) => throw new ClassNotFoundException(className);
 
@@ -153,7 +156,16 @@ namespace Java.Lang.Reflect
 {
     public sealed class Method : Java.Lang.Object
     {
-        public Java.Lang.Object Invoke(Java.Lang.Object receiver, params Java.Lang.Object[] args) => null;
+        readonly System.Func<object, object> _call;
+
+        internal Method(System.Func<object, object> call) { _call = call; }
+
+        public Java.Lang.Object Invoke(Java.Lang.Object receiver, params Java.Lang.Object[] args)
+        {
+            var value = _call?.Invoke(receiver);
+            return value as Java.Lang.Object ?? (value is string s ? new Java.Lang.String(s) : value == null ? null : new Java.Lang.Object(value));
+        }
+
         public bool Accessible { get; set; }
     }
 }
@@ -404,5 +416,15 @@ namespace Java.Nio
         }
 
         public byte[] ToArray() => (byte[])_data.Clone();
+    }
+}
+
+namespace Android.Runtime
+{
+    public static class CharSequence
+    {
+        public static Java.Lang.ICharSequence[] ArrayFromStringArray(string[] val) => val == null ? null : System.Array.ConvertAll(val, s => (Java.Lang.ICharSequence)(s == null ? null : new Java.Lang.String(s)));
+
+        public static string[] ArrayToStringArray(Java.Lang.ICharSequence[] val) => val == null ? null : System.Array.ConvertAll(val, s => s?.ToString());
     }
 }
