@@ -119,7 +119,7 @@ namespace GartaRo
                         InitGroup((GroupHolder)holder, item.InfoItem.UniqueKey, position, item.TextTitle);
                         Buttons(holder, item.InfoItem);
                         break;
-                    case TypeSwich.Contact:
+                    case TypeSwich.Dispatcher:
                     case TypeSwich.SystemDispatcher:
                         holder = new MyViewHolder();
                         LoadButtons(holder, convertView);
@@ -175,7 +175,7 @@ namespace GartaRo
                         item.TextSubTitle = Localize.CurrentLanguage.Server + serverOnline;
                         holder.TextSubTitle.Text = item.TextSubTitle;
                         break;
-                    case TypeSwich.Contact:
+                    case TypeSwich.Dispatcher:
                         var onlineContacts = "";
                         var ContactsDispatchers = AppData.DispatcherList[item.InfoItem.UniqueKey];
                         if (ContactsDispatchers.Dispatchers.Count > 0)
@@ -246,7 +246,7 @@ namespace GartaRo
                     // Full-duplex calls need the service to allow calls and private duplex, and
                     // apply only to radios, contacts and dispatchers, never groups.
                     var DG = AppData.CurrentRegisterService.InitializeCall && AppData.CurrentRegisterService.PrivateFullDuplexCalls &&
-                              (item.TypeUser == TypeSwich.Radio || item.TypeUser == TypeSwich.Contact
+                              (item.TypeUser == TypeSwich.Radio || item.TypeUser == TypeSwich.Dispatcher
                               || item.TypeUser == TypeSwich.SystemDispatcher);
 
                     bool isRadio = item.TypeUser == TypeSwich.Radio;

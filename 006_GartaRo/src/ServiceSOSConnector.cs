@@ -43,6 +43,7 @@ namespace GartaRo
                 if (IsServiceRunning(ContextApp) == false)
                 {
                     ServiceState = ServiceStateType.Connection;
+                    AppData.CreateService = true;
 
                     var startIntent = new Intent(ContextApp, typeof(TRBOSOSService));
 

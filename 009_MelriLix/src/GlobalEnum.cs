@@ -507,9 +507,9 @@ public enum ConnectionManagerWindow
     Select = 10,
     List = 11,
     Buttom = 12,
-    Profile = 13,
-    Redundancy = 14,
-    Close = 15
+    Profile = Select,
+    Redundancy = List,
+    Close = Buttom
 }
 
 public enum ContactsModeType

@@ -23,7 +23,7 @@ public enum TypeSwich
     BeaconIndoor = 17,
     Contact = 18,
     Dialer = 19,
-    Dispatchers = 20,
+    Dispatchers = Dispatcher,
     Extension = 21,
     FreeBeaconList = 22,
     GroupCall = 23,
@@ -40,9 +40,9 @@ public enum TypeSwich
     SelectedRT = 34,
     SubscriberCall = 35,
     SystemDispatcher = 36,
-    TalkGroup = 37,
+    TalkGroup = Group,
     Up = 38,
     UserDispatcher = 39,
-    radios = 40,
+    radios = Radio,
     user = 41
 }

@@ -31,7 +31,7 @@ namespace Device
             "commands:\n" +
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
             "                      or a dialog's button or list item, or another view, by its text\n" +
-            "  type ID TEXT        set the text of that EditText\n" +
+            "  type ID TEXT        focus that EditText and set its text\n" +
             "  press ID / release ID  touch down / lift the finger on that view (press-and-hold buttons)\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
@@ -245,7 +245,11 @@ namespace Device
         {
             var view = Dialogs().Reverse().Select(d => Find(d.HostView, id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
             if (view is EditText field)
+            {
+                // As a person does: the field takes the focus (its focus listeners run), then the text.
+                field.RequestFocus();
                 field.Text = text;
+            }
             else
                 Out.WriteLine(view == null ? "! no visible view " + id : "! " + Describe(view) + " is not a text field");
         }

@@ -1,0 +1,48 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The mobile app, started the README's way and driven by typed commands.</summary>
+    public class MobileAppTests
+    {
+        static string[] AddProfile(string address, string port) =>
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip " + address, "type server_port " + port, "type userInput 1001", "type passwordInput 1001", "tap OK",
+        ];
+
+        [Fact]
+        public void StartOpensTheLoginScreen()
+        {
+            var run = AppRun.Start("GartaRo.dll", "wait 2000");
+
+            Assert.Contains("=== LoadingActivity", run.Screens);
+            Assert.Contains("=== LoginActivity", run.Screens);
+        }
+
+        [Fact]
+        public void LoginShowsTheServersRadiosGroupsAndDispatchers()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AddProfile("127.0.0.1", "PORT"), "tap lblServerName", "tap ConnectButButton", "wait 4000", "tap OK", "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
+
+            Assert.Contains("REGISTER 1001", run.Server);
+            Assert.Contains("MESSAGE extention=register from 1001", run.Server);
+            var main = run.Screens.Substring(run.Screens.IndexOf("=== AppActivity"));
+            Assert.Contains("\"Radio 1003\"", main);
+            Assert.Contains("\"Talk Group 2\"", main);
+            Assert.Contains("\"Operator\"", main);
+        }
+
+        [Fact]
+        public void MissingOrUnansweringServerGivesTheAppsOwnMessage()
+        {
+            var empty = AppRun.Start("GartaRo.dll", AddProfile("", "5060"));
+            Assert.Contains("Please enter a Server Address!", empty.Screens);
+
+            var silent = AppRun.Start("GartaRo.dll", [.. AddProfile("127.0.0.1", "5999"), "tap lblServerName", "tap ConnectButButton", "wait 25000"]);
+            Assert.Contains("Unable to connect to the server.", silent.Screens);
+            Assert.DoesNotContain("=== AppActivity", silent.Screens);
+        }
+    }
+}
