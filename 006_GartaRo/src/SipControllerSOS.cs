@@ -11,7 +11,7 @@ using PortSIP;
 
 namespace GartaRo
 {
-    public class SipControllerSOS : SipBase, SipInterface
+    public partial class SipControllerSOS : SipBase, SipInterface
     {
         public PortSipLib _portSIPSDK;
         int indexConnect;
@@ -365,7 +365,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 MainController.Instance.RegisterEventServer(registerInfo);
-                AlarmTimer.Changed(registerInfo.registerlocationInterval, registerInfo.locationEmergencyInterval);
+                LocationIntervalsChanged(registerInfo.registerlocationInterval, registerInfo.locationEmergencyInterval);
                 base.ConfigChanged(registerInfo);
             });
         }
@@ -423,7 +423,7 @@ namespace GartaRo
                 if (AppData.AlarmActivated == state) return;
                 AppData.AlarmActivated = state;
                 ChechSettings();
-                AlarmTimer.Changed(AppData.TimeLocation, AppData.TimeEmergencyLocation);
+                LocationIntervalsChanged(AppData.TimeLocation, AppData.TimeEmergencyLocation);
             });
         }
         public override void InitializeSIP()
@@ -491,7 +491,7 @@ namespace GartaRo
                                     enableLogsResult,
                                     pathLog,
                                     6,
-                                    "TRBO.SOS " + MainController.Instance.BundleVersion,
+                                    MainController.Instance.AppName + " " + MainController.Instance.BundleVersion,
                                     0, //audioModule
                                     0, //videoModule
                                     "",
@@ -656,7 +656,7 @@ namespace GartaRo
                 }
                 // These run even when the SDK was never initialized, so the flags always end up
                 // false.
-                LocationService.Instance.Stop();
+                LocationStop();
                 AppData.SIPRegistered = false;
                 AppData.SIPInitialized = false;
                 AndroidBase.SSRC.ClearSSRC();
