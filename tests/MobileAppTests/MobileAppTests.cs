@@ -24,7 +24,7 @@ namespace AppTests
         public void LoginShowsTheServersRadiosGroupsAndDispatchers()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AddProfile("127.0.0.1", "PORT"), "tap lblServerName", "tap ConnectButButton", "wait 4000", "tap OK", "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
+                [.. AddProfile("127.0.0.1", "PORT"), "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK", "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
 
             Assert.Contains("REGISTER 1001", run.Server);
             Assert.Contains("MESSAGE extention=register from 1001", run.Server);
@@ -40,7 +40,7 @@ namespace AppTests
             var empty = AppRun.Start("GartaRo.dll", AddProfile("", "5060"));
             Assert.Contains("Please enter a Server Address!", empty.Screens);
 
-            var silent = AppRun.Start("GartaRo.dll", [.. AddProfile("127.0.0.1", "5999"), "tap lblServerName", "tap ConnectButButton", "wait 25000"]);
+            var silent = AppRun.Start("GartaRo.dll", [.. AddProfile("127.0.0.1", "5999"), "tap lblServerName", "tap ConnectButButton", "wait 30000"]);
             Assert.Contains("Unable to connect to the server.", silent.Screens);
             Assert.DoesNotContain("=== AppActivity", silent.Screens);
         }

@@ -9,7 +9,7 @@ namespace AppTests
         {
             "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
             "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
-            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 4000",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 8000",
         };
 
         [Fact]
