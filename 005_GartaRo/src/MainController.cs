@@ -16,21 +16,8 @@ namespace GartaRo
     /// messages and calls, and gives MainControllersBase its platform side: main thread, dialogs,
     /// sounds, notifications, windows and storage.
     /// </summary>
-    public class MainController : MainControllersBase
+    public partial class MainController : MainControllersBase
     {
-        static MainController _instance;
-        public static MainController Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new MainController();
-                }
-                return _instance;
-            }
-        }
-
         public MainController()
         {
             // The texts are served by Localize.CurrentLanguage, which stays empty until a language
@@ -73,21 +60,6 @@ namespace GartaRo
 
         #region Controllers
         // Each controller is made on first use, so a window that is never opened costs nothing.
-        AppSettings _settings;
-        public AppSettings Settings => _settings ?? (_settings = new AppSettings());
-
-        SoundController _soundControl;
-        public SoundController SoundControl => _soundControl ?? (_soundControl = new SoundController());
-
-        SessionVoiceController _sessionVoice;
-        public SessionVoiceController SessionVoice => _sessionVoice ?? (_sessionVoice = new SessionVoiceController());
-
-        ServiceSOSConnector _serviceConnect;
-        public ServiceSOSConnector ServiceConnect => _serviceConnect ?? (_serviceConnect = new ServiceSOSConnector());
-
-        ReconnectionController _connector;
-        public ReconnectionController Connector => _connector ?? (_connector = new ReconnectionController());
-
         WaitSender _waiter;
         public WaitSender Waiter => _waiter ?? (_waiter = new WaitSender());
 
@@ -103,14 +75,8 @@ namespace GartaRo
         MessageBoxController _messageBox;
         public MessageBoxController MessageBox => _messageBox ?? (_messageBox = new MessageBoxController());
 
-        LoginController _login;
-        public LoginController Login => _login ?? (_login = new LoginController());
-
         RadioController _radio;
         public RadioController Radio => _radio ?? (_radio = new RadioController());
-
-        PTTController _ptt;
-        public PTTController PTT => _ptt ?? (_ptt = new PTTController());
 
         public GroupController Group => GroupController.Instance;
 
@@ -141,48 +107,20 @@ namespace GartaRo
         FastController _fastMessage;
         public FastController FastMessage => _fastMessage ?? (_fastMessage = new FastController());
 
-        FailDetector _failDetectorController;
-        public FailDetector FailDetectorController => _failDetectorController ?? (_failDetectorController = new FailDetector());
-
         BatteryStateInfo _batteryController;
         public BatteryStateInfo BatteryController => _batteryController ?? (_batteryController = new BatteryStateInfo());
 
         ProximityPowerManager _proximity;
         public ProximityPowerManager Proximity => _proximity ?? (_proximity = new ProximityPowerManager());
 
-        FlashTorch _flash;
-        public FlashTorch Flash => _flash ?? (_flash = new FlashTorch());
-
-        UpdateApp _updateAppController;
-        public UpdateApp UpdateAppController => _updateAppController ?? (_updateAppController = new UpdateApp());
-
         /// <summary>
         /// The main view of this app is AppActivity; the one thing asked of it here (by the BLE
         /// button) is the alarm, which this controller sends itself.
         /// </summary>
         public MainController MainViewController => this;
-
-        static SipController Sip => TRBOnetMobileService.Instance?.Sip;
         #endregion
 
         #region Events
-        protected static Action _reachabilityChanged;
-        protected static Action ReachabilityChangedAction
-        {
-            set
-            {
-                if (_reachabilityChanged != null)
-                {
-                    EventManager.ReachabilityChanged -= _reachabilityChanged;
-                }
-                if (value != null)
-                {
-                    EventManager.ReachabilityChanged += value;
-                }
-                _reachabilityChanged = value;
-            }
-        }
-
         public override void InitEventControllers()
         {
             base.InitEventControllers();
@@ -200,53 +138,13 @@ namespace GartaRo
         #endregion
 
         #region Platform
-        public override void OnMainThread(Action action)
-        {
-            MainThread.Work(action);
-        }
-
-        static Context CurrentContext => NavigationUi.Instance.CurrentContext ?? Application.Context;
-
-        public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
-
         public int TargetVersion => (int)Application.Context.ApplicationInfo.TargetSdkVersion;
 
         public override string AppName => "TRBOnet Mobile";
 
-        public override string BundleVersion
-        {
-            get
-            {
-                var version = string.Empty;
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    var context = Application.Context;
-                    version = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
-                });
-                return version;
-            }
-        }
-
-        public override string Token => DataValues.Instance.TokenValue;
-        protected override string Provider => "FCM";
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
         protected override string ModelName => Build.Model;
         protected override string DeviceName => Build.Manufacturer;
-
-        public override bool AvailableConnection
-        {
-            get
-            {
-                try
-                {
-                    return IpController.Instance.AvailableConnection(CurrentContext);
-                }
-                catch
-                {
-                    return false;
-                }
-            }
-        }
 
         public override string GetAddress(string ipAdressValue, bool addresValue = false)
         {
@@ -256,11 +154,6 @@ namespace GartaRo
                 address = IpController.Instance.GetAddress(ipAdressValue, CurrentContext, addresValue);
             });
             return address;
-        }
-
-        public override long GetRequestID()
-        {
-            return DataValues.Instance.GetRequestID;
         }
 
         public override string GetDataTimeNowStr()
@@ -377,16 +270,6 @@ namespace GartaRo
             return dialog;
         }
 
-        protected override void ShowToast(string title, string reason)
-        {
-            NotificationController.Instance.ShowToast(title, reason);
-        }
-
-        protected override void ShowAlarmNotification(string message, SendingType sendingType)
-        {
-            NotificationController.Instance.ShowAlarmNotification(message, sendingType);
-        }
-
         public override void ShowAlarmNotification(MessageKeyType userKey, string name)
         {
             NotificationController.Instance.ShowAlarmNotification(userKey, name);
@@ -420,11 +303,6 @@ namespace GartaRo
         protected override void ChangedTask(string taskId, string textStatus)
         {
             NotificationController.Instance.ChangedTask(taskId, textStatus);
-        }
-
-        public override void InternetProblemShow(bool show)
-        {
-            NotificationController.Instance.InternetProblemShow(show);
         }
 
         Dialog _userDisabledDialog;
@@ -617,11 +495,6 @@ namespace GartaRo
         #endregion
 
         #region Storage
-        public override void SaveLog()
-        {
-            DataValues.Instance.SaveLog();
-        }
-
         protected override void SaveRtt()
         {
             MessageParser.Instance.SaveRttInfo();
@@ -660,16 +533,6 @@ namespace GartaRo
         protected override void SaveHomeGroup()
         {
             MessageParser.Instance.SaveHomeGroup();
-        }
-
-        protected override void SaveProfile(string profileName)
-        {
-            MessageParser.Instance.SaveAllIps(profileName);
-        }
-
-        protected override List<AllConnectionType> ParseDataIPS(string content)
-        {
-            return MessageParser.Instance.ParseDataIPS(content);
         }
 
         public override void SaveProfileType(bool tls, string profile = "", int index = -1)
@@ -865,78 +728,6 @@ namespace GartaRo
         #endregion
 
         #region SIP
-        public override long AddExtensionHeader(long sessionId, string methodName, string extension, string valueExt)
-        {
-            var sdk = Sip?.PortSIPSDK;
-            if (sdk == null) return -1;
-            return sdk.addSipMessageHeader(sessionId, methodName, 1, extension, valueExt);
-        }
-
-        public override long ModifyHeaderValue(long sessionId, string methodName, string extension, string valueExt)
-        {
-            var sdk = Sip?.PortSIPSDK;
-            if (sdk == null) return -1;
-            return sdk.modifySipMessageHeader(sessionId, methodName, 1, extension, valueExt);
-        }
-
-        public override void RemoveHeaderValue(long header)
-        {
-            if (header < 0) return;
-            Sip?.PortSIPSDK?.removeAddedSipMessageHeader(header);
-        }
-
-        public override void ClearAddExtensionHeaders()
-        {
-            Sip?.PortSIPSDK?.clearAddedSipMessageHeaders();
-        }
-
-        /// <summary>
-        /// The extension value is the CSeq ("n MESSAGE") the message goes out with; replies are
-        /// matched on it. Only forced messages (register, data sessions) go out before the SIP
-        /// register is confirmed. The register body also carries the push token header.
-        /// </summary>
-        public override long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message, ref string extensionValue, bool forceSend = false)
-        {
-            long result = -1;
-            string ext = string.Empty;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = Sip?.PortSIPSDK;
-                if (sdk == null || !AppData.SIPInitialized) return;
-                if (!forceSend && !AppData.SIPRegistered) return;
-                ext = GetExtensionMessageValue;
-                ExtensionHeader(-1, "MESSAGE", "CSeq", ext);
-                if (message.StartsWith("extention=register\r\n", StringComparison.Ordinal))
-                {
-                    AddedToken("MESSAGE");
-                }
-                var bytes = Encoding.UTF8.GetBytes(message);
-                result = sdk.sendOutOfDialogMessage(to, mimeType, subMimeType, false, bytes, bytes.Length);
-            });
-            extensionValue = ext;
-            return result;
-        }
-
-        public override long SendMessage(long id, string mimeType, string subMimeType, string message)
-        {
-            long result = -1;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = Sip?.PortSIPSDK;
-                if (sdk == null) return;
-                var bytes = Encoding.UTF8.GetBytes(message);
-                result = sdk.sendMessage(id, mimeType, subMimeType, bytes, bytes.Length);
-            });
-            return result;
-        }
-
-        protected override int SendOptions(string address, string data)
-        {
-            var sdk = Sip?.PortSIPSDK;
-            if (sdk == null) return -1;
-            return sdk.sendOptions(address, data);
-        }
-
         /// <summary>
         /// Half-duplex (PTT) sessions start with the microphone muted when asked, as answered ones
         /// do (SipBase.AnswerCall); the PTT press opens it.
@@ -958,62 +749,9 @@ namespace GartaRo
             return sessionId;
         }
 
-        public override int HangUp(long sessionId)
-        {
-            int result = -1;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sip = Sip;
-                if (sip?.PortSIPSDK == null) return;
-                result = sip.PortSIPSDK.hangUp(sessionId);
-                sip.RemoveSession(sessionId);
-            });
-            return result;
-        }
-
         public override void UpdateCall(long sessionId, bool audioCall, bool videoCall)
         {
             Sip?.PortSIPSDK?.updateCall(sessionId, audioCall, videoCall);
-        }
-
-        /// <summary>
-        /// Drops the INVITE headers that CreateInviteExtension added for the last call.
-        /// </summary>
-        public override void ResetExtension()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                RemoveHeaderValue(_extDuplex);
-                RemoveHeaderValue(_extVoiceCall);
-                RemoveHeaderValue(_extVoiceTarget);
-                RemoveHeaderValue(_extVoiceTargetSystem);
-                RemoveHeaderValue(_extPTTState);
-                _extDuplex = -1;
-                _extVoiceCall = -1;
-                _extVoiceTarget = -1;
-                _extVoiceTargetSystem = -1;
-                _extPTTState = -1;
-            });
-        }
-
-        /// <summary>
-        /// A monitor request that comes while the main screen is not up waits in
-        /// AppActivity.WaiteRemoteMonitor; AppActivity starts it with force once shown.
-        /// </summary>
-        public override void StartRemovedMonitor(MessageKeyType userKey, bool force, CallMode callMode)
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (userKey == null) return;
-                if (!force && NavigationUi.Instance.AppActivityMain == null)
-                {
-                    AppData.MonitorType = callMode;
-                    AppActivity.WaiteRemoteMonitor = userKey;
-                    return;
-                }
-                base.StartRemovedMonitor(userKey, force, callMode);
-                AppData.MonitorSessionId = Call(AppData.Adress, false, true, callMode);
-            });
         }
 
         /// <summary>
@@ -1054,38 +792,6 @@ namespace GartaRo
             return true;
         }
 
-        public override void RegisterServer(int expires, int retryTimes)
-        {
-            base.RegisterServer(expires, retryTimes);
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = Sip?.PortSIPSDK;
-                if (sdk == null)
-                {
-                    ConnectionFailure(408);
-                    return;
-                }
-                AddedToken("REGISTER");
-                var result = sdk.registerServer(expires, retryTimes);
-                if (result != 0)
-                {
-                    AddLog("registerServer failure:" + result.ToString(), LogsState.Diagnostic);
-                    ConnectionFailure(408);
-                }
-            });
-        }
-
-        public override void RefreshRegisterServer()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = Sip?.PortSIPSDK;
-                if (sdk == null) return;
-                AddedToken("REGISTER");
-                sdk.refreshRegistration(0);
-            });
-        }
-
         protected override void RefreshRegisterEvent()
         {
             StartRefreshRegister();
@@ -1111,23 +817,6 @@ namespace GartaRo
                         MessageRegister();
                     }
                 });
-            });
-        }
-
-        /// <summary>
-        /// While the login screen is up it shows the failure itself (its own OnRegisterFailure
-        /// handler); otherwise the connection is retried.
-        /// </summary>
-        public override void OnRegisterFailure(string statusText, int statusCode, string sipMessage)
-        {
-            base.OnRegisterFailure(statusText, statusCode, sipMessage);
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                AppData.SIPRegistered = false;
-                if (!AppData.LoginActive)
-                {
-                    ConnectionFailure(statusCode);
-                }
             });
         }
 
@@ -1205,28 +894,6 @@ namespace GartaRo
             });
         }
 
-        /// <summary>
-        /// Sends a check message; its failure (see SipBase) counts as a lost registration.
-        /// </summary>
-        public override void CheckServer()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (!AppData.SIPRegistered) return;
-                var extentionValue = string.Empty;
-                var extentionCode = SendMessageOutDialog("extention=check\r\n", ref extentionValue);
-                if (extentionCode > 0 && !AppData.MessageSendingState.ContainsKey(extentionCode))
-                {
-                    AppData.MessageSendingState.Add(extentionCode, new MessageSendingStateType
-                    {
-                        ExtensionValue = extentionValue,
-                        RequestId = 0,
-                        CurrentTypeMessage = SendingType.Check
-                    });
-                }
-            });
-        }
-
         public override void Unregister(bool unregisterService = true)
         {
             base.Unregister(unregisterService);
@@ -1258,38 +925,6 @@ namespace GartaRo
                 NavigationUi.Instance.AppActivityMain?.Finish();
                 ServiceConnect.StopServiceTRBO();
             });
-        }
-
-        void StopTimers()
-        {
-            StopWaiteServerAnswer();
-            StopWaiteMessageRegister();
-            StopTimerReconnect();
-            StopWaiteConnect();
-            StopWaiteSetUser();
-            StopConnection();
-            StopRefreshRegister();
-            CheckServerTimerStop();
-            TimerReconnectServerStop();
-        }
-
-        public override void AddToken(string token)
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (string.IsNullOrEmpty(token) || token.Equals(DataValues.Instance.TokenValue)) return;
-                DataValues.Instance.TokenValue = token;
-                AddedDeviceToken = true;
-                if (AppData.SIPRegistered)
-                {
-                    StartRefreshRegister();
-                }
-            });
-        }
-
-        public override void LocationRequestServer()
-        {
-            SendLocationAlarm(GetBeacon, true);
         }
 
         /// <summary>

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using AndroidBase;
-using PortSIP;
 
 namespace GartaRo
 {
@@ -17,21 +14,8 @@ namespace GartaRo
     /// gives MainControllersBase its Android side: main thread, dialogs, sounds, notifications,
     /// service states and storage. The first use sets the app type and the text language.
     /// </summary>
-    public class MainController : MainControllersBase
+    public partial class MainController : MainControllersBase
     {
-        static MainController _instance;
-        public static MainController Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new MainController();
-                }
-                return _instance;
-            }
-        }
-
         public MainController()
         {
             AppData.CurrentApp = AppType.SOS;
@@ -41,65 +25,14 @@ namespace GartaRo
         }
 
         #region Controllers
-        // Each controller is made on first use and then kept.
-        AppSettings _settings;
-        public AppSettings Settings => _settings ?? (_settings = new AppSettings());
-
-        SoundController _soundControl;
-        public SoundController SoundControl => _soundControl ?? (_soundControl = new SoundController());
-
-        SessionVoiceController _sessionVoice;
-        public SessionVoiceController SessionVoice => _sessionVoice ?? (_sessionVoice = new SessionVoiceController());
-
-        ServiceSOSConnector _serviceConnect;
-        public ServiceSOSConnector ServiceConnect => _serviceConnect ?? (_serviceConnect = new ServiceSOSConnector());
-
-        ReconnectionController _connector;
-        public ReconnectionController Connector => _connector ?? (_connector = new ReconnectionController());
-
         WaitSender _waitSenderController;
         public WaitSender WaitSenderController => _waitSenderController ?? (_waitSenderController = new WaitSender());
 
-        LoginController _login;
-        public LoginController Login => _login ?? (_login = new LoginController());
-
-        PTTController _ptt;
-        public PTTController PTT => _ptt ?? (_ptt = new PTTController());
-
         ButtonController _mainViewController;
         public ButtonController MainViewController => _mainViewController ?? (_mainViewController = new ButtonController());
-
-        FailDetector _failDetectorController;
-        public FailDetector FailDetectorController => _failDetectorController ?? (_failDetectorController = new FailDetector());
-
-        FlashTorch _flash;
-        public FlashTorch Flash => _flash ?? (_flash = new FlashTorch());
-
-        UpdateApp _updateAppController;
-        public UpdateApp UpdateAppController => _updateAppController ?? (_updateAppController = new UpdateApp());
-
-        static SipControllerSOS Sip => TRBOSOSService.Instance?.Sip;
-        static PortSipLib SDK => Sip?.PortSIPSDK;
         #endregion
 
         #region Events
-        protected static Action _reachabilityChanged;
-        protected static Action ReachabilityChangedAction
-        {
-            set
-            {
-                if (_reachabilityChanged != null)
-                {
-                    EventManager.ReachabilityChanged -= _reachabilityChanged;
-                }
-                if (value != null)
-                {
-                    EventManager.ReachabilityChanged += value;
-                }
-                _reachabilityChanged = value;
-            }
-        }
-
         public override void InitEventControllers()
         {
             base.InitEventControllers();
@@ -113,32 +46,9 @@ namespace GartaRo
         #endregion
 
         #region Platform
-        public override void OnMainThread(Action action)
-        {
-            MainThread.Work(action);
-        }
-
-        static Context CurrentContext => NavigationUi.Instance.CurrentContext ?? Application.Context;
-
-        public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
-
         public BuildVersionCodes TargetVersion => Application.Context.ApplicationInfo.TargetSdkVersion;
 
         public override string AppName => "TRBO.SOS";
-
-        public override string BundleVersion
-        {
-            get
-            {
-                var version = string.Empty;
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    var context = Application.Context;
-                    version = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
-                });
-                return version;
-            }
-        }
 
         const string LanguageKey = "LanguageKey";
         /// <summary>
@@ -174,32 +84,9 @@ namespace GartaRo
             }
         }
 
-        public override string Token => DataValues.Instance.TokenValue;
-        protected override string Provider => "FCM";
-
-        public override bool AvailableConnection
-        {
-            get
-            {
-                try
-                {
-                    return IpController.Instance.AvailableConnection(CurrentContext);
-                }
-                catch
-                {
-                    return false;
-                }
-            }
-        }
-
         public override string GetAddress(string ipAdressValue, bool addresValue = false)
         {
             return IpController.Instance.GetAddress(ipAdressValue, CurrentContext, addresValue);
-        }
-
-        public override long GetRequestID()
-        {
-            return DataValues.Instance.GetRequestID;
         }
 
         protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
@@ -219,21 +106,6 @@ namespace GartaRo
                 result = info.Facing == Android.Hardware.CameraFacing.Front;
             });
             return result;
-        }
-
-        public override void SaveLog()
-        {
-            DataValues.Instance.SaveLog();
-        }
-
-        protected override void SaveProfile(string profileName)
-        {
-            MessageParser.Instance.SaveAllIps(profileName);
-        }
-
-        protected override List<AllConnectionType> ParseDataIPS(string content)
-        {
-            return MessageParser.Instance.ParseDataIPS(content);
         }
 
         /// <summary>
@@ -419,21 +291,6 @@ namespace GartaRo
             });
         }
 
-        protected override void ShowToast(string title, string reason)
-        {
-            NotificationController.Instance.ShowToast(title, reason);
-        }
-
-        protected override void ShowAlarmNotification(string message, SendingType sendingType)
-        {
-            NotificationController.Instance.ShowAlarmNotification(message, sendingType);
-        }
-
-        public override void InternetProblemShow(bool show)
-        {
-            NotificationController.Instance.InternetProblemShow(show);
-        }
-
         /// <summary>
         /// The alarm was taken by the server: its sound and vibration end.
         /// </summary>
@@ -479,83 +336,10 @@ namespace GartaRo
         #endregion
 
         #region SIP
-        public override long AddExtensionHeader(long sessionId, string methodName, string extension, string valueExt)
-        {
-            var sdk = SDK;
-            if (sdk == null) return -1;
-            return sdk.addSipMessageHeader(sessionId, methodName, 1, extension, valueExt);
-        }
-
-        public override long ModifyHeaderValue(long sessionId, string methodName, string extension, string valueExt)
-        {
-            var sdk = SDK;
-            if (sdk == null) return -1;
-            return sdk.modifySipMessageHeader(sessionId, methodName, 1, extension, valueExt);
-        }
-
-        public override void RemoveHeaderValue(long header)
-        {
-            if (header < 0) return;
-            SDK?.removeAddedSipMessageHeader(header);
-        }
-
-        public override void ClearAddExtensionHeaders()
-        {
-            SDK?.clearAddedSipMessageHeaders();
-        }
-
-        /// <summary>
-        /// Sends an out-of-dialog MESSAGE through the SDK and returns its message id (negative on
-        /// failure). The extension value is the CSeq ("n MESSAGE") it goes out with. Before the
-        /// SIP register only forced messages (the register message, data sessions) are sent; the
-        /// register message carries the push token header.
-        /// </summary>
-        public override long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message, ref string extensionValue, bool forceSend = false)
-        {
-            long result = -1;
-            string ext = string.Empty;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = SDK;
-                if (sdk == null || !AppData.SIPInitialized) return;
-                if (!forceSend && !AppData.SIPRegistered) return;
-                ext = GetExtensionMessageValue;
-                ExtensionHeader(-1, "MESSAGE", "CSeq", ext);
-                if (message.StartsWith("extention=register\r\n", StringComparison.Ordinal))
-                {
-                    AddedToken("MESSAGE");
-                }
-                var bytes = Encoding.UTF8.GetBytes(message);
-                result = sdk.sendOutOfDialogMessage(to, mimeType, subMimeType, false, bytes, bytes.Length);
-            });
-            extensionValue = ext;
-            return result;
-        }
-
         public long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message)
         {
             var extensionValue = string.Empty;
             return SendMessageOutDialog(to, mimeType, subMimeType, message, ref extensionValue);
-        }
-
-        public override long SendMessage(long id, string mimeType, string subMimeType, string message)
-        {
-            long result = -1;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = SDK;
-                if (sdk == null) return;
-                var bytes = Encoding.UTF8.GetBytes(message);
-                result = sdk.sendMessage(id, mimeType, subMimeType, bytes, bytes.Length);
-            });
-            return result;
-        }
-
-        protected override int SendOptions(string address, string data)
-        {
-            var sdk = SDK;
-            if (sdk == null) return -1;
-            return sdk.sendOptions(address, data);
         }
 
         /// <summary>
@@ -565,11 +349,6 @@ namespace GartaRo
         public bool SendLocationUser()
         {
             return SendLocationAlarm(GetBeacon, true);
-        }
-
-        public override void LocationRequestServer()
-        {
-            SendLocationAlarm(GetBeacon, true);
         }
 
         /// <summary>
@@ -598,55 +377,6 @@ namespace GartaRo
                 sessionId = sdk.call(address, audio, callMode == CallMode.videoCall || callMode == CallMode.videoMonitor);
             });
             return sessionId;
-        }
-
-        public override int HangUp(long sessionId)
-        {
-            int result = -1;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sip = Sip;
-                if (sip?.PortSIPSDK == null) return;
-                result = sip.PortSIPSDK.hangUp(sessionId);
-                sip.RemoveSession(sessionId);
-            });
-            return result;
-        }
-
-        /// <summary>
-        /// Drops the INVITE headers that CreateInviteExtension added for the last call.
-        /// </summary>
-        public override void ResetExtension()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                RemoveHeaderValue(_extDuplex);
-                RemoveHeaderValue(_extVoiceCall);
-                RemoveHeaderValue(_extVoiceTarget);
-                RemoveHeaderValue(_extVoiceTargetSystem);
-                RemoveHeaderValue(_extPTTState);
-                _extDuplex = _extVoiceCall = _extVoiceTarget = _extVoiceTargetSystem = _extPTTState = -1;
-            });
-        }
-
-        /// <summary>
-        /// A monitor request that comes before the main screen is up waits in
-        /// MainActivity.WaiteRemoteMonitor; MainActivity starts it with force once shown.
-        /// </summary>
-        public override void StartRemovedMonitor(MessageKeyType userKey, bool force, CallMode callMode)
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (userKey == null) return;
-                if (!force && NavigationUi.Instance.AppActivityMain == null)
-                {
-                    AppData.MonitorType = callMode;
-                    MainActivity.WaiteRemoteMonitor = userKey;
-                    return;
-                }
-                base.StartRemovedMonitor(userKey, force, callMode);
-                AppData.MonitorSessionId = Call(AppData.Adress, false, true, callMode);
-            });
         }
         #endregion
 
@@ -690,38 +420,6 @@ namespace GartaRo
             return true;
         }
 
-        public override void RegisterServer(int expires, int retryTimes)
-        {
-            base.RegisterServer(expires, retryTimes);
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = SDK;
-                if (sdk == null)
-                {
-                    ConnectionFailure(408);
-                    return;
-                }
-                AddedToken("REGISTER");
-                var result = sdk.registerServer(expires, retryTimes);
-                if (result != 0)
-                {
-                    AddLog("registerServer failure:" + result.ToString(), LogsState.Diagnostic);
-                    ConnectionFailure(408);
-                }
-            });
-        }
-
-        public override void RefreshRegisterServer()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sdk = SDK;
-                if (sdk == null) return;
-                AddedToken("REGISTER");
-                sdk.refreshRegistration(0);
-            });
-        }
-
         /// <summary>
         /// A register refresh starts the connection check of the reconnection controller.
         /// </summary>
@@ -748,23 +446,6 @@ namespace GartaRo
                         MessageRegister();
                     }
                 });
-            });
-        }
-
-        /// <summary>
-        /// While a login screen is up it shows the failure itself; otherwise the connection is
-        /// tried again.
-        /// </summary>
-        public override void OnRegisterFailure(string statusText, int statusCode, string sipMessage)
-        {
-            base.OnRegisterFailure(statusText, statusCode, sipMessage);
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                AppData.SIPRegistered = false;
-                if (!AppData.LoginActive)
-                {
-                    ConnectionFailure(statusCode);
-                }
             });
         }
 
@@ -839,57 +520,6 @@ namespace GartaRo
                     ConnectToServer(RedundancyConnection.IpAdressValue);
                 });
             });
-        }
-
-        /// <summary>
-        /// Sends a check message; its failure (see SipBase) counts as a lost registration, its
-        /// success hides the connection problem.
-        /// </summary>
-        public override void CheckServer()
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (!AppData.SIPRegistered) return;
-                var extentionValue = string.Empty;
-                var extentionCode = SendMessageOutDialog("extention=check\r\n", ref extentionValue);
-                if (extentionCode > 0 && !AppData.MessageSendingState.ContainsKey(extentionCode))
-                {
-                    AppData.MessageSendingState.Add(extentionCode, new MessageSendingStateType
-                    {
-                        ExtensionValue = extentionValue,
-                        RequestId = 0,
-                        CurrentTypeMessage = SendingType.Check
-                    });
-                }
-            });
-        }
-
-        public override void AddToken(string token)
-        {
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                if (string.IsNullOrEmpty(token) || token.Equals(DataValues.Instance.TokenValue)) return;
-                DataValues.Instance.TokenValue = token;
-                AddedDeviceToken = true;
-                // The new token goes to the server with the next register.
-                if (AppData.SIPRegistered)
-                {
-                    StartRefreshRegister();
-                }
-            });
-        }
-
-        void StopTimers()
-        {
-            StopWaiteServerAnswer();
-            StopWaiteMessageRegister();
-            StopTimerReconnect();
-            StopWaiteConnect();
-            StopWaiteSetUser();
-            StopConnection();
-            StopRefreshRegister();
-            CheckServerTimerStop();
-            TimerReconnectServerStop();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@
 # Stand-in for the device with its server: builds and starts the dispatch server stand-in on 127.0.0.1
 # (port 5060 unless given) and an app on the device stand-in, which reads typed commands (`help`) from stdin.
 # Usage: bash stubs/Device/start.sh mobile|sos [port]
+# With NO_SERVER=1 it starts no server: one started by hand (for its console commands) is used.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 unset BUILD_SLOT
@@ -15,8 +16,10 @@ esac
 for p in "$project" stubs/Server/Server.csproj stubs/Device/Device.csproj; do
   dotnet build -nologo -v q "$p" >&2
 done
-dotnet stubs/Server/bin/Debug/net10.0/DispatchServer.dll "$port" < /dev/null &
-server=$!
-trap 'kill $server 2>/dev/null' EXIT
-sleep 1
+if [ -z "${NO_SERVER:-}" ]; then
+  dotnet stubs/Server/bin/Debug/net10.0/DispatchServer.dll "$port" < /dev/null &
+  server=$!
+  trap 'kill $server 2>/dev/null' EXIT
+  sleep 1
+fi
 dotnet stubs/Device/bin/Debug/net10.0/Device.dll "$dll" --root "$(mktemp -d)"
