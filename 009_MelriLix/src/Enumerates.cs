@@ -59,8 +59,8 @@ public enum PTTType
     /// None = 5 is the value used when no audio type is set.
     /// </summary>
     None = 5,
-    Emergency = 6,
-    GSM = 7,
+    Emergency = RTT,
+    GSM = GsmCall,
     MONITOR = 8,
     RTT_PTT_SAFETY = 9,
     SOS = 10,
@@ -138,8 +138,8 @@ public enum ServiceConnectionParamType
     CloseAppPost = 59,
     Connect = 60,
     ConnectAlertAndTRBO = 61,
-    ConnectedServiceGpsOff = 62,
-    ConnectedServiceGpsOn = 63,
+    ConnectedServiceGpsOff = GPSOff,
+    ConnectedServiceGpsOn = GPSOn,
     ConnectedServiceWithoutLocation = 64,
     ConnectionSipClose = 65,
     ConnectionSipProblem = 66,
@@ -471,8 +471,8 @@ public enum RadioState
     Active = 1, Disconnect = 2, Unregister = 3, Off = 0,
     AreaNoDisplay = 4,
     Monitoring = 5,
-    OFF_NOTREGISTERED = 6,
-    Online = 7,
+    OFF_NOTREGISTERED = Unregister,
+    Online = Active,
     Returns = 8,
     confirmedRadio = 9
 }
