@@ -4,18 +4,23 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 
 namespace AppTests
 {
     /// <summary>
     /// One run as a person does it: the dispatch server stand-in on 127.0.0.1 and an app on the device
-    /// stand-in, fed the typed commands; what both printed comes back.
+    /// stand-in, fed the typed commands; what both printed comes back. A command "server X" is typed on the
+    /// server's console once the device has done every command before it.
     /// </summary>
     public sealed class AppRun
     {
         public string Screens = "", Server = "";
 
-        public static AppRun Start(string appDll, params string[] commands)
+        public static AppRun Start(string appDll, params string[] commands) => Start(appDll, null, commands);
+
+        /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
+        public static AppRun Start(string appDll, string root, params string[] commands)
         {
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
@@ -25,18 +30,47 @@ namespace AppTests
             server.BeginOutputReadLine();
             try
             {
-                var root = Directory.CreateTempSubdirectory("device-").FullName;
+                root ??= Directory.CreateTempSubdirectory("device-").FullName;
                 var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
                 device.ErrorDataReceived += (s, e) => { };
                 device.BeginErrorReadLine();
-                foreach (var command in commands)
-                    device.StandardInput.WriteLine(command.Replace("PORT", port.ToString()));
+                var screens = new StringBuilder();
+                int screensSeen = 0, screensSent = 0;
+                device.OutputDataReceived += (s, e) =>
+                {
+                    lock (screens)
+                    {
+                        screens.AppendLine(e.Data);
+                        if (e.Data == "> screen")
+                            screensSeen++;
+                        Monitor.PulseAll(screens);
+                    }
+                };
+                device.BeginOutputReadLine();
+                foreach (var raw in commands)
+                {
+                    var command = raw.Replace("PORT", port.ToString());
+                    if (command.StartsWith("server "))
+                    {
+                        device.StandardInput.WriteLine("screen");
+                        screensSent++;
+                        lock (screens)
+                            while (screensSeen < screensSent && !device.HasExited)
+                                Monitor.Wait(screens, 1000);
+                        server.StandardInput.WriteLine(command.Substring(7));
+                        continue;
+                    }
+                    if (command == "screen")
+                        screensSent++;
+                    device.StandardInput.WriteLine(command);
+                }
                 device.StandardInput.Close();
-                var screens = device.StandardOutput.ReadToEnd();
                 if (!device.WaitForExit(120000))
                     device.Kill(true);
+                device.WaitForExit();
                 lock (serverOut)
-                    return new AppRun { Screens = screens, Server = serverOut.ToString() };
+                    lock (screens)
+                        return new AppRun { Screens = screens.ToString(), Server = serverOut.ToString() };
             }
             finally
             {
