@@ -378,7 +378,7 @@ namespace GartaRo
                 {
                     var p2 = new UdpClient(startingPort + p);
                     p2.Close();
-                    return startingPort;
+                    return startingPort + p;
                 }
                 catch
                 {

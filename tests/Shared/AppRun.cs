@@ -17,10 +17,10 @@ namespace AppTests
     {
         public string Screens = "", Server = "";
 
-        public static AppRun Start(string appDll, params string[] commands) => Start(appDll, null, commands);
+        public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun Start(string appDll, string root, params string[] commands)
+        public static AppRun StartIn(string root, string appDll, params string[] commands)
         {
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
