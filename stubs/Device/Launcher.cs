@@ -40,6 +40,8 @@ namespace Device
             "  location LAT LON    a location fix\n" +
             "  nfc ID              an NFC tag holding ID, to the current activity\n" +
             "  notification        tap the last notification\n" +
+            "  qr TEXT             a QR code with that text (\\n: a line break) in front of the camera\n" +
+            "  file PATH           answer the pending file chooser, gallery or camera request with that file (file alone: cancel)\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -168,6 +170,17 @@ namespace Device
                     return true;
                 case "notification":
                     OnMain(Notification);
+                    return true;
+                case "qr" when arg != null:
+                    var code = line.Substring(line.IndexOf(' ') + 1).Trim().Replace("\\n", "\n");
+                    Barcodes.Show(code); // from the camera's thread, as a detector gets it
+                    return true;
+                case "file":
+                    var picked = arg == null ? null : line.Substring(line.IndexOf(' ') + 1).Trim();
+                    if (picked != null && !File.Exists(picked))
+                        Out.WriteLine("! no file " + picked);
+                    else if (!Results.Answer(picked))
+                        Out.WriteLine("! no file chooser, gallery or camera request is pending");
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");

@@ -67,7 +67,7 @@ namespace AndroidHost
             var type = intent?.Component?.ManagedType;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
-                Device.Show("StartActivity: " + intent);
+                Results.Started(from, intent, requestCode);
                 return;
             }
             Looper.MainLooper.Enqueue(() => Launch(type, intent, requestCode >= 0 ? from as Activity : null, requestCode), 0, null);

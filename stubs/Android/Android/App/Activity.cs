@@ -87,7 +87,8 @@ namespace Android.App
         public virtual void OnMultiWindowModeChanged(bool isInMultiWindowMode, Android.Content.Res.Configuration newConfig) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
         public virtual View OnCreateView(string name, Context context, Android.Util.IAttributeSet attrs) => null;
-        public virtual View OnCreateView(View parent, string name, Context context, Android.Util.IAttributeSet attrs) => null;
+        /// <summary>The activity as its inflater's view factory (LayoutInflater asks it for each tag first): the 3-argument form, except for a fragment tag.</summary>
+        public virtual View OnCreateView(View parent, string name, Context context, Android.Util.IAttributeSet attrs) => name == "fragment" ? null : OnCreateView(name, context, attrs);
 
         public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
         {

@@ -1,8 +1,10 @@
-// Stand-in for the Android platform (Mono.Android): android.bluetooth. There is no radio here: the adapter
-// knows no devices and finds none unless a host feeds them; GATT connections never connect.
+// Stand-in for the Android platform (Mono.Android): android.bluetooth. The adapter is off until the app enables
+// it (Enable, or the REQUEST_ENABLE prompt, which the host answers with Ok); it finds no devices unless a host
+// puts one in range (AndroidHost.Ble).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 using Android.Runtime;
 
@@ -115,9 +117,20 @@ namespace Android.Bluetooth
 
         public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => IsEnabled ? new Android.Bluetooth.LE.BluetoothLeScanner() : null;
 
-        public bool Enable() => false;
+        /// <summary>Switches the radio on (off): IsEnabled changes and STATE_CHANGED is broadcast, as the system does.</summary>
+        public bool Enable() => Switch(true);
 
-        public bool Disable() => false;
+        public bool Disable() => Switch(false);
+
+        internal bool Switch(bool on)
+        {
+            if (IsEnabled != on)
+            {
+                IsEnabled = on;
+                Application.Context.SendBroadcast(new Intent(ActionStateChanged).PutExtra(ExtraState, (int)(on ? State.On : State.Off)));
+            }
+            return true;
+        }
 
         public bool StartDiscovery() => false;
 

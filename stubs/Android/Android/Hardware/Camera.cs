@@ -1,5 +1,8 @@
 // Stand-in for the Android platform (Mono.Android): android.hardware cameras (the old Camera API and Camera2).
-// The stand-in device has none: no camera ids, and opening one fails as it does on a device without a camera.
+// The old API finds no camera. Camera2 lists one back camera, id "0" (flash, sensor turned 90 degrees, 1920x1080,
+// 1280x720 and 640x480 outputs): it opens, a capture session is configured, and each capture (10 a second
+// while a repeating request runs) gives every ImageReader target a plain mid-grey frame of its size and format
+// and the capture callbacks; frames to other surfaces (a preview, an encoder) are not drawn.
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -87,6 +90,13 @@ namespace Android.Hardware.Camera2
         Manual = 6,
     }
 
+    public enum LensFacing
+    {
+        Front = 0,
+        Back = 1,
+        External = 2,
+    }
+
     public class CameraAccessException : Android.Util.AndroidException
     {
         public CameraAccessException() { }
@@ -95,13 +105,27 @@ namespace Android.Hardware.Camera2
 
     public class CameraManager : Java.Lang.Object
     {
-        public string[] GetCameraIdList() => new string[0];
+        /// <summary>The one camera of the stand-in device.</summary>
+        internal const string BackCamera = "0";
 
-        public CameraCharacteristics GetCameraCharacteristics(string cameraId) => throw new Java.Lang.IllegalArgumentException("No camera " + cameraId);
+        public string[] GetCameraIdList() => new[] { BackCamera };
 
-        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) => throw new CameraAccessException("No camera " + cameraId);
+        public CameraCharacteristics GetCameraCharacteristics(string cameraId) => cameraId == BackCamera ? new CameraCharacteristics() : throw new Java.Lang.IllegalArgumentException("No camera " + cameraId);
 
-        public void SetTorchMode(string cameraId, bool enabled) => throw new CameraAccessException("No camera " + cameraId);
+        /// <summary>Opens the camera: OnOpened comes on the handler's thread (the main thread without one).</summary>
+        public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler)
+        {
+            if (cameraId != BackCamera)
+                throw new Java.Lang.IllegalArgumentException("No camera " + cameraId);
+            var device = new HostCameraDevice(cameraId, callback, handler);
+            HostCameraDevice.Post(handler, () => callback.OnOpened(device));
+        }
+
+        public void SetTorchMode(string cameraId, bool enabled)
+        {
+            if (cameraId != BackCamera)
+                throw new CameraAccessException("No camera " + cameraId);
+        }
     }
 
     public sealed class CameraCharacteristics : Java.Lang.Object
@@ -117,7 +141,20 @@ namespace Android.Hardware.Camera2
         public static readonly Key SensorOrientation = new Key("android.sensor.orientation");
         public static readonly Key ScalerStreamConfigurationMap = new Key("android.scaler.streamConfigurationMap");
 
-        public Java.Lang.Object Get(Key key) => null;
+        internal CameraCharacteristics() { }
+
+        public Java.Lang.Object Get(Key key)
+        {
+            if (key == FlashInfoAvailable)
+                return true;
+            if (key == LensFacing)
+                return new Java.Lang.Integer((int)Camera2.LensFacing.Back);
+            if (key == SensorOrientation)
+                return new Java.Lang.Integer(90);
+            if (key == ScalerStreamConfigurationMap)
+                return new Params.StreamConfigurationMap();
+            return null;
+        }
     }
 
     public abstract class CameraDevice : Java.Lang.Object
@@ -149,6 +186,11 @@ namespace Android.Hardware.Camera2
 
         public abstract class CaptureCallback : Java.Lang.Object
         {
+            public virtual void OnCaptureStarted(CameraCaptureSession session, CaptureRequest request, long timestamp, long frameNumber) { }
+            public virtual void OnCaptureProgressed(CameraCaptureSession session, CaptureRequest request, CaptureResult partialResult) { }
+            public virtual void OnCaptureCompleted(CameraCaptureSession session, CaptureRequest request, TotalCaptureResult result) { }
+            public virtual void OnCaptureFailed(CameraCaptureSession session, CaptureRequest request, CaptureFailure failure) { }
+            public virtual void OnCaptureSequenceCompleted(CameraCaptureSession session, int sequenceId, long frameNumber) { }
         }
 
         public abstract CameraDevice Device { get; }
@@ -156,14 +198,209 @@ namespace Android.Hardware.Camera2
         public abstract int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler);
         public abstract int Capture(CaptureRequest request, CaptureCallback listener, Handler handler);
         public abstract void StopRepeating();
+        public abstract void AbortCaptures();
+    }
+
+    public class CaptureResult : Java.Lang.Object
+    {
+        readonly CaptureRequest _request;
+        internal CaptureResult(CaptureRequest request, long frameNumber) { _request = request; FrameNumber = frameNumber; }
+        public long FrameNumber { get; }
+        public CaptureRequest Request => _request;
+        /// <summary>A result reports the values its request set.</summary>
+        public Java.Lang.Object Get(CaptureRequest.Key key) => _request.Get(key);
+    }
+
+    public sealed class TotalCaptureResult : CaptureResult
+    {
+        internal TotalCaptureResult(CaptureRequest request, long frameNumber) : base(request, frameNumber) { }
+    }
+
+    public sealed class CaptureFailure : Java.Lang.Object
+    {
     }
 
     public sealed class CaptureRequest : Java.Lang.Object
     {
+        public sealed class Key : Java.Lang.Object
+        {
+            internal Key(string name) { Name = name; }
+            public string Name { get; }
+        }
+
+        public static readonly Key ControlMode = new Key("android.control.mode");
+        public static readonly Key ControlAfMode = new Key("android.control.afMode");
+        public static readonly Key ControlAeMode = new Key("android.control.aeMode");
+        public static readonly Key ControlAfTrigger = new Key("android.control.afTrigger");
+        public static readonly Key FlashMode = new Key("android.flash.mode");
+        public static readonly Key JpegOrientation = new Key("android.jpeg.orientation");
+
+        readonly Dictionary<Key, Java.Lang.Object> _values;
+        internal readonly List<Surface> Targets;
+
+        CaptureRequest(Dictionary<Key, Java.Lang.Object> values, List<Surface> targets) { _values = values; Targets = targets; }
+
+        public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
+
         public sealed class Builder : Java.Lang.Object
         {
-            public void AddTarget(Surface outputTarget) { }
-            public CaptureRequest Build() => new CaptureRequest();
+            readonly Dictionary<Key, Java.Lang.Object> _values = new Dictionary<Key, Java.Lang.Object>();
+            readonly List<Surface> _targets = new List<Surface>();
+            public void AddTarget(Surface outputTarget) => _targets.Add(outputTarget);
+            public void RemoveTarget(Surface outputTarget) => _targets.Remove(outputTarget);
+            public void Set(Key key, Java.Lang.Object value) => _values[key] = value;
+            public Java.Lang.Object Get(Key key) => _values.TryGetValue(key, out var v) ? v : null;
+            public CaptureRequest Build() => new CaptureRequest(new Dictionary<Key, Java.Lang.Object>(_values), new List<Surface>(_targets));
         }
+    }
+
+    sealed class HostCameraDevice : CameraDevice
+    {
+        readonly CameraDevice.StateCallback _callback;
+        readonly Handler _handler;
+        HostCaptureSession _session;
+        bool _closed;
+
+        internal HostCameraDevice(string id, CameraDevice.StateCallback callback, Handler handler) { Id = id; _callback = callback; _handler = handler; }
+
+        internal static void Post(Handler handler, System.Action action)
+        {
+            if (handler != null)
+                handler.Post(action);
+            else
+                Looper.MainLooper.Enqueue(action, 0, null);
+        }
+
+        public override string Id { get; }
+
+        public override void Close()
+        {
+            if (_closed)
+                return;
+            _closed = true;
+            _session?.Close();
+            Post(_handler, () => _callback.OnClosed(this));
+        }
+
+        public override CaptureRequest.Builder CreateCaptureRequest([GeneratedEnum] CameraTemplate templateType)
+        {
+            if (_closed)
+                throw new Java.Lang.IllegalStateException("CameraDevice was already closed");
+            return new CaptureRequest.Builder();
+        }
+
+        /// <summary>A new session closes the one before; OnConfigured comes on the handler's thread.</summary>
+        public override void CreateCaptureSession(IList<Surface> outputs, CameraCaptureSession.StateCallback callback, Handler handler)
+        {
+            if (_closed)
+                throw new Java.Lang.IllegalStateException("CameraDevice was already closed");
+            _session?.Close();
+            var session = _session = new HostCaptureSession(this, new List<Surface>(outputs ?? new List<Surface>()), callback, handler);
+            Post(handler, () => callback.OnConfigured(session));
+        }
+    }
+
+    sealed class HostCaptureSession : CameraCaptureSession
+    {
+        readonly HostCameraDevice _device;
+        readonly List<Surface> _outputs;
+        readonly CameraCaptureSession.StateCallback _callback;
+        readonly Handler _handler;
+        System.Threading.Timer _repeating;
+        long _frame;
+        int _sequence;
+        bool _closed;
+
+        internal HostCaptureSession(HostCameraDevice device, List<Surface> outputs, CameraCaptureSession.StateCallback callback, Handler handler)
+        {
+            _device = device;
+            _outputs = outputs;
+            _callback = callback;
+            _handler = handler;
+        }
+
+        public override CameraDevice Device => _device;
+
+        public override void Close()
+        {
+            if (_closed)
+                return;
+            StopRepeating();
+            _closed = true;
+            HostCameraDevice.Post(_handler, () => _callback.OnClosed(this));
+        }
+
+        public override int SetRepeatingRequest(CaptureRequest request, CaptureCallback listener, Handler handler)
+        {
+            Check(request);
+            StopRepeating();
+            var timer = _repeating = new System.Threading.Timer(_ => Shoot(request, listener, handler), null, 0, 100);
+            return ++_sequence;
+        }
+
+        public override int Capture(CaptureRequest request, CaptureCallback listener, Handler handler)
+        {
+            Check(request);
+            Shoot(request, listener, handler);
+            return ++_sequence;
+        }
+
+        public override void StopRepeating()
+        {
+            _repeating?.Dispose();
+            _repeating = null;
+        }
+
+        public override void AbortCaptures() => StopRepeating();
+
+        void Check(CaptureRequest request)
+        {
+            if (_closed)
+                throw new Java.Lang.IllegalStateException("Session has been closed");
+            foreach (var target in request.Targets)
+                if (!_outputs.Contains(target))
+                    throw new Java.Lang.IllegalArgumentException("CaptureRequest contains unconfigured Input/Output Surface!");
+        }
+
+        // One frame: each ImageReader target gets an image, then the listener hears of the capture.
+        void Shoot(CaptureRequest request, CaptureCallback listener, Handler handler)
+        {
+            if (_closed)
+                return;
+            long frame = System.Threading.Interlocked.Increment(ref _frame);
+            long timestamp = System.Diagnostics.Stopwatch.GetTimestamp();
+            foreach (var target in request.Targets)
+                target.Reader?.Frame(timestamp);
+            if (listener != null)
+                HostCameraDevice.Post(handler, () =>
+                {
+                    listener.OnCaptureStarted(this, request, timestamp, frame);
+                    listener.OnCaptureCompleted(this, request, new TotalCaptureResult(request, frame));
+                });
+        }
+    }
+}
+
+namespace Android.Hardware.Camera2.Params
+{
+    /// <summary>The back camera's output sizes, the same for every format.</summary>
+    public sealed class StreamConfigurationMap : Java.Lang.Object
+    {
+        internal StreamConfigurationMap() { }
+
+        public Android.Util.Size[] GetOutputSizes(int format) => new[] { new Android.Util.Size(1920, 1080), new Android.Util.Size(1280, 720), new Android.Util.Size(640, 480) };
+
+        public Android.Util.Size[] GetOutputSizes(Java.Lang.Class klass) => GetOutputSizes(0);
+    }
+}
+
+namespace Android.Util
+{
+    public sealed class Size : Java.Lang.Object
+    {
+        public Size(int width, int height) { Width = width; Height = height; }
+        public int Width { get; }
+        public int Height { get; }
+        public override string ToString() => Width + "x" + Height;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Android platform (Mono.Android): android.media codecs (MediaCodec, MediaFormat, MediaMuxer,
-// codec lists) and ImageReader. The device has no codecs: the list is empty and creating a codec fails with
+// codec lists) and ImageReader (fed by the camera, Android.Hardware.Camera2). The device has no codecs: the list is empty and creating a codec fails with
 // an IOException, as on a device without that codec.
 using System;
 using System.Collections.Generic;
@@ -294,7 +294,9 @@ namespace Android.Media
         PrivateFormat = 34,
     }
 
-    /// <summary>Camera frames: none arrive (there is no camera).</summary>
+    /// <summary>Camera frames: a camera capture (Android.Hardware.Camera2) that targets the reader's surface adds a
+    /// plain mid-grey image of the reader's size and format (JPEG bytes, or the planes of a YUV frame); at most
+    /// maxImages are held, a frame past that is dropped. The listener hears of each on its handler's thread.</summary>
     public class ImageReader : Java.Lang.Object
     {
         public interface IOnImageAvailableListener : IJavaObject
@@ -302,29 +304,150 @@ namespace Android.Media
             void OnImageAvailable(ImageReader reader);
         }
 
-        ImageReader(int width, int height) { Width = width; Height = height; }
+        readonly System.Collections.Generic.List<Image> _images = new System.Collections.Generic.List<Image>();
+        readonly int _maxImages;
+        IOnImageAvailableListener _listener;
+        Handler _handler;
+        int _open;
+        bool _closed;
 
-        public static ImageReader NewInstance(int width, int height, [GeneratedEnum] ImageFormatType format, int maxImages) => new ImageReader(width, height);
+        ImageReader(int width, int height, ImageFormatType format, int maxImages)
+        {
+            Width = width;
+            Height = height;
+            ImageFormat = format;
+            _maxImages = maxImages;
+            Surface = new Android.Views.Surface { Reader = this };
+        }
+
+        public static ImageReader NewInstance(int width, int height, [GeneratedEnum] ImageFormatType format, int maxImages) => new ImageReader(width, height, format, maxImages);
 
         public int Width { get; }
 
         public int Height { get; }
 
-        public Android.Views.Surface Surface => new Android.Views.Surface();
+        public ImageFormatType ImageFormat { get; }
 
-        public void SetOnImageAvailableListener(IOnImageAvailableListener listener, Handler handler) { }
+        public int MaxImages => _maxImages;
 
-        public Image AcquireLatestImage() => null;
+        public Android.Views.Surface Surface { get; }
 
-        public Image AcquireNextImage() => null;
+        public void SetOnImageAvailableListener(IOnImageAvailableListener listener, Handler handler)
+        {
+            _listener = listener;
+            _handler = handler;
+        }
 
-        public void Close() { }
+        /// <summary>The newest waiting image (older ones are closed), or null.</summary>
+        public Image AcquireLatestImage()
+        {
+            lock (_images)
+            {
+                if (_images.Count == 0)
+                    return null;
+                var latest = _images[_images.Count - 1];
+                _images.RemoveAt(_images.Count - 1);
+                foreach (var older in _images.ToArray())
+                    older.Close();
+                _images.Clear();
+                return latest;
+            }
+        }
+
+        /// <summary>The oldest waiting image, or null.</summary>
+        public Image AcquireNextImage()
+        {
+            lock (_images)
+            {
+                if (_images.Count == 0)
+                    return null;
+                var next = _images[0];
+                _images.RemoveAt(0);
+                return next;
+            }
+        }
+
+        public void Close()
+        {
+            _closed = true;
+            lock (_images)
+                _images.Clear();
+        }
+
+        internal void Released()
+        {
+            lock (_images)
+                _open--;
+        }
+
+        /// <summary>A camera frame for this reader.</summary>
+        internal void Frame(long timestamp)
+        {
+            lock (_images)
+            {
+                if (_closed || _open >= _maxImages)
+                    return;
+                _open++;
+                _images.Add(new HostImage(this, timestamp));
+            }
+            var listener = _listener;
+            if (listener == null)
+                return;
+            if (_handler != null)
+                _handler.Post(() => listener.OnImageAvailable(this));
+            else
+                Looper.MainLooper.Enqueue(() => listener.OnImageAvailable(this), 0, null);
+        }
+
+        sealed class HostImage : Image
+        {
+            readonly ImageReader _reader;
+            bool _closed;
+
+            public HostImage(ImageReader reader, long timestamp)
+            {
+                _reader = reader;
+                Timestamp = timestamp;
+                int w = reader.Width, h = reader.Height;
+                _planes = reader.ImageFormat == ImageFormatType.Jpeg
+                    ? new[] { new Plane(AndroidHost.Frames.Jpeg(w, h), 0, 0) }
+                    : new[] { new Plane(AndroidHost.Frames.Grey(w * h), w, 1), new Plane(AndroidHost.Frames.Grey(w * h / 2 - 1), w, 2), new Plane(AndroidHost.Frames.Grey(w * h / 2 - 1), w, 2) };
+            }
+
+            readonly Plane[] _planes;
+
+            public override int Width => _reader.Width;
+            public override int Height => _reader.Height;
+            public override ImageFormatType Format => _reader.ImageFormat;
+            public override long Timestamp { get; }
+            public override Plane[] GetPlanes() => _planes;
+
+            public override void Close()
+            {
+                if (_closed)
+                    return;
+                _closed = true;
+                _reader.Released();
+            }
+        }
     }
 
     public abstract class Image : Java.Lang.Object
     {
         public abstract int Width { get; }
         public abstract int Height { get; }
+        public virtual ImageFormatType Format => ImageFormatType.Unknown;
+        public virtual long Timestamp => 0;
+        public virtual Plane[] GetPlanes() => new Plane[0];
         public abstract void Close();
+
+        public class Plane : Java.Lang.Object
+        {
+            readonly byte[] _data;
+            internal Plane(byte[] data, int rowStride, int pixelStride) { _data = data; RowStride = rowStride; PixelStride = pixelStride; }
+            public Java.Nio.ByteBuffer Buffer => Java.Nio.ByteBuffer.Wrap(_data);
+            public int RowStride { get; }
+            public int PixelStride { get; }
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Android platform (Mono.Android): android.view.LayoutInflater. Builds views from the app's
 // layout XML (AndroidHost.Layouts.Folder/layout/NAME.xml, NAME found from the id in the app's Resource.Layout).
 // A tag names a view class: a stand-in widget ("TextView", "android.widget.TextView"), an AndroidX/Material
-// class by its Java name, or the app's own view class; an unknown tag becomes a plain View or ViewGroup.
+// class by its Java name, or the app's own view class; an unknown tag becomes a plain View or ViewGroup. When the
+// inflater's context is an activity, the activity's OnCreateView factory is asked first, as on Android.
 // android:id gives the view the app's Resource.Id value of that name; android:text and android:visibility
 // are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
 // layout parameters of that group's kind from android:layout_width/height (match_parent -1, wrap_content -2,
@@ -65,7 +66,8 @@ namespace Android.Views
                 return merged;
             }
 
-            var view = Create(e);
+            // As on Android, the activity (the inflater's context) is the view factory asked first for each tag.
+            var view = (_context as Android.App.Activity)?.OnCreateView(parent, e.Name.LocalName, _context, new XmlAttributeSet(e)) ?? Create(e);
             var id = (string)e.Attribute(AndroidNs + "id");
             if (id != null)
             {

@@ -224,28 +224,40 @@ namespace Android.Views
     {
         public Surface() { }
         public Surface(Android.Graphics.SurfaceTexture surfaceTexture) { }
+        /// <summary>The image reader that this surface feeds, if any (a camera's frames go to it).</summary>
+        internal Android.Media.ImageReader Reader;
         public bool IsValid => true;
         public void Release() { }
     }
 
-    /// <summary>A surface view: its holder reports no surface (nothing is drawn on the stand-in screen).</summary>
+    /// <summary>A surface view: its holder reports its surface to a callback once the screen is drawn (SurfaceCreated, then
+    /// SurfaceChanged with the view's size, on the main thread after the current work); nothing is shown on it.</summary>
     public class SurfaceView : View
     {
         sealed class SurfaceHolderImpl : Java.Lang.Object, ISurfaceHolder
         {
+            readonly SurfaceView _view;
+            public SurfaceHolderImpl(SurfaceView view) { _view = view; }
             public Surface Surface { get; } = new Surface();
-            public void AddCallback(ISurfaceHolderCallback callback) { }
+            public void AddCallback(ISurfaceHolderCallback callback)
+            {
+                Android.OS.Looper.MainLooper.Enqueue(() =>
+                {
+                    callback.SurfaceCreated(this);
+                    callback.SurfaceChanged(this, Android.Graphics.Format.Rgba8888, _view.Width > 0 ? _view.Width : AndroidHost.Display.WidthPixels, _view.Height > 0 ? _view.Height : AndroidHost.Display.HeightPixels);
+                }, 0, null);
+            }
             public void RemoveCallback(ISurfaceHolderCallback callback) { }
             public void SetFixedSize(int width, int height) { }
             public void SetType(SurfaceType type) { }
         }
 
-        readonly SurfaceHolderImpl _holder = new SurfaceHolderImpl();
+        readonly SurfaceHolderImpl _holder;
 
-        public SurfaceView(Context context) : base(context) { }
-        public SurfaceView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
-        public SurfaceView(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context) { }
-        protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public SurfaceView(Context context) : base(context) { _holder = new SurfaceHolderImpl(this); }
+        public SurfaceView(Context context, Android.Util.IAttributeSet attrs) : base(context) { _holder = new SurfaceHolderImpl(this); }
+        public SurfaceView(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context) { _holder = new SurfaceHolderImpl(this); }
+        protected SurfaceView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { _holder = new SurfaceHolderImpl(this); }
 
         public ISurfaceHolder Holder => _holder;
 

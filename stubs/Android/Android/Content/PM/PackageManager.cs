@@ -88,8 +88,8 @@ namespace Android.Content.PM
 
         internal static readonly PackageManager Instance = new PackageManager();
 
-        /// <summary>The stand-in device's features: an accelerometer, a proximity sensor, NFC and GPS; no camera, no telephony.</summary>
-        public bool HasSystemFeature(string name) => name == FeatureSensorProximity || name == FeatureSensorAccelerometer || name == FeatureNfc || name == FeatureLocationGps;
+        /// <summary>The stand-in device's features: an accelerometer, a proximity sensor, NFC, GPS, a camera (Android.Hardware.Camera2) and Bluetooth LE; no telephony.</summary>
+        public bool HasSystemFeature(string name) => name == FeatureSensorProximity || name == FeatureSensorAccelerometer || name == FeatureNfc || name == FeatureLocationGps || name == FeatureCamera || name == FeatureBluetoothLe;
 
         /// <summary>The app's own package only.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
