@@ -31,8 +31,8 @@ namespace Device
             "commands:\n" +
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
             "                      or a dialog's button or list item, or another view, by its text\n" +
-            "  type ID TEXT        focus that EditText and set its text\n" +
-            "  press ID / release ID  touch down / lift the finger on that view (press-and-hold buttons)\n" +
+            "  type ID TEXT        focus that EditText (or the text field in that view, as a SearchView's) and set its text\n" +
+            "  press ID / release ID  touch down / lift the finger in the middle of that view\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
             "  wait MS             let the main thread run for MS milliseconds\n" +
@@ -148,7 +148,7 @@ namespace Device
                         if (v == null)
                             Out.WriteLine("! no visible view " + arg);
                         else
-                            v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, down ? MotionEventActions.Down : MotionEventActions.Up, 0, 0, 0));
+                            Touch.On(v, down ? MotionEventActions.Down : MotionEventActions.Up);
                     });
                     return true;
                 case "back":
@@ -257,6 +257,13 @@ namespace Device
         static void Enter(string id, string text)
         {
             var view = Dialogs().Reverse().Select(d => Find(d.HostView, id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
+            // A box that holds a text field (a SearchView) takes the text in that field.
+            if (view is ViewGroup box && view is not EditText)
+            {
+                var inner = new List<View>();
+                Visible(box, inner);
+                view = inner.OfType<EditText>().FirstOrDefault() ?? view;
+            }
             if (view is EditText field)
             {
                 // As a person does: the field takes the focus (its focus listeners run), then the text.

@@ -54,10 +54,17 @@ namespace Android.Widget
         }
 
         string _query = "";
+        readonly EditText _field;
 
-        public SearchView(Context context) : base(context) { }
+        /// <summary>As the platform's: the query is typed into a text field inside (search_src_text); each change is the new query.</summary>
+        public SearchView(Context context) : base(context)
+        {
+            _field = new EditText(context) { IdName = "search_src_text" };
+            AddView(_field);
+            _field.TextChanged += (s, e) => SetQuery(_field.Text, false);
+        }
 
-        public SearchView(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
+        public SearchView(Context context, Android.Util.IAttributeSet attrs) : this(context) { }
 
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
 
@@ -83,6 +90,8 @@ namespace Android.Widget
             if (query != _query)
             {
                 _query = query;
+                if (_field.Text != query)
+                    _field.Text = query;
                 QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, query));
             }
             if (submit)

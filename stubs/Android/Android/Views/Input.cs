@@ -43,18 +43,23 @@ namespace Android.Views
 
     public sealed class MotionEvent : InputEvent
     {
-        readonly float _x, _y;
+        readonly float _x, _y, _rawX, _rawY;
 
-        MotionEvent(long downTime, long eventTime, MotionEventActions action, float x, float y)
+        MotionEvent(long downTime, long eventTime, MotionEventActions action, float x, float y, float rawX, float rawY)
         {
             DownTime = downTime;
             EventTime = eventTime;
             Action = action;
             _x = x;
             _y = y;
+            _rawX = rawX;
+            _rawY = rawY;
         }
 
-        public static MotionEvent Obtain(long downTime, long eventTime, [GeneratedEnum] MotionEventActions action, float x, float y, int metaState) => new MotionEvent(downTime, eventTime, action, x, y);
+        public static MotionEvent Obtain(long downTime, long eventTime, [GeneratedEnum] MotionEventActions action, float x, float y, int metaState) => new MotionEvent(downTime, eventTime, action, x, y, x, y);
+
+        /// <summary>A host's touch: X/Y in the view, RawX/RawY on the screen.</summary>
+        internal static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, float rawX, float rawY) => new MotionEvent(downTime, eventTime, action, x, y, rawX, rawY);
 
         public MotionEventActions Action { get; }
 
@@ -64,9 +69,9 @@ namespace Android.Views
 
         public long EventTime { get; }
 
-        public float RawX => _x;
+        public float RawX => _rawX;
 
-        public float RawY => _y;
+        public float RawY => _rawY;
 
         public float GetX() => _x;
 

@@ -379,12 +379,19 @@ namespace Android.Views
 
         public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
 
+        /// <summary>The view's top left on the screen: its own and its ancestors' positions added up.</summary>
         public void GetLocationOnScreen(int[] outLocation)
         {
             if (outLocation != null && outLocation.Length >= 2)
             {
-                outLocation[0] = Left;
-                outLocation[1] = Top;
+                int x = 0, y = 0;
+                for (View v = this; v != null; v = v.Parent)
+                {
+                    x += v.Left - v.ScrollX;
+                    y += v.Top - v.ScrollY;
+                }
+                outLocation[0] = x;
+                outLocation[1] = y;
             }
         }
 

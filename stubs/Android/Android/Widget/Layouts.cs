@@ -44,9 +44,14 @@ namespace Android.Widget
     {
         public LinearLayout(Context context) : base(context) { }
 
-        public LinearLayout(Context context, Android.Util.IAttributeSet attrs) : base(context) { }
+        public LinearLayout(Context context, Android.Util.IAttributeSet attrs) : this(context, attrs, 0) { }
 
-        public LinearLayout(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context) { }
+        /// <summary>android:orientation from the layout ("vertical"; horizontal otherwise).</summary>
+        public LinearLayout(Context context, Android.Util.IAttributeSet attrs, int defStyleAttr) : base(context)
+        {
+            if (attrs?.GetAttributeValue("http://schemas.android.com/apk/res/android", "orientation") == "vertical")
+                Orientation = Orientation.Vertical;
+        }
 
         protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
