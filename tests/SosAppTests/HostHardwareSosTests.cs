@@ -1,0 +1,28 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The SOS app's jobs that rest on the device's hardware: the camera's QR scan.</summary>
+    public class HostHardwareSosTests
+    {
+        [Fact]
+        public void ScannedQrCodeAddsAServerProfileThatConnects()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll",
+                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap QRButton", "wait 300",
+                "qr TRBOSOS\\nprofilename=Scanned\\nHQ 127.0.0.1:PORT login=1001 password=1001", "tap ConnectButButton", "wait 4000");
+
+            Assert.Contains("TextView #ServerName \"Scanned\"", run.Screens);
+            Assert.Contains("REGISTER 1001", run.Server);
+        }
+
+        [Fact]
+        public void CodeThatIsNoServerProfileIsRefused()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap QRButton", "wait 300", "qr hello");
+
+            Assert.Contains("Wrong QR", run.Screens);
+            Assert.Contains("=== ActivityQR", run.Screens.Substring(run.Screens.LastIndexOf("> qr")));
+        }
+    }
+}
