@@ -42,6 +42,9 @@ namespace Device
             "  notification        tap the last notification\n" +
             "  qr TEXT             a QR code with that text (\\n: a line break) in front of the camera\n" +
             "  file PATH           answer the pending file chooser, gallery or camera request with that file (file alone: cancel)\n" +
+            "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
+            "  shake               the phone shaken hard for 2 s\n" +
+            "  gps off|on          switch the device's location off or on\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -181,6 +184,16 @@ namespace Device
                         Out.WriteLine("! no file " + picked);
                     else if (!Results.Answer(picked))
                         Out.WriteLine("! no file chooser, gallery or camera request is pending");
+                    return true;
+                case "accel" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 2:
+                    var yz = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Sensors.Acceleration(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(yz[0], CultureInfo.InvariantCulture), float.Parse(yz[1], CultureInfo.InvariantCulture));
+                    return true;
+                case "shake":
+                    Sensors.Shake();
+                    return true;
+                case "gps" when arg == "off" || arg == "on":
+                    Locations.Switch(arg == "on");
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");

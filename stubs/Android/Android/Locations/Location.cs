@@ -140,13 +140,14 @@ namespace Android.Locations
         public const string ModeChangedAction = "android.location.MODE_CHANGED";
         public const string KeyLocationChanged = "location";
 
-        public bool IsProviderEnabled(string provider) => provider == GpsProvider || provider == NetworkProvider || provider == PassiveProvider || provider == FusedProvider;
+        /// <summary>While the device's location is switched on (AndroidHost.Locations.Enabled): gps, network and fused; passive always.</summary>
+        public bool IsProviderEnabled(string provider) => provider == PassiveProvider || AndroidHost.Locations.Enabled && (provider == GpsProvider || provider == NetworkProvider || provider == FusedProvider);
 
-        public bool IsLocationEnabled => true;
+        public bool IsLocationEnabled => AndroidHost.Locations.Enabled;
 
         public IList<string> AllProviders => new List<string> { PassiveProvider, GpsProvider, NetworkProvider };
 
-        public IList<string> GetProviders(bool enabledOnly) => AllProviders;
+        public IList<string> GetProviders(bool enabledOnly) => enabledOnly && !AndroidHost.Locations.Enabled ? new List<string> { PassiveProvider } : AllProviders;
 
         public string GetBestProvider(Criteria criteria, bool enabledOnly) => GpsProvider;
 
@@ -211,9 +212,40 @@ namespace AndroidHost
                 _others.Remove(deliver);
         }
 
-        /// <summary>Delivers one fix to every registered listener and callback on the main thread, and keeps it as the last known location.</summary>
+        /// <summary>The device's location switch (on at start).</summary>
+        public static bool Enabled { get; private set; } = true;
+
+        /// <summary>The person switches location off or on: the listeners hear OnProviderDisabled/Enabled for gps and network,
+        /// and PROVIDERS_CHANGED and MODE_CHANGED are broadcast, as the system does.</summary>
+        public static void Switch(bool on)
+        {
+            if (Enabled == on)
+                return;
+            Enabled = on;
+            List<(Android.Locations.ILocationListener listener, bool once)> listeners;
+            lock (_listeners)
+                listeners = _listeners.ToList();
+            Android.OS.Looper.MainLooper.Enqueue(() =>
+            {
+                foreach (var provider in new[] { Android.Locations.LocationManager.GpsProvider, Android.Locations.LocationManager.NetworkProvider })
+                    foreach (var l in listeners)
+                    {
+                        if (on)
+                            l.listener.OnProviderEnabled(provider);
+                        else
+                            l.listener.OnProviderDisabled(provider);
+                    }
+                Android.App.Application.Context.SendBroadcast(new Android.Content.Intent(Android.Locations.LocationManager.ProvidersChangedAction));
+                Android.App.Application.Context.SendBroadcast(new Android.Content.Intent(Android.Locations.LocationManager.ModeChangedAction));
+            }, 0, null);
+        }
+
+        /// <summary>Delivers one fix to every registered listener and callback on the main thread, and keeps it as the last known
+        /// location; with location switched off there is no fix.</summary>
         public static void Fix(double latitude, double longitude)
         {
+            if (!Enabled)
+                return;
             var fix = new Android.Locations.Location(Android.Locations.LocationManager.GpsProvider)
             {
                 Latitude = latitude,

@@ -82,16 +82,25 @@ namespace Xamarin.Essentials
         public static void Start(SensorSpeed sensorSpeed) => IsMonitoring = true;
         public static void Stop() => IsMonitoring = false;
 
+        // Shake detection as Essentials does it: a reading over 13 m/s² is "accelerating"; when the readings of
+        // the last 0.5 s span at least 0.25 s and three quarters of them accelerate, that is a shake (then the window starts anew).
+        static readonly System.Collections.Generic.List<(long time, bool accelerating)> _window = new System.Collections.Generic.List<(long, bool)>();
+
         internal static void Feed(AccelerometerData reading)
         {
-            if (IsMonitoring)
-                ReadingChanged?.Invoke(null, new AccelerometerChangedEventArgs(reading));
-        }
-
-        internal static void FeedShake()
-        {
-            if (IsMonitoring)
+            if (!IsMonitoring)
+                return;
+            ReadingChanged?.Invoke(null, new AccelerometerChangedEventArgs(reading));
+            var a = reading.Acceleration * 9.81f;
+            long now = Environment.TickCount64;
+            _window.Add((now, a.LengthSquared() > 169));
+            _window.RemoveAll(x => now - x.time > 500);
+            int count = _window.Count, accelerating = _window.FindAll(x => x.accelerating).Count;
+            if (now - _window[0].time >= 250 && accelerating >= (count >> 1) + (count >> 2))
+            {
+                _window.Clear();
                 ShakeDetected?.Invoke(null, EventArgs.Empty);
+            }
         }
     }
 
