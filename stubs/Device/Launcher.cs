@@ -45,6 +45,8 @@ namespace Device
             "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
             "  shake               the phone shaken hard for 2 s\n" +
             "  gps off|on          switch the device's location off or on\n" +
+            "  tile                tap the app's quick-settings tile\n" +
+            "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -194,6 +196,14 @@ namespace Device
                     return true;
                 case "gps" when arg == "off" || arg == "on":
                     Locations.Switch(arg == "on");
+                    return true;
+                case "tile":
+                    if (!Widgets.ClickTile())
+                        Out.WriteLine("! the app has no quick-settings tile");
+                    return true;
+                case "widget":
+                    if (arg == null ? !Widgets.UpdateWidget() : !Widgets.ClickWidget(arg))
+                        Out.WriteLine(arg == null ? "! the app has no widget" : "! no tap on the widget's " + arg);
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");

@@ -366,10 +366,11 @@ namespace Android.Service.QuickSettings
     {
         public TileState State { get; set; }
         public string Label { get; set; }
-        public void UpdateTile() { }
+        /// <summary>The quick-settings panel shows the tile: one line.</summary>
+        public void UpdateTile() => AndroidHost.Device.Show("Tile: " + (string.IsNullOrEmpty(Label) ? "" : Label + " ") + State);
     }
 
-    /// <summary>A quick-settings tile service: there is no quick-settings panel here; the tile is kept.</summary>
+    /// <summary>A quick-settings tile service: the host's panel (AndroidHost.Widgets.ClickTile) binds it and taps the tile.</summary>
     public abstract class TileService : Android.App.Service
     {
         public const string ActionQsTile = "android.service.quicksettings.action.QS_TILE";
@@ -390,7 +391,7 @@ namespace Android.Service.QuickSettings
 
 namespace Android.Appwidget
 {
-    /// <summary>Home-screen widgets: there is no home screen here; updates are kept per widget id.</summary>
+    /// <summary>Home-screen widgets: the host's home screen (AndroidHost.Widgets) holds the app's one widget once placed; an update shows it.</summary>
     public class AppWidgetManager : Java.Lang.Object
     {
         public const string ActionAppwidgetUpdate = "android.appwidget.action.APPWIDGET_UPDATE";
@@ -404,13 +405,13 @@ namespace Android.Appwidget
 
         public static AppWidgetManager GetInstance(Context context) => _instance;
 
-        public int[] GetAppWidgetIds(ComponentName provider) => new int[0];
+        public int[] GetAppWidgetIds(ComponentName provider) => AndroidHost.Widgets.Placed;
 
-        public void UpdateAppWidget(int[] appWidgetIds, Android.Widget.RemoteViews views) { }
+        public void UpdateAppWidget(int[] appWidgetIds, Android.Widget.RemoteViews views) => AndroidHost.Widgets.Show(views);
 
-        public void UpdateAppWidget(int appWidgetId, Android.Widget.RemoteViews views) { }
+        public void UpdateAppWidget(int appWidgetId, Android.Widget.RemoteViews views) => AndroidHost.Widgets.Show(views);
 
-        public void UpdateAppWidget(ComponentName provider, Android.Widget.RemoteViews views) { }
+        public void UpdateAppWidget(ComponentName provider, Android.Widget.RemoteViews views) => AndroidHost.Widgets.Show(views);
     }
 
     public class AppWidgetProvider : BroadcastReceiver
