@@ -45,6 +45,7 @@ namespace Device
             "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
             "  shake               the phone shaken hard for 2 s\n" +
             "  gps off|on          switch the device's location off or on\n" +
+            "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
             "  tile                tap the app's quick-settings tile\n" +
             "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
             "  quit                exit\n" +
@@ -196,6 +197,10 @@ namespace Device
                     return true;
                 case "gps" when arg == "off" || arg == "on":
                     Locations.Switch(arg == "on");
+                    return true;
+                case "beacon" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
+                    var ids = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                    Beacons.Show(arg, ids[0], ids[1], ids[2]);
                     return true;
                 case "tile":
                     if (!Widgets.ClickTile())

@@ -1,5 +1,8 @@
 // Stand-in for the AltBeacon library binding (AltBeaconOrg.BoundBeacon): the beacon manager binds its consumer
-// at once (OnBeaconServiceConnect); no beacon is ever in range here, so ranging reports nothing.
+// at once (OnBeaconServiceConnect). While a region is ranged, each scan cycle (ForegroundScanPeriod plus
+// ForegroundBetweenScanPeriod) reports to the range notifiers, on the main thread, the beacons in range that
+// match the region (AndroidHost.Beacons puts them there); with Bluetooth off a scan finds none. A beacon's
+// distance comes from its RSSI and a 1 m power of -59 dBm by the library's own curve.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -161,16 +164,77 @@ namespace AltBeaconOrg.BoundBeacon
                 _consumers.Remove(consumer);
         }
 
+        System.Threading.Timer _scan;
+
         public void StartRangingBeacons(Region region)
         {
             if (!_ranged.Contains(region))
                 _ranged.Add(region);
+            var period = Math.Max(100, ForegroundScanPeriod + ForegroundBetweenScanPeriod);
+            _scan ??= new System.Threading.Timer(_ => Scan(), null, period, period);
         }
 
-        public void StopRangingBeacons(Region region) => _ranged.Remove(region);
+        public void StopRangingBeacons(Region region)
+        {
+            _ranged.Remove(region);
+            if (_ranged.Count == 0)
+            {
+                _scan?.Dispose();
+                _scan = null;
+            }
+        }
+
+        static bool Matches(Identifier want, Identifier have) => want == null || want.Equals(have);
+
+        // One scan cycle: each ranged region hears of the beacons in range that it matches.
+        internal void Scan()
+        {
+            var seen = Android.Bluetooth.BluetoothAdapter.DefaultAdapter.IsEnabled ? AndroidHost.Beacons.InRange : new Beacon[0];
+            foreach (var region in _ranged.ToArray())
+            {
+                var found = seen.Where(b => Matches(region.Id1, b.Id1) && Matches(region.Id2, b.Id2) && Matches(region.Id3, b.Id3)).ToList();
+                foreach (var notifier in _range.ToArray())
+                    Looper.MainLooper.Enqueue(() => notifier.DidRangeBeaconsInRegion(found, region), 0, null);
+            }
+        }
+
+        internal static void ScanNow() => _instance?.Scan();
 
         public void StartMonitoring(Region region) { }
 
         public void StopMonitoring(Region region) { }
+    }
+}
+
+namespace AndroidHost
+{
+    /// <summary>The beacons in range of the device, for the beacon library's scans.</summary>
+    public static class Beacons
+    {
+        static readonly Dictionary<string, AltBeaconOrg.BoundBeacon.Beacon> _inRange = new Dictionary<string, AltBeaconOrg.BoundBeacon.Beacon>();
+
+        internal static AltBeaconOrg.BoundBeacon.Beacon[] InRange
+        {
+            get { lock (_inRange) return _inRange.Values.ToArray(); }
+        }
+
+        /// <summary>A beacon comes in range (or its signal changes); the next scan finds it, and one runs now.</summary>
+        public static void Show(string uuid, int major, int minor, int rssi)
+        {
+            const int txPower = -59;
+            double ratio = (double)rssi / txPower;
+            var beacon = new AltBeaconOrg.BoundBeacon.Beacon
+            {
+                Id1 = AltBeaconOrg.BoundBeacon.Identifier.Parse(uuid),
+                Id2 = AltBeaconOrg.BoundBeacon.Identifier.FromInt(major),
+                Id3 = AltBeaconOrg.BoundBeacon.Identifier.FromInt(minor),
+                Rssi = rssi,
+                TxPower = txPower,
+                Distance = ratio < 1 ? Math.Pow(ratio, 10) : 0.89976 * Math.Pow(ratio, 7.7095) + 0.111,
+            };
+            lock (_inRange)
+                _inRange[uuid.ToLowerInvariant() + ":" + major + ":" + minor] = beacon;
+            AltBeaconOrg.BoundBeacon.BeaconManager.ScanNow();
+        }
     }
 }
