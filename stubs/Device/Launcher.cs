@@ -45,6 +45,8 @@ namespace Device
             "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
             "  shake               the phone shaken hard for 2 s\n" +
             "  gps off|on          switch the device's location off or on\n" +
+            "  ble NAME            a Bluetooth LE PTT accessory with that name comes in range\n" +
+            "  blebutton NAME N    that accessory's buttons report N (1 PTT, 2 orange, 4 right, 0 released)\n" +
             "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
             "  tile                tap the app's quick-settings tile\n" +
             "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
@@ -197,6 +199,15 @@ namespace Device
                     return true;
                 case "gps" when arg == "off" || arg == "on":
                     Locations.Switch(arg == "on");
+                    return true;
+                case "ble" when arg != null:
+                    Ble.InRange(line.Substring(line.IndexOf(' ') + 1).Trim());
+                    return true;
+                case "blebutton" when parts.Length == 3:
+                    var cut = line.TrimEnd().LastIndexOf(' ');
+                    var accessory = line.Substring(line.IndexOf(' ') + 1, cut - line.IndexOf(' ') - 1).Trim();
+                    if (!Ble.Button(accessory, int.Parse(line.Substring(cut + 1), CultureInfo.InvariantCulture)))
+                        Out.WriteLine("! no Bluetooth accessory " + accessory + " in range");
                     return true;
                 case "beacon" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
                     var ids = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x, CultureInfo.InvariantCulture)).ToArray();

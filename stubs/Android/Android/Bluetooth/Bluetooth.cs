@@ -3,6 +3,7 @@
 // puts one in range (AndroidHost.Ble).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -91,7 +92,8 @@ namespace Android.Bluetooth
     {
         public BluetoothAdapter Adapter => BluetoothAdapter.DefaultAdapter;
 
-        public ProfileState GetConnectionState(BluetoothDevice device, ProfileType profile) => ProfileState.Disconnected;
+        public ProfileState GetConnectionState(BluetoothDevice device, ProfileType profile) =>
+            device != null && AndroidHost.Ble.Connections(device.Address).Count > 0 ? ProfileState.Connected : ProfileState.Disconnected;
 
     }
 
@@ -141,12 +143,17 @@ namespace Android.Bluetooth
             void OnLeScan(BluetoothDevice device, int rssi, byte[] scanRecord);
         }
 
-        /// <summary>The old LE scan: nothing is in range, no callback comes.</summary>
-        public bool StartLeScan(ILeScanCallback callback) => IsEnabled;
+        /// <summary>The old LE scan: each accessory in range is reported (AndroidHost.Ble).</summary>
+        public bool StartLeScan(ILeScanCallback callback)
+        {
+            if (IsEnabled)
+                AndroidHost.Ble.StartScan(callback);
+            return IsEnabled;
+        }
 
-        public void StopLeScan(ILeScanCallback callback) { }
+        public void StopLeScan(ILeScanCallback callback) => AndroidHost.Ble.StopScan(callback);
 
-        public BluetoothDevice GetRemoteDevice(string address) => new BluetoothDevice(address);
+        public BluetoothDevice GetRemoteDevice(string address) => AndroidHost.Ble.Find(address) ?? new BluetoothDevice(address);
 
         public ProfileState GetProfileConnectionState(ProfileType profile) => ProfileState.Disconnected;
 
@@ -176,39 +183,136 @@ namespace Android.Bluetooth
 
     }
 
-    /// <summary>A GATT client that never connects: no services, writes and reads report failure.</summary>
+    /// <summary>A GATT client: it connects to an accessory in range (AndroidHost.Ble), else the connection fails.
+    /// Its services show after discovery; reads, writes and notifications report back through the callback on the
+    /// connection's own thread, in order.</summary>
     public sealed class BluetoothGatt : Java.Lang.Object
     {
         readonly BluetoothGattCallback _callback;
+        readonly List<BluetoothGattCharacteristic> _notifying = new List<BluetoothGattCharacteristic>();
+        List<BluetoothGattService> _services = new List<BluetoothGattService>();
+        Task _tail = Task.CompletedTask;
+        bool _connected, _discovered, _closed;
 
         internal BluetoothGatt(BluetoothDevice device, BluetoothGattCallback callback)
         {
             Device = device;
             _callback = callback;
+            Connect();
+        }
+
+        void Post(Action callback)
+        {
+            lock (_notifying)
+                _tail = _tail.ContinueWith(_ =>
+                {
+                    System.Threading.Thread.Sleep(5);
+                    if (!_closed)
+                        callback();
+                });
         }
 
         public BluetoothDevice Device { get; }
 
-        public IList<BluetoothGattService> Services => new List<BluetoothGattService>();
+        public IList<BluetoothGattService> Services => _discovered ? _services : new List<BluetoothGattService>();
 
-        public BluetoothGattService GetService(Java.Util.UUID uuid) => null;
+        public BluetoothGattService GetService(Java.Util.UUID uuid) => Services.FirstOrDefault(x => Equals(x.Uuid, uuid));
 
-        public bool Connect() => false;
+        public bool Connect()
+        {
+            if (_closed || _connected)
+                return false;
+            bool inRange = AndroidHost.Ble.Find(Device.Address) != null && BluetoothAdapter.DefaultAdapter.IsEnabled;
+            if (inRange)
+            {
+                _connected = true;
+                _services = AndroidHost.Ble.Services();
+                AndroidHost.Ble.Connected(this, true);
+            }
+            Post(() => _callback?.OnConnectionStateChange(this, inRange ? GattStatus.Success : GattStatus.Failure, inRange ? ProfileState.Connected : ProfileState.Disconnected));
+            return true;
+        }
 
-        public void Disconnect() { }
+        public void Disconnect()
+        {
+            if (!_connected)
+                return;
+            _connected = _discovered = false;
+            AndroidHost.Ble.Connected(this, false);
+            Post(() => _callback?.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Disconnected));
+        }
 
-        public void Close() { }
+        public void Close()
+        {
+            _connected = false;
+            _closed = true;
+            AndroidHost.Ble.Connected(this, false);
+        }
 
-        public bool DiscoverServices() => false;
+        public bool DiscoverServices()
+        {
+            if (!_connected)
+                return false;
+            Post(() =>
+            {
+                _discovered = true;
+                _callback?.OnServicesDiscovered(this, GattStatus.Success);
+            });
+            return true;
+        }
 
-        public bool ReadCharacteristic(BluetoothGattCharacteristic characteristic) => false;
+        public bool ReadCharacteristic(BluetoothGattCharacteristic characteristic)
+        {
+            if (!_connected || characteristic == null)
+                return false;
+            Post(() => _callback?.OnCharacteristicRead(this, characteristic, GattStatus.Success));
+            return true;
+        }
 
-        public bool WriteCharacteristic(BluetoothGattCharacteristic characteristic) => false;
+        public bool WriteCharacteristic(BluetoothGattCharacteristic characteristic)
+        {
+            if (!_connected || characteristic == null)
+                return false;
+            Post(() => _callback?.OnCharacteristicWrite(this, characteristic, GattStatus.Success));
+            return true;
+        }
 
-        public bool WriteDescriptor(BluetoothGattDescriptor descriptor) => false;
+        public bool WriteDescriptor(BluetoothGattDescriptor descriptor)
+        {
+            if (!_connected || descriptor == null)
+                return false;
+            Post(() => _callback?.OnDescriptorWrite(this, descriptor, GattStatus.Success));
+            return true;
+        }
 
-        public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable) => false;
+        public bool SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enable)
+        {
+            if (!_connected || characteristic == null)
+                return false;
+            lock (_notifying)
+            {
+                _notifying.Remove(characteristic);
+                if (enable)
+                    _notifying.Add(characteristic);
+            }
+            return true;
+        }
 
+        /// <summary>The accessory changes a characteristic's value: a subscribed one is notified.</summary>
+        internal void Notify(Java.Util.UUID service, Java.Util.UUID uuid, byte[] value)
+        {
+            var characteristic = GetService(service)?.GetCharacteristic(uuid);
+            bool subscribed;
+            lock (_notifying)
+                subscribed = characteristic != null && _notifying.Contains(characteristic);
+            if (!subscribed)
+                return;
+            Post(() =>
+            {
+                characteristic.SetValue(value);
+                _callback?.OnCharacteristicChanged(this, characteristic);
+            });
+        }
     }
 
     public abstract class BluetoothGattCallback : Java.Lang.Object

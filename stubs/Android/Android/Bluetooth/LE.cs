@@ -1,4 +1,4 @@
-// Stand-in for the Android platform (Mono.Android): android.bluetooth.le. A scan finds nothing unless a host feeds results.
+// Stand-in for the Android platform (Mono.Android): android.bluetooth.le. A scan finds the accessories a host puts in range (AndroidHost.Ble).
 using System.Collections.Generic;
 using Android.Runtime;
 
@@ -55,10 +55,11 @@ namespace Android.Bluetooth.LE
         public virtual void OnScanResult([GeneratedEnum] ScanCallbackType callbackType, ScanResult result) { }
     }
 
+    /// <summary>Finds the accessories in range (AndroidHost.Ble); the filters are empty where the app scans.</summary>
     public sealed class BluetoothLeScanner : Java.Lang.Object
     {
-        public void StartScan(ScanCallback callback) { }
-        public void StartScan(IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback) { }
-        public void StopScan(ScanCallback callback) { }
+        public void StartScan(ScanCallback callback) => AndroidHost.Ble.StartScan(callback);
+        public void StartScan(IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback) => AndroidHost.Ble.StartScan(callback);
+        public void StopScan(ScanCallback callback) => AndroidHost.Ble.StopScan(callback);
     }
 }
