@@ -45,15 +45,15 @@ namespace AndroidHost
                 Report(scan, device);
         }
 
-        /// <summary>The accessory's button state N is notified to each connection that subscribed; false when no such accessory is in range.</summary>
+        /// <summary>The accessory's button state N is notified to each connection that subscribed (returns once it was); false when no such accessory is in range.</summary>
         public static bool Button(string name, int value)
         {
             BluetoothDevice device;
             lock (_inRange)
                 if (!_inRange.TryGetValue(name, out device))
                     return false;
-            foreach (var gatt in Connections(device.Address))
-                gatt.Notify(ButtonService, ButtonCharacteristic, new[] { (byte)value });
+            var sent = Connections(device.Address).Select(gatt => gatt.Notify(ButtonService, ButtonCharacteristic, new[] { (byte)value })).ToArray();
+            System.Threading.Tasks.Task.WaitAll(sent, 2000);
             return true;
         }
 

@@ -201,10 +201,10 @@ namespace Android.Bluetooth
             Connect();
         }
 
-        void Post(Action callback)
+        Task Post(Action callback)
         {
             lock (_notifying)
-                _tail = _tail.ContinueWith(_ =>
+                return _tail = _tail.ContinueWith(_ =>
                 {
                     System.Threading.Thread.Sleep(5);
                     if (!_closed)
@@ -298,16 +298,16 @@ namespace Android.Bluetooth
             return true;
         }
 
-        /// <summary>The accessory changes a characteristic's value: a subscribed one is notified.</summary>
-        internal void Notify(Java.Util.UUID service, Java.Util.UUID uuid, byte[] value)
+        /// <summary>The accessory changes a characteristic's value: a subscribed one is notified (the task ends once it was).</summary>
+        internal Task Notify(Java.Util.UUID service, Java.Util.UUID uuid, byte[] value)
         {
             var characteristic = GetService(service)?.GetCharacteristic(uuid);
             bool subscribed;
             lock (_notifying)
                 subscribed = characteristic != null && _notifying.Contains(characteristic);
             if (!subscribed)
-                return;
-            Post(() =>
+                return Task.CompletedTask;
+            return Post(() =>
             {
                 characteristic.SetValue(value);
                 _callback?.OnCharacteristicChanged(this, characteristic);
