@@ -58,6 +58,8 @@ namespace Device
             if (root != null)
                 HostDevice.Root = Path.GetFullPath(root);
             HostDevice.Print = line => { lock (_printed) _printed.Add(line); };
+            // The app may end its own process (System.exit, Process.killProcess): what the platform showed last is printed first.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { lock (_printed) foreach (var l in _printed) Out.WriteLine("  * " + l); _printed.Clear(); };
 
             var manifestPath = Path.Combine(dir, "AndroidManifest.xml");
             var manifest = File.Exists(manifestPath) ? XDocument.Load(manifestPath) : null;

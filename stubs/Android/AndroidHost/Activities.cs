@@ -1,7 +1,9 @@
 // Stand-in for the Android platform: the host's activity stack. StartActivity(intent) comes here: an intent
 // naming an Activity type creates it and runs OnCreate/OnStart/OnResume on the main thread, after pausing and
-// stopping the one shown before; Finish runs OnPause/OnStop/OnDestroy and brings back the previous one
-// (with OnActivityResult first when it was started for a result). Launch modes: an activity marked SingleTask/
+// stopping the one shown before; Finish runs OnPause and brings back the previous one (with OnActivityResult
+// first when it was started for a result); as on Android, a finishing activity gets OnStop/OnDestroy only once
+// the activity now shown has appeared (the main thread has nothing more due, at most 10 s later), and until
+// then its task still counts. Launch modes: an activity marked SingleTask/
 // SingleInstance that is already in the stack comes back to the top (the ones above it finish) and gets
 // OnNewIntent; SingleTop (mode or intent flag) on top gets OnNewIntent; ClearTask|NewTask clears the stack.
 // Any other intent (a chooser, a URL, another app) is printed as one line.
@@ -20,6 +22,7 @@ namespace AndroidHost
     public static class Activities
     {
         static readonly List<Activity> _stack = new List<Activity>();
+        static readonly List<Activity> _finishing = new List<Activity>();
 
         /// <summary>The activity on top (the one on screen), or null.</summary>
         public static Activity Current
@@ -31,6 +34,12 @@ namespace AndroidHost
         public static IReadOnlyList<Activity> Stack
         {
             get { lock (_stack) return _stack.ToList(); }
+        }
+
+        /// <summary>True while the app's task has an activity, shown or finishing.</summary>
+        internal static bool HasTask
+        {
+            get { lock (_stack) return _stack.Count > 0 || _finishing.Count > 0; }
         }
 
         internal static bool IsBottom(Activity a)
@@ -155,7 +164,10 @@ namespace AndroidHost
                 if (wasTop)
                     activity.PerformPause();
                 lock (_stack)
+                {
                     _stack.Remove(activity);
+                    _finishing.Add(activity);
+                }
                 var next = wasTop ? Current : null;
                 if (activity.ResultTo != null && activity.ResultRequestCode >= 0)
                     activity.ResultTo.PerformActivityResult(activity.ResultRequestCode, activity.ResultCodeValue, activity.ResultDataValue);
@@ -165,10 +177,27 @@ namespace AndroidHost
                     next.PerformStart();
                     next.PerformResume();
                 }
-                if (activity.HostState >= 2)
-                    activity.PerformStop();
-                activity.PerformDestroy();
-                activity.IsDestroyed = true;
+                WhenIdle(() =>
+                {
+                    lock (_stack)
+                        _finishing.Remove(activity);
+                    if (activity.HostState >= 2)
+                        activity.PerformStop();
+                    activity.PerformDestroy();
+                    activity.IsDestroyed = true;
+                }, System.Environment.TickCount64);
+            }, 0, null);
+        }
+
+        // Runs the action once the main thread has nothing else due (what was started meanwhile has appeared), at most 10 s on.
+        static void WhenIdle(Action action, long since)
+        {
+            Looper.MainLooper.Enqueue(() =>
+            {
+                if (Looper.MainLooper.HasDue && System.Environment.TickCount64 - since < 10000)
+                    WhenIdle(action, since);
+                else
+                    action();
             }, 0, null);
         }
 

@@ -96,7 +96,7 @@ namespace Android.App
         }
 
         /// <summary>The app's one task while it has activities.</summary>
-        public IList<AppTask> AppTasks => AndroidHost.Activities.Stack.Count == 0 ? new List<AppTask>() : new List<AppTask> { new AppTask() };
+        public IList<AppTask> AppTasks => !AndroidHost.Activities.HasTask ? new List<AppTask>() : new List<AppTask> { new AppTask() };
 
         public void KillBackgroundProcesses(string packageName) { }
 

@@ -1,6 +1,12 @@
-// Stand-in for the Android platform (Mono.Android): shared preferences, kept in memory per name for the process.
+// Stand-in for the Android platform (Mono.Android): shared preferences, one per name, kept as Android keeps them:
+// a file data/shared_prefs/NAME.xml under AndroidHost.Device.Root, read at first use and written at each commit,
+// so a second start on the same storage root sees them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Runtime;
 
 namespace Android.Content
@@ -36,13 +42,37 @@ namespace Android.Content
     {
         static readonly Dictionary<string, SharedPreferences> _byName = new Dictionary<string, SharedPreferences>();
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        readonly string _file;
+
+        SharedPreferences(string file)
+        {
+            _file = file;
+            if (!File.Exists(file))
+                return;
+            foreach (var e in XDocument.Load(file).Root.Elements())
+            {
+                var key = (string)e.Attribute("name");
+                var value = (string)e.Attribute("value");
+                _values[key] = e.Name.LocalName switch
+                {
+                    "int" => int.Parse(value, CultureInfo.InvariantCulture),
+                    "long" => long.Parse(value, CultureInfo.InvariantCulture),
+                    "float" => float.Parse(value, CultureInfo.InvariantCulture),
+                    "boolean" => bool.Parse(value),
+                    "set" => e.Elements().Select(x => x.Value).ToList(),
+                    _ => e.Value,
+                };
+            }
+        }
+
+        static string FileOf(string name) => Path.Combine(AndroidHost.Device.Dir("data", "shared_prefs"), (name ?? "") + ".xml");
 
         internal static SharedPreferences Get(string name)
         {
             lock (_byName)
             {
                 if (!_byName.TryGetValue(name ?? "", out var p))
-                    _byName[name ?? ""] = p = new SharedPreferences();
+                    _byName[name ?? ""] = p = new SharedPreferences(FileOf(name));
                 return p;
             }
         }
@@ -50,7 +80,30 @@ namespace Android.Content
         internal static bool Delete(string name)
         {
             lock (_byName)
+            {
+                File.Delete(FileOf(name));
                 return _byName.Remove(name ?? "");
+            }
+        }
+
+        // Written as Android writes it: <map> with one element a value, named by its type.
+        void Save()
+        {
+            var map = new XElement("map");
+            foreach (var kv in _values)
+            {
+                var name = new XAttribute("name", kv.Key);
+                map.Add(kv.Value switch
+                {
+                    string s => new XElement("string", name, s),
+                    int i => new XElement("int", name, new XAttribute("value", i.ToString(CultureInfo.InvariantCulture))),
+                    long l => new XElement("long", name, new XAttribute("value", l.ToString(CultureInfo.InvariantCulture))),
+                    float f => new XElement("float", name, new XAttribute("value", f.ToString("R", CultureInfo.InvariantCulture))),
+                    bool b => new XElement("boolean", name, new XAttribute("value", b ? "true" : "false")),
+                    _ => new XElement("set", name, ((IEnumerable<string>)kv.Value).Select(x => new XElement("string", x))),
+                });
+            }
+            new XDocument(map).Save(_file);
         }
 
         public IDictionary<string, object> All
@@ -129,6 +182,7 @@ namespace Android.Content
                         _prefs._values.Remove(k);
                     foreach (var kv in _changes)
                         _prefs._values[kv.Key] = kv.Value;
+                    _prefs.Save();
                 }
                 return true;
             }

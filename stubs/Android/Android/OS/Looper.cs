@@ -89,6 +89,16 @@ namespace Android.OS
             }
         }
 
+        /// <summary>True when an item is due now (the one running does not count).</summary>
+        internal bool HasDue
+        {
+            get
+            {
+                lock (_items)
+                    return _items.Count > 0 && _items[0].Due <= Now;
+            }
+        }
+
         internal void Remove(object token)
         {
             lock (_items)

@@ -1,0 +1,53 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The mobile app's jobs that rest on the device's platform behaviour (stored settings, lists, device events).</summary>
+    public class HostPlatformTests
+    {
+        static string[] AddProfile(string port) =>
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip 127.0.0.1", "type server_port " + port, "type userInput 1001", "type passwordInput 1001", "tap OK",
+        ];
+
+        static string[] Login => [.. AddProfile("PORT"), "tap lblServerName", "tap ConnectButButton", "wait 5000", "tap OK"];
+
+        [Fact(Skip = "the auto-connect start ends its own process: ServiceSOSConnector.KillServiceTRBO kills MyPid (app-side mend)")]
+        public void RestartOnTheSameStorageConnectsByItself()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var first = AppRun.StartIn(root, "GartaRo.dll", Login);
+            // The stored profile names the first run's server port: what the restart sends there is read here.
+            using var server = Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
+
+            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 4000");
+
+            Assert.DoesNotContain("=== LoginActivity", restart.Screens);
+            Assert.Contains("=== AppActivity", restart.Screens);
+            Assert.StartsWith("REGISTER sip:", Received(server));
+        }
+
+        /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
+        static UdpClient Listen(int port)
+        {
+            for (int i = 0; ; i++)
+                try { return new UdpClient(new IPEndPoint(IPAddress.Loopback, port)); }
+                catch (SocketException) when (i < 50) { System.Threading.Thread.Sleep(100); }
+        }
+
+        static string Received(UdpClient server)
+        {
+            var sb = new StringBuilder();
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            while (server.Available > 0)
+                sb.Append(Encoding.UTF8.GetString(server.Receive(ref from)));
+            return sb.ToString();
+        }
+    }
+}
