@@ -2,8 +2,8 @@
 // layout XML (AndroidHost.Layouts.Folder/layout/NAME.xml, NAME found from the id in the app's Resource.Layout).
 // A tag names a view class: a stand-in widget ("TextView", "android.widget.TextView"), an AndroidX/Material
 // class by its Java name, or the app's own view class; an unknown tag becomes a plain View or ViewGroup.
-// android:id gives the view the app's Resource.Id value of that name; android:text and android:visibility
-// are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
+// android:id gives the view the app's Resource.Id value of that name; android:text, android:visibility and
+// android:background (a drawable or a colour) are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
 // layout parameters of that group's kind from android:layout_width/height (match_parent -1, wrap_content -2,
 // a dp/sp/px size or @dimen/NAME in pixels), layout_weight and the layout_margin* attributes.
 using System;
@@ -80,6 +80,8 @@ namespace Android.Views
                 case "gone": view.Visibility = ViewStates.Gone; break;
                 case "invisible": view.Visibility = ViewStates.Invisible; break;
             }
+            if (e.Attribute(AndroidNs + "background") != null)
+                view.Background = AndroidHost.Layouts.Drawable((string)e.Attribute(AndroidNs + "background"));
             if (view is Android.Widget.TextView tv && e.Attribute(AndroidNs + "text") != null)
                 tv.Text = AndroidHost.Layouts.Text((string)e.Attribute(AndroidNs + "text"));
             if (parent != null)
@@ -215,6 +217,25 @@ namespace AndroidHost
                 catch (System.Xml.XmlException) { }
             }
             return null;
+        }
+
+        /// <summary>The drawable that "@drawable/NAME" names, of the kind its drawable/NAME.xml is (a shape: a GradientDrawable,
+        /// an animation-list: an AnimationDrawable, another: a BitmapDrawable); "@color/NAME" or "#AARRGGBB": a ColorDrawable.</summary>
+        public static Android.Graphics.Drawables.Drawable Drawable(string value)
+        {
+            if (value.StartsWith("@drawable/"))
+            {
+                var path = Path.Combine(Folder, "drawable", value.Substring(10) + ".xml");
+                switch (File.Exists(path) ? XDocument.Load(path).Root.Name.LocalName : null)
+                {
+                    case "shape": return new Android.Graphics.Drawables.GradientDrawable();
+                    case "animation-list": return new Android.Graphics.Drawables.AnimationDrawable();
+                    default: return new Android.Graphics.Drawables.BitmapDrawable(null, null);
+                }
+            }
+            if (value.StartsWith("@color/"))
+                value = Value("color", value.Substring(7)) ?? "#00000000";
+            return new Android.Graphics.Drawables.ColorDrawable(value.StartsWith("#") ? Android.Graphics.Color.ParseColor(value) : Android.Graphics.Color.Transparent);
         }
 
         /// <summary>The view class for a layout tag, or null.</summary>

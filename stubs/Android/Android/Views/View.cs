@@ -312,7 +312,8 @@ namespace Android.Views
 
         public void SetBackgroundColor(Android.Graphics.Color color) => Background = new ColorDrawable(color);
 
-        public void SetBackgroundResource(int resid) => Background = new ColorDrawable();
+        public void SetBackgroundResource(int resid) => Background = AndroidHost.Layouts.NameOf("Drawable", resid) is string name ? AndroidHost.Layouts.Drawable("@drawable/" + name)
+            : new ColorDrawable(AndroidHost.Layouts.NameOf("Color", resid) is string color ? Android.Graphics.Color.ParseColor(AndroidHost.Layouts.Value("color", color) ?? "#00000000") : default);
 
         public void SetBackgroundDrawable(Drawable d) => Background = d;
 
