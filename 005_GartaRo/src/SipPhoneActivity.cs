@@ -308,7 +308,7 @@ namespace GartaRo
                     if (call.Length <= 0)
                         return;
 
-                    MessageKeyType key = new MessageKeyType() { TypeUser = TypeSwich.SIPCall, UserName = call, UniqueKey = call };
+                    MessageKeyType key = new MessageKeyType() { TypeUser = TypeSwich.Sip, UserName = call, UniqueKey = call };
 
                     AppData.PTTData.AutoCall = true;
                     // Only SimpleSip mode passes true; any other mode opens a plain call.

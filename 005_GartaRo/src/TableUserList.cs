@@ -91,7 +91,7 @@ namespace GartaRo
                 string serverName = string.Empty;
                 string tsi = "";
                 string sipid = "";
-                TypeSwich ts = TypeSwich.SubscriberCall;
+                TypeSwich ts = TypeSwich.Radio;
 
                 // Each item type looks its key up in a different list; only groups supply a server
                 // name and target system. Any other type opens nothing.
@@ -102,14 +102,14 @@ namespace GartaRo
                             // The dictionary indexer throws when the key is absent; ActionTryCatch
                             // then absorbs it and no chat opens.
                             radio = AppData.RadioList[item.Key];
-                            ts = TypeSwich.SubscriberCall;
+                            ts = TypeSwich.Radio;
                             userName = radio.UserName;
                             sipid = radio.SipId;
                         }
                         break;
                     case MessageUserItemType.GroupItem:
                         {
-                            ts = TypeSwich.GroupCall;
+                            ts = TypeSwich.Group;
                             radio = AppData.GroupList[item.Key];
                             userName = radio.UserName;
                             serverName = radio.ServerName;

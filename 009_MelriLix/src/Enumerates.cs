@@ -198,8 +198,8 @@ public enum DataSessionType
     UDP = 4,
     tcp = 5,
     Picture = 6,
-    Read = 7,
-    Write = 8,
+    Read = Download,
+    Write = Upload,
     UDP_Audio = 9
 }
 
@@ -269,8 +269,8 @@ public enum FileAttachmentType
     watchAlarm = 6,
     /// <summary> расширение для watchLicens </summary>
     watchLicens = 7,
-    Message = 8,
-    FileAsk = 9
+    Message = attachment,
+    FileAsk = attachment
 }
 
 /// <summary>
@@ -324,19 +324,19 @@ public enum SendingType
     Mandown = 23, NoMovements = 24, Shake = 25, LowBattery = 26, DNDStart = 27, DNDStop = 28, NFC = 29, RemoveMessage = 30,
     Empty = 31,
     Fire_Markup = 32,
-    Invitation = 33,
-    Messages = 34,
-    NormalPTT = 35,
+    Invitation = CallAlert,
+    Messages = Message,
+    NormalPTT = CallAlert,
     Police_Markup = 36,
-    Report = 37,
-    TimeWarningLocation = 38,
-    TimeWarningLocationButton = 39,
-    TimeWarningLocationResetButton = 40,
-    TimeWarningLocationStopButton = 41,
-    TimeWarningNotidy = 42,
-    BeaconNFC = 43,
-    LoneWorkerAlert = 44,
-    LoneWorkerStart = 45,
+    Report = ReportIncident,
+    TimeWarningLocation = ChekInTimer,
+    TimeWarningLocationButton = ChekInTimerStart,
+    TimeWarningLocationResetButton = ChekInTimerReset,
+    TimeWarningLocationStopButton = ChekInTimerStop,
+    TimeWarningNotidy = ChekInTimerAlarm,
+    BeaconNFC = NFC,
+    LoneWorkerAlert = ChekInTimerAlarm,
+    LoneWorkerStart = ChekInTimer,
     PreLWEmergency = 46,
     StartAlarm = 47
 }

@@ -13,7 +13,7 @@ public enum AppType
     /// </summary>
     WatchClient = 3,
     AppLako = 4,
-    TRBO_SOS = 5,
+    TRBO_SOS = SOS,
     Prinoren = 6
 }
 
@@ -200,9 +200,9 @@ public enum LocationModeType
     NoGPS = 3, //No GPS use Mapquest
     Dynamic = 4,
     HighAccuracy = 5,
-    OffMode = 6,
-    SavingModeType = 7,
-    GPS = 8,
+    OffMode = NoGPS,
+    SavingModeType = WiFiMobile,
+    GPS = GPSWiFiMobile,
     On = 9,
     GPS_and_Services = 10,
     Location_without_Services = 11,
@@ -237,7 +237,7 @@ public enum PTTModeType
 {
     One = 1, /// Одно нажатие включает микрофон
     PressRelease = 2, /// Нажимая удерживаем включенным, отжимаем - выключаем
-    RightBottom = 3,
+    RightBottom = PressRelease,
     PTTDisable = 4,
     PTTEnable = 5,
     ONLY_BUTTON = 6,
@@ -353,7 +353,7 @@ public enum CallMode
     audioMonitor = 5, //Audio Monitor
     lw = 6, //Lone Worker
     unknown = -1,
-    ALARM = 7,
+    ALARM = ptt,
     CallModeVideoReceivOnly = 8,
     Video = videoMonitor,
     Single = 10,
@@ -367,8 +367,8 @@ public enum CallMode
     SimpleCall = 18,
     SimpleSip = 19,
     SingleCall = 20,
-    audiovideo = 21,
-    call_alert = 22
+    audiovideo = videoCall,
+    call_alert = duplex
 }
 
 /// <summary>
@@ -557,8 +557,8 @@ public enum LocationTypePriority
 {
     Location = 0,
     Indoor = 1,
-    PHONE_PRIORITY = 2,
-    RADIO_PRIORITY = 3
+    PHONE_PRIORITY = Location,
+    RADIO_PRIORITY = Indoor
 }
 
 /// <summary>

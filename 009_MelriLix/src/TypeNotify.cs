@@ -66,20 +66,20 @@ public enum TypeNotify
     CallRinging = 9121,
     CallerDisconnch = 9122,
     Info = 9123,
-    MandownDetect = 9124,
+    MandownDetect = PreAlarm,
     MessageOther = 9125,
     SosMessage = 9126,
     ALERT = 9127,
-    Chat = 9128,
+    Chat = Message,
     IncomingChat = 9129,
-    IncomingGroupCall = 9130,
+    IncomingGroupCall = GroupCall,
     IncomingPrivateCall = 9131,
     MissedChat = 9132,
-    NewMessage = 9133,
+    NewMessage = Message,
     Notify = 9134,
     OutgoingPrivateCall = 9135,
-    SendTaskUpdate = 9136,
-    Task = 9137
+    SendTaskUpdate = Job,
+    Task = Job
 
 
 }
