@@ -20,14 +20,13 @@ namespace GartaRo
     [MetaData("android.appwidget.provider", Resource = "@xml/manDownWidget")]
     public class AppWidget : AppWidgetProvider
     {
-        // A flag counts as on only when the stored int is exactly 2; a missing key reads as 0, so
-        // it counts as off.
+        // A flag counts as on when the stored int is above 0, as DataValuesBase stores it (1); a
+        // missing key reads as 0, so it counts as off.
         bool GetValue(Context context, string key)
         {
             ISharedPreferences prefs = context.GetSharedPreferences("MyApp", FileCreationMode.Private);
 
-            // Any stored value other than 2, including 1, is treated as off.
-            return prefs.GetInt(key, 0) == 2;
+            return prefs.GetInt(key, 0) > 0;
         }
 
         public override void OnEnabled(Context context)

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace CoreTests
+{
+    /// <summary>
+    /// Jobs where the app writes an enum member added after the first commit and the core reads the
+    /// member it already had for the same meaning, driven in the core because the device or server
+    /// stand-in cannot reach them from the screen yet.
+    /// </summary>
+    public class EnumJoinTests
+    {
+        class LoneWorkerController : CapturingController
+        {
+            protected override double GetLWTimeLeft => -1;
+        }
+
+        class QueueingSendFile : SendFileBase
+        {
+            public readonly List<string> Queued = new List<string>();
+            protected override void UploadDownloadEvent(string filePath, string uuid, FileStateType state, string reason, bool music, bool registration = false, bool autoDownload = false, DataSessionType dataSessionType = DataSessionType.None, string fileName = "", string chatId = "")
+            {
+                Queued.Add(uuid + " " + state + " " + dataSessionType);
+            }
+        }
+
+        static T Register<T>(T controller, string lines) where T : CapturingController
+        {
+            AppData.CurrentProtocolVersion = AppData.MaxProtocolVersion;
+            AppData.SIPRegisterData = false;
+            controller.MessageRegister();
+            controller.StopWaiteServerAnswer();
+            controller.Sent.Clear();
+            ParseInfo.InputMessage("extention=register\r\nprotocolVersion=30\r\nregisterServices=Voice,Text,Location\r\n" + lines + "\r\n", 1, new List<string> { "MESSAGE" });
+            return controller;
+        }
+
+        /// <summary>
+        /// The lone-worker start as both apps send it (SendingType.LoneWorkerStart in the mobile app,
+        /// TimeWarningLocation in the SOS app), with the check-in key granted in the register reply.
+        /// </summary>
+        [Fact]
+        public void LoneWorkerStartReachesTheServerWithItsInterval()
+        {
+            var controller = Register(new LoneWorkerController(), "key=i:6;n:Check-In;p:\"t:5;a:start,stop,reset\"\r\n");
+
+            Assert.True(controller.SendTypeAlarm(SendingType.LoneWorkerStart, "start", 5));
+            Assert.True(controller.SendTypeAlarm(SendingType.TimeWarningLocation, "stop"));
+
+            var start = controller.Sent[0].Split("\r\n");
+            Assert.Equal("extention=event", start[0]);
+            Assert.Contains("eventType=loneworker", start);
+            Assert.Contains("interval=300", start);
+            Assert.Contains("action=start", start);
+            Assert.Contains("eventType=loneworker", controller.Sent[1].Split("\r\n"));
+            Assert.Contains("action=stop", controller.Sent[1].Split("\r\n"));
+        }
+
+        /// <summary>The register reply's location priority, as the mobile app's map filter reads it.</summary>
+        [Fact]
+        public void RegisterLocationPriorityIsTheOneTheMapFilterReads()
+        {
+            Register(new CapturingController(), "locationpriority=indoor\r\n");
+            Assert.Equal(LocationTypePriority.RADIO_PRIORITY, AppData.CurrentLocationType);
+
+            Register(new CapturingController(), "locationpriority=location\r\n");
+            Assert.Equal(LocationTypePriority.PHONE_PRIORITY, AppData.CurrentLocationType);
+        }
+
+        /// <summary>
+        /// A chat attachment queued the way the apps queue it (FileAttachmentType.FileAsk with
+        /// DataSessionType.Read in the mobile chat, FileAttachmentType.Message in the SOS voice note).
+        /// </summary>
+        [Fact]
+        public void ChatAttachmentIsQueuedForTransfer()
+        {
+            var sendFile = new QueueingSendFile();
+
+            sendFile.AddData(DataSessionType.Read, "chat1", new List<OpenFileResultType> { new OpenFileResultType { AttachUUID = "a1", PathFile = "/tmp/a1", FileName = "a1.jpg" } }, FileAttachmentType.FileAsk);
+            sendFile.AddData(DataSessionType.Write, "chat1", new List<OpenFileResultType> { new OpenFileResultType { AttachUUID = "a2", PathFile = "/tmp/a2", FileName = "a2.amr" } }, FileAttachmentType.Message);
+
+            Assert.Equal(new[] { "a1 Waiting Download", "a2 Waiting Upload" }, sendFile.Queued);
+        }
+
+        /// <summary>A fresh install's PTT mode is one of the two that Settings shows and the PTT button handles.</summary>
+        [Fact]
+        public void FreshInstallPttModeIsShownSelected()
+        {
+            var settings = new AppSettingsBase();
+
+            Assert.True(settings.ValueSetting(SwitchElemetnName.PTTPressRelease));
+            Assert.False(settings.ValueSetting(SwitchElemetnName.PTTOne));
+        }
+    }
+}

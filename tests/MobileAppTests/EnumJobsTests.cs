@@ -1,0 +1,58 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>
+    /// Mobile app jobs whose writer and reader used two spellings of one enum member, run on the app's
+    /// own classes where the device stand-in cannot reach them from the screen yet.
+    /// </summary>
+    public class EnumJobsTests
+    {
+        /// <summary>Settings > Position accuracy: the mode the app keeps is the one the list shows selected.</summary>
+        [Fact]
+        public void PositionAccuracyShowsTheKeptMode()
+        {
+            var settings = new GartaRo.AppSettings();
+
+            Assert.True(settings.ValueSetting(SwitchElemetnName.LocationGPSWifiMobile));
+            Assert.False(settings.ValueSetting(SwitchElemetnName.LocationWifiMobile));
+        }
+    
+        /// <summary>
+        /// The map's filter for a radio with a reliable GPS fix, under the location priority that the
+        /// register reply sets (Location for "locationpriority=location", the core's default).
+        /// </summary>
+        [Fact]
+        public void MapFilterPassesARadioWithAGpsFix()
+        {
+            var filter = typeof(GartaRo.MapController).GetMethod("ValueInFilter", BindingFlags.NonPublic | BindingFlags.Instance);
+            var map = RuntimeHelpers.GetUninitializedObject(typeof(GartaRo.MapController));
+            var radio = new RadioType { SipId = "1002", UserName = "Radio 1002", State = RadioState.Active, MapInfo = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A" };
+            AppData.CurrentLocationType = LocationTypePriority.Location;
+
+            Assert.True((bool)filter.Invoke(map, new object[] { radio }));
+            radio.MapInfo = "";
+            Assert.False((bool)filter.Invoke(map, new object[] { radio }));
+        }
+    
+        /// <summary>
+        /// Tapping a message notification: the core posts it as TypeNotify.Message with the chat id;
+        /// the app's intent handler takes it to the chats.
+        /// </summary>
+        [Fact]
+        public void MessageNotificationOpensTheChats()
+        {
+            var activity = (GartaRo.AppActivity)RuntimeHelpers.GetUninitializedObject(typeof(GartaRo.AppActivity));
+            var window = typeof(GartaRo.AppActivity).GetField("_window", BindingFlags.NonPublic | BindingFlags.Instance);
+            window.SetValue(activity, "");
+            var intent = new Android.Content.Intent();
+            intent.PutExtra(GartaRo.AppActivity.ExtraParam, (int)TypeNotify.Message);
+            intent.PutExtra(GartaRo.AppActivity.ExtraId, "chat1");
+
+            Assert.True(activity.OpenByIntent(intent, false));
+            Assert.Equal("MessagesActivity", window.GetValue(activity));
+        }
+    }
+}

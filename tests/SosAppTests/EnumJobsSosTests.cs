@@ -1,0 +1,37 @@
+using System.Reflection;
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>SOS app jobs whose writer and reader used two spellings of one value.</summary>
+    public class EnumJobsSosTests
+    {
+        /// <summary>The SOS app runs as AppType.SOS; the profile dialog checks it under TRBO_SOS.</summary>
+        [Fact]
+        public void ProfileWithoutALoginIsRefusedBeforeConnecting()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll",
+                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "tap OK", "wait 500");
+
+            Assert.Contains("\"Please enter your Phone Number or Email!\"", run.Screens);
+            Assert.DoesNotContain("REGISTER", run.Server);
+        }
+
+        /// <summary>
+        /// The home-screen widget reads the man-down flag as the app stores it, run on the app's own
+        /// classes (the device stand-in shows no widgets).
+        /// </summary>
+        [Fact]
+        public void WidgetReadsTheStoredManDownFlag()
+        {
+            var getValue = typeof(GartaRo.AppWidget).GetMethod("GetValue", BindingFlags.NonPublic | BindingFlags.Instance);
+            var widget = new GartaRo.AppWidget();
+
+            GartaRo.DataValues.Instance.ManDownDetect = true;
+            Assert.True((bool)getValue.Invoke(widget, new object[] { Android.App.Application.Context, "ManDownDetectKey" }));
+            GartaRo.DataValues.Instance.ManDownDetect = false;
+            Assert.False((bool)getValue.Invoke(widget, new object[] { Android.App.Application.Context, "ManDownDetectKey" }));
+        }
+    }
+}
