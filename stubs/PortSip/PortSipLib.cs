@@ -43,12 +43,17 @@ namespace PortSIP
             return ERROR_CODES.ECoreWrongLicenseKey;
         }
 
-        /// <summary>Account and server. All requests except OPTIONS go to outboundServer if given, else to sipServer.</summary>
+        /// <summary>Account and server. All requests except OPTIONS go to outboundServer if given, else to sipServer.
+        /// authName and password answer the server's digest challenge (RFC 2617) to a REGISTER.</summary>
         public int setUser(string userName, string displayName, string authName, string password, string userDomain,
             string sipServer, int sipServerPort, string stunServer, int stunServerPort, string outboundServer, int outboundServerPort)
         {
             lock (_lock)
+            {
+                _authName = string.IsNullOrEmpty(authName) ? userName : authName;
+                _password = password ?? "";
                 return SetUser(userName, displayName, userDomain, sipServer, sipServerPort, outboundServer, outboundServerPort);
+            }
         }
 
         /// <summary>REGISTER; onRegisterSuccess / onRegisterFailure follow. Refreshed before expiry;
@@ -198,6 +203,13 @@ namespace PortSIP
             return (int)Do(work => ReInvite(sessionId, true, null, "sendrecv", work));
         }
 
+        /// <summary>DTMF digit (0-9, 10 = *, 11 = #, 12-15 = A-D) as RFC 2833 events to the far end's media
+        /// address, or as SIP INFO (application/dtmf-relay).</summary>
+        public int sendDtmf(long sessionId, DTMF_METHOD dtmfMethod, int code, int dtmfDuration, bool playDtmfTone)
+        {
+            return (int)Do(work => SendDtmf(sessionId, dtmfMethod, code, dtmfDuration, work));
+        }
+
         #endregion
 
         #region Codecs (kept for the SDP; no media)
@@ -285,7 +297,6 @@ namespace PortSIP
         public int enableRtpCallback(long sessionId, int mediaType, DIRECTION_MODE mode) => 0;
         public int enableAudioStreamCallback(long sessionId, bool enable, DIRECTION_MODE direction) => 0;
         public int enableVideoStreamCallback(long sessionId, DIRECTION_MODE direction) => 0;
-        public int sendDtmf(long sessionId, DTMF_METHOD dtmfMethod, int code, int dtmfDuration, bool playDtmfTone) => 0;
         public int startRecord(long sessionId, string recordFilePath, string recordFileName, bool appendTimeStamp, int audioChannels,
             RECORDING_FILEFORMAT fileFormat, RECORD_MODE audioRecordMode, RECORD_MODE videoRecordMode) => 0;
         public int stopRecord(long sessionId) => 0;

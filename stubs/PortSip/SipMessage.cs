@@ -77,6 +77,13 @@ namespace PortSIP
             return end < 0 ? header.Substring(start) : header.Substring(start, end - start);
         }
 
+        /// <summary>A parameter of an auth header: realm="x" or stale=true gives x or true.</summary>
+        public static string Quoted(string header, string name)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(header ?? "", "[ ,]" + name + "=(\"([^\"]*)\"|[^ ,]*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return !m.Success ? null : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[1].Value;
+        }
+
         /// <summary>The URI of a name-addr: "Bob" &lt;sip:b@h&gt;;tag=1 gives sip:b@h.</summary>
         public static string UriOf(string nameAddr)
         {
@@ -126,6 +133,21 @@ namespace PortSIP
                     names.Add(line.Split(' ').Last().Split('/')[0]);
             }
             return string.Join("#", names);
+        }
+    
+        /// <summary>Where an SDP's audio goes: its c= address and m=audio port (null without them).</summary>
+        public static System.Net.IPEndPoint Media(string sdp)
+        {
+            System.Net.IPAddress ip = null;
+            int port = 0;
+            foreach (var line in (sdp ?? "").Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (line.StartsWith("c=IN IP4 "))
+                    System.Net.IPAddress.TryParse(line.Substring(9).Trim(), out ip);
+                else if (line.StartsWith("m=audio "))
+                    int.TryParse(line.Split(' ')[1], out port);
+            }
+            return ip != null && port > 0 ? new System.Net.IPEndPoint(ip, port) : null;
         }
     }
 }

@@ -31,7 +31,9 @@ namespace PortSIP
         // Ids go on across restarts of the engine, as the app keeps its table of sent messages.
         static long _lastId;
 
-        string _user, _displayName, _domain;
+        string _user, _displayName, _domain, _authName, _password;
+        string _challenge; // the server's last WWW-Authenticate to a REGISTER
+        Socket _rtp;       // the media port: RTP from the far end raises onReceivedRTPPacket
         IPEndPoint _server;
 
         string _regCallId, _regTag;
@@ -69,7 +71,7 @@ namespace PortSIP
             public long Id;
             public bool Incoming, Answered, Established, Video;
             public string CallId, LocalTag, RemoteTag, LocalUri, LocalName, RemoteUri, RemoteName, RemoteTarget, LastAck;
-            public IPEndPoint Peer;
+            public IPEndPoint Peer, RemoteMedia;
             public int LocalSeq;
             public SipMessage Invite;
             public ClientTx InviteTx;
@@ -158,6 +160,8 @@ namespace PortSIP
                 _running = false;
                 _socket?.Close();
                 _socket = null;
+                _rtp?.Close();
+                _rtp = null;
                 receiver = _receiver;
                 _receiver = null;
                 _clientTxs.Clear();
@@ -343,7 +347,7 @@ namespace PortSIP
             {
                 var codecs = _audioCodecs.Count > 0 ? _audioCodecs : new List<AUDIOCODEC_TYPE> { AUDIOCODEC_TYPE.AUDIOCODEC_PCMU };
                 var types = codecs.Select(c => _payloadTypes.TryGetValue(c, out var pt) ? pt : (int)c).ToList();
-                sdp.Append("m=audio " + _rtpPort + " RTP/AVP " + string.Join(" ", types) + "\r\n");
+                sdp.Append("m=audio " + OpenRtp() + " RTP/AVP " + string.Join(" ", types) + "\r\n");
                 for (int i = 0; i < codecs.Count; i++)
                     sdp.Append("a=rtpmap:" + types[i] + " " + CodecName(codecs[i]) + "\r\n");
                 sdp.Append("a=" + direction + "\r\n");
@@ -357,6 +361,76 @@ namespace PortSIP
                 sdp.Append("a=" + direction + "\r\n");
             }
             return sdp.ToString();
+        }
+
+        /// <summary>Binds the media port (the first free one from the RTP range) and starts its receive thread.</summary>
+        int OpenRtp()
+        {
+            for (int port = _rtpPort; _rtp == null && port < _rtpPort + 200; port += 2)
+            {
+                var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                try
+                {
+                    socket.Bind(new IPEndPoint(IPAddress.Any, port));
+                    _rtp = socket;
+                    new Thread(() => RtpLoop(socket)) { IsBackground = true, Name = "PortSipLib RTP " + port }.Start();
+                }
+                catch (SocketException)
+                {
+                    socket.Dispose();
+                }
+            }
+            return _rtp != null ? ((IPEndPoint)_rtp.LocalEndPoint).Port : _rtpPort;
+        }
+
+        /// <summary>RTP from a call's far end raises onReceivedRTPPacket for that call.</summary>
+        void RtpLoop(Socket socket)
+        {
+            var buffer = new byte[2048];
+            while (_running && socket == _rtp)
+            {
+                try
+                {
+                    EndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    int length = socket.ReceiveFrom(buffer, ref from);
+                    var packet = buffer.Take(length).ToArray();
+                    List<long> ids;
+                    lock (_lock)
+                        ids = _sessions.Values.Where(x => x.Established && from.Equals(x.RemoteMedia)).Select(x => x.Id).ToList();
+                    foreach (var id in ids)
+                        Run(new List<Action> { () => _events.onReceivedRTPPacket(id, true, packet, length) });
+                }
+                catch (Exception)
+                {
+                    if (socket != _rtp)
+                        return;
+                }
+            }
+        }
+
+        long SendDtmf(long sessionId, DTMF_METHOD method, int code, int duration, List<Action> work)
+        {
+            if (!InDialog(sessionId, out var s) || code < 0 || code > 15)
+                return Failed;
+            if (method == DTMF_METHOD.DTMF_INFO)
+            {
+                SendInDialog(s, "INFO", "application/dtmf-relay", "Signal=" + "0123456789*#ABCD"[code] + "\r\nDuration=" + duration + "\r\n", work);
+                return 0;
+            }
+            if (s.RemoteMedia == null || _rtp == null)
+                return Failed;
+            // RFC 2833 telephone-event (payload type 101): the start, then the end sent three times.
+            var rtp = _rtp;
+            var to = s.RemoteMedia;
+            uint ssrc = (uint)s.Id, stamp = (uint)Environment.TickCount;
+            for (int i = 0; i < 4; i++)
+            {
+                int units = (i == 0 ? 1 : duration) * 8;
+                byte[] p = { 0x80, (byte)((i == 0 ? 0x80 : 0) | 101), 0, (byte)i, (byte)(stamp >> 24), (byte)(stamp >> 16), (byte)(stamp >> 8), (byte)stamp,
+                    (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc, (byte)code, (byte)((i == 0 ? 0 : 0x80) | 10), (byte)(units >> 8), (byte)units };
+                work.Add(() => rtp.SendTo(p, to));
+            }
+            return 0;
         }
 
         static string CodecName(AUDIOCODEC_TYPE codec) => codec switch
@@ -472,10 +546,25 @@ namespace PortSIP
                 _regTag = NewToken();
             }
             string aor = "sip:" + _user + "@" + _domain;
+            var extra = new List<string> { "Expires", expires.ToString() };
+            if (_challenge != null)
+                extra.AddRange(new[] { "Authorization", Authorization("REGISTER", "sip:" + _domain) });
             string text = Request("REGISTER", "sip:" + _domain, NameAddr(_displayName, aor, _regTag), NameAddr(null, aor, null),
-                _regCallId, ++_regCSeq, "z9hG4bK" + NewToken(), 0, null, "", true, "Expires", expires.ToString());
+                _regCallId, ++_regCSeq, "z9hG4bK" + NewToken(), 0, null, "", true, extra.ToArray());
             return Start(text, _server, 0, work);
         }
+
+        /// <summary>The digest answer (RFC 2617, MD5, no qop) to the server's last challenge.</summary>
+        string Authorization(string method, string uri)
+        {
+            string realm = SipMessage.Quoted(_challenge, "realm"), nonce = SipMessage.Quoted(_challenge, "nonce");
+            string ha1 = Md5(_authName + ":" + realm + ":" + _password), ha2 = Md5(method + ":" + uri);
+            return "Digest username=\"" + _authName + "\", realm=\"" + realm + "\", nonce=\"" + nonce + "\", uri=\"" + uri +
+                "\", response=\"" + Md5(ha1 + ":" + nonce + ":" + ha2) + "\", algorithm=MD5";
+        }
+
+        static string Md5(string text) =>
+            Convert.ToHexString(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
 
         long SendOutOfDialogMessage(string to, string contentType, string body, List<Action> work)
         {
@@ -659,7 +748,15 @@ namespace PortSIP
                 case "REGISTER":
                     if (tx.Unregister)
                         break;
-                    if (ok)
+                    // A challenge is answered once with the password; a second one for the same
+                    // answer is a failure.
+                    string challenge = msg?["WWW-Authenticate"];
+                    if ((code == 401 || code == 407) && challenge != null && (tx.Sent["Authorization"] == null || SipMessage.Quoted(challenge, "stale") == "true"))
+                    {
+                        _challenge = challenge;
+                        SendRegister(_regExpires, work);
+                    }
+                    else if (ok)
                     {
                         int expires = int.TryParse(msg["Expires"] ?? SipMessage.Param(msg["Contact"], "expires"), out var e) ? e : _regExpires;
                         _regRefreshAt = expires > 0 ? DateTime.UtcNow.AddSeconds(Math.Max(1, expires * 0.9)) : (DateTime?)null;
@@ -719,6 +816,7 @@ namespace PortSIP
                 s.RemoteName = SipMessage.NameOf(msg["To"]);
                 s.RemoteTarget = SipMessage.UriOf(msg["Contact"]) ?? s.RemoteUri;
                 s.Peer = from;
+                s.RemoteMedia = SipMessage.Media(msg.Body);
             }
             s.LastAck = Request("ACK", s.RemoteTarget, NameAddr(s.LocalName, s.LocalUri, s.LocalTag), NameAddr(null, s.RemoteUri, s.RemoteTag),
                 s.CallId, tx.Sent.CSeqNumber, "z9hG4bK" + NewToken(), s.Id, null, "", false);
@@ -784,6 +882,7 @@ namespace PortSIP
                 LocalUri = SipMessage.UriOf(msg["To"]), LocalName = SipMessage.NameOf(msg["To"]), Video = msg.Body.Contains("m=video"),
             };
             s.RemoteTarget = SipMessage.UriOf(msg["Contact"]) ?? s.RemoteUri;
+            s.RemoteMedia = SipMessage.Media(msg.Body);
             _sessions[s.Id] = s;
             return s;
         }

@@ -2,13 +2,17 @@
 // MESSAGE, INVITE, ACK, BYE) and sends it MESSAGE requests and BYE. Message bodies are the client's
 // "extention=<event>" form: CRLF-separated name=value lines, content type
 // application/mobile-extention. Every form here is the one the client's ParseInfo reads or its
-// MainControllersBase writes.
+// MainControllersBase writes. Accounts are checked with a digest challenge (RFC 2617); registrations
+// expire; calls get RTP on the client's media port while they last; the contact list goes out
+// through a data session (SendFileBase) whose UDP data channel echoes the client's packets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 
 namespace DispatchServer
 {
@@ -25,6 +29,8 @@ namespace DispatchServer
             public string Contact;     // the contact URI from REGISTER
             public IPEndPoint Target;  // where requests to the user go
             public long Protocol = ServerProtocolVersion;
+            public DateTime Until;     // the registration expires then
+            public bool Alarm;
         }
 
         class Call
@@ -36,9 +42,18 @@ namespace DispatchServer
             public string Remote;  // the client's side (the INVITE's From)
             public string Contact; // the client's contact URI
             public IPEndPoint Target;
+            public IPEndPoint Media;  // the client's RTP port from its SDP
+            public bool Outgoing;     // our INVITE to the client
+            public uint Sent;         // RTP packets sent
+            public int LastDtmf = -1;
         }
 
         readonly UdpClient _udp;
+        readonly UdpClient _rtp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        readonly UdpClient _dataChannel = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        readonly HashSet<string> _nonces = new HashSet<string>();
+        readonly Dictionary<string, int> _alertQueue = new Dictionary<string, int>();
+        int _dataSession = 1;
         readonly int _port;
         readonly Data _data;
         readonly object _gate = new object();
@@ -55,6 +70,87 @@ namespace DispatchServer
             _port = port;
             _data = data;
             _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            new Thread(Media) { IsBackground = true }.Start();
+            new Thread(RtpLoop) { IsBackground = true }.Start();
+            new Thread(DataChannelLoop) { IsBackground = true }.Start();
+        }
+
+        int RtpPort => ((IPEndPoint)_rtp.Client.LocalEndPoint).Port;
+
+        /// <summary>Every 200 ms: registrations past their expiry go, and each call gets an RTP
+        /// packet (PCMU silence), which keeps the client's call open.</summary>
+        void Media()
+        {
+            var silence = Enumerable.Repeat((byte)0xFF, 160).ToArray();
+            while (true)
+            {
+                Thread.Sleep(200);
+                lock (_gate)
+                {
+                    foreach (var u in _users.Values.Where(u => u.Until < DateTime.UtcNow).ToList())
+                    {
+                        _users.Remove(u.Id);
+                        Print("EXPIRED " + u.Id);
+                        Presence(u.Id);
+                    }
+                    foreach (var c in _calls.Where(c => c.Media != null))
+                    {
+                        uint seq = c.Sent++, stamp = seq * 160, ssrc = (uint)c.Number;
+                        var header = new byte[] { 0x80, 0, (byte)(seq >> 8), (byte)seq, (byte)(stamp >> 24), (byte)(stamp >> 16), (byte)(stamp >> 8), (byte)stamp,
+                            (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc };
+                        var packet = header.Concat(silence).ToArray();
+                        _rtp.Send(packet, packet.Length, c.Media);
+                    }
+                }
+            }
+        }
+
+        /// <summary>RTP from the clients: RFC 2833 telephone events (payload type 101) are printed as DTMF digits.</summary>
+        void RtpLoop()
+        {
+            while (true)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                byte[] p;
+                try
+                {
+                    p = _rtp.Receive(ref from);
+                }
+                catch (SocketException)
+                {
+                    continue;
+                }
+                if (p.Length < 16 || (p[1] & 0x7F) != 101)
+                    continue;
+                lock (_gate)
+                {
+                    var call = _calls.FirstOrDefault(c => from.Equals(c.Media));
+                    int stamp = (p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7];
+                    if (call == null || call.LastDtmf == stamp)
+                        continue;
+                    call.LastDtmf = stamp;
+                    Print("DTMF from " + call.User + " call " + call.Number + ": " + "0123456789*#ABCD"[p[12] & 15]);
+                }
+            }
+        }
+
+        /// <summary>The data channel of the data sessions: the client's echo packet (payload type 127)
+        /// comes back as it is, which tells the client the channel is open.</summary>
+        void DataChannelLoop()
+        {
+            while (true)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                try
+                {
+                    var p = _dataChannel.Receive(ref from);
+                    if (p.Length >= 12 && (p[1] & 0x7F) == 127)
+                        _dataChannel.Send(p, p.Length, from);
+                }
+                catch (SocketException)
+                {
+                }
+            }
         }
 
         string Local => "127.0.0.1:" + _port;
@@ -103,6 +199,19 @@ namespace DispatchServer
             if (m.IsResponse)
             {
                 Print("RESPONSE " + m.Status + " for " + m.Get("CSeq") + " from " + SipMessage.User(m.Get("To")));
+                var invited = _calls.FirstOrDefault(c => c.Outgoing && c.CallId == m.Get("Call-ID"));
+                if (invited != null && m.Get("CSeq").EndsWith("INVITE") && m.Status.StartsWith("2"))
+                {
+                    invited.Remote = m.Get("To");
+                    invited.Media = SipMessage.Media(m.Body);
+                    var ack = Request("ACK", invited.Contact, invited.Local, invited.Remote, invited.CallId, m.Get("CSeq").Split(' ')[0] + " ACK");
+                    Send(ack, from);
+                }
+                else if (invited != null && m.Get("CSeq").EndsWith("INVITE") && int.TryParse(m.Status.Split(' ')[0], out int failed) && failed >= 300)
+                {
+                    _calls.Remove(invited);
+                    Send(Request("ACK", invited.Contact, invited.Local, m.Get("To"), invited.CallId, m.Get("CSeq").Split(' ')[0] + " ACK"), from);
+                }
                 return;
             }
             string method = m.Method;
@@ -124,13 +233,16 @@ namespace DispatchServer
             switch (method)
             {
                 case "REGISTER":
-                    OnRegister(m, from, response);
+                    response = OnRegister(m, from, response);
                     break;
                 case "OPTIONS":
                     Print("OPTIONS from " + user);
                     break;
                 case "INVITE":
                     OnInvite(m, from, response);
+                    break;
+                case "INFO":
+                    Print("INFO from " + user + " " + m.Body.Replace("\r\n", " ").Trim());
                     break;
                 case "BYE":
                     var call = _calls.FirstOrDefault(c => c.CallId == m.Get("Call-ID"));
@@ -152,7 +264,12 @@ namespace DispatchServer
                 OnMessage(m, from, user);
         }
 
-        void OnRegister(SipMessage m, IPEndPoint from, SipMessage response)
+        /// <summary>
+        /// A REGISTER of an account of the data file: a user with a password is challenged for it
+        /// (401 with a digest nonce; a wrong answer gets the 401 again), a disabled one gets 608, an
+        /// id with no account 404. A registration replaces any other from the same address.
+        /// </summary>
+        SipMessage OnRegister(SipMessage m, IPEndPoint from, SipMessage response)
         {
             string id = SipMessage.User(m.Get("To"));
             string contact = m.Get("Contact");
@@ -160,21 +277,80 @@ namespace DispatchServer
             if (expiresText == "")
                 expiresText = m.Get("Expires");
             int expires = int.TryParse(expiresText, out int e) ? e : 3600;
+            _data.Accounts.TryGetValue(id, out var account);
+            if (account == null)
+            {
+                Print("REGISTER " + id + " refused: no such account");
+                return m.Response("404 Not Found", Tag());
+            }
+            if (account.Password != "*" && !Authorized(m, account))
+            {
+                Print("REGISTER " + id + (m.Get("Authorization") == "" ? " challenged" : " refused: wrong password"));
+                string nonce = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant();
+                _nonces.Add(nonce);
+                return m.Response("401 Unauthorized", Tag()).Add("WWW-Authenticate", "Digest realm=\"dispatch\", nonce=\"" + nonce + "\", algorithm=MD5");
+            }
+            if (account.Disabled)
+            {
+                Print("REGISTER " + id + " refused: disabled");
+                return m.Response("608 Rejected", Tag());
+            }
             if (expires == 0 || contact == "*")
             {
-                _users.Remove(id);
+                if (_users.Remove(id))
+                    Presence(id);
                 Print("UNREGISTER " + id);
                 response.Add("Expires", "0");
-                return;
+                return response;
             }
             string uri = SipMessage.Uri(contact);
+            var target = TargetOf(uri, from);
+            foreach (var old in _users.Values.Where(u => u.Id != id && u.Target.Equals(target)).ToList())
+            {
+                _users.Remove(old.Id);
+                Print("REPLACED " + old.Id + " at " + target);
+                Presence(old.Id);
+            }
+            bool fresh = !_users.ContainsKey(id);
             var user = GetUser(id, from);
             user.Contact = uri;
-            user.Target = TargetOf(uri, from);
+            user.Target = target;
+            user.Until = DateTime.UtcNow.AddSeconds(expires + 10);
             Print("REGISTER " + id + " contact " + uri + " expires " + expires);
             response.Add("Contact", "<" + uri + ">;expires=" + expires);
             response.Add("Expires", expires.ToString());
+            if (fresh)
+                Presence(id);
+            return response;
         }
+
+        /// <summary>The digest answer (RFC 2617, MD5) to one of our nonces, made with the account's password.</summary>
+        bool Authorized(SipMessage m, Account account)
+        {
+            string auth = m.Get("Authorization");
+            string nonce = SipMessage.Quoted(auth, "nonce"), realm = SipMessage.Quoted(auth, "realm"), uri = SipMessage.Quoted(auth, "uri");
+            if (nonce == null || !_nonces.Contains(nonce) || SipMessage.Quoted(auth, "username") != account.Id)
+                return false;
+            string ha1 = Md5(account.Id + ":" + realm + ":" + account.Password), ha2 = Md5(m.Method + ":" + uri);
+            return SipMessage.Quoted(auth, "response") == Md5(ha1 + ":" + nonce + ":" + ha2);
+        }
+
+        static string Md5(string text) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+
+        /// <summary>
+        /// The other registered clients learn that a radio went online, offline or raised an alarm
+        /// (registerChanged with the radio's line).
+        /// </summary>
+        void Presence(string id)
+        {
+            var entry = _data.Find(id, "radio");
+            if (entry == null)
+                return;
+            foreach (var other in _users.Values.Where(u => u.Id != id))
+                SendTo(other, "extention=registerChanged\r\n" + _data.RegisterLine(entry, other.Protocol, Status(id)) + "\r\n\r\n");
+        }
+
+        string Status(string id) => !_users.TryGetValue(id, out var u) ? "offline" : u.Alarm ? "online,alarm" : "online";
 
         void OnInvite(SipMessage m, IPEndPoint from, SipMessage response)
         {
@@ -198,18 +374,29 @@ namespace DispatchServer
                 response.Headers.Insert(response.Headers.FindIndex(h => h.Key == "Call-ID"), new KeyValuePair<string, string>("To", call.Local));
             }
             string mode = m.Get("mobile-extention.callMode");
+            call.Media = SipMessage.Media(m.Body) ?? call.Media;
             Print("INVITE from " + user + " to " + m.Get("mobile-extention.target") +
                   (mode != "" ? " callMode=" + mode : "") + " call " + call.Number);
             response.Add("Contact", "<sip:dispatch@" + Local + ">");
+            // A full-duplex call is open for talking both ways once answered.
+            if (mode == "duplex")
+                response.Add("mobile-extention.pttState", "ON");
             response.Add("Content-Type", "application/sdp");
-            response.Body = "v=0\r\n" +
+            response.Body = Sdp();
+        }
+
+        /// <summary>Our SDP: audio on the RTP port that sends the calls' packets.</summary>
+        string Sdp()
+        {
+            return "v=0\r\n" +
                             "o=DispatchServer 1 1 IN IP4 127.0.0.1\r\n" +
                             "s=DispatchServer\r\n" +
                             "c=IN IP4 127.0.0.1\r\n" +
                             "t=0 0\r\n" +
-                            "m=audio 40000 RTP/AVP 0 8\r\n" +
+                            "m=audio " + RtpPort + " RTP/AVP 0 8 101\r\n" +
                             "a=rtpmap:0 PCMU/8000\r\n" +
                             "a=rtpmap:8 PCMA/8000\r\n" +
+                            "a=rtpmap:101 telephone-event/8000\r\n" +
                             "a=sendrecv\r\n";
         }
 
@@ -228,15 +415,26 @@ namespace DispatchServer
                     OnTextMessage(fields, user);
                     break;
                 case "callAlert":
-                    Print("CALLALERT from " + user + " to " + Value(fields, "target"));
+                    // The alert waits in the target's queue: the client shows its place (state=queued).
+                    string alerted = Value(fields, "target");
+                    _alertQueue[alerted] = _alertQueue.GetValueOrDefault(alerted) + 1;
+                    Print("CALLALERT from " + user + " to " + alerted + " queued #" + _alertQueue[alerted]);
+                    SendBody(user, "extention=callAlertAck\r\nsource=" + alerted + "\r\nrequestId=" + Value(fields, "requestId") +
+                        "\r\nsuccess=1\r\nstate=queued\r\nqueueNo=" + _alertQueue[alerted] + "\r\n\r\n");
                     break;
                 case "alarm":
                     Print("ALARM from " + user + " " + rest);
+                    SetAlarm(user);
                     break;
                 case "event":
                     // Alarm buttons send eventType=key with key=<button>; others are events.
                     string eventType = Value(fields, "eventType");
                     Print((eventType == "key" || eventType == "" ? "ALARM" : "EVENT") + " from " + user + " " + rest);
+                    if (eventType == "key" || eventType == "")
+                        SetAlarm(user);
+                    break;
+                case "dataSession":
+                    OnDataSession(fields, user, rest);
                     break;
                 case "locationInfo":
                     Print("LOCATION from " + user + " " + rest);
@@ -260,16 +458,68 @@ namespace DispatchServer
             var user = GetUser(id, from);
             long asked = long.TryParse(Value(fields, "protocolVersion"), out long v) ? v : ServerProtocolVersion;
             user.Protocol = Math.Min(asked, ServerProtocolVersion);
-            SendTo(user, RegisterReply(fields, user.Protocol));
-            SendTo(user, "extention=registerChanged\r\n" + string.Join("", _data.RegisterLines(user.Protocol).Select(l => l + "\r\n")) + "\r\n");
+            SendTo(user, RegisterReply(fields, user.Protocol, _data.RepliesFor(id)));
+            SendTo(user, "extention=registerChanged\r\n" + RegisterList(user.Protocol));
+        }
+
+        string RegisterList(long protocol) => string.Join("", _data.RegisterLines(protocol, Status).Select(l => l + "\r\n")) + "\r\n";
+
+        void SetAlarm(string id)
+        {
+            if (_users.TryGetValue(id, out var u) && !u.Alarm)
+            {
+                u.Alarm = true;
+                Presence(id);
+            }
+        }
+
+        /// <summary>
+        /// The data sessions (SendFileBase): an open gets a session id and the UDP data channel's
+        /// address; the contact list ("registration") is answered as short data (autoShortData) on
+        /// the close, gzip-compressed when the open asked for compression; a query gets an empty
+        /// answer; a close is confirmed.
+        /// </summary>
+        void OnDataSession(List<KeyValuePair<string, string>> fields, string user, string rest)
+        {
+            string mode = Value(fields, "mode"), session = Value(fields, "sessionId");
+            Print("DATASESSION from " + user + " " + rest);
+            string reply = "extention=dataSession\r\n";
+            switch (mode)
+            {
+                case "open":
+                    reply += "mode=open\r\nsessionId=" + (_dataSession++) + "\r\npath=udp://127.0.0.1:" + ((IPEndPoint)_dataChannel.Client.LocalEndPoint).Port +
+                             "\r\noptions=" + Value(fields, "options") + "\r\n";
+                    break;
+                case "download" when Value(fields, "fileType") == "registration" || Value(fields, "fileType") == "query":
+                    string text = Value(fields, "fileType") == "registration" && _users.TryGetValue(user, out var u)
+                        ? "registration\r\n" + RegisterList(u.Protocol) : "";
+                    byte[] bytes = Encoding.UTF8.GetBytes(text);
+                    if (Value(fields, "options").Contains("compression"))
+                    {
+                        var zipped = new System.IO.MemoryStream();
+                        using (var gzip = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionLevel.Optimal))
+                            gzip.Write(bytes, 0, bytes.Length);
+                        bytes = zipped.ToArray();
+                    }
+                    reply += "mode=close\r\nsessionId=" + session + "\r\ndata=" + Convert.ToBase64String(bytes) + "\r\n";
+                    break;
+                case "close":
+                case "cancel":
+                    reply += "mode=close\r\nsessionId=" + session + "\r\n";
+                    break;
+                default:
+                    reply += "mode=cancel\r\nsessionId=" + session + "\r\nreason=not supported\r\n";
+                    break;
+            }
+            SendBody(user, reply + "\r\n");
         }
 
         /// <summary>
         /// The services and call kinds are the client's own lines handed back, so it is granted
-        /// what it asked for. locationInterval (seconds) turns its location service on, alarmType
-        /// its alarm button, and the key line the emergency button (button type 2).
+        /// what it asked for; then the user's lines of the data file (reply lines: keys, alarm
+        /// types, intervals ...), which come later and so win over the same field asked for.
         /// </summary>
-        public static string RegisterReply(List<KeyValuePair<string, string>> asked, long protocolVersion)
+        public static string RegisterReply(List<KeyValuePair<string, string>> asked, long protocolVersion, List<string> granted)
         {
             string services = Value(asked, "registerServices");
             string body = "extention=register\r\n" +
@@ -279,28 +529,48 @@ namespace DispatchServer
                 body += "voiceServices=" + Value(asked, "voiceServices") + "\r\n";
             if (Value(asked, "capabilities") != "")
                 body += "capabilities=" + Value(asked, "capabilities") + "\r\n";
-            body += "locationInterval=30\r\n";
-            body += "alarmType=Alarm\r\n";
-            body += (protocolVersion >= 30 ? "key=i:2;n:Emergency" : "key=2 alarm Emergency") + "\r\n";
+            foreach (var line in granted)
+                body += line + "\r\n";
             return body + "\r\n";
         }
 
+        /// <summary>
+        /// A text (a task when its subject is "&lt;JTS&gt;id") to a radio goes on to it when it is
+        /// registered; to a group, to the group's registered members; to a dispatcher, to this
+        /// console. The sender gets a textMessageAck: delivered, or not delivered with the reason.
+        /// </summary>
         void OnTextMessage(List<KeyValuePair<string, string>> fields, string user)
         {
             string target = Value(fields, "target");
-            string text = Value(fields, "text");
+            string text = Value(fields, "text"), subject = Value(fields, "subject"), attach = Value(fields, "attach");
             var (type, id) = Address(target);
-            string line = "TEXT from " + user + " to " + target + ": " + text;
-            if (type != "group" && _users.ContainsKey(id) && id != user)
+            string line = "TEXT from " + user + " to " + target + (subject != "" ? " subject " + subject : "") + ": " + text;
+            string reason = "";
+            int messageId = _messageId;
+            if (type == "group")
             {
-                SendText(id, _data.Source(user), text, Value(fields, "subject"));
+                var group = _data.Find(id, "group");
+                var members = _users.Keys.Where(m => m != user && group != null && _data.IsMember(group, m)).ToList();
+                foreach (var member in members)
+                    SendText(member, _data.Source(user), text, subject, _data.Source(id), attach);
+                line += " (passed on to " + (members.Count > 0 ? string.Join(",", members) : "no registered member") + ")";
+            }
+            else if (type == "user" || type == "dispatcher")
+                line += " (to the console)";
+            else if (_users.ContainsKey(id) && id != user)
+            {
+                messageId = SendText(id, _data.Source(user), text, subject, "", attach);
                 line += " (passed on to " + id + ")";
             }
             else
             {
-                line += " (not passed on: " + (type == "group" ? "group target" : id + " not registered") + ")";
+                reason = id + " is not registered";
+                line += " (not passed on: " + reason + ")";
             }
             Print(line);
+            SendBody(user, "extention=textMessageAck\r\nsource=" + (type == "group" ? "group:" + id + "@" + (_data.Find(id, "group")?.Name ?? id) : _data.Source(id)) +
+                "\r\nmessageId=" + messageId + "\r\nrequestId=" + Value(fields, "requestId") + "\r\nsuccess=" + (reason == "" ? "1" : "0") +
+                (reason != "" ? "\r\nreason=" + reason : "") + "\r\n\r\n");
         }
 
         // ---- Requests to the client, used by the console commands too ----
@@ -311,17 +581,24 @@ namespace DispatchServer
                 return _users.ContainsKey(id);
         }
 
-        public void SendText(string to, string source, string text, string subject = "")
+        /// <summary>A text message from source (to target, a group, when given); returns its message id.</summary>
+        public int SendText(string to, string source, string text, string subject = "", string target = "", string attach = "")
         {
             lock (_gate)
             {
+                int id = _messageId++;
                 string body = "extention=textMessage\r\n" +
                               "source=" + source + "\r\n" +
-                              "messageId=" + (_messageId++) + "\r\n";
+                              "messageId=" + id + "\r\n";
+                if (target != "")
+                    body += "target=" + target + "\r\n";
                 if (subject != "")
                     body += "subject=" + subject + "\r\n";
+                if (attach != "")
+                    body += "attach=" + attach + "\r\n";
                 body += "text=" + text + "\r\n\r\n";
                 SendBody(to, body);
+                return id;
             }
         }
 
@@ -341,16 +618,53 @@ namespace DispatchServer
 
         void SendTo(User user, string body)
         {
-            var m = new SipMessage { StartLine = "MESSAGE " + user.Contact + " SIP/2.0" };
-            m.Add("Via", "SIP/2.0/UDP " + Local + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N").Substring(0, 12) + ";rport");
-            m.Add("Max-Forwards", "70");
-            m.Add("From", "<sip:dispatch@" + Local + ">;tag=" + Tag());
-            m.Add("To", "<sip:" + user.Id + "@" + Local + ">");
-            m.Add("Call-ID", Guid.NewGuid().ToString("N") + "@127.0.0.1");
-            m.Add("CSeq", (_cseq++) + " MESSAGE");
+            var m = Request("MESSAGE", user.Contact, "<sip:dispatch@" + Local + ">;tag=" + Tag(), "<sip:" + user.Id + "@" + Local + ">",
+                Guid.NewGuid().ToString("N") + "@127.0.0.1", (_cseq++) + " MESSAGE");
             m.Add("Content-Type", "application/mobile-extention");
             m.Body = body;
             Send(m, user.Target);
+        }
+
+        SipMessage Request(string method, string uri, string from, string to, string callId, string cseq)
+        {
+            var m = new SipMessage { StartLine = method + " " + uri + " SIP/2.0" };
+            m.Add("Via", "SIP/2.0/UDP " + Local + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N").Substring(0, 12) + ";rport");
+            m.Add("Max-Forwards", "70");
+            m.Add("From", from);
+            m.Add("To", to);
+            m.Add("Call-ID", callId);
+            m.Add("CSeq", cseq);
+            return m;
+        }
+
+        /// <summary>
+        /// An incoming call for a registered user: a private PTT call from the first dispatcher, or
+        /// (group given) a group call; the INVITE carries the mobile-extention headers the client's
+        /// ParseInvite reads. Returns the call number.
+        /// </summary>
+        public int Invite(string to, string source, string group = "")
+        {
+            lock (_gate)
+            {
+                if (!_users.TryGetValue(to, out var user))
+                    return 0;
+                var call = new Call
+                {
+                    Number = _callNumber++, User = to, CallId = Guid.NewGuid().ToString("N") + "@127.0.0.1", Outgoing = true,
+                    Local = "<sip:dispatch@" + Local + ">;tag=" + Tag(), Remote = "<sip:" + to + "@" + Local + ">", Contact = user.Contact, Target = user.Target,
+                };
+                var m = Request("INVITE", user.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " INVITE");
+                m.Add("Contact", "<sip:dispatch@" + Local + ">");
+                m.Add("mobile-extention.extention", "voiceCall");
+                m.Add("mobile-extention.source", source);
+                if (group != "")
+                    m.Add("mobile-extention.target", group);
+                m.Add("Content-Type", "application/sdp");
+                m.Body = Sdp();
+                _calls.Add(call);
+                Send(m, user.Target);
+                return call.Number;
+            }
         }
 
         /// <summary>
@@ -363,13 +677,7 @@ namespace DispatchServer
                 var ended = _calls.Where(c => number == 0 || c.Number == number).ToList();
                 foreach (var call in ended)
                 {
-                    var m = new SipMessage { StartLine = "BYE " + call.Contact + " SIP/2.0" };
-                    m.Add("Via", "SIP/2.0/UDP " + Local + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N").Substring(0, 12) + ";rport");
-                    m.Add("Max-Forwards", "70");
-                    m.Add("From", call.Local);
-                    m.Add("To", call.Remote);
-                    m.Add("Call-ID", call.CallId);
-                    m.Add("CSeq", (_cseq++) + " BYE");
+                    var m = Request("BYE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " BYE");
                     Send(m, call.Target);
                     _calls.Remove(call);
                     Print("BYE sent to " + call.User + " call " + call.Number);

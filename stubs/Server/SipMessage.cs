@@ -153,6 +153,28 @@ namespace DispatchServer
             return (rest, 5060);
         }
 
+        /// <summary>A parameter of an auth header: nonce="x" gives x (null when missing).</summary>
+        public static string Quoted(string header, string name)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(header ?? "", "[ ,]" + name + "=(\"([^\"]*)\"|[^ ,]*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return !m.Success ? null : m.Groups[2].Success ? m.Groups[2].Value : m.Groups[1].Value;
+        }
+
+        /// <summary>Where an SDP's audio goes: its c= address and m=audio port (null without them).</summary>
+        public static System.Net.IPEndPoint Media(string sdp)
+        {
+            System.Net.IPAddress ip = null;
+            int port = 0;
+            foreach (var line in sdp.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (line.StartsWith("c=IN IP4 "))
+                    System.Net.IPAddress.TryParse(line.Substring(9).Trim(), out ip);
+                else if (line.StartsWith("m=audio "))
+                    int.TryParse(line.Split(' ')[1], out port);
+            }
+            return ip != null && port > 0 ? new System.Net.IPEndPoint(ip, port) : null;
+        }
+
         /// <summary>
         /// A ";name=value" parameter of a header value after its URI, or "" when it is missing.
         /// </summary>
