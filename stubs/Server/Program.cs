@@ -4,7 +4,9 @@
 // commands from stdin that send the client an event (type "help"). When stdin closes it keeps
 // running until it is killed.
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace DispatchServer
@@ -13,7 +15,13 @@ namespace DispatchServer
     {
         const string Help =
             "commands:\n" +
-            "  msg <user> <text>          text message to a registered user (from the first dispatcher)\n" +
+            "  msg [from] <user> [subject=S] <text>  text message to a registered user, from any id of the data\n" +
+            "                             file (the first dispatcher by default), with an optional subject\n" +
+            "  task <user> <id> <text> [yyMMddHHmm]  a task (a text with subject <JTS>id), with a deadline\n" +
+            "  lw <user> start|stop|reset <n>  lone worker event with its interval\n" +
+            "  loc <radioId> <lat> <lon>  a radio's position to every other registered user\n" +
+            "  call <user>                incoming private call from the first dispatcher\n" +
+            "  groupcall <group> [user]   incoming group call to the group's registered members (or one)\n" +
             "  callalert <user>           call alert to a user (from the first dispatcher)\n" +
             "  alarm <user> [radioId]     alarm of a radio (the first other radio by default) to a user\n" +
             "  locreq <user>              location request to a user\n" +
@@ -68,11 +76,45 @@ namespace DispatchServer
                     if (n == 0)
                         Console.WriteLine("no call to end");
                     return;
+                case "loc":
+                    var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    string nmea = Server.Nmea(double.Parse(words[2], CultureInfo.InvariantCulture), double.Parse(words[3], CultureInfo.InvariantCulture));
+                    Console.WriteLine("LOCATION of " + user + " sent to " + server.Broadcast(user, "extention=locationChanged\r\nnmea=" + user + " \"" + nmea + "\"\r\n\r\n") + " users");
+                    return;
+                case "groupcall":
+                    var group = data.Find(user, "group");
+                    if (group == null)
+                    {
+                        Console.WriteLine(user + " is no group");
+                        return;
+                    }
+                    string only = parts.Length > 2 ? parts[2].Trim() : "";
+                    foreach (var member in server.Registered().Where(m => (only == "" || m == only) && data.IsMember(group, m)))
+                        Console.WriteLine("GROUPCALL to " + member + " call " + server.Invite(member, fromDispatcher, "group:" + group.Id + "@" + group.Name));
+                    return;
             }
             if (user == "")
             {
                 Console.WriteLine("missing user; type help");
                 return;
+            }
+            string text = parts.Length > 2 ? parts[2] : "", from = fromDispatcher, subject = "";
+            if (command == "msg")
+            {
+                // "msg FROM TO TEXT" when the first two words are both ids of the data file or users.
+                var next = text.Split(' ', 2);
+                if ((data.Find(next[0]) != null || server.IsRegistered(next[0])) && data.Find(user) != null)
+                {
+                    from = data.Source(user);
+                    user = next[0];
+                    text = next.Length > 1 ? next[1] : "";
+                }
+                if (text.StartsWith("subject="))
+                {
+                    next = text.Split(' ', 2);
+                    subject = next[0].Substring(8);
+                    text = next.Length > 1 ? next[1] : "";
+                }
             }
             if (!server.IsRegistered(user))
             {
@@ -82,8 +124,27 @@ namespace DispatchServer
             switch (command)
             {
                 case "msg":
-                    server.SendText(user, fromDispatcher, parts.Length > 2 ? parts[2] : "");
-                    Console.WriteLine("TEXT sent to " + user);
+                    server.SendText(user, from, text, subject);
+                    Console.WriteLine("TEXT sent to " + user + " from " + from);
+                    break;
+                case "task":
+                    var task = text.Split(' ', 2);
+                    string taskText = task.Length > 1 ? task[1] : "";
+                    // A last word of 10 digits is the deadline, written as the client reads it: "[yyMMddHHmm]".
+                    var last = taskText.Split(' ');
+                    if (last.Length > 1 && last[^1].Length == 10 && last[^1].All(char.IsDigit))
+                        taskText = string.Join(" ", last[..^1]) + " [" + last[^1] + "]";
+                    server.SendText(user, fromDispatcher, taskText, "<JTS>" + task[0]);
+                    Console.WriteLine("TASK " + task[0] + " sent to " + user);
+                    break;
+                case "lw":
+                    var lw = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    server.SendBody(user, "extention=event\r\neventType=loneworker\r\nsource=" + fromDispatcher + "\r\naction=" + lw[0] +
+                        "\r\ninterval=" + (lw.Length > 1 ? lw[1] : "0") + "\r\n\r\n");
+                    Console.WriteLine("LONEWORKER " + lw[0] + " sent to " + user);
+                    break;
+                case "call":
+                    Console.WriteLine("CALL to " + user + " call " + server.Invite(user, fromDispatcher));
                     break;
                 case "callalert":
                     server.SendBody(user, "extention=callAlert\r\nsource=" + fromDispatcher + "\r\n\r\n");

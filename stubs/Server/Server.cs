@@ -575,6 +575,34 @@ namespace DispatchServer
 
         // ---- Requests to the client, used by the console commands too ----
 
+        public List<string> Registered()
+        {
+            lock (_gate)
+                return _users.Keys.ToList();
+        }
+
+        /// <summary>Sends a body to every registered user but one; returns how many got it.</summary>
+        public int Broadcast(string notTo, string body)
+        {
+            lock (_gate)
+            {
+                var to = _users.Values.Where(u => u.Id != notTo).ToList();
+                foreach (var u in to)
+                    SendTo(u, body);
+                return to.Count;
+            }
+        }
+
+        /// <summary>A position as the NMEA RMC sentence the client reads (ddmm.mmmm, a valid fix, with its checksum).</summary>
+        public static string Nmea(double lat, double lon)
+        {
+            string Dm(double v, int width) => ((int)Math.Abs(v)).ToString().PadLeft(width, '0') +
+                ((Math.Abs(v) - (int)Math.Abs(v)) * 60).ToString("00.0000", System.Globalization.CultureInfo.InvariantCulture);
+            string body = "GPRMC," + DateTime.UtcNow.ToString("HHmmss.ff") + ",A," + Dm(lat, 2) + "," + (lat >= 0 ? "N" : "S") + "," +
+                          Dm(lon, 3) + "," + (lon >= 0 ? "E" : "W") + ",0.0,0.0," + DateTime.UtcNow.ToString("ddMMyy") + ",,,A";
+            return "$" + body + "*" + body.Aggregate(0, (x, c) => x ^ c).ToString("X2");
+        }
+
         public bool IsRegistered(string id)
         {
             lock (_gate)
