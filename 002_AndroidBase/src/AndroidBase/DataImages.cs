@@ -600,6 +600,7 @@ namespace AndroidBase
             switch (resourcesType)
             {
                 case ResType.All:
+                case ResType.Drawable:
                     return _resDrawable;
                 case ResType.Alarm:
                     return _resImageAlarm;
@@ -610,6 +611,7 @@ namespace AndroidBase
                 case ResType.Beacon:
                     return _resImageBeaconTable;
                 case ResType.SettingsTable:
+                case ResType.LocalFlags:
                     return _resSettings;
                 case ResType.MessagesTable:
                     return _resMessages;
