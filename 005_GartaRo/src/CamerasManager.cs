@@ -103,12 +103,11 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// The camera itself is an ICameraService. No class of the project implements it, so no
-        /// service is made and the screen shows no camera.
+        /// The camera itself is an ICameraService, one for each camera id.
         /// </summary>
         private ICameraService CreateCameraService(string cameraId)
         {
-            return null;
+            return new CameraService();
         }
 
         private async Task OpenCameraAsync()

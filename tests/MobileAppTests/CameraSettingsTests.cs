@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace AppTests
@@ -13,6 +15,24 @@ namespace AppTests
         ];
 
         static string LastScreen(AppRun run) => run.Screens.Substring(run.Screens.LastIndexOf("\n=== "));
+
+        [Fact]
+        public void PhotoTakenFromAChatIsTheAttachmentThatIsSent()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll",
+                [.. Login, "tap Radio 1002", "tap Message[1]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
+                 "tap bRecord", "wait 1000", "tap tvRecordSend", "wait 1000", "tap button_chatbox_send", "wait 2000"]);
+
+            // The camera's frame is the photo's file, and the chat holds it as the attachment it sends.
+            var photo = Directory.GetFiles(Path.Combine(root, "data", "files", "Image"), "*.jpeg").Single();
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(photo).Take(2));
+            Assert.Contains("=== CameraActivity", run.Screens);
+            Assert.Contains("\"" + Path.GetFileName(photo) + "\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap tvRecordSend")));
+            // The file goes out in a data session with the text message to the chat.
+            Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
+            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", run.Server);
+        }
 
         [Fact]
         public void AppearanceListsTheLanguageRowAndTheRowsPastIt()

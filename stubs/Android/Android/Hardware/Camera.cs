@@ -140,6 +140,7 @@ namespace Android.Hardware.Camera2
         public static readonly Key LensFacing = new Key("android.lens.facing");
         public static readonly Key SensorOrientation = new Key("android.sensor.orientation");
         public static readonly Key ScalerStreamConfigurationMap = new Key("android.scaler.streamConfigurationMap");
+        public static readonly Key LensInfoMinimumFocusDistance = new Key("android.lens.info.minimumFocusDistance");
 
         internal CameraCharacteristics() { }
 

@@ -82,6 +82,8 @@ namespace Android.Media
 
         public void SetDataSource(string path) { }
 
+        public void SetSurface(Android.Views.Surface surface) { }
+
         public void SetDataSource(Context context, Android.Net.Uri uri) { }
 
         public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { }
