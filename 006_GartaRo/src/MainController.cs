@@ -336,6 +336,29 @@ namespace GartaRo
         #endregion
 
         #region SIP
+        /// <summary>
+        /// A sign-up names the user by what was typed: the e-mail address or phone number that is
+        /// the SIP id while registering.
+        /// </summary>
+        public override string SipValueToEmail => SipValue;
+
+        /// <summary>
+        /// The app's part of a sign-up, in the register code form (RegisterCode): the SIP id and an
+        /// instance key made once for this registration's data.
+        /// </summary>
+        protected override string GetRegisterCode
+        {
+            get
+            {
+                var info = AppData.RegisterInfo;
+                if (string.IsNullOrEmpty(info.AppInstance))
+                {
+                    info.AppInstance = Guid.NewGuid().ToString("N");
+                }
+                return RegisterCode.EncodeQR(SipValue + ";" + info.AppInstance);
+            }
+        }
+
         public long SendMessageOutDialog(string to, string mimeType, string subMimeType, string message)
         {
             var extensionValue = string.Empty;

@@ -79,14 +79,14 @@ namespace GartaRo
 
         void EmailClick()
         {
-            // Email registration uses the New type and phone uses Reset. RegisterActivate reads
-            // these same values to pick its wording and call options.
-            NextClick(RegisterActivatedType.New);
+            // RegisterPhoneMail and RegisterActivate read these same values to pick their input
+            // rules, wording and call options.
+            NextClick(RegisterActivatedType.EMail);
         }
 
         void PhoneClick()
         {
-            NextClick(RegisterActivatedType.Reset);
+            NextClick(RegisterActivatedType.Phone);
         }
         protected void ReadKeys()
 		{
