@@ -1,6 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): android.content.res. Resource ids are the app's generated
 // Resource class constants (found by reflection, by type name "Resource" and its nested Drawable/Id/Layout/...).
-// Assets are files under the device root's assets/ folder.
+// Assets are the app's own files: its Assets/ folder beside its Resources/ (AndroidHost.Layouts.Folder).
 using System;
 using System.IO;
 using System.Linq;
@@ -129,11 +129,13 @@ namespace Android.Content.Res
     {
         internal static readonly AssetManager Instance = new AssetManager();
 
+        static string Folder => Path.Combine(AndroidHost.Layouts.Folder, "..", "Assets");
+
         public Stream Open(string fileName) => Open(fileName, Access.Streaming);
 
         public AssetFileDescriptor OpenFd(string fileName)
         {
-            var path = Path.Combine(AndroidHost.Device.Root, "assets", fileName ?? "");
+            var path = Path.Combine(Folder, fileName ?? "");
             if (!File.Exists(path))
                 throw new Java.IO.FileNotFoundException(fileName);
             return new AssetFileDescriptor(path);
@@ -141,13 +143,13 @@ namespace Android.Content.Res
 
         public string[] List(string path)
         {
-            var dir = Path.Combine(AndroidHost.Device.Root, "assets", path ?? "");
+            var dir = Path.Combine(Folder, path ?? "");
             return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).ToArray() : new string[0];
         }
 
         public Stream Open(string fileName, Access accessMode)
         {
-            var path = Path.Combine(AndroidHost.Device.Root, "assets", fileName ?? "");
+            var path = Path.Combine(Folder, fileName ?? "");
             if (!File.Exists(path))
                 throw new Java.IO.FileNotFoundException(fileName);
             return File.OpenRead(path);
