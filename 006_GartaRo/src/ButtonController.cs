@@ -1836,6 +1836,19 @@ namespace GartaRo
                 _initedApp = true;
 
                 UnregisterEvent();
+                // As the radio controller of the mobile app: alarms and call alerts are shown
+                // from now on, and those that came before are shown now.
+                AppData.RadioInited = true;
+                if (AppData.ShowAlarm)
+                {
+                    AppData.ShowAlarm = false;
+                    MainController.Instance.ShowAlarmWindow();
+                }
+                if (AppData.ShowCallAlert)
+                {
+                    AppData.ShowCallAlert = false;
+                    MainController.Instance.ShowCallAlertWindow();
+                }
                 EventAlarmAction = EventAlarm;
                 LWAlarmAction = EventLWAlarm;
                 WaiteAlarmTypeStateAction = AlarmTypeAnswer;

@@ -31,9 +31,8 @@ namespace GartaRo
         private static int _id = 1;
 
 
-        // Builds a notification record with a priority-based sound; the record is not shown or
-        // returned from here.
-        private void ShowLocalPush(string subjectMessage, string userMessage, int priority, string userRadioID, TypeSwich typeRadioUser, string userRadioName)
+        // Shows a notification with a priority-based sound.
+        public void ShowLocalPush(string subjectMessage, string userMessage, int priority, string userRadioID, TypeSwich typeRadioUser, string userRadioName)
         {
 
 
@@ -54,6 +53,7 @@ namespace GartaRo
                 default:
                     break;
             }
+            SendNotification(notify, Application.Context);
         }
 
         #region Переопределение вызова Вловушки

@@ -291,6 +291,47 @@ namespace GartaRo
             });
         }
 
+        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
+        {
+            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
+        }
+
+        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowAlarmNotification(userKey, name);
+        }
+
+        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
+        }
+
+        /// <summary>
+        /// The SOS app has no alarm window: a received alarm or call alert is its local push, at
+        /// the alarm or the warning priority, which takes the screen (full-screen intent).
+        /// </summary>
+        public override void AlarmAlertWindow()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var source = AppData.AlarmSourse;
+                bool alarm = source.CurrentWindow == TypeWindow.Alarm;
+                new FireBaseNotification().ShowLocalPush(alarm ? Localize.CurrentLanguage.Notification_ALARM : Localize.CurrentLanguage.Notify_CallAlert,
+                    source.Name, alarm ? 1 : 2, source.UniqueKey, source.CurrentType, source.Name);
+            });
+        }
+
+        /// <summary>
+        /// A text message sent as a push (style=push) is shown as the local push of its severity.
+        /// </summary>
+        protected override void ShowLocalPush(string subjectMessage, string userMessage, int priority, string userRadioID, TypeSwich typeRadioUser, string userRadioName, int rId, bool conf)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                new FireBaseNotification().ShowLocalPush(subjectMessage, userMessage, priority, userRadioID, typeRadioUser, userRadioName);
+            });
+        }
+
         /// <summary>
         /// The alarm was taken by the server: its sound and vibration end.
         /// </summary>
