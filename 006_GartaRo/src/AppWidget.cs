@@ -163,7 +163,7 @@ namespace GartaRo
                 // ManDown, NoMovenets and Shake extras.
                 if (AppWidgetManager.ActionAppwidgetUpdate.Equals(intent.Action))
                 {
-                    RemoteViews thisWidget = new RemoteViews(context.PackageName, Resource.Layout.ManDownWidget);
+                    RemoteViews thisWidget = BuildRemoteViews(context, null);
 
                     Boolean man = intent.HasExtra("ManDown");
 
@@ -172,17 +172,21 @@ namespace GartaRo
                     Boolean nm = intent.HasExtra("NoMovenets");
 
                     Boolean shake = intent.HasExtra("Shake");
+
+                    AppWidgetManager.GetInstance(context).UpdateAppWidget(new ComponentName(context, Java.Lang.Class.FromType(typeof(AppWidget)).Name), thisWidget);
                 }
                 else if (ControllButtons.UpdateWidget.Equals(intent.Action))
                 {
-                    RemoteViews widgetView = new RemoteViews(context.PackageName, Resource.Layout.ManDownWidget);
+                    RemoteViews widgetView = BuildRemoteViews(context, null);
 
 
                     SetMandown(widgetView, context);
+
+                    AppWidgetManager.GetInstance(context).UpdateAppWidget(new ComponentName(context, Java.Lang.Class.FromType(typeof(AppWidget)).Name), widgetView);
                 }
                 else if (ManDownClick.Equals(intent.Action))
                 {
-                    Intent intentMD = new Intent();
+                    Intent intentMD = new Intent(context, typeof(ControllButtons));
 
                     intentMD.SetAction(ControllButtons.MandownIntent);
 
@@ -190,7 +194,7 @@ namespace GartaRo
                 }
                 else if (ShakeClick.Equals(intent.Action))
                 {
-                    Intent intentS = new Intent();
+                    Intent intentS = new Intent(context, typeof(ControllButtons));
 
                     intentS.SetAction(ControllButtons.ShakeIntent);
 
@@ -198,7 +202,7 @@ namespace GartaRo
                 }
                 else if (NoMovementsClick.Equals(intent.Action))
                 {
-                    Intent intentNM = new Intent();
+                    Intent intentNM = new Intent(context, typeof(ControllButtons));
 
                     intentNM.SetAction(ControllButtons.NoMovementsIntent);
 
