@@ -1,6 +1,8 @@
-// Stand-in for Firebase (Firebase, Firebase.Iid, Firebase.Messaging). There is no push server: there is no token
-// (the token tasks succeed with a null result) unless a host gives one (AndroidHost.Firebase.Token), and no message arrives unless a host sends one
-// (AndroidHost.Firebase.Message), which reaches the app's FirebaseMessagingService.
+// Stand-in for Firebase (Firebase, Firebase.Iid, Firebase.Messaging). There is no push server. As the service does,
+// the app's first FirebaseApp.InitializeApp gives the device a token (kept under the device root, so a restart has the
+// same one); a new token reaches the app's FirebaseMessagingService (OnNewToken). A host can give another one
+// (AndroidHost.Firebase.Token). No message arrives unless a host sends one (AndroidHost.Firebase.Message), which
+// reaches the app's FirebaseMessagingService.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +19,15 @@ namespace Firebase
 
         public static FirebaseApp Instance => _instance ?? throw new Java.Lang.IllegalStateException("Default FirebaseApp is not initialized in this process.");
 
-        public static FirebaseApp InitializeApp(Context context) => _instance ??= new FirebaseApp();
+        public static FirebaseApp InitializeApp(Context context)
+        {
+            if (_instance == null)
+            {
+                _instance = new FirebaseApp();
+                AndroidHost.Firebase.DeviceToken();
+            }
+            return _instance;
+        }
 
         public string Name => "[DEFAULT]";
     }
@@ -132,6 +142,22 @@ namespace AndroidHost
                 if (value != null)
                     Deliver(s => s.OnNewToken(value));
             }
+        }
+
+        /// <summary>The token the device has (kept under the device root); a new one is made on the first start.</summary>
+        internal static void DeviceToken()
+        {
+            if (_token != null)
+                return;
+            var file = System.IO.Path.Combine(Device.Dir("data", "firebase"), "token");
+            if (System.IO.File.Exists(file))
+            {
+                _token = System.IO.File.ReadAllText(file);
+                return;
+            }
+            var token = Guid.NewGuid().ToString("N").Substring(0, 11) + ":APA91b" + Guid.NewGuid().ToString("N");
+            System.IO.File.WriteAllText(file, token);
+            Token = token;
         }
 
         /// <summary>A data message from the push server: the app's messaging services get OnMessageReceived on the main thread.</summary>
