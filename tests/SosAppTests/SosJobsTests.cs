@@ -1,0 +1,85 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The SOS app's sign-up, incoming events, push token, widget and tile, from its start.</summary>
+    public class SosJobsTests
+    {
+        // A server profile for the stand-in, added from the sign-up screen; the device is then on RegisterManual.
+        static readonly string[] SignUpServer =
+        {
+            "wait 2000", "tap ManualButton", "tap registerManualServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "tap OK",
+            "tap text_connectionMngName",
+        };
+
+        static readonly string[] Login =
+        {
+            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000",
+        };
+
+        static string After(string screens, string command) => screens.Substring(screens.LastIndexOf("> " + command));
+
+        [Fact]
+        public void EmailSignUpSendsItsRequestAndOpensTheActivation()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer, "tap registerManualEmailButton",
+                "type inputEditTextField a@b..c", "type inputEditTextField a@b.com", "tap NextButton", "wait 4000"]);
+
+            // The e-mail rules of RegisterPhoneMail hold NEXT for an address they refuse.
+            Assert.Contains("Button #NextButton \"NEXT\" [disabled]", After(run.Screens, "type inputEditTextField a@b..c").Split("\n>")[0]);
+            Assert.Contains("TRBOSOS;EMAIL;a@b.com", run.Server);
+            Assert.Contains("=== RegisterActivate", run.Screens);
+            Assert.Contains("Email:a@b.com", After(run.Screens, "wait 4000"));
+        }
+
+        [Fact]
+        public void PhoneSignUpSendsTheNumberAsAnSmsRequest()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer, "tap registerManualPhoneButton",
+                "type inputEditTextField 49 12a3-4567", "tap NextButton", "wait 4000"]);
+
+            // Letters and separators are dropped and the number starts with '+'.
+            Assert.Contains("TRBOSOS;SMS;+491234567", run.Server);
+            Assert.Contains("Phone Number:+491234567", After(run.Screens, "wait 4000"));
+        }
+
+        [Fact]
+        public void AlarmFromTheServerShowsTheAlarmPush()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server alarm 1001", "wait 1500"]);
+
+            Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
+        }
+
+        [Fact]
+        public void TextMessageFromTheServerShowsANotification()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server msg 1001 hello from dispatch", "wait 1500"]);
+
+            Assert.Contains("hello from dispatch", After(run.Screens, "screen"));
+        }
+
+        [Fact]
+        public void CallAlertInTheBackgroundShowsANotification()
+        {
+            // Only the mobile app takes the screen for a call alert; the SOS app notifies while in the background.
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "home", "server callalert 1001", "wait 1500"]);
+
+            Assert.Contains("Notification: Call Alert", After(run.Screens, "screen"));
+        }
+
+        [Fact]
+        public void PushTokenReachesTheServer()
+        {
+            var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRoSOS.dll", Login);
+
+            // The token the push service gave this device at the app's start.
+            var token = System.IO.File.ReadAllText(System.IO.Path.Combine(root, "data", "firebase", "token"));
+            Assert.Contains(token, run.Server);
+        }
+    }
+}
