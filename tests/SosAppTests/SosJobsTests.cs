@@ -68,7 +68,7 @@ namespace AppTests
             // Only the mobile app takes the screen for a call alert; the SOS app notifies while in the background.
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "home", "server callalert 1001", "wait 1500"]);
 
-            Assert.Contains("Notification: Call Alert", After(run.Screens, "screen"));
+            Assert.Contains("Notification: Request to Talk", After(run.Screens, "screen"));
         }
 
         [Fact]
