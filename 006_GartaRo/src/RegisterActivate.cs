@@ -99,9 +99,9 @@ namespace GartaRo
                 TryCatchMethod.ActionTryCatch(() =>
                 {
                     // The call panel is shown only for phone flows, because an email activation
-                    // (EMail) has no call-back.
+                    // (New) has no call-back.
                     FindViewById(Resource.Id.registerActivateButtonPanel2).Visibility =
-                    (EnableCallMe && _activatedType != RegisterActivatedType.EMail) ? ViewStates.Visible
+                    (EnableCallMe && _activatedType != RegisterActivatedType.New) ? ViewStates.Visible
                     : ViewStates.Gone;
 				});
                 // TextChanged runs once straight after wiring so the Activate button starts in the
@@ -171,7 +171,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 string callText = Localize.CurrentLanguage.Register_ResendCallMe.ToUpper();
-                string sendText = _activatedType == RegisterActivatedType.EMail
+                string sendText = _activatedType == RegisterActivatedType.New
                ? Localize.CurrentLanguage.Register_ResendEmail.ToUpper()
                : Localize.CurrentLanguage.Register_ResendSMS.ToUpper();
                 // A time of zero or less means the countdown is over; both buttons become usable
@@ -180,7 +180,7 @@ namespace GartaRo
                 {
                     ResendButton.Text = sendText;
                     ResendButton.Enabled = true;
-                    if (_activatedType != RegisterActivatedType.EMail)
+                    if (_activatedType != RegisterActivatedType.New)
                     {
                         CallButton.Enabled = true;
                     }
@@ -191,7 +191,7 @@ namespace GartaRo
                     ResendButton.Enabled = false;
                     // Call-back timing only applies to phone flows; in the email flow the call
                     // button is left alone.
-                    if (_activatedType != RegisterActivatedType.EMail)
+                    if (_activatedType != RegisterActivatedType.New)
                     {
                         callText += " (" + time.ToString() + " " + Localize.CurrentLanguage.Sec + ")";
                         CallButton.Enabled = false;
@@ -218,9 +218,9 @@ namespace GartaRo
                 TextActivated.Text = Localize.CurrentLanguage.Register_Activation.ToUpper();
 
                 string txt = string.Empty;
-                // Email (EMail) and phone flows differ in their resend label and in the contact
+                // Email (New) and phone flows differ in their resend label and in the contact
                 // label shown under the info text.
-                if (_activatedType == RegisterActivatedType.EMail)
+                if (_activatedType == RegisterActivatedType.New)
                 {
                     txt = Localize.CurrentLanguage.Register_ActivateEmailInfo;
                     ResendButton.Text = Localize.CurrentLanguage.Register_ResendEmail.ToUpper();
@@ -345,11 +345,11 @@ namespace GartaRo
 
 		protected void ResendSMS()
         {
-            // Resend after a call-back request falls back to the Phone type, so the next screen
+            // Resend after a call-back request falls back to the Reset type, so the next screen
             // sends an SMS rather than another call.
             if (_activatedType == RegisterActivatedType.CallMe)
             {
-				_activatedType = RegisterActivatedType.Phone;
+				_activatedType = RegisterActivatedType.Reset;
 			}
             OpenPhoneMail(true);
         }

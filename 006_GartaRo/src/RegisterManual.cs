@@ -79,14 +79,14 @@ namespace GartaRo
 
         void EmailClick()
         {
-            // RegisterPhoneMail and RegisterActivate read these same values to pick their input
-            // rules, wording and call options.
-            NextClick(RegisterActivatedType.EMail);
+            // Email registration uses the New type and phone uses Reset. RegisterActivate reads
+            // these same values to pick its wording and call options.
+            NextClick(RegisterActivatedType.New);
         }
 
         void PhoneClick()
         {
-            NextClick(RegisterActivatedType.Phone);
+            NextClick(RegisterActivatedType.Reset);
         }
         protected void ReadKeys()
 		{

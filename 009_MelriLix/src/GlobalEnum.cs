@@ -607,7 +607,7 @@ public enum RegisterActivatedType
     Login = 4,
     None = 0,
     CallMe = 5,
-    New = 6,
-    Reset = 7,
+    New = EMail,
+    Reset = Phone,
     WhatsApp = 8
 }
