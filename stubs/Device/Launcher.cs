@@ -306,6 +306,9 @@ namespace Device
         {
             var sb = new StringBuilder();
             var activity = Activities.Current;
+            AndroidHost.Screen.Draw(ContentView(activity));
+            foreach (var dialog in Dialogs())
+                AndroidHost.Screen.Draw(dialog.HostView);
             sb.AppendLine("=== " + (activity == null ? "(no activity)" : activity.GetType().Name));
             var root = ContentView(activity);
             if (root != null)

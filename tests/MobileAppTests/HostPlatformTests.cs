@@ -33,6 +33,18 @@ namespace AppTests
             Assert.StartsWith("REGISTER sip:", Received(server));
         }
 
+        [Fact]
+        public void RecipientChooserListsItsRowsAndTheSentMessageShowsInItsBubble()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. Login, "tap Messages", "tap btn_navigate_messages", "screen", "tap Operator", "type edittext_chatbox hi op", "tap button_chatbox_send", "wait 1000"]);
+
+            var chooser = run.Screens.Substring(run.Screens.IndexOf("> tap btn_navigate_messages"));
+            Assert.Contains("TextView #tvName \"Talk Group 2\"", chooser);
+            Assert.Contains("TextView #text_message_body \"hi op\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1000")));
+            Assert.Contains("TEXT from 1001 to user:5:Operator: hi op", run.Server);
+        }
+
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
         static UdpClient Listen(int port)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform: the host's view of the screen. Lists the current activity and its
-// visible views (id name, class, text), one line each, for a launcher or a test to print.
+// visible views (id name, class, text), one line each, for a launcher or a test to print. Draw is the frame a
+// launcher draws before it prints: the visible lists lay out what their adapters hold.
 using System.Collections.Generic;
 using System.Text;
 using Android.Views;
@@ -35,6 +36,17 @@ namespace AndroidHost
             if (v is ViewGroup g)
                 for (int i = 0; i < g.ChildCount; i++)
                     Walk(g.GetChildAt(i), depth + 1, sb);
+        }
+
+        /// <summary>Draws a frame of the views under root: each visible RecyclerView lays out its adapter's rows.</summary>
+        public static void Draw(View root)
+        {
+            if (root == null || root.Visibility != ViewStates.Visible)
+                return;
+            (root as AndroidX.RecyclerView.Widget.RecyclerView)?.Draw();
+            if (root is ViewGroup g)
+                for (int i = 0; i < g.ChildCount; i++)
+                    Draw(g.GetChildAt(i));
         }
 
         /// <summary>Finds a view of the current activity by its id name.</summary>

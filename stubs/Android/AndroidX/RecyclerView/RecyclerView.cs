@@ -1,6 +1,8 @@
 // Stand-in for the Android platform: AndroidX RecyclerView. The view makes a holder (OnCreateViewHolder) and
 // binds it (OnBindViewHolder) for every item of its adapter when the adapter is set and whenever the adapter
-// reports a change, and shows their item views in order, so a screen print lists the rows. Scrolling only
+// reports a change, and shows their item views in order, so a screen print lists the rows. When the screen is
+// next drawn (AndroidHost.Screen.Draw) a list whose adapter holds another number of items than it shows is laid
+// out again, as Android's layout pass does for rows added without a notify. Scrolling only
 // records the position. ItemTouchHelper attaches its callback; no swipe happens unless a host drives it.
 using System;
 using System.Collections.Generic;
@@ -245,6 +247,13 @@ namespace AndroidX.RecyclerView.Widget
         public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.Position ?? NoPosition;
 
         public View FindChildViewUnder(float x, float y) => null;
+
+        /// <summary>The layout pass of a drawn frame: rows that the adapter holds and the list does not show yet.</summary>
+        internal void Draw()
+        {
+            if (_adapter != null && _adapter.ItemCount != _holders.Count)
+                Refill();
+        }
 
         /// <summary>A holder per item, bound in order; the item views are this view's children.</summary>
         internal void Refill()
