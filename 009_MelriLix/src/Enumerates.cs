@@ -35,10 +35,10 @@ public enum PTTStateButton
     /// <summary> кнопка RTT не активна </summary>
     RTTDisabled = 13,
     Idle = 14,
-    Talk = 15,
-    Hearing = 16,
+    Talk = Ptt,
+    Hearing = Listener,
     DFD = 17,
-    JustTalking = 18,
+    JustTalking = DuplexEndCall,
     DFDInactive = 19
 }
 
@@ -59,12 +59,12 @@ public enum PTTType
     /// None = 5 is the value used when no audio type is set.
     /// </summary>
     None = 5,
-    Emergency = RTT,
+    Emergency = PTT,
     GSM = GsmCall,
     MONITOR = 8,
     RTT_PTT_SAFETY = 9,
     SOS = 10,
-    Wait = 11
+    Wait = RTT
 
 }
 

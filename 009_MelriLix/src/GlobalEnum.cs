@@ -57,9 +57,9 @@ public enum ButtonType
     HardButtonRtt = 28,
     HardButtonPlayBack = 29,
     HardButtonNone = 30,
-    Playback = 31,
-    ChUp = 32,
-    ChDown = 33,
+    Playback = PlayBackRecords,
+    ChUp = ChannelUp,
+    ChDown = ChannelDown,
     PhoneCall = 34
 }
 
@@ -175,7 +175,7 @@ public enum IpType
     /// none is 0, so default(IpType) is none.
     /// </summary>
     none = 0,
-    NotConnected = 3
+    NotConnected = none
 }
 
 public enum ConnectionInterface
@@ -223,9 +223,9 @@ public enum PhoneCall
     Ringing = 3, //Звонит телефон    
     Disable = 4,
     DisableSilently = 5,
-    Start = 6,
-    End = 7,
-    IncomingCall = 8,
+    Start = Offhook,
+    End = Idle,
+    IncomingCall = Ringing,
     OutgoingCall = 9,
     Nothing = 10
 }
@@ -482,7 +482,7 @@ public enum BeaconQuality
     Good = 2,
     Fair = 3,
     Weak = 4,
-    Bad = 5
+    Bad = Weak
 }
 
 /// <summary>
@@ -532,7 +532,7 @@ public enum GsmType
     GSM_5G = 3,
     None = 4,
     ERROR = 5,
-    Gsm = 6,
+    Gsm = GSM_2G,
     All = 7,
     NoSignal = 8
 }

@@ -8,12 +8,12 @@ public enum SignalType
     fair,
     poor,
     nosignal,
-    NONE,
-    WEAK,
-    Excellent,
-    SignalNot,
-    Signal20,
-    Signal40,
-    Signal70,
-    Signal100
+    NONE = nosignal,
+    WEAK = poor,
+    Excellent = 7,
+    SignalNot = nosignal,
+    Signal20 = poor,
+    Signal40 = good,
+    Signal70 = great,
+    Signal100 = Excellent
 }

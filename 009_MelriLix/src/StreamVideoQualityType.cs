@@ -7,10 +7,10 @@ public enum StreamVideoQualityType
     LD,
     SD,
     HD,
-    _360p_VGA,
-    Auto,
-    GreatQuality,
-    LowQuality,
-    MedQuality,
-    Null
+    _360p_VGA = SD,
+    Auto = none,
+    GreatQuality = HD,
+    LowQuality = LD,
+    MedQuality = SD,
+    Null = none
 }
