@@ -720,7 +720,7 @@ namespace GartaRo
                 KeycodeSureAction = KeycodeSure;
 
                 MyLocationEnabled(true);
-                if (AppData.AlarmSourse.CurrentType == TypeSwich.user)
+                if (AppData.AlarmSourse.CurrentType == TypeSwich.Radio)
                 {
                     // Location permission is requested only when the alarm comes from a user,
                     // because only users get a map marker.
@@ -1243,7 +1243,7 @@ namespace GartaRo
                 // The map is shown only for a known user in normal mode on a non-lone-worker
                 // window, and only when a position (MapInfo) is present. In every other case the
                 // map is hidden.
-                if (!AppData.SimplifiedMode && AppData.AlarmSourse.CurrentWindow != TypeWindow.LW && AppData.AlarmSourse.CurrentType == TypeSwich.user && AppData.RadioList.ContainsKey(AppData.AlarmSourse.UniqueKey))
+                if (!AppData.SimplifiedMode && AppData.AlarmSourse.CurrentWindow != TypeWindow.LW && AppData.AlarmSourse.CurrentType == TypeSwich.Radio && AppData.RadioList.ContainsKey(AppData.AlarmSourse.UniqueKey))
                 {
                     var radioObj = AppData.RadioList[AppData.AlarmSourse.UniqueKey];
 

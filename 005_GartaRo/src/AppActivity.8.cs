@@ -203,7 +203,7 @@ namespace GartaRo
                 bool state = true;
                 switch (AppData.PttExtentionSourse.CurrentType)
                 {
-                    case TypeSwich.Contact:
+                    case TypeSwich.Radio:
                         if (!AppData.RadioList.ContainsKey(AppData.PttExtentionSourse.UniqueKey) || !(AppData.RadioList[AppData.PttExtentionSourse.UniqueKey].State == RadioState.Online))
                         {
                             state = false;
@@ -246,11 +246,11 @@ namespace GartaRo
             {
                 // A dialer target always shows the phone icon and cannot switch modes. A group can
                 // never switch to a private call mode.
-                case TypeSwich.Dialer:
+                case TypeSwich.Sip:
                     left = "Telo/telo_phone.png";
                     stateNext = false;
                     break;
-                case TypeSwich.Contact:
+                case TypeSwich.Radio:
                     stateNext = nextIcon;
                     break;
                 case TypeSwich.Group:
@@ -291,7 +291,7 @@ namespace GartaRo
                 DrawTelloCenter(name); //Android_Name
                 // Radio and dispatcher ids get an "id: " prefix. Groups and dialed numbers are
                 // shown as they are.
-                if (AppData.PttExtentionSourse.CurrentType != TypeSwich.Group && AppData.PttExtentionSourse.CurrentType != TypeSwich.Dialer) id = "id: " + id;
+                if (AppData.PttExtentionSourse.CurrentType != TypeSwich.Group && AppData.PttExtentionSourse.CurrentType != TypeSwich.Sip) id = "id: " + id;
                 DrawTelloCenter2(id); //Target_Name
             }
             StopAnimation();
@@ -439,7 +439,7 @@ namespace GartaRo
                 {
                     var radio = Radios.Values[Index];
                     DrawTelloCenter(radio.UserName);
-                    bool online = AppData.StateInfoByID(TypeSwich.Contact, radio.SipId);
+                    bool online = AppData.StateInfoByID(TypeSwich.Radio, radio.SipId);
                     string id = "id: " + radio.SipId + " ";
                     id += "\"";
                     id += online ? Localize.CurrentLanguage.Menu_Online : Localize.CurrentLanguage.Menu_Offline;
@@ -448,7 +448,7 @@ namespace GartaRo
                     // The position is shown 1-based, for example "3/10" for Index 2 of 10 radios.
                     string number = (Index + 1).ToString() + "/" + Radios.Count.ToString();
                     DrawTelloBot(number);
-                    CurrentItem = new MessageKeyType() { TypeUser = TypeSwich.Contact, UniqueKey = radio.SipId, UserName = radio.UserName };
+                    CurrentItem = new MessageKeyType() { TypeUser = TypeSwich.Radio, UniqueKey = radio.SipId, UserName = radio.UserName };
                 }
                 else
                 {
@@ -816,7 +816,7 @@ namespace GartaRo
                 if (str.Length <= 0) return;
                 str = str.Trim();
                 if (str.Length <= 0) return;
-                var unique = new MessageKeyType() { TypeUser = TypeSwich.Dialer, UserName = str, UniqueKey = str };
+                var unique = new MessageKeyType() { TypeUser = TypeSwich.Sip, UserName = str, UniqueKey = str };
                 // AutoCall is set before OpenCall so the call proceeds without a further key
                 // press.
                 AppData.PTTData.AutoCall = true;

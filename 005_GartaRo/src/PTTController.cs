@@ -418,7 +418,7 @@ namespace GartaRo
                 // an extension that is not in a video call.
                 if (MainControllersBase.MicStateValue)
                 {
-                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
+                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Radio && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
                     {
                         NavigationUi.Instance.GetLocationPermission();
                     }
@@ -533,7 +533,7 @@ namespace GartaRo
                     TalkDebug("MicPermision!!! 1");
                     PTTState();
                 }
-                if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
+                if (AppData.PttExtentionSourse.CurrentType == TypeSwich.Radio && AppData.PttExtentionSourse.CurrentMode != CallMode.videoCall)
                 {
                     NavigationUi.Instance.GetLocationPermission();
                 }
@@ -966,7 +966,7 @@ namespace GartaRo
             {
                 if (!_mapReady)
                     return;
-                if (!AppData.SimplifiedMode && AppData.CurrentRegisterService.Map && AppData.PttExtentionSourse.CurrentType == TypeSwich.Extension 
+                if (!AppData.SimplifiedMode && AppData.CurrentRegisterService.Map && AppData.PttExtentionSourse.CurrentType == TypeSwich.Radio 
                     && AppData.RadioList.ContainsKey(AppData.PttExtentionSourse.UniqueKey))
                 {
                     RadioType radioType = AppData.RadioList[AppData.PttExtentionSourse.UniqueKey];

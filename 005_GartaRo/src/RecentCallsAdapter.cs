@@ -500,8 +500,8 @@ namespace GartaRo
                         }
 
                         //////////////////        Privat         //////////
-                        if ((AppData.CurrentRegisterService.InitializeCall && AppData.CurrentRegisterService.PrivateFullDuplexCalls && item.TypeUser != TypeSwich.Phone)
-                            || (AppData.CurrentRegisterService.PhoneCalls && item.TypeUser == TypeSwich.Phone))
+                        if ((AppData.CurrentRegisterService.InitializeCall && AppData.CurrentRegisterService.PrivateFullDuplexCalls && item.TypeUser != TypeSwich.Sip)
+                            || (AppData.CurrentRegisterService.PhoneCalls && item.TypeUser == TypeSwich.Sip))
                         {
                             holder.Duplex.Visibility = ViewStates.Visible;
                             if (holder.ImgDuplex != null)

@@ -181,11 +181,11 @@ namespace GartaRo
 
                 var activity = NavigationUi.Instance.AppActivityMain;
                 var item = AppData.AllUserKey;
-                // Dispatcher users have their type switched to Invite_SOS before the mode branch
-                // runs.
+                // Dispatcher users have their type switched to TrbonetSystem, addressed as a user,
+                // before the mode branch runs.
                 if (AppData.SystemDispatcher(item))
                 {
-                    item.TypeUser = TypeSwich.Invite_SOS;
+                    item.TypeUser = TypeSwich.TrbonetSystem;
                 }
 
                 switch (AppData.PTTData.PTTMode)
