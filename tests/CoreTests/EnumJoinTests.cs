@@ -91,5 +91,29 @@ namespace CoreTests
             Assert.True(settings.ValueSetting(SwitchElemetnName.PTTPressRelease));
             Assert.False(settings.ValueSetting(SwitchElemetnName.PTTOne));
         }
+    
+        /// <summary>
+        /// The server address names the kind by the member's name (radio:, group:, dispatcher:),
+        /// so no added spelling may take over the name of a kind the address carries.
+        /// </summary>
+        [Fact]
+        public void TargetAddressNamesTheKindTheServerKnows()
+        {
+            string Target(TypeSwich type, string id) => AppData.GetAddress(new MessageKeyType { TypeUser = type, UniqueKey = id, UserName = "N" }).Split("\r\n")[0];
+            AppData.CurrentApp = AppType.SOS;
+            AppData.CurrentProtocolVersion = 18;
+            try
+            {
+                Assert.Equal("target=radio:1002:N", Target(TypeSwich.Radio, "1002"));
+                Assert.Equal("target=group:2:N", Target(TypeSwich.Group, "2"));
+                Assert.StartsWith("target=dispatcher:", Target(TypeSwich.Dispatcher, "5"));
+                Assert.Equal("target=phone:555", Target(TypeSwich.Sip, "555"));
+            }
+            finally
+            {
+                AppData.CurrentApp = AppType.MobileClient;
+                AppData.CurrentProtocolVersion = AppData.MaxProtocolVersion;
+            }
+        }
     }
 }
