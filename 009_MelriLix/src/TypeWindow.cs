@@ -22,7 +22,7 @@ public enum TypeWindow
     Fail2 = 16,
     BackFromEndCall = 17,
     MOBILE = 18,
-    RADIOBEACONFILTER = 19,
+    RADIOBEACONFILTER = FilterMap,
     MessageBoxActivity = 20,
     MessagesActivity = 21,
     MessagesUsersActivity = 22,
@@ -35,8 +35,8 @@ public enum TypeWindow
     RecentPhoneMessages = 29,
     SavedPhoneMessages = 30,
     alarm_control = 31,
-    big_map = 32,
+    big_map = Alarm,
     confirm_window = 33,
-    rec_call_alert_window = 34,
+    rec_call_alert_window = AlertCall,
     user_state = 35
 }
