@@ -31,8 +31,8 @@ namespace Device
             "commands:\n" +
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
             "                      or a dialog's button or list item, or another view, by its text\n" +
-            "  type ID TEXT        focus that EditText and set its text\n" +
-            "  press ID / release ID  touch down / lift the finger on that view (press-and-hold buttons)\n" +
+            "  type ID TEXT        focus that EditText (or the text field in that view, as a SearchView's) and set its text\n" +
+            "  press ID / release ID  touch down / lift the finger in the middle of that view\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
             "  wait MS             let the main thread run for MS milliseconds\n" +
@@ -40,6 +40,8 @@ namespace Device
             "  location LAT LON    a location fix\n" +
             "  nfc ID              an NFC tag holding ID, to the current activity\n" +
             "  notification        tap the last notification\n" +
+            "  qr TEXT             a QR code with that text (\\n: a line break) in front of the camera\n" +
+            "  file PATH           answer the pending file chooser, gallery or camera request with that file (file alone: cancel)\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -58,6 +60,8 @@ namespace Device
             if (root != null)
                 HostDevice.Root = Path.GetFullPath(root);
             HostDevice.Print = line => { lock (_printed) _printed.Add(line); };
+            // The app may end its own process (System.exit, Process.killProcess): what the platform showed last is printed first.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { lock (_printed) foreach (var l in _printed) Out.WriteLine("  * " + l); _printed.Clear(); };
 
             var manifestPath = Path.Combine(dir, "AndroidManifest.xml");
             var manifest = File.Exists(manifestPath) ? XDocument.Load(manifestPath) : null;
@@ -146,7 +150,7 @@ namespace Device
                         if (v == null)
                             Out.WriteLine("! no visible view " + arg);
                         else
-                            v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, down ? MotionEventActions.Down : MotionEventActions.Up, 0, 0, 0));
+                            Touch.On(v, down ? MotionEventActions.Down : MotionEventActions.Up);
                     });
                     return true;
                 case "back":
@@ -168,6 +172,17 @@ namespace Device
                     return true;
                 case "notification":
                     OnMain(Notification);
+                    return true;
+                case "qr" when arg != null:
+                    var code = line.Substring(line.IndexOf(' ') + 1).Trim().Replace("\\n", "\n");
+                    Barcodes.Show(code); // from the camera's thread, as a detector gets it
+                    return true;
+                case "file":
+                    var picked = arg == null ? null : line.Substring(line.IndexOf(' ') + 1).Trim();
+                    if (picked != null && !File.Exists(picked))
+                        Out.WriteLine("! no file " + picked);
+                    else if (!Results.Answer(picked))
+                        Out.WriteLine("! no file chooser, gallery or camera request is pending");
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");
@@ -244,6 +259,13 @@ namespace Device
         static void Enter(string id, string text)
         {
             var view = Dialogs().Reverse().Select(d => Find(d.HostView, id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
+            // A box that holds a text field (a SearchView) takes the text in that field.
+            if (view is ViewGroup box && view is not EditText)
+            {
+                var inner = new List<View>();
+                Visible(box, inner);
+                view = inner.OfType<EditText>().FirstOrDefault() ?? view;
+            }
             if (view is EditText field)
             {
                 // As a person does: the field takes the focus (its focus listeners run), then the text.

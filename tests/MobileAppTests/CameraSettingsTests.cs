@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The mobile app's camera in a chat, the Appearance settings and the queue bar, from the app's start.</summary>
+    public class CameraSettingsTests
+    {
+        static readonly string[] Login =
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
+            "tap lblServerName", "tap ConnectButButton", "wait 6000", "tap OK",
+        ];
+
+        static string LastScreen(AppRun run) => run.Screens.Substring(run.Screens.LastIndexOf("\n=== "));
+
+        [Fact]
+        public void PhotoTakenFromAChatIsTheAttachmentThatIsSent()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll",
+                [.. Login, "tap Radio 1002", "tap Message[1]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
+                 "tap bRecord", "wait 1000", "tap tvRecordSend", "wait 1000", "tap button_chatbox_send", "wait 2000"]);
+
+            // The camera's frame is the photo's file, and the chat holds it as the attachment it sends.
+            var photo = Directory.GetFiles(Path.Combine(root, "data", "files", "Image"), "*.jpeg").Single();
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(photo).Take(2));
+            Assert.Contains("=== CameraActivity", run.Screens);
+            Assert.Contains("\"" + Path.GetFileName(photo) + "\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap tvRecordSend")));
+            // The file goes out in a data session with the text message to the chat.
+            Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
+            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", run.Server);
+        }
+
+        [Fact]
+        public void AppearanceListsTheLanguageRowAndTheRowsPastIt()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap btn_settings", "tap APPEARANCE", "wait 500"]);
+
+            var settings = LastScreen(run);
+            Assert.Contains("\"THEME\"", settings);
+            Assert.Contains("\"Language\"", settings);
+            Assert.Contains("\"Pin home and active channels\"", settings);
+        }
+
+        [Fact]
+        public void QueueLabelIsHiddenWithItsBar()
+        {
+            var run = AppRun.Start("GartaRo.dll", Login);
+
+            Assert.Contains("=== AppActivity", run.Screens);
+            Assert.DoesNotContain("Queue #", run.Screens);
+        }
+    }
+}
