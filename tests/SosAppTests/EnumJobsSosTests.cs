@@ -19,6 +19,21 @@ namespace AppTests
         }
 
         /// <summary>
+        /// The check-in timer's GO: the SOS app sends it as SendingType.TimeWarningLocation, the core
+        /// builds the lone-worker event for SendingType.ChekInTimer.
+        /// </summary>
+        [Fact]
+        public void CheckInTimerStartReachesTheServerAsLoneWorkerEvent()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll",
+                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+                "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok", "tap BtnLWGoText", "wait 1500");
+
+            Assert.Matches("EVENT from 1001 eventType=loneworker; .*interval=\\d+; action=start", run.Server);
+        }
+
+        /// <summary>
         /// The home-screen widget reads the man-down flag as the app stores it, run on the app's own
         /// classes (the device stand-in shows no widgets).
         /// </summary>
