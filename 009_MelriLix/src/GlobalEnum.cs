@@ -283,7 +283,7 @@ public enum AudioDeviceType
     Earbud = 4,
     StreamPlayout = 5,
     VOICE = 6,
-    WiredHeadset = 7
+    WiredHeadset = Earbud
 }
 
 /// <summary>
