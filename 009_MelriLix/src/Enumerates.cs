@@ -35,10 +35,10 @@ public enum PTTStateButton
     /// <summary> кнопка RTT не активна </summary>
     RTTDisabled = 13,
     Idle = 14,
-    Talk = 15,
-    Hearing = 16,
+    Talk = Ptt,
+    Hearing = Listener,
     DFD = 17,
-    JustTalking = 18,
+    JustTalking = DuplexEndCall,
     DFDInactive = 19
 }
 
@@ -59,12 +59,12 @@ public enum PTTType
     /// None = 5 is the value used when no audio type is set.
     /// </summary>
     None = 5,
-    Emergency = RTT,
+    Emergency = PTT,
     GSM = GsmCall,
     MONITOR = 8,
     RTT_PTT_SAFETY = 9,
     SOS = 10,
-    Wait = 11
+    Wait = RTT
 
 }
 
@@ -103,9 +103,9 @@ public enum ServiceConnectionParamType
     ActivateUser = 24,
     Background = 25,
     CreateApp = 26,
-    ExitApp = 27,
+    ExitApp = CloseNotification,
     ExitAppForce = 28,
-    ExitToLogin = 29,
+    ExitToLogin = DisconnectNotification,
     FullReconnect = 30,
     InternetProblemRegibster = 31,
     InternetProblemUnregibster = 32,
@@ -135,7 +135,7 @@ public enum ServiceConnectionParamType
     AcceptLocationPermission = 56,
     AddConnectivityChange = 57,
     AvailableService = 58,
-    CloseAppPost = 59,
+    CloseAppPost = CloseNotification,
     Connect = 60,
     ConnectAlertAndTRBO = 61,
     ConnectedServiceGpsOff = GPSOff,
@@ -144,7 +144,7 @@ public enum ServiceConnectionParamType
     ConnectionSipClose = 65,
     ConnectionSipProblem = 66,
     ConnectionSipTimeout = 67,
-    DisconnectSIPDisable = 68,
+    DisconnectSIPDisable = DisconnectNotification,
     HideApp = 69,
     IdNone = 70,
     MainLoginOld = 71,

@@ -57,9 +57,9 @@ public enum ButtonType
     HardButtonRtt = 28,
     HardButtonPlayBack = 29,
     HardButtonNone = 30,
-    Playback = 31,
-    ChUp = 32,
-    ChDown = 33,
+    Playback = PlayBackRecords,
+    ChUp = ChannelUp,
+    ChDown = ChannelDown,
     PhoneCall = 34
 }
 
@@ -131,13 +131,13 @@ public enum FileStateType
     Completed = 25,
     Error = 26,
     Retry = 27,
-    BigFileReady = 28,
-    CloudReady = 29,
-    Download = 30,
-    ErrorDownload = 31,
-    ErrorUpload = 32,
+    BigFileReady = Downloaded,
+    CloudReady = NeedDownload,
+    Download = Downloading,
+    ErrorDownload = FailureDownload,
+    ErrorUpload = Failure,
     FILE_ERROR_SEND_REQUEST = 33,
-    FILE_WAIT_TRANSFER = 34,
+    FILE_WAIT_TRANSFER = Waiting,
     GetInfo = 35,
     PreviewDownload = 36,
     PreviewReady = 37,
@@ -175,7 +175,7 @@ public enum IpType
     /// none is 0, so default(IpType) is none.
     /// </summary>
     none = 0,
-    NotConnected = 3
+    NotConnected = none
 }
 
 public enum ConnectionInterface
@@ -199,7 +199,7 @@ public enum LocationModeType
     WiFiMobile = 2, //WiFi/A-GPS
     NoGPS = 3, //No GPS use Mapquest
     Dynamic = 4,
-    HighAccuracy = 5,
+    HighAccuracy = GPSWiFiMobile,
     OffMode = NoGPS,
     SavingModeType = WiFiMobile,
     GPS = GPSWiFiMobile,
@@ -223,9 +223,9 @@ public enum PhoneCall
     Ringing = 3, //Звонит телефон    
     Disable = 4,
     DisableSilently = 5,
-    Start = 6,
-    End = 7,
-    IncomingCall = 8,
+    Start = Offhook,
+    End = Idle,
+    IncomingCall = Ringing,
     OutgoingCall = 9,
     Nothing = 10
 }
@@ -283,7 +283,7 @@ public enum AudioDeviceType
     Earbud = 4,
     StreamPlayout = 5,
     VOICE = 6,
-    WiredHeadset = 7
+    WiredHeadset = Earbud
 }
 
 /// <summary>
@@ -358,12 +358,12 @@ public enum CallMode
     Video = videoMonitor,
     Single = 10,
     IndividualPTT = 11,
-    Call = 12,
+    Call = duplex,
     ConferenceCall = 13,
-    DuplexCall = 14,
+    DuplexCall = duplex,
     LoneWorker = lw,
-    LoneWorkerWindow = 16,
-    PrivateCall = 17,
+    LoneWorkerWindow = lw,
+    PrivateCall = ptt,
     SimpleCall = 18,
     SimpleSip = 19,
     SingleCall = 20,
@@ -482,7 +482,7 @@ public enum BeaconQuality
     Good = 2,
     Fair = 3,
     Weak = 4,
-    Bad = 5
+    Bad = Weak
 }
 
 /// <summary>
@@ -532,7 +532,7 @@ public enum GsmType
     GSM_5G = 3,
     None = 4,
     ERROR = 5,
-    Gsm = 6,
+    Gsm = GSM_2G,
     All = 7,
     NoSignal = 8
 }
