@@ -315,7 +315,7 @@ namespace DispatchServer
             var user = GetUser(id, from);
             user.Contact = uri;
             user.Target = target;
-            user.Until = DateTime.UtcNow.AddSeconds(expires + 10);
+            user.Until = DateTime.UtcNow.AddSeconds(expires + 2);
             Print("REGISTER " + id + " contact " + uri + " expires " + expires);
             response.Add("Contact", "<" + uri + ">;expires=" + expires);
             response.Add("Expires", expires.ToString());
