@@ -1,0 +1,33 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>What the SOS app's jobs ask of the dispatch server stand-in, as a person does them.</summary>
+    public class ServerJobsSosTests
+    {
+        static readonly string[] Login =
+        {
+            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000",
+        };
+
+        [Fact]
+        public void TheGrantedButtonsAndSafetyServicesShowAndEachKeyReachesTheServer()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "screen", "press BtnFire", "wait 3000", "release BtnFire", "wait 5000",
+                "press BtnPolice", "wait 3000", "release BtnPolice", "wait 5000", "press BtnFirstAid", "wait 3000", "release BtnFirstAid", "wait 1000"]);
+
+            var main = run.Screens.Substring(run.Screens.IndexOf("=== MainActivity"));
+            Assert.Contains("#FireLabel \"Fire\\n\"", main);
+            Assert.Contains("#PoliceLabel \"Police\\n\"", main);
+            Assert.Contains("#TextMandown \"Mandown\"", main);
+            Assert.Contains("#TextShake \"Shake\"", main);
+            Assert.Contains("#TextNoMovements \"No Movement\"", main);
+            Assert.Contains("#CheckInTimerLabel \"Lone worker\"", main);
+            Assert.Contains("ALARM from 1001 eventType=key; key=i:3;t:ALARM_FIRE", run.Server);
+            Assert.Contains("ALARM from 1001 eventType=key; key=i:4;t:ALARM_POLICE", run.Server);
+            Assert.Contains("ALARM from 1001 eventType=key; key=i:1;t:ALARM_AID", run.Server);
+        }
+    }
+}
