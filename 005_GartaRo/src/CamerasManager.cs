@@ -267,6 +267,9 @@ namespace GartaRo
                     Fast = FastSend
                 };
                 if (ChatInfo != null) MainController.Instance.OpenMessage(ChatInfo);
+                // The chat's controller is made on first use: made here, it hears the file and adds
+                // it when its screen appears.
+                var messageBox = MainController.Instance.MessageBox;
                 EventManager.RecorderEvent?.Invoke(file);
             });
         }

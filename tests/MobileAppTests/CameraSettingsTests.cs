@@ -35,6 +35,21 @@ namespace AppTests
         }
 
         [Fact]
+        public void FastVideoFromTheRadiosListIsSentAtOnce()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll",
+                [.. Login, "tap Radio 1002", "tap FastVideo[1]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
+                 "tap bRecord", "wait 7000", "tap tvRecordSend", "wait 2000"]);
+
+            // The recording is the video's file, sent with no draft step as soon as its chat opens.
+            Assert.Single(Directory.GetFiles(Path.Combine(root, "data", "files", "Video"), "*.mp4"));
+            Assert.Contains("\"SEND\"", run.Screens);
+            Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
+            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", run.Server);
+        }
+
+        [Fact]
         public void AppearanceListsTheLanguageRowAndTheRowsPastIt()
         {
             var run = AppRun.Start("GartaRo.dll", [.. Login, "tap btn_settings", "tap APPEARANCE", "wait 500"]);

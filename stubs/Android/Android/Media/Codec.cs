@@ -1,6 +1,8 @@
 // Stand-in for the Android platform (Mono.Android): android.media codecs (MediaCodec, MediaFormat, MediaMuxer,
-// codec lists) and ImageReader (fed by the camera, Android.Hardware.Camera2). The device has no codecs: the list is empty and creating a codec fails with
-// an IOException, as on a device without that codec.
+// codec lists) and ImageReader (fed by the camera, Android.Hardware.Camera2). The device has the two encoders every
+// device has (H.264 and AAC) and no decoders; creating another codec fails with an IOException, as on a device
+// without that codec. An encoder takes its configuration and gives an input surface, but no frame is drawn on it
+// and it offers no input buffer, so it puts out nothing.
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -132,19 +134,22 @@ namespace Android.Media
 
     public sealed class MediaCodecInfo : Java.Lang.Object
     {
-        MediaCodecInfo() { }
+        readonly string _type;
 
-        public string Name => "";
+        internal MediaCodecInfo(string name, string type) { Name = name; _type = type; }
 
-        public bool IsEncoder => false;
+        public string Name { get; }
 
-        public string[] GetSupportedTypes() => new string[0];
+        public bool IsEncoder => true;
 
-        public CodecCapabilities GetCapabilitiesForType(string type) => throw new Java.Lang.IllegalArgumentException("unsupported type");
+        public string[] GetSupportedTypes() => new[] { _type };
+
+        public CodecCapabilities GetCapabilitiesForType(string type) => type == _type ? new CodecCapabilities(type.StartsWith("video/") ? new[] { (int)MediaCodecCapabilities.Formatsurface } : new int[0]) : throw new Java.Lang.IllegalArgumentException("unsupported type");
 
         public sealed class CodecCapabilities : Java.Lang.Object
         {
-            public int[] ColorFormats => new int[0];
+            internal CodecCapabilities(int[] colorFormats) { ColorFormats = colorFormats; }
+            public int[] ColorFormats { get; }
         }
 
         public sealed class EncoderCapabilities : Java.Lang.Object
@@ -165,11 +170,14 @@ namespace Android.Media
     {
         public MediaCodecList(MediaCodecListKind kind) { }
 
-        public static int CodecCount => 0;
+        /// <summary>The encoders every device has: H.264 video and AAC audio.</summary>
+        internal static readonly MediaCodecInfo[] Encoders = { new MediaCodecInfo("c2.android.avc.encoder", MediaFormat.MimetypeVideoAvc), new MediaCodecInfo("c2.android.aac.encoder", MediaFormat.MimetypeAudioAac) };
 
-        public static MediaCodecInfo GetCodecInfoAt(int index) => throw new Java.Lang.IllegalArgumentException("index " + index);
+        public static int CodecCount => Encoders.Length;
 
-        public MediaCodecInfo[] GetCodecInfos() => new MediaCodecInfo[0];
+        public static MediaCodecInfo GetCodecInfoAt(int index) => index >= 0 && index < Encoders.Length ? Encoders[index] : throw new Java.Lang.IllegalArgumentException("index " + index);
+
+        public MediaCodecInfo[] GetCodecInfos() => (MediaCodecInfo[])Encoders.Clone();
     }
 
     public sealed class MediaCodec : Java.Lang.Object
@@ -203,17 +211,17 @@ namespace Android.Media
             public abstract void OnOutputFormatChanged(MediaCodec codec, MediaFormat format);
         }
 
-        MediaCodec() { }
+        MediaCodec(MediaCodecInfo info) { CodecInfo = info; }
 
         static MediaCodec None(string what) => throw new Java.IO.IOException("No codec for " + what);
 
-        public static MediaCodec CreateEncoderByType(string type) => None(type);
+        public static MediaCodec CreateEncoderByType(string type) => System.Array.Find(MediaCodecList.Encoders, e => e.GetSupportedTypes()[0] == type) is MediaCodecInfo info ? new MediaCodec(info) : None(type);
 
         public static MediaCodec CreateDecoderByType(string type) => None(type);
 
-        public static MediaCodec CreateByCodecName(string name) => None(name);
+        public static MediaCodec CreateByCodecName(string name) => System.Array.Find(MediaCodecList.Encoders, e => e.Name == name) is MediaCodecInfo info ? new MediaCodec(info) : None(name);
 
-        public MediaCodecInfo CodecInfo => null;
+        public MediaCodecInfo CodecInfo { get; }
 
         public MediaFormat OutputFormat => new MediaFormat();
 
