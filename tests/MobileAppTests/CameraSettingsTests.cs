@@ -61,12 +61,15 @@ namespace AppTests
         }
 
         [Fact]
-        public void QueueLabelIsHiddenWithItsBar()
+        public void QueueLabelIsShownAndHiddenWithItsBar()
         {
-            var run = AppRun.Start("GartaRo.dll", Login);
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap DISPATCHERS", "wait 500", "tap Operator", "tap RTT[0]", "tap OK", "wait 1500"]);
 
-            Assert.Contains("=== AppActivity", run.Screens);
-            Assert.DoesNotContain("Queue #", run.Screens);
+            var beforeRequest = run.Screens.Substring(0, run.Screens.IndexOf("> tap DISPATCHERS"));
+            Assert.Contains("=== AppActivity", beforeRequest);
+            Assert.DoesNotContain("Queue #", beforeRequest);
+            Assert.Contains("CALLALERT from 1001 to user:5:Operator queued #1", run.Server);
+            Assert.Matches("#barQueued\\s+ImageView #icoQueued\\s+TextView #textQueued \"Queue #1\"", LastScreen(run));
         }
     }
 }
