@@ -27,11 +27,8 @@ namespace GartaRo
         private Context _context;
         private string _cameraId;
         private Java.Util.Concurrent.Semaphore _cameraOpenCloseLock;
-        private FrameLayout _cameraLayout;
         private TextureView _cameraView;
-        private FrameLayout _playBackLayout;
         private TextureView _playBackView;
-        private FrameLayout _photoLayout;
         private TouchImageView _photoView;
 
         private CameraManager _manager;
@@ -127,11 +124,8 @@ namespace GartaRo
             _context = context;
             _cameraId = cameraId;
             _cameraOpenCloseLock = cameraOpenCloseLock;
-            _cameraLayout = cameraLayout;
             _cameraView = cameraView;
-            _playBackLayout = playBackLayout;
             _playBackView = playBackView;
-            _photoLayout = photoLayout;
             _photoView = photoView;
 
             if (CameraBackgroundHandler == null) CameraBackgroundHandler = new Handler(Looper.MainLooper);
