@@ -262,7 +262,6 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 MainController.Instance.ServiceConnect.StopServiceTRBO();
-                MainController.Instance.ServiceConnect.KillServiceTRBO();
                 MainController.Instance.ServiceConnect.KillProcessTRBO();
             });
         }
