@@ -768,7 +768,7 @@ namespace GartaRo
 
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
-                    var channelName = "TRBOSOS Service";
+                    var channelName = MainController.Instance.AppName.Replace(".", "") + " Service";
                     chan = null;
                     chan = new NotificationChannel(ChannelTRBOnetKey,
                         channelName, NotificationImportance.Default);
@@ -849,7 +849,7 @@ namespace GartaRo
                     s.AddLine(info.address);
                 }
 
-                builder.SetContentTitle("TRBO.SOS")
+                builder.SetContentTitle(MainController.Instance.AppName)
                     .SetContentText(info.message)
                     .SetSmallIcon(global::GartaRo.Resource.Drawable.LongIcon_small_notification_logo)
                     .SetStyle(s)
