@@ -127,6 +127,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 ReachabilityChangedAction = Connector.ReachabilityChanged;
+                ChangeKeyCodeAction = () => NavigationUi.Instance.AppActivityMain?.ShowKeyCodeButtons();
                 Waiter.Init();
                 SessionVoice.InitFirst();
                 Group.Init();
@@ -141,6 +142,10 @@ namespace GartaRo
         public int TargetVersion => (int)Application.Context.ApplicationInfo.TargetSdkVersion;
 
         public override string AppName => "TRBOnet Mobile";
+        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
+        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
+        public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
+        protected override bool LocationEnabled => Settings.LocationHardwareState;
 
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
         protected override string ModelName => Build.Model;
@@ -830,6 +835,8 @@ namespace GartaRo
                     NotificationController.Instance.InternetProblemHide(true);
                     NotificationController.Instance.UpdateConnectionState();
                     TRBOnetMobileService.Instance?.SetTimerLocation();
+                    GoogleLocationService.Instance.InitLocation();
+                    if (!AppData.SIPContact) SendFile.Instance.AddDataContact();
                     if (AppData.LoginActive)
                     {
                         Login.ConnectOk();
