@@ -434,6 +434,12 @@ namespace GartaRo
             AppActivity.OpenWindow(nameof(AlarmCallAlertActivity));
         }
 
+        public override void ShowDuplexWindow(SourseConnect sourse)
+        {
+            base.ShowDuplexWindow(sourse);
+            AlarmAlertWindow();
+        }
+
         public override void ExitToLogin()
         {
             base.ExitToLogin();
