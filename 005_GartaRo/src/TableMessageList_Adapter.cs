@@ -90,7 +90,8 @@ namespace GartaRo
                 bool night = MainController.Instance.NightMode;
                 holder.TextName.Text = chat.GetName;
                 holder.TextName.SetTextColor(night ? Android.Graphics.Color.White : ColorInfo.ChatText);
-                holder.TextMessage.Text = chat.LastMessage;
+                var last = chat.GetLastMessage;
+                holder.TextMessage.Text = last == null ? chat.LastMessage : string.IsNullOrEmpty(last.MessageText) && last.Attachment != null ? last.Attachment.FileName : last.MessageText;
                 // The badge shows the unread count and is hidden when there is none.
                 holder.TextCount.Text = chat.CountNewMessage.ToString();
                 holder.TextCount.Visibility = chat.CountNewMessage > 0 ? ViewStates.Visible : ViewStates.Gone;
