@@ -1,0 +1,89 @@
+using System.IO;
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The mobile app's jobs after login, each through the app as a person drives it.</summary>
+    public class MobileJobsTests : IClassFixture<MobileJobsTests.LoggedIn>
+    {
+        internal static readonly string[] Login =
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
+            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
+        ];
+
+        /// <summary>One session: log in, a location fix and the server's location request, two texts to a radio, the chat list, Settings > Change hardware button code.</summary>
+        public class LoggedIn
+        {
+            public readonly AppRun Run = AppRun.Start("GartaRo.dll",
+            [
+                .. Login, "location 55.75 37.61", "server locreq 1001", "wait 3000",
+                "tap Contacts", "tap Radio 1002", "tap Message[1]", "type edittext_chatbox first note", "tap button_chatbox_send", "wait 300",
+                "type edittext_chatbox second note", "tap button_chatbox_send", "wait 500", "back", "tap Messages", "wait 500",
+                "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE", "wait 300",
+            ]);
+        }
+
+        readonly AppRun _run;
+
+        public MobileJobsTests(LoggedIn loggedIn) => _run = loggedIn.Run;
+
+        [Fact]
+        public void LocationFixAfterLoginReachesTheServer()
+        {
+            // Before any fix the register message says so; the fix then answers the server's request.
+            Assert.Contains("nmea=$ERROR,0x0F,No Data", _run.Server);
+            Assert.Matches(@"LOCATION from 1001 reason=immediate; nmea=\$TRBOGPS,[^\n]*55\.750000,37\.610000", _run.Server);
+        }
+
+        [Fact]
+        public void ContactListDownloadStartsAfterLogin()
+        {
+            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", _run.Server);
+        }
+
+        [Fact]
+        public void ServiceNotificationShowsTheMobileAppsName()
+        {
+            Assert.Contains("* Notification: TRBOnet Mobile: ", _run.Screens);
+            Assert.DoesNotContain("TRBO.SOS", _run.Screens);
+        }
+
+        [Fact]
+        public void ChatListShowsTheChatsLastMessage()
+        {
+            var chats = _run.Screens.Substring(_run.Screens.LastIndexOf("> tap Messages"));
+            Assert.Contains("#tvName \"Radio 1002\"", chats);
+            Assert.Contains("#tvMessage \"second note\"", chats);
+        }
+
+        [Fact]
+        public void ChangeHardwareButtonCodeOpensTheKeyCodeDialog()
+        {
+            var after = _run.Screens.Substring(_run.Screens.LastIndexOf("> tap CHANGE HARDWARE BUTTON CODE"));
+            Assert.Contains("[dialog]", after);
+            Assert.Contains("#Text1 \"Change Hardware button code\"", after);
+            Assert.Contains("#ptt_text \"PTT BUTTON\"", after);
+        }
+    }
+
+    /// <summary>A second start on the same device storage.</summary>
+    public class MobileRestartTests
+    {
+        [Fact]
+        public void RestartAfterLoginAutoConnectsAndOpensTheMainScreen()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var first = AppRun.StartIn(root, "GartaRo.dll", [.. MobileJobsTests.Login, "wait 500"]);
+            Assert.Contains("REGISTER 1001", first.Server);
+
+            var again = AppRun.StartIn(root, "GartaRo.dll", "wait 6000");
+            Assert.DoesNotContain("Process.killProcess", again.Screens);
+            Assert.DoesNotContain("=== LoginActivity", again.Screens);
+            Assert.Contains("=== AppActivity", again.Screens);
+            Assert.Contains("REGISTER 1001", again.Server);
+            Assert.Contains("MESSAGE extention=register from 1001", again.Server);
+        }
+    }
+}
