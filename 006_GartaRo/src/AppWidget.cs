@@ -20,14 +20,13 @@ namespace GartaRo
     [MetaData("android.appwidget.provider", Resource = "@xml/manDownWidget")]
     public class AppWidget : AppWidgetProvider
     {
-        // A flag counts as on only when the stored int is exactly 2; a missing key reads as 0, so
-        // it counts as off.
+        // A flag counts as on when the stored int is above 0, as DataValuesBase stores it (1); a
+        // missing key reads as 0, so it counts as off.
         bool GetValue(Context context, string key)
         {
             ISharedPreferences prefs = context.GetSharedPreferences("MyApp", FileCreationMode.Private);
 
-            // Any stored value other than 2, including 1, is treated as off.
-            return prefs.GetInt(key, 0) == 2;
+            return prefs.GetInt(key, 0) > 0;
         }
 
         public override void OnEnabled(Context context)
@@ -163,7 +162,7 @@ namespace GartaRo
                 // ManDown, NoMovenets and Shake extras.
                 if (AppWidgetManager.ActionAppwidgetUpdate.Equals(intent.Action))
                 {
-                    RemoteViews thisWidget = new RemoteViews(context.PackageName, Resource.Layout.ManDownWidget);
+                    RemoteViews thisWidget = BuildRemoteViews(context, null);
 
                     Boolean man = intent.HasExtra("ManDown");
 
@@ -172,17 +171,21 @@ namespace GartaRo
                     Boolean nm = intent.HasExtra("NoMovenets");
 
                     Boolean shake = intent.HasExtra("Shake");
+
+                    AppWidgetManager.GetInstance(context).UpdateAppWidget(new ComponentName(context, Java.Lang.Class.FromType(typeof(AppWidget)).Name), thisWidget);
                 }
                 else if (ControllButtons.UpdateWidget.Equals(intent.Action))
                 {
-                    RemoteViews widgetView = new RemoteViews(context.PackageName, Resource.Layout.ManDownWidget);
+                    RemoteViews widgetView = BuildRemoteViews(context, null);
 
 
                     SetMandown(widgetView, context);
+
+                    AppWidgetManager.GetInstance(context).UpdateAppWidget(new ComponentName(context, Java.Lang.Class.FromType(typeof(AppWidget)).Name), widgetView);
                 }
                 else if (ManDownClick.Equals(intent.Action))
                 {
-                    Intent intentMD = new Intent();
+                    Intent intentMD = new Intent(context, typeof(ControllButtons));
 
                     intentMD.SetAction(ControllButtons.MandownIntent);
 
@@ -190,7 +193,7 @@ namespace GartaRo
                 }
                 else if (ShakeClick.Equals(intent.Action))
                 {
-                    Intent intentS = new Intent();
+                    Intent intentS = new Intent(context, typeof(ControllButtons));
 
                     intentS.SetAction(ControllButtons.ShakeIntent);
 
@@ -198,7 +201,7 @@ namespace GartaRo
                 }
                 else if (NoMovementsClick.Equals(intent.Action))
                 {
-                    Intent intentNM = new Intent();
+                    Intent intentNM = new Intent(context, typeof(ControllButtons));
 
                     intentNM.SetAction(ControllButtons.NoMovementsIntent);
 
