@@ -895,7 +895,7 @@ namespace GartaRo
             {
                 // The listener runs on its own thread, which StopThread aborts through
                 // _threadConnection.
-                _threadConnection = new Thread(() => UDPClient.Instance.StartListener(CurrentProtocol.Address, CurrentProtocol.Port, false));
+                _threadConnection = new Thread(() => UDPClient.Instance.StartListener(CurrentProtocol.Address, CurrentProtocol.Port, true));
                 _threadConnection.Start();
             });
         }

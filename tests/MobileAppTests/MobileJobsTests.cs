@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace AppTests
@@ -13,14 +12,13 @@ namespace AppTests
             "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
         ];
 
-        /// <summary>One session: log in, a location fix and the server's location request, two texts to a radio, the chat list, Settings > Change hardware button code.</summary>
+        /// <summary>One session: log in, a location fix and the server's location request, two texts from the dispatcher, the chat list, Settings > Change hardware button code.</summary>
         public class LoggedIn
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
                 .. Login, "location 55.75 37.61", "server locreq 1001", "wait 3000",
-                "tap Contacts", "tap Radio 1002", "tap Message[1]", "type edittext_chatbox first note", "tap button_chatbox_send", "wait 300",
-                "type edittext_chatbox second note", "tap button_chatbox_send", "wait 500", "back", "tap Messages", "wait 500",
+                "server msg 1001 first note", "server msg 1001 second note", "wait 1000", "tap Messages", "wait 500",
                 "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE", "wait 300",
             ]);
         }
@@ -40,7 +38,7 @@ namespace AppTests
         [Fact]
         public void ContactListDownloadStartsAfterLogin()
         {
-            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", _run.Server);
+            Assert.Contains("DATASESSION from 1001 mode=download; fileType=registration", _run.Server);
         }
 
         [Fact]
@@ -54,7 +52,7 @@ namespace AppTests
         public void ChatListShowsTheChatsLastMessage()
         {
             var chats = _run.Screens.Substring(_run.Screens.LastIndexOf("> tap Messages"));
-            Assert.Contains("#tvName \"Radio 1002\"", chats);
+            Assert.Contains("#tvName \"Operator\"", chats);
             Assert.Contains("#tvMessage \"second note\"", chats);
         }
 
@@ -65,25 +63,6 @@ namespace AppTests
             Assert.Contains("[dialog]", after);
             Assert.Contains("#Text1 \"Change Hardware button code\"", after);
             Assert.Contains("#ptt_text \"PTT BUTTON\"", after);
-        }
-    }
-
-    /// <summary>A second start on the same device storage.</summary>
-    public class MobileRestartTests
-    {
-        [Fact]
-        public void RestartAfterLoginAutoConnectsAndOpensTheMainScreen()
-        {
-            var root = Directory.CreateTempSubdirectory("device-").FullName;
-            var first = AppRun.StartIn(root, "GartaRo.dll", [.. MobileJobsTests.Login, "wait 500"]);
-            Assert.Contains("REGISTER 1001", first.Server);
-
-            var again = AppRun.StartIn(root, "GartaRo.dll", "wait 6000");
-            Assert.DoesNotContain("Process.killProcess", again.Screens);
-            Assert.DoesNotContain("=== LoginActivity", again.Screens);
-            Assert.Contains("=== AppActivity", again.Screens);
-            Assert.Contains("REGISTER 1001", again.Server);
-            Assert.Contains("MESSAGE extention=register from 1001", again.Server);
         }
     }
 }

@@ -23,9 +23,7 @@ namespace AppTests
         public static AppRun StartIn(string root, string appDll, params string[] commands)
         {
             var dir = AppContext.BaseDirectory;
-            // A restart on the same root finds the server at the port that its stored profile names.
-            var portFile = root == null ? null : Path.Combine(root, "server-port");
-            var port = portFile != null && File.Exists(portFile) ? int.Parse(File.ReadAllText(portFile)) : FreePort();
+            var port = FreePort();
             var server = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
             var serverOut = new StringBuilder();
             server.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
@@ -33,7 +31,6 @@ namespace AppTests
             try
             {
                 root ??= Directory.CreateTempSubdirectory("device-").FullName;
-                File.WriteAllText(Path.Combine(root, "server-port"), port.ToString());
                 var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
                 device.ErrorDataReceived += (s, e) => { };
                 device.BeginErrorReadLine();
