@@ -81,5 +81,15 @@ namespace AppTests
             var token = System.IO.File.ReadAllText(System.IO.Path.Combine(root, "data", "firebase", "token"));
             Assert.Contains(token, run.Server);
         }
+
+        [Fact(Skip = "Waits for the device stand-in: the widget and tile commands")]
+        public void WidgetTapReachesTheAppAndTheTileShowsItsState()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "widget", "widget imageViewManDownOn", "tile"]);
+
+            // The tap goes through ControllButtons (man down toggled) and back as the widget's update.
+            Assert.Contains("Widget: label_status_1 \"Man Down\"; taps: imageViewManDownOn", After(run.Screens, "widget imageViewManDownOn").Split("> tile")[0]);
+            Assert.Contains("Tile: Active", After(run.Screens, "tile"));
+        }
     }
 }
