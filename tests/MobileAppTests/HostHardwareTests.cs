@@ -16,20 +16,20 @@ namespace AppTests
         [Fact]
         public void OnScreenButtonReleasedInsideHangsUpTheDuplexCall()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Duplex[1]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1001", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
 
-            Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
+            Assert.Contains("INVITE from 1001 to radio:1001", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
         }
 
         [Fact]
-        public void SearchFiltersTheRadios()
+        public void SearchFiltersTheTalkGroups()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap btn_navigate_call", "type search 1003", "wait 1000", "screen"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
 
             var last = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
-            Assert.Contains("\"Radio 1003\"", last);
-            Assert.DoesNotContain("\"Radio 1002\"", last);
+            Assert.Contains("\"Talk Group 2\"", last);
+            Assert.DoesNotContain("\"Talk Group 1\"", last);
         }
 
         [Fact]
@@ -38,12 +38,11 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[1]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1001", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1500"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
-            // The file goes in a data session; what the server does with it is the server stand-in's part.
-            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=open", run.Server);
+            Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=5;", run.Server);
         }
     }
 }
