@@ -1,6 +1,7 @@
 // Stand-in for the device: the launcher. Sets the Android stand-in up for the loaded app (storage root, the
 // package name from AndroidManifest.xml beside the dll, the app's Resources folder for its layouts), starts
-// the activity marked [Activity(MainLauncher = true)] through AndroidHost.Activities and prints the screen.
+// the activity marked [Activity(MainLauncher = true)] through AndroidHost.Activities and prints the screen
+// (a --model NAME is the device's Build.Model).
 // Then it reads commands from stdin, one a line; each runs on the main thread, then the launcher waits until
 // the main thread is idle and prints the screen again. Screens go to stdout, the app's own console lines to
 // stderr. When stdin closes (or on `quit`) it exits with 0.
@@ -39,7 +40,13 @@ namespace Device
             "  ptt down|up         the hardware PTT key (the generic PTT button broadcast)\n" +
             "  location LAT LON    a location fix\n" +
             "  nfc ID              an NFC tag holding ID, to the current activity\n" +
-            "  notification        tap the last notification\n" +
+            "  notification [N]    tap the last notification, or the N-th of those shown (from 1, oldest first)\n" +
+            "  longtap ID          a long press on that view (as tap finds it)\n" +
+            "  key CODE down|up    a hardware key (Keycode name or number) to the open dialog, else the activity;\n" +
+            "                      key sos down|up: the SOS key's broadcast (android.intent.action.SOS.down/up)\n" +
+            "  home                the home key: the app goes to the background\n" +
+            "  broadcast ACTION    a broadcast from the system (BOOT_COMPLETED ...) to the registered and declared receivers\n" +
+            "  assist              the assist gesture: starts the activity whose filter takes android.intent.action.ASSIST\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -48,8 +55,9 @@ namespace Device
         static TextWriter Out;
         static readonly List<string> _printed = new List<string>();
         static readonly Dictionary<int, string> _idNames = new Dictionary<int, string>();
+        static readonly Dictionary<int, string> _drawableNames = new Dictionary<int, string>();
 
-        public static int Run(string appPath, string root)
+        public static int Run(string appPath, string root, string model)
         {
             Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
             Console.SetOut(Console.Error);
@@ -57,6 +65,8 @@ namespace Device
 
             if (root != null)
                 HostDevice.Root = Path.GetFullPath(root);
+            if (model != null)
+                Android.OS.Build.Model = model;
             HostDevice.Print = line => { lock (_printed) _printed.Add(line); };
             // The app may end its own process (System.exit, Process.killProcess): what the platform showed last is printed first.
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { lock (_printed) foreach (var l in _printed) Out.WriteLine("  * " + l); _printed.Clear(); };
@@ -77,6 +87,9 @@ namespace Device
             foreach (var f in resource?.GetNestedType("Id")?.GetFields(BindingFlags.Public | BindingFlags.Static) ?? new FieldInfo[0])
                 if (f.FieldType == typeof(int))
                     _idNames.TryAdd((int)(f.IsLiteral ? f.GetRawConstantValue() : f.GetValue(null)), f.Name);
+            foreach (var f in resource?.GetNestedType("Drawable")?.GetFields(BindingFlags.Public | BindingFlags.Static) ?? new FieldInfo[0])
+                if (f.FieldType == typeof(int))
+                    _drawableNames.TryAdd((int)(f.IsLiteral ? f.GetRawConstantValue() : f.GetValue(null)), f.Name);
             Layouts.Folder = Path.Combine(dir, "Resources");
 
             var main = MainActivity(types, manifest, app);
@@ -85,7 +98,7 @@ namespace Device
                 Console.Error.WriteLine("no activity with [Activity(MainLauncher = true)] in " + appPath);
                 return 2;
             }
-            Out.WriteLine("device: " + Path.GetFileName(appPath) + ", package " + HostDevice.PackageName + ", storage " + HostDevice.Root + ", starting " + main.FullName);
+            Out.WriteLine("device: " + Path.GetFileName(appPath) + ", package " + HostDevice.PackageName + ", model " + Android.OS.Build.Model + ", storage " + HostDevice.Root + ", starting " + main.FullName);
             // As the home screen starts an app: MAIN, LAUNCHER, a new task.
             OnMain(() => Activities.Launch(main, new Intent(Application.Context, main).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask)));
             Settle();
@@ -169,7 +182,22 @@ namespace Device
                     OnMain(() => Nfc(line.Substring(line.IndexOf(' ') + 1).Trim()));
                     return true;
                 case "notification":
-                    OnMain(Notification);
+                    OnMain(() => Notification(arg));
+                    return true;
+                case "longtap" when arg != null:
+                    OnMain(() => LongTap(line.Substring(line.IndexOf(' ') + 1).Trim()));
+                    return true;
+                case "key" when parts.Length == 3 && (parts[2] == "down" || parts[2] == "up"):
+                    OnMain(() => Key(arg, parts[2] == "down"));
+                    return true;
+                case "home":
+                    OnMain(Activities.Home);
+                    return true;
+                case "broadcast" when arg != null:
+                    OnMain(() => Manifest.SystemBroadcast(new Intent(arg)));
+                    return true;
+                case "assist":
+                    OnMain(Assist);
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");
@@ -274,15 +302,74 @@ namespace Device
             Activities.NewIntent(Activities.Current, intent);
         }
 
-        static void Notification()
+        static void Notification(string n)
         {
-            var last = Notifications.Last;
-            if (last == null)
+            var shown = Notifications.Active;
+            int index = 0;
+            if (n != null && (!int.TryParse(n, out index) || index < 1 || index > shown.Count))
+            {
+                Out.WriteLine("! no notification " + n + " (" + shown.Count + " shown)");
+                return;
+            }
+            var chosen = n == null ? Notifications.Last : shown[index - 1].Notification;
+            if (chosen == null)
                 Out.WriteLine("! no notification");
-            else if (last.ContentIntent == null)
-                Out.WriteLine("! the last notification has no content intent");
+            else if (chosen.ContentIntent == null)
+                Out.WriteLine("! the notification has no content intent");
             else
-                last.ContentIntent.Send();
+                chosen.ContentIntent.Send();
+        }
+
+        /// <summary>As a long touch: the view, else the nearest view around it that takes the long click.</summary>
+        static void LongTap(string id)
+        {
+            var view = Dialogs().Reverse().Select(d => Find(d.HostView, id) ?? FindText(d.HostView, id)).FirstOrDefault(v => v != null)
+                ?? Find(ContentView(Activities.Current), id) ?? FindText(ContentView(Activities.Current), id);
+            if (view == null)
+            {
+                Out.WriteLine("! no visible view " + id);
+                return;
+            }
+            for (View v = view; v != null; v = v.Parent)
+                if (v.PerformLongClick())
+                    return;
+            Out.WriteLine("! " + Describe(view) + " has no long click listener");
+        }
+
+        /// <summary>A hardware key: to the dialog on top (its key listener, Back cancels it), else to the activity.
+        /// The SOS key of a PTT device is a broadcast of the device's own.</summary>
+        static void Key(string code, bool down)
+        {
+            if (string.Equals(code, "sos", StringComparison.OrdinalIgnoreCase))
+            {
+                Manifest.SystemBroadcast(new Intent(down ? "android.intent.action.SOS.down" : "android.intent.action.SOS.up"));
+                return;
+            }
+            if (!Enum.TryParse<Keycode>(code, true, out var key))
+            {
+                Out.WriteLine("! unknown key " + code);
+                return;
+            }
+            var e = new KeyEvent(down ? KeyEventActions.Down : KeyEventActions.Up, key);
+            var dialog = Dialogs().LastOrDefault();
+            if (dialog != null)
+            {
+                if (!dialog.DispatchKeyEvent(e) && key == Keycode.Back && !down)
+                    dialog.OnBackPressed();
+            }
+            else if (Activities.Current == null)
+                Out.WriteLine("! no activity on screen");
+            else
+                Activities.Current.DispatchKeyEvent(e);
+        }
+
+        static void Assist()
+        {
+            var type = Manifest.Activity(Intent.ActionAssist);
+            if (type == null)
+                Out.WriteLine("! no activity takes " + Intent.ActionAssist);
+            else
+                Activities.Launch(type, new Intent(Intent.ActionAssist).SetClass(Application.Context, type).AddFlags(ActivityFlags.NewTask));
         }
 
         // ---- the screen
@@ -309,7 +396,7 @@ namespace Device
             AndroidHost.Screen.Draw(ContentView(activity));
             foreach (var dialog in Dialogs())
                 AndroidHost.Screen.Draw(dialog.HostView);
-            sb.AppendLine("=== " + (activity == null ? "(no activity)" : activity.GetType().Name));
+            sb.AppendLine("=== " + (activity != null ? activity.GetType().Name : Activities.AtHome ? "(home screen)" : "(no activity)"));
             var root = ContentView(activity);
             if (root != null)
                 Tree(sb, root, 1);
@@ -357,6 +444,19 @@ namespace Device
                 sb.Append(" \"").Append(Flat(tv.Text)).Append('"');
             if (view is CompoundButton cb)
                 sb.Append(cb.Checked ? " [checked]" : " [unchecked]");
+            // What an image shows: its drawable resource, else the size of the bitmap it was given; a shape that the code coloured: its colour.
+            if (view is ImageView image && image.ImageResource != 0)
+                sb.Append(" [image ").Append(_drawableNames.TryGetValue(image.ImageResource, out var art) ? art : "#" + image.ImageResource.ToString("x")).Append(']');
+            else if (view is ImageView { Drawable: Android.Graphics.Drawables.BitmapDrawable { Bitmap: { } bitmap } })
+                sb.Append(" [image ").Append(bitmap.Width).Append('x').Append(bitmap.Height).Append(']');
+            var colour = view.Background switch
+            {
+                Android.Graphics.Drawables.GradientDrawable g => g.Color.ToArgb(),
+                Android.Graphics.Drawables.ShapeDrawable sh => sh.Paint.Color.ToArgb(),
+                _ => 0,
+            };
+            if (colour != 0)
+                sb.Append(" [colour #").Append(colour.ToString("x8")).Append(']');
             if (!view.Enabled)
                 sb.Append(" [disabled]");
             if (view.Selected)

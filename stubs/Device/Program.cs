@@ -1,6 +1,6 @@
-// Stand-in for the device: the launcher's entry. `Device <app.dll> [--root DIR]` loads the app assembly
+// Stand-in for the device: the launcher's entry. `Device <app.dll> [--root DIR] [--model NAME]` loads the app assembly
 // (GartaRo.dll, GartaRoSOS.dll ...) with the assemblies beside it, then Launcher sets the Android stand-in up
-// for it, starts its MainLauncher activity and reads commands from stdin (see Launcher.Help).
+// for it (NAME: the device model, Build.Model), starts its MainLauncher activity and reads commands from stdin (see Launcher.Help).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,18 +12,20 @@ namespace Device
 {
     public static class Program
     {
-        const string Usage = "usage: Device <app.dll> [--root DIR]   commands on stdin, one a line (\"help\" lists them)";
+        const string Usage = "usage: Device <app.dll> [--root DIR] [--model NAME]   commands on stdin, one a line (\"help\" lists them)";
 
         static string _appDir;
         static Dictionary<string, string> _packaged;
 
         public static int Main(string[] args)
         {
-            string app = null, root = null;
+            string app = null, root = null, model = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--root" && i + 1 < args.Length)
                     root = args[++i];
+                else if (args[i] == "--model" && i + 1 < args.Length)
+                    model = args[++i];
                 else if (app == null && !args[i].StartsWith("-"))
                     app = args[i];
                 else
@@ -39,7 +41,7 @@ namespace Device
             // Mono.Android and the app's libraries come from the app's folder (Mono.Android is not copied beside
             // the launcher), so the resolver is in place before Launcher touches an Android type.
             AssemblyLoadContext.Default.Resolving += Resolve;
-            return Launcher.Run(app, root);
+            return Launcher.Run(app, root, model);
         }
 
         static Assembly Resolve(AssemblyLoadContext context, AssemblyName name)

@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # Stand-in for the device with its server: builds and starts the dispatch server stand-in on 127.0.0.1
 # (port 5060 unless given) and an app on the device stand-in, which reads typed commands (`help`) from stdin.
-# Usage: bash stubs/Device/start.sh mobile|sos [port]
+# Usage: bash stubs/Device/start.sh mobile|sos [port] [--root DIR] [--model NAME]
 # With NO_SERVER=1 it starts no server: one started by hand (for its console commands) is used.
+# Without --root the device's storage is a new empty folder; the same --root again is a restart of the app.
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 unset BUILD_SLOT
@@ -22,4 +23,6 @@ if [ -z "${NO_SERVER:-}" ]; then
   trap 'kill $server 2>/dev/null' EXIT
   sleep 1
 fi
-dotnet stubs/Device/bin/Debug/net10.0/Device.dll "$dll" --root "$(mktemp -d)"
+options=("${@:3}")
+[[ " ${options[*]-} " == *" --root "* ]] || options+=(--root "$(mktemp -d)")
+dotnet stubs/Device/bin/Debug/net10.0/Device.dll "$dll" "${options[@]}"

@@ -6,6 +6,8 @@
 // then its task still counts. Launch modes: an activity marked SingleTask/
 // SingleInstance that is already in the stack comes back to the top (the ones above it finish) and gets
 // OnNewIntent; SingleTop (mode or intent flag) on top gets OnNewIntent; ClearTask|NewTask clears the stack.
+// Home (the home key, or an intent for the HOME category) pauses and stops the activity on top and shows the
+// home screen: then no activity is current, until one is started or brought back by an intent.
 // Any other intent (a chooser, a URL, another app) is printed as one line.
 using System;
 using System.Collections.Generic;
@@ -23,11 +25,27 @@ namespace AndroidHost
     {
         static readonly List<Activity> _stack = new List<Activity>();
         static readonly List<Activity> _finishing = new List<Activity>();
+        static bool _home;
 
-        /// <summary>The activity on top (the one on screen), or null.</summary>
+        /// <summary>The activity on top (the one on screen), or null (also while the home screen is shown).</summary>
         public static Activity Current
         {
-            get { lock (_stack) return _stack.Count == 0 ? null : _stack[_stack.Count - 1]; }
+            get { lock (_stack) return _stack.Count == 0 || _home ? null : _stack[_stack.Count - 1]; }
+        }
+
+        /// <summary>True while the home screen is shown (the app's task is in the background).</summary>
+        public static bool AtHome => _home;
+
+        /// <summary>The home key: the activity on top is paused and stopped, the home screen is shown.</summary>
+        public static void Home()
+        {
+            var top = Current;
+            if (top == null)
+                return;
+            _home = true;
+            top.PerformPause();
+            top.PerformStop();
+            Device.Show("home screen");
         }
 
         /// <summary>All activities, bottom first.</summary>
@@ -74,6 +92,11 @@ namespace AndroidHost
         internal static void Start(Context from, Intent intent, int requestCode = -1)
         {
             var type = intent?.Component?.ManagedType;
+            if (intent?.Action == Intent.ActionMain && intent.Categories.Contains(Intent.CategoryHome))
+            {
+                Looper.MainLooper.Enqueue(Home, 0, null);
+                return;
+            }
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
                 Device.Show("StartActivity: " + intent);
@@ -90,9 +113,12 @@ namespace AndroidHost
         static Activity Launch(Type type, Intent intent, Activity resultTo, int requestCode)
         {
             intent ??= new Intent(Application.Context, type);
+            // From the home screen the activity on top is stopped already: nothing is paused for the new one.
+            bool fromHome = _home;
+            _home = false;
             var mode = ModeOf(type);
             var flags = intent.Flags;
-            var previous = Current;
+            var previous = fromHome ? null : Current;
             if ((flags & ActivityFlags.ClearTask) != 0 && (flags & ActivityFlags.NewTask) != 0)
             {
                 foreach (var a in Stack)
@@ -123,7 +149,7 @@ namespace AndroidHost
                     return existing;
                 }
             }
-            previous = Current;
+            previous = fromHome ? null : Current;
             var activity = (Activity)Activator.CreateInstance(type, true);
             activity.Intent = intent;
             activity.ResultTo = resultTo;

@@ -174,20 +174,20 @@ namespace Android.OS
         public static VibrationEffect CreatePredefined(int effectId) => new VibrationEffect(30);
     }
 
-    /// <summary>The vibrator: there is one; a vibration does nothing.</summary>
+    /// <summary>The vibrator: there is one; a vibration prints one line.</summary>
     public class Vibrator : Java.Lang.Object
     {
         public bool HasVibrator => true;
 
         public bool HasAmplitudeControl => true;
 
-        public void Vibrate(long milliseconds) { }
+        public void Vibrate(long milliseconds) => AndroidHost.Device.Show("vibration: " + milliseconds + " ms");
 
-        public void Vibrate(long[] pattern, int repeat) { }
+        public void Vibrate(long[] pattern, int repeat) => Vibrate(pattern == null ? 0 : System.Linq.Enumerable.Sum(pattern));
 
-        public void Vibrate(VibrationEffect vibe) { }
+        public void Vibrate(VibrationEffect vibe) => Vibrate(vibe?.Millis ?? 0);
 
-        public void Vibrate(VibrationEffect vibe, Android.Media.AudioAttributes attributes) { }
+        public void Vibrate(VibrationEffect vibe, Android.Media.AudioAttributes attributes) => Vibrate(vibe);
 
         public void Cancel() { }
     }

@@ -1,5 +1,6 @@
 // Stand-in for Google Play Services maps (Android.Gms.Maps). There is no map: GetMapAsync hands the callback a
-// GoogleMap that keeps its markers, camera and settings and draws nothing; no map event happens by itself.
+// GoogleMap that keeps its markers, camera and settings and draws nothing; a marker added or moved prints one
+// line. With MyLocationEnabled a location fix shows the own position (one line) and raises MyLocationChange.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -119,7 +120,29 @@ namespace Android.Gms.Maps
 
         public int MapType { get; set; }
 
-        public bool MyLocationEnabled { get; set; }
+        Action<Android.Locations.Location> _myLocation;
+
+        /// <summary>The own position layer: while on, each location fix is shown and raises MyLocationChange.</summary>
+        public bool MyLocationEnabled
+        {
+            get => _myLocation != null;
+            set
+            {
+                if (value == (_myLocation != null))
+                    return;
+                if (value)
+                    AndroidHost.Locations.AddOther(_myLocation = fix =>
+                    {
+                        AndroidHost.Device.Show("map: own position " + new LatLng(fix.Latitude, fix.Longitude));
+                        MyLocationChange?.Invoke(this, new MyLocationChangeEventArgs(fix));
+                    });
+                else
+                {
+                    AndroidHost.Locations.RemoveOther(_myLocation);
+                    _myLocation = null;
+                }
+            }
+        }
 
         public bool TrafficEnabled { get; set; }
 
@@ -137,6 +160,7 @@ namespace Android.Gms.Maps
         {
             var m = new Marker(this, options);
             _markers.Add(m);
+            AndroidHost.Device.Show("map: marker \"" + m.Title + "\" at " + m.Position);
             return m;
         }
 
@@ -304,7 +328,19 @@ namespace Android.Gms.Maps.Model
         }
 
         public string Id { get; }
-        public LatLng Position { get; set; }
+        LatLng _position;
+
+        public LatLng Position
+        {
+            get => _position;
+            set
+            {
+                bool moved = _position != null && value != null && (value.Latitude != _position.Latitude || value.Longitude != _position.Longitude);
+                _position = value;
+                if (moved)
+                    AndroidHost.Device.Show("map: marker \"" + Title + "\" moved to " + value);
+            }
+        }
         public string Title { get; set; }
         public string Snippet { get; set; }
         public bool Visible { get; set; }

@@ -101,7 +101,12 @@ namespace Android.Hardware.Camera2
 
         public void OpenCamera(string cameraId, CameraDevice.StateCallback callback, Handler handler) => throw new CameraAccessException("No camera " + cameraId);
 
-        public void SetTorchMode(string cameraId, bool enabled) => throw new CameraAccessException("No camera " + cameraId);
+        public void SetTorchMode(string cameraId, bool enabled)
+        {
+            if (System.Array.IndexOf(GetCameraIdList(), cameraId) < 0)
+                throw new CameraAccessException("No camera " + cameraId);
+            AndroidHost.Device.Show("torch " + (enabled ? "on" : "off"));
+        }
     }
 
     public sealed class CameraCharacteristics : Java.Lang.Object

@@ -70,9 +70,11 @@ namespace Android.Media
 
         public PlaybackParams PlaybackParams { get; set; } = new PlaybackParams();
 
-        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer();
+        string _source;
 
-        public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new MediaPlayer();
+        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { _source = AndroidHost.Layouts.NameOf("Raw", resid) };
+
+        public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new MediaPlayer { _source = uri?.ToString() };
 
         public void SetOnCompletionListener(IOnCompletionListener listener) => _completion = listener;
 
@@ -80,9 +82,9 @@ namespace Android.Media
 
         public void SetOnPreparedListener(IOnPreparedListener listener) => _prepared = listener;
 
-        public void SetDataSource(string path) { }
+        public void SetDataSource(string path) => _source = path;
 
-        public void SetDataSource(Context context, Android.Net.Uri uri) { }
+        public void SetDataSource(Context context, Android.Net.Uri uri) => _source = uri?.ToString();
 
         public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { }
 
@@ -107,9 +109,11 @@ namespace Android.Media
             Prepared?.Invoke(this, EventArgs.Empty);
         }, 0, null);
 
-        /// <summary>Plays nothing: a player that does not loop completes at once (on the main thread).</summary>
+        /// <summary>Plays nothing (prints one line): a player that does not loop completes at once (on the main thread).</summary>
         public void Start()
         {
+            if (!IsPlaying)
+                AndroidHost.Device.Show("sound: " + (_source ?? "media") + (Looping ? " (looping)" : ""));
             IsPlaying = true;
             if (Looping)
                 return;
@@ -155,28 +159,37 @@ namespace Android.Media
 
         IOnLoadCompleteListener _listener;
         int _nextSound, _nextStream;
+        readonly System.Collections.Generic.Dictionary<int, string> _names = new System.Collections.Generic.Dictionary<int, string>();
 
         public SoundPool(int maxStreams, [GeneratedEnum] Stream streamType, int srcQuality) { }
 
         public void SetOnLoadCompleteListener(IOnLoadCompleteListener listener) => _listener = listener;
 
         /// <summary>The sound is "loaded" at once: the listener hears it on the main thread.</summary>
-        public int Load(string path, int priority) => Loaded();
+        public int Load(string path, int priority) => Loaded(path);
 
-        public int Load(Context context, int resId, int priority) => Loaded();
+        public int Load(Context context, int resId, int priority) => Loaded(AndroidHost.Layouts.NameOf("Raw", resId));
 
         public int Load(Android.Content.Res.AssetFileDescriptor afd, int priority) => Loaded();
 
         public System.Threading.Tasks.Task<int> LoadAsync(Java.IO.FileDescriptor fd, long offset, long length, int priority) => System.Threading.Tasks.Task.FromResult(Loaded());
 
-        int Loaded()
+        int Loaded(string name = null)
         {
             int id = ++_nextSound;
+            _names[id] = name;
             Looper.MainLooper.Enqueue(() => _listener?.OnLoadComplete(this, id, 0), 0, null);
             return id;
         }
 
-        public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate) => soundID > 0 ? ++_nextStream : 0;
+        /// <summary>Plays nothing; a loaded sound prints one line.</summary>
+        public int Play(int soundID, float leftVolume, float rightVolume, int priority, int loop, float rate)
+        {
+            if (!_names.TryGetValue(soundID, out var name))
+                return 0;
+            AndroidHost.Device.Show("sound: " + (name ?? "sound " + soundID) + (loop != 0 ? " (looping)" : ""));
+            return ++_nextStream;
+        }
 
         public void Stop(int streamID) { }
 
@@ -423,7 +436,11 @@ namespace Android.Media
         public AudioAttributes AudioAttributes { get; set; }
         public Stream StreamType { get; set; }
         public string GetTitle(Context context) => Uri?.LastPathSegment;
-        public void Play() => IsPlaying = true;
+        public void Play()
+        {
+            AndroidHost.Device.Show("sound: ringtone " + Uri);
+            IsPlaying = true;
+        }
         public void Stop() => IsPlaying = false;
     }
 
