@@ -45,6 +45,54 @@ namespace AppTests
             Assert.Contains("TEXT from 1001 to user:5:Operator: hi op", run.Server);
         }
 
+        [Fact]
+        public void LongPressDeletesAServerProfile()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AddProfile("5060"), "longtap lblServerName", "tap OK"]);
+
+            Assert.Contains("[dialog] \"Delete \"Local\"\"", run.Screens);
+            var after = run.Screens.Substring(run.Screens.LastIndexOf("> tap OK"));
+            Assert.DoesNotContain("#lblServerName \"Local\"", after);
+            Assert.Contains("#lblServerHeaderName \"Preloaded servers profile\"", after);
+        }
+
+        [Fact]
+        public void SosKeyPressAndReleaseSendTheAlarm()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "key sos down", "key sos up", "wait 1500"]);
+
+            Assert.Contains("ALARM from 1001 alarmType=alarm", run.Server);
+        }
+
+        [Fact]
+        public void HomeSendsTheAppAwayAndTheAssistGestureOrItsNotificationBringsItBack()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist", "home", "notification 9", "notification 1"]);
+
+            Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
+            Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
+            Assert.Contains("! no notification 9", run.Screens);
+            Assert.Matches("> notification 1\\r?\\n=== AppActivity", run.Screens);
+        }
+
+        [Fact]
+        public void BootStartsTheAppOnlyAfterALogin()
+        {
+            var fresh = AppRun.Start("GartaRo.dll", "wait 2000", "home", "broadcast android.intent.action.BOOT_COMPLETED", "wait 500");
+            Assert.Matches("> wait 500\\r?\\n=== \\(home screen\\)", fresh.Screens);
+
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "broadcast android.intent.action.BOOT_COMPLETED", "wait 500"]);
+            Assert.Matches("> broadcast android.intent.action.BOOT_COMPLETED\\r?\\n=== LoadingActivity", run.Screens);
+        }
+
+        [Fact]
+        public void MapShowsTheOwnPositionAfterAFix()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap Maps", "location 48.1 11.5"]);
+
+            Assert.Contains("* map: own position lat/lng: (48.1,11.5)", run.Screens);
+        }
+
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
         static UdpClient Listen(int port)
         {
