@@ -13,7 +13,7 @@ public enum AppType
     /// </summary>
     WatchClient = 3,
     AppLako = 4,
-    TRBO_SOS = 5,
+    TRBO_SOS = SOS,
     Prinoren = 6
 }
 
@@ -57,9 +57,9 @@ public enum ButtonType
     HardButtonRtt = 28,
     HardButtonPlayBack = 29,
     HardButtonNone = 30,
-    Playback = 31,
-    ChUp = 32,
-    ChDown = 33,
+    Playback = PlayBackRecords,
+    ChUp = ChannelUp,
+    ChDown = ChannelDown,
     PhoneCall = 34
 }
 
@@ -131,13 +131,13 @@ public enum FileStateType
     Completed = 25,
     Error = 26,
     Retry = 27,
-    BigFileReady = 28,
-    CloudReady = 29,
-    Download = 30,
-    ErrorDownload = 31,
-    ErrorUpload = 32,
+    BigFileReady = Downloaded,
+    CloudReady = NeedDownload,
+    Download = Downloading,
+    ErrorDownload = FailureDownload,
+    ErrorUpload = Failure,
     FILE_ERROR_SEND_REQUEST = 33,
-    FILE_WAIT_TRANSFER = 34,
+    FILE_WAIT_TRANSFER = Waiting,
     GetInfo = 35,
     PreviewDownload = 36,
     PreviewReady = 37,
@@ -175,7 +175,7 @@ public enum IpType
     /// none is 0, so default(IpType) is none.
     /// </summary>
     none = 0,
-    NotConnected = 3
+    NotConnected = none
 }
 
 public enum ConnectionInterface
@@ -199,10 +199,10 @@ public enum LocationModeType
     WiFiMobile = 2, //WiFi/A-GPS
     NoGPS = 3, //No GPS use Mapquest
     Dynamic = 4,
-    HighAccuracy = 5,
-    OffMode = 6,
-    SavingModeType = 7,
-    GPS = 8,
+    HighAccuracy = GPSWiFiMobile,
+    OffMode = NoGPS,
+    SavingModeType = WiFiMobile,
+    GPS = GPSWiFiMobile,
     On = 9,
     GPS_and_Services = 10,
     Location_without_Services = 11,
@@ -223,9 +223,9 @@ public enum PhoneCall
     Ringing = 3, //Звонит телефон    
     Disable = 4,
     DisableSilently = 5,
-    Start = 6,
-    End = 7,
-    IncomingCall = 8,
+    Start = Offhook,
+    End = Idle,
+    IncomingCall = Ringing,
     OutgoingCall = 9,
     Nothing = 10
 }
@@ -237,7 +237,7 @@ public enum PTTModeType
 {
     One = 1, /// Одно нажатие включает микрофон
     PressRelease = 2, /// Нажимая удерживаем включенным, отжимаем - выключаем
-    RightBottom = 3,
+    RightBottom = PressRelease,
     PTTDisable = 4,
     PTTEnable = 5,
     ONLY_BUTTON = 6,
@@ -283,7 +283,7 @@ public enum AudioDeviceType
     Earbud = 4,
     StreamPlayout = 5,
     VOICE = 6,
-    WiredHeadset = 7
+    WiredHeadset = Earbud
 }
 
 /// <summary>
@@ -353,22 +353,22 @@ public enum CallMode
     audioMonitor = 5, //Audio Monitor
     lw = 6, //Lone Worker
     unknown = -1,
-    ALARM = 7,
+    ALARM = ptt,
     CallModeVideoReceivOnly = 8,
     Video = videoMonitor,
     Single = 10,
     IndividualPTT = 11,
-    Call = 12,
+    Call = duplex,
     ConferenceCall = 13,
-    DuplexCall = 14,
+    DuplexCall = duplex,
     LoneWorker = lw,
-    LoneWorkerWindow = 16,
-    PrivateCall = 17,
+    LoneWorkerWindow = lw,
+    PrivateCall = ptt,
     SimpleCall = 18,
     SimpleSip = 19,
     SingleCall = 20,
-    audiovideo = 21,
-    call_alert = 22
+    audiovideo = videoCall,
+    call_alert = duplex
 }
 
 /// <summary>
@@ -482,7 +482,7 @@ public enum BeaconQuality
     Good = 2,
     Fair = 3,
     Weak = 4,
-    Bad = 5
+    Bad = Weak
 }
 
 /// <summary>
@@ -532,7 +532,7 @@ public enum GsmType
     GSM_5G = 3,
     None = 4,
     ERROR = 5,
-    Gsm = 6,
+    Gsm = GSM_2G,
     All = 7,
     NoSignal = 8
 }
@@ -557,8 +557,8 @@ public enum LocationTypePriority
 {
     Location = 0,
     Indoor = 1,
-    PHONE_PRIORITY = 2,
-    RADIO_PRIORITY = 3
+    PHONE_PRIORITY = Location,
+    RADIO_PRIORITY = Indoor
 }
 
 /// <summary>
@@ -607,7 +607,7 @@ public enum RegisterActivatedType
     Login = 4,
     None = 0,
     CallMe = 5,
-    New = 6,
-    Reset = 7,
+    New = EMail,
+    Reset = Phone,
     WhatsApp = 8
 }

@@ -32,8 +32,8 @@ namespace Device
             "commands:\n" +
             "  tap ID              click the view with that id name (ID[N]: the N-th such view, from 0),\n" +
             "                      or a dialog's button or list item, or another view, by its text\n" +
-            "  type ID TEXT        focus that EditText and set its text\n" +
-            "  press ID / release ID  touch down / lift the finger on that view (press-and-hold buttons)\n" +
+            "  type ID TEXT        focus that EditText (or the text field in that view, as a SearchView's) and set its text\n" +
+            "  press ID / release ID  touch down / lift the finger in the middle of that view\n" +
             "  back                the back key (cancels the open dialog, else the activity's OnBackPressed)\n" +
             "  screen              print the screen again\n" +
             "  wait MS             let the main thread run for MS milliseconds\n" +
@@ -47,6 +47,16 @@ namespace Device
             "  home                the home key: the app goes to the background\n" +
             "  broadcast ACTION    a broadcast from the system (BOOT_COMPLETED ...) to the registered and declared receivers\n" +
             "  assist              the assist gesture: starts the activity whose filter takes android.intent.action.ASSIST\n" +
+            "  qr TEXT             a QR code with that text (\\n: a line break) in front of the camera\n" +
+            "  file PATH           answer the pending file chooser, gallery or camera request with that file (file alone: cancel)\n" +
+            "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
+            "  shake               the phone shaken hard for 2 s\n" +
+            "  gps off|on          switch the device's location off or on\n" +
+            "  ble NAME            a Bluetooth LE PTT accessory with that name comes in range\n" +
+            "  blebutton NAME N    that accessory's buttons report N (1 PTT, 2 orange, 4 right, 0 released)\n" +
+            "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
+            "  tile                tap the app's quick-settings tile\n" +
+            "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -161,7 +171,7 @@ namespace Device
                         if (v == null)
                             Out.WriteLine("! no visible view " + arg);
                         else
-                            v.DispatchTouchEvent(MotionEvent.Obtain(0, 0, down ? MotionEventActions.Down : MotionEventActions.Up, 0, 0, 0));
+                            Touch.On(v, down ? MotionEventActions.Down : MotionEventActions.Up);
                     });
                     return true;
                 case "back":
@@ -198,6 +208,48 @@ namespace Device
                     return true;
                 case "assist":
                     OnMain(Assist);
+                    return true;
+                case "qr" when arg != null:
+                    var code = line.Substring(line.IndexOf(' ') + 1).Trim().Replace("\\n", "\n");
+                    Barcodes.Show(code); // from the camera's thread, as a detector gets it
+                    return true;
+                case "file":
+                    var picked = arg == null ? null : line.Substring(line.IndexOf(' ') + 1).Trim();
+                    if (picked != null && !File.Exists(picked))
+                        Out.WriteLine("! no file " + picked);
+                    else if (!Results.Answer(picked))
+                        Out.WriteLine("! no file chooser, gallery or camera request is pending");
+                    return true;
+                case "accel" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 2:
+                    var yz = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Sensors.Acceleration(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(yz[0], CultureInfo.InvariantCulture), float.Parse(yz[1], CultureInfo.InvariantCulture));
+                    return true;
+                case "shake":
+                    Sensors.Shake();
+                    return true;
+                case "gps" when arg == "off" || arg == "on":
+                    Locations.Switch(arg == "on");
+                    return true;
+                case "ble" when arg != null:
+                    Ble.InRange(line.Substring(line.IndexOf(' ') + 1).Trim());
+                    return true;
+                case "blebutton" when parts.Length == 3:
+                    var cut = line.TrimEnd().LastIndexOf(' ');
+                    var accessory = line.Substring(line.IndexOf(' ') + 1, cut - line.IndexOf(' ') - 1).Trim();
+                    if (!Ble.Button(accessory, int.Parse(line.Substring(cut + 1), CultureInfo.InvariantCulture)))
+                        Out.WriteLine("! no Bluetooth accessory " + accessory + " in range");
+                    return true;
+                case "beacon" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
+                    var ids = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                    Beacons.Show(arg, ids[0], ids[1], ids[2]);
+                    return true;
+                case "tile":
+                    if (!Widgets.ClickTile())
+                        Out.WriteLine("! the app has no quick-settings tile");
+                    return true;
+                case "widget":
+                    if (arg == null ? !Widgets.UpdateWidget() : !Widgets.ClickWidget(arg))
+                        Out.WriteLine(arg == null ? "! the app has no widget" : "! no tap on the widget's " + arg);
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");
@@ -274,6 +326,13 @@ namespace Device
         static void Enter(string id, string text)
         {
             var view = Dialogs().Reverse().Select(d => Find(d.HostView, id)).FirstOrDefault(v => v != null) ?? Find(ContentView(Activities.Current), id);
+            // A box that holds a text field (a SearchView) takes the text in that field.
+            if (view is ViewGroup box && view is not EditText)
+            {
+                var inner = new List<View>();
+                Visible(box, inner);
+                view = inner.OfType<EditText>().FirstOrDefault() ?? view;
+            }
             if (view is EditText field)
             {
                 // As a person does: the field takes the focus (its focus listeners run), then the text.

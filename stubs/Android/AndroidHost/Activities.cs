@@ -99,7 +99,7 @@ namespace AndroidHost
             }
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
-                Device.Show("StartActivity: " + intent);
+                Results.Started(from, intent, requestCode);
                 return;
             }
             Looper.MainLooper.Enqueue(() => Launch(type, intent, requestCode >= 0 ? from as Activity : null, requestCode), 0, null);

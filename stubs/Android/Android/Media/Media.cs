@@ -84,6 +84,8 @@ namespace Android.Media
 
         public void SetDataSource(string path) => _source = path;
 
+        public void SetSurface(Android.Views.Surface surface) { }
+
         public void SetDataSource(Context context, Android.Net.Uri uri) => _source = uri?.ToString();
 
         public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { }
