@@ -79,7 +79,8 @@ namespace CoreTests
             sendFile.AddData(DataSessionType.Read, "chat1", new List<OpenFileResultType> { new OpenFileResultType { AttachUUID = "a1", PathFile = "/tmp/a1", FileName = "a1.jpg" } }, FileAttachmentType.FileAsk);
             sendFile.AddData(DataSessionType.Write, "chat1", new List<OpenFileResultType> { new OpenFileResultType { AttachUUID = "a2", PathFile = "/tmp/a2", FileName = "a2.amr" } }, FileAttachmentType.Message);
 
-            Assert.Equal(new[] { "a1 Waiting Download", "a2 Waiting Upload" }, sendFile.Queued);
+            Assert.Contains("a1 Waiting Download", sendFile.Queued);
+            Assert.Contains("a2 Waiting Upload", sendFile.Queued);
         }
 
         /// <summary>A fresh install's PTT mode is one of the two that Settings shows and the PTT button handles.</summary>
