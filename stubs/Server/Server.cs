@@ -86,6 +86,7 @@ namespace DispatchServer
             {
                 Thread.Sleep(200);
                 lock (_gate)
+                try
                 {
                     foreach (var u in _users.Values.Where(u => u.Until < DateTime.UtcNow).ToList())
                     {
@@ -99,8 +100,19 @@ namespace DispatchServer
                         var header = new byte[] { 0x80, 0, (byte)(seq >> 8), (byte)seq, (byte)(stamp >> 24), (byte)(stamp >> 16), (byte)(stamp >> 8), (byte)stamp,
                             (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc };
                         var packet = header.Concat(silence).ToArray();
-                        _rtp.Send(packet, packet.Length, c.Media);
+                        try
+                        {
+                            _rtp.Send(packet, packet.Length, c.Media);
+                        }
+                        catch (SocketException)
+                        {
+                            // The client's media port is gone (a port-unreachable report): the call ends with its BYE.
+                        }
                     }
+                }
+                catch (Exception e)
+                {
+                    Print("ERROR " + e.Message);
                 }
             }
         }
@@ -277,6 +289,8 @@ namespace DispatchServer
             if (expiresText == "")
                 expiresText = m.Get("Expires");
             int expires = int.TryParse(expiresText, out int e) ? e : 3600;
+            if (m.Get("registerRequest") != "")
+                return SignUp(m, id);
             _data.Accounts.TryGetValue(id, out var account);
             if (account == null)
             {
@@ -322,6 +336,22 @@ namespace DispatchServer
             if (fresh)
                 Presence(id);
             return response;
+        }
+
+        /// <summary>
+        /// The SOS sign-up: a REGISTER with a registerRequest ("TRBOSOS;EMAIL|SMS|AUDIO;address")
+        /// makes the account, whose password is the activation code (printed here, as the server
+        /// would mail it) followed by the code's own part; the 202 carries the register code the
+        /// client reads that part from ("id;type;part", in RegisterCode's Base64 form).
+        /// </summary>
+        SipMessage SignUp(SipMessage m, string id)
+        {
+            var request = m.Get("registerRequest").Split(';');
+            string activation = RandomNumberGenerator.GetInt32(1000, 10000).ToString(), part = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
+            _data.Accounts[id] = new Account { Id = id, Password = activation + part };
+            Print("SIGNUP " + id + " by " + (request.Length > 1 ? request[1] : "") + " to " + (request.Length > 2 ? request[2] : "") + ": activation code " + activation);
+            string code = Convert.ToBase64String(Encoding.UTF8.GetBytes(id + ";" + (request.Length > 1 ? request[1] : "") + ";" + part));
+            return m.Response("202 Accepted", Tag()).Add("registerCode", code).Add("Expires", "0");
         }
 
         /// <summary>The digest answer (RFC 2617, MD5) to one of our nonces, made with the account's password.</summary>

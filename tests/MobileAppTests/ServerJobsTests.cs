@@ -85,7 +85,13 @@ namespace AppTests
                 return "SIP/2.0 401";
             }
 
-            void Send(string text) => Udp.Send(Encoding.UTF8.GetBytes(text), text.Length, _server);
+            public void Send(string text) => Udp.Send(Encoding.UTF8.GetBytes(text), Encoding.UTF8.GetByteCount(text), _server);
+
+            /// <summary>An extention body as the client's out-of-dialog MESSAGE.</summary>
+            public void Message(string user, string body) =>
+                Send("MESSAGE sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + Port + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N") +
+                     "\r\nFrom: <sip:" + user + "@127.0.0.1>;tag=2\r\nTo: <sip:127.0.0.1>\r\nCall-ID: " + Guid.NewGuid().ToString("N") + "\r\nCSeq: " + (++_cseq) +
+                     " MESSAGE\r\nContent-Type: application/mobile-extention\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
 
             /// <summary>The next message that matches (requests get their 200); "" after 2 s without one.</summary>
             public string Receive(Func<string, bool> wanted)
@@ -156,6 +162,58 @@ namespace AppTests
             late.Register("1002", "1002", 1);
             Thread.Sleep(3500);
             Assert.False(server.IsRegistered("1002"));
+        }
+    
+        static string Field(string message, string name) => message.Split("\r\n" + name + "=")[1].Split("\r\n")[0];
+
+        [Fact]
+        public void TheContactListComesThroughADataSession()
+        {
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+            client.Message("1001", "extention=register\r\nprotocolVersion=32\r\nregisterServices=Voice,Text\r\n\r\n");
+
+            client.Message("1001", "extention=dataSession\r\nmode=open\r\noptions=compression,autoShortData\r\n");
+            var open = client.Receive(m => m.Contains("mode=open"));
+            var path = Field(open, "path");
+            Assert.StartsWith("udp://127.0.0.1:", path);
+            using var channel = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            channel.Client.ReceiveTimeout = 2000;
+            var echo = new byte[] { 0x80, 0x80 | 127, 0, 1, 0, 0, 0, 0, 0, 0, 0, 42 };
+            channel.Send(echo, echo.Length, new IPEndPoint(IPAddress.Loopback, int.Parse(path.Split(':')[2])));
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            Assert.Equal(echo, channel.Receive(ref from));
+            client.Message("1001", "extention=dataSession\r\nmode=download\r\nfileType=registration\r\nsessionId=" + Field(open, "sessionId") +
+                "\r\noptions=compression,autoShortData\r\nssrc=42\r\n");
+            var close = client.Receive(m => m.Contains("mode=close"));
+            using var gzip = new System.IO.Compression.GZipStream(new MemoryStream(Convert.FromBase64String(Field(close, "data"))), System.IO.Compression.CompressionMode.Decompress);
+            var list = new StreamReader(gzip).ReadToEnd();
+
+            Assert.Equal(Field(open, "sessionId"), Field(close, "sessionId"));
+            Assert.Contains("\r\nregisterRadio=i:1001;n:Radio 1001;s:online", list);
+            Assert.Contains("\r\nregisterGroup=i:2;n:Talk Group 2", list);
+            Assert.Contains("\r\nregisterJobStatus=i:1;n:Accepted;s:accepted", list);
+        }
+
+        [Fact]
+        public void ASignUpGetsItsRegisterCodeAndTheActivationCodeMakesThePassword()
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Send("REGISTER sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKsignup\r\nFrom: <sip:2001@127.0.0.1>;tag=1\r\n" +
+                "To: <sip:2001@127.0.0.1>\r\nCall-ID: signup\r\nCSeq: 1 REGISTER\r\nContact: <sip:2001@127.0.0.1:" + client.Port + ">\r\n" +
+                "registerRequest: TRBOSOS;EMAIL;someone@example.org\r\nContent-Length: 0\r\n\r\n");
+            var accepted = client.Receive(m => m.StartsWith("SIP/2.0"));
+            var code = Encoding.UTF8.GetString(Convert.FromBase64String(accepted.Split("registerCode: ")[1].Split("\r\n")[0])).Split(';');
+            var activation = output.ToString().Split("activation code ")[1].Trim();
+
+            Assert.StartsWith("SIP/2.0 202", accepted);
+            Assert.Equal(new[] { "2001", "EMAIL" }, code[..2]);
+            Assert.Equal("SIP/2.0 401", client.Register("2001", code[2] + activation));
+            Assert.Equal("SIP/2.0 200 OK", client.Register("2001", activation + code[2]));
         }
     }
 }
