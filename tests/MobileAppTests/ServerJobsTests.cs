@@ -215,5 +215,83 @@ namespace AppTests
             Assert.Equal("SIP/2.0 401", client.Register("2001", code[2] + activation));
             Assert.Equal("SIP/2.0 200 OK", client.Register("2001", activation + code[2]));
         }
+    
+        [Fact]
+        public void TextsGoToTheRadioOrTheGroupsMembersAndTheSenderGetsItsAck()
+        {
+            StartServer(out int port);
+            using var first = new Client(port);
+            using var second = new Client(port);
+            first.Register("1001", "any");
+            second.Register("1002", "1002");
+
+            first.Message("1001", "extention=textMessage\r\ntarget=radio:1002:Radio 1002\r\nrequestId=7\r\nsubject=<JTS>12\r\ntext=do it\r\n");
+            var passed = second.Receive(m => m.Contains("extention=textMessage"));
+            var delivered = first.Receive(m => m.Contains("extention=textMessageAck"));
+            first.Message("1001", "extention=textMessage\r\ntarget=radio:1003:Radio 1003\r\nrequestId=8\r\ntext=hello\r\n");
+            var notDelivered = first.Receive(m => m.Contains("extention=textMessageAck"));
+            second.Message("1002", "extention=textMessage\r\ntarget=group:2:Talk Group 2\r\nrequestId=9\r\ntext=all\r\n");
+            var toGroup = first.Receive(m => m.Contains("extention=textMessage\r\n"));
+
+            Assert.Contains("\r\nsource=radio:1001@Radio 1001\r\n", passed);
+            Assert.Contains("\r\nsubject=<JTS>12\r\n", passed);
+            Assert.Contains("\r\ntext=do it\r\n", passed);
+            Assert.Contains("\r\nsource=radio:1002@Radio 1002\r\n", delivered);
+            Assert.Equal(Field(passed, "messageId"), Field(delivered, "messageId"));
+            Assert.Equal("7", Field(delivered, "requestId"));
+            Assert.Equal("1", Field(delivered, "success"));
+            Assert.Equal("8", Field(notDelivered, "requestId"));
+            Assert.Equal("0", Field(notDelivered, "success"));
+            Assert.Equal("1003 is not registered", Field(notDelivered, "reason"));
+            Assert.Contains("\r\ntarget=group:2@Talk Group 2\r\n", toGroup);
+            Assert.Contains("\r\nsource=radio:1002@Radio 1002\r\n", toGroup);
+        }
+
+        [Fact]
+        public void ACallAlertGetsItsPlaceInTheQueue()
+        {
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+
+            client.Message("1001", "extention=callAlert\r\ntarget=user:5:Operator\r\nrequestId=3\r\n");
+            var first = client.Receive(m => m.Contains("extention=callAlertAck"));
+            client.Message("1001", "extention=callAlert\r\ntarget=user:5:Operator\r\nrequestId=4\r\n");
+            var second = client.Receive(m => m.Contains("extention=callAlertAck"));
+
+            Assert.Equal("queued", Field(first, "state"));
+            Assert.Equal("3", Field(first, "requestId"));
+            Assert.Equal("1", Field(first, "queueNo"));
+            Assert.Equal("2", Field(second, "queueNo"));
+        }
+
+        [Fact]
+        public void ADuplexCallIsAnsweredOpenGetsRtpAndItsDtmfIsRead()
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+            using var media = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            media.Client.ReceiveTimeout = 2000;
+            int mediaPort = ((IPEndPoint)media.Client.LocalEndPoint).Port;
+            string sdp = "v=0\r\no=- 1 1 IN IP4 127.0.0.1\r\ns=-\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\nm=audio " + mediaPort + " RTP/AVP 0\r\n";
+            client.Send("INVITE sip:1002@127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKcall\r\nFrom: <sip:1001@127.0.0.1>;tag=3\r\n" +
+                "To: <sip:1002@127.0.0.1>\r\nCall-ID: call1\r\nCSeq: 1 INVITE\r\nContact: <sip:1001@127.0.0.1:" + client.Port + ">\r\n" +
+                "mobile-extention.target: radio:1002:Radio 1002\r\nmobile-extention.callMode: duplex\r\nContent-Type: application/sdp\r\nContent-Length: " + sdp.Length + "\r\n\r\n" + sdp);
+            var ok = client.Receive(m => m.StartsWith("SIP/2.0 200"));
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            var rtp = media.Receive(ref from);
+            Assert.Contains("\r\nmobile-extention.pttState: ON\r\n", ok);
+            Assert.Equal(0x80, rtp[0]);
+            Assert.Equal(int.Parse(ok.Split("m=audio ")[1].Split(' ')[0]), from.Port);
+
+            var dtmf = new byte[] { 0x80, 101, 0, 1, 0, 0, 0, 9, 0, 0, 0, 1, 5, 10, 0, 160 };
+            media.Send(dtmf, dtmf.Length, from);
+            media.Send(dtmf, dtmf.Length, from);
+            Thread.Sleep(500);
+            Assert.Equal(2, output.ToString().Split("DTMF from 1001 call 1: 5").Length);
+        }
     }
 }
