@@ -147,7 +147,8 @@ namespace DispatchServer
         }
 
         /// <summary>The data channel of the data sessions: the client's echo packet (payload type 127)
-        /// comes back as it is, which tells the client the channel is open.</summary>
+        /// comes back as it is, which tells the client the channel is open; a data packet (126) of an
+        /// upload is kept at its offset (the RTP timestamp). Each SSRC's address is where a download goes.</summary>
         void DataChannelLoop()
         {
             while (true)
@@ -156,11 +157,88 @@ namespace DispatchServer
                 try
                 {
                     var p = _dataChannel.Receive(ref from);
-                    if (p.Length >= 12 && (p[1] & 0x7F) == 127)
+                    if (p.Length < 12)
+                        continue;
+                    uint ssrc = (uint)((p[8] << 24) | (p[9] << 16) | (p[10] << 8) | p[11]);
+                    lock (_gate)
+                    {
+                        _channels[ssrc] = from;
+                        var upload = _uploads.Values.FirstOrDefault(u => u.Ssrc == ssrc);
+                        if ((p[1] & 0x7F) == 126 && upload != null)
+                            upload.Parts[(p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7]] = p.Skip(12).ToArray();
+                    }
+                    if ((p[1] & 0x7F) == 127)
                         _dataChannel.Send(p, p.Length, from);
                 }
                 catch (SocketException)
                 {
+                }
+            }
+        }
+
+        /// <summary>An attachment being uploaded: its parts by offset.</summary>
+        class Upload
+        {
+            public string FileId;
+            public uint Ssrc;
+            public long Length;
+            public SortedDictionary<int, byte[]> Parts = new SortedDictionary<int, byte[]>();
+        }
+
+        readonly Dictionary<uint, IPEndPoint> _channels = new Dictionary<uint, IPEndPoint>();
+        readonly Dictionary<string, Upload> _uploads = new Dictionary<string, Upload>();
+        readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
+        readonly Dictionary<string, (string fileId, uint ssrc)> _downloads = new Dictionary<string, (string fileId, uint ssrc)>();
+
+        /// <summary>The ranges of an upload not received yet, as the client's lostData lines ("offset:length").</summary>
+        static List<string> Lost(Upload upload)
+        {
+            var lost = new List<string>();
+            long at = 0;
+            foreach (var part in upload.Parts)
+            {
+                if (part.Key > at)
+                    lost.Add(at + ":" + (part.Key - at));
+                at = Math.Max(at, part.Key + part.Value.Length);
+            }
+            if (at < upload.Length)
+                lost.Add(at + ":" + (upload.Length - at));
+            return lost;
+        }
+
+        /// <summary>The data session CRC (CRC-32 polynomial 04C11DB7, MSB first, from 0; 0 is sent as 01010101).</summary>
+        static uint Crc(byte[] data)
+        {
+            uint crc = 0;
+            foreach (byte b in data)
+            {
+                uint t = (uint)b << 24;
+                for (int i = 0; i < 8; i++, t <<= 1)
+                    crc = ((crc ^ t) & 0x80000000) != 0 ? (crc << 1) ^ 0x04c11db7 : crc << 1;
+            }
+            return crc == 0 ? 0x01010101 : crc;
+        }
+
+        /// <summary>Sends a file's ranges (all of it without lostData lines) to the client's data
+        /// channel as data packets (126) with its SSRC, the offset as timestamp, the marker on the last.</summary>
+        void SendParts(byte[] file, uint ssrc, List<string> ranges)
+        {
+            if (!_channels.TryGetValue(ssrc, out var to))
+                return;
+            if (ranges.Count == 0)
+                ranges.Add("0:*");
+            int seq = 0;
+            foreach (var range in ranges)
+            {
+                int start = int.Parse(range.Split(':')[0]), end = range.EndsWith("*") ? file.Length : start + int.Parse(range.Split(':')[1]);
+                for (int at = start; at < Math.Min(end, file.Length); at += 1024)
+                {
+                    int n = Math.Min(1024, Math.Min(end, file.Length) - at);
+                    seq++;
+                    var packet = new byte[] { 0x80, (byte)((at + n >= file.Length ? 0x80 : 0) | 126), (byte)(seq >> 8), (byte)seq,
+                        (byte)(at >> 24), (byte)(at >> 16), (byte)(at >> 8), (byte)at, (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc }
+                        .Concat(file.Skip(at).Take(n)).ToArray();
+                    _dataChannel.Send(packet, packet.Length, to);
                 }
             }
         }
@@ -506,13 +584,17 @@ namespace DispatchServer
         /// <summary>
         /// The data sessions (SendFileBase): an open gets a session id and the UDP data channel's
         /// address; the contact list ("registration") is answered as short data (autoShortData) on
-        /// the close, gzip-compressed when the open asked for compression; a query gets an empty
-        /// answer; a close is confirmed.
+        /// the close, gzip-compressed when asked, a query with empty data; an attachment upload is
+        /// taken from the data channel and confirmed on its finish (or the missing ranges asked
+        /// again), and a download of an uploaded attachment is sent there, then finished with its
+        /// length and CRC; a close is confirmed.
         /// </summary>
         void OnDataSession(List<KeyValuePair<string, string>> fields, string user, string rest)
         {
-            string mode = Value(fields, "mode"), session = Value(fields, "sessionId");
-            Print("DATASESSION from " + user + " " + rest);
+            string mode = Value(fields, "mode"), session = Value(fields, "sessionId"), fileType = Value(fields, "fileType"), fileId = Value(fields, "fileId");
+            uint.TryParse(Value(fields, "ssrc"), out uint ssrc);
+            var lostData = fields.Where(f => f.Key == "lostData").Select(f => f.Value).ToList();
+            Print("DATASESSION from " + user + " " + (rest.Length > 300 ? rest.Substring(0, 300) : rest));
             string reply = "extention=dataSession\r\n";
             switch (mode)
             {
@@ -520,9 +602,8 @@ namespace DispatchServer
                     reply += "mode=open\r\nsessionId=" + (_dataSession++) + "\r\npath=udp://127.0.0.1:" + ((IPEndPoint)_dataChannel.Client.LocalEndPoint).Port +
                              "\r\noptions=" + Value(fields, "options") + "\r\n";
                     break;
-                case "download" when Value(fields, "fileType") == "registration" || Value(fields, "fileType") == "query":
-                    string text = Value(fields, "fileType") == "registration" && _users.TryGetValue(user, out var u)
-                        ? "registration\r\n" + RegisterList(u.Protocol) : "";
+                case "download" when fileType == "registration" || fileType == "query":
+                    string text = fileType == "registration" && _users.TryGetValue(user, out var u) ? "registration\r\n" + RegisterList(u.Protocol) : "";
                     byte[] bytes = Encoding.UTF8.GetBytes(text);
                     if (Value(fields, "options").Contains("compression"))
                     {
@@ -533,12 +614,42 @@ namespace DispatchServer
                     }
                     reply += "mode=close\r\nsessionId=" + session + "\r\ndata=" + Convert.ToBase64String(bytes) + "\r\n";
                     break;
+                case "download" when _files.TryGetValue(fileId, out var file):
+                    reply += "mode=download\r\nsessionId=" + session + "\r\nlength=" + file.Length + "\r\n";
+                    SendBody(user, reply + "\r\n");
+                    SendParts(file, ssrc, lostData);
+                    reply = "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=" + file.Length + "\r\ncrc=" + Crc(file) + "\r\n";
+                    _downloads[session] = (fileId, ssrc);
+                    break;
+                case "repeat" when _downloads.TryGetValue(session, out var sent) && _files.TryGetValue(sent.fileId, out var again):
+                    SendParts(again, sent.ssrc, lostData);
+                    reply += "mode=finish\r\nsessionId=" + session + "\r\nlength=" + again.Length + "\r\ncrc=" + Crc(again) + "\r\n";
+                    break;
+                case "upload":
+                    _uploads[session] = new Upload { FileId = fileId, Ssrc = ssrc, Length = long.TryParse(Value(fields, "length"), out long l) ? l : 0 };
+                    reply += "mode=upload\r\nsessionId=" + session + "\r\n";
+                    break;
+                case "finish" when _uploads.TryGetValue(session, out var upload):
+                    var lost = Lost(upload);
+                    reply += "mode=finish\r\nsessionId=" + session + "\r\n" + string.Join("", lost.Select(x => "lostData=" + x + "\r\n"));
+                    if (lost.Count == 0)
+                    {
+                        var whole = new byte[upload.Length];
+                        foreach (var part in upload.Parts)
+                            Array.Copy(part.Value, 0, whole, part.Key, Math.Min(part.Value.Length, whole.Length - part.Key));
+                        _files[upload.FileId] = whole;
+                        _uploads.Remove(session);
+                        Print("ATTACHMENT " + upload.FileId + " from " + user + " (" + upload.Length + " bytes)");
+                    }
+                    break;
                 case "close":
                 case "cancel":
+                    _uploads.Remove(session);
+                    _downloads.Remove(session);
                     reply += "mode=close\r\nsessionId=" + session + "\r\n";
                     break;
                 default:
-                    reply += "mode=cancel\r\nsessionId=" + session + "\r\nreason=not supported\r\n";
+                    reply += "mode=cancel\r\nsessionId=" + session + "\r\nreason=" + (mode == "download" ? "no such file" : "not supported") + "\r\n";
                     break;
             }
             SendBody(user, reply + "\r\n");

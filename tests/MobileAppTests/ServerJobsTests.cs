@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -292,6 +293,74 @@ namespace AppTests
             media.Send(dtmf, dtmf.Length, from);
             Thread.Sleep(500);
             Assert.Equal(2, output.ToString().Split("DTMF from 1001 call 1: 5").Length);
+        }
+    
+        /// <summary>Opens a data session and its channel (the echo comes back); the session id.</summary>
+        static string OpenSession(Client client, string user, UdpClient channel, uint ssrc, out IPEndPoint path)
+        {
+            client.Message(user, "extention=dataSession\r\nmode=open\r\n");
+            var open = client.Receive(m => m.Contains("mode=open"));
+            path = new IPEndPoint(IPAddress.Loopback, int.Parse(Field(open, "path").Split(':')[2]));
+            channel.Client.ReceiveTimeout = 2000;
+            var echo = Packet(127, 0, ssrc, new byte[0]);
+            channel.Send(echo, echo.Length, path);
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            channel.Receive(ref from);
+            return Field(open, "sessionId");
+        }
+
+        static byte[] Packet(int type, int offset, uint ssrc, byte[] payload) =>
+            new byte[] { 0x80, (byte)type, 0, 1, (byte)(offset >> 24), (byte)(offset >> 16), (byte)(offset >> 8), (byte)offset,
+                (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc }.Concat(payload).ToArray();
+
+        [Fact]
+        public void AnAttachmentUploadedByOneClientReachesAnother()
+        {
+            StartServer(out int port);
+            using var sender = new Client(port);
+            using var receiver = new Client(port);
+            sender.Register("1001", "any");
+            receiver.Register("1002", "1002");
+            var file = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+            using var up = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            string session = OpenSession(sender, "1001", up, 11, out var path);
+
+            sender.Message("1001", "extention=dataSession\r\nmode=upload\r\nsessionId=" + session + "\r\nfileType=attachment\r\nfileId=f1\r\nlength=2500\r\nssrc=11\r\n");
+            Assert.Contains("mode=upload", sender.Receive(m => m.Contains("extention=dataSession")));
+            foreach (int at in new[] { 0, 2048 })
+                up.Send(Packet(126, at, 11, file.Skip(at).Take(1024).ToArray()), 12 + Math.Min(1024, 2500 - at), path);
+            Thread.Sleep(200);
+            sender.Message("1001", "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=2500\r\n");
+            Assert.Equal("1024:1024", Field(sender.Receive(m => m.Contains("mode=finish")), "lostData"));
+            up.Send(Packet(126, 1024, 11, file.Skip(1024).Take(1024).ToArray()), 12 + 1024, path);
+            Thread.Sleep(200);
+            sender.Message("1001", "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=2500\r\n");
+            Assert.DoesNotContain("lostData", sender.Receive(m => m.Contains("mode=finish")));
+            sender.Message("1001", "extention=textMessage\r\ntarget=radio:1002:Radio 1002\r\nrequestId=1\r\nattach=i:f1;n:photo.png;s:2500\r\ntext=\r\n");
+            Assert.Equal("i:f1;n:photo.png;s:2500", Field(receiver.Receive(m => m.Contains("extention=textMessage")), "attach"));
+
+            using var down = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            string downSession = OpenSession(receiver, "1002", down, 22, out _);
+            receiver.Message("1002", "extention=dataSession\r\nmode=download\r\nfileType=attachment\r\nsessionId=" + downSession + "\r\nfileId=f1\r\nssrc=22\r\n");
+            Assert.Equal("2500", Field(receiver.Receive(m => m.Contains("mode=download")), "length"));
+            var got = new byte[2500];
+            for (int n = 0; n < 3; n++)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                var p = down.Receive(ref from);
+                Assert.Equal(126, p[1] & 0x7F);
+                Assert.Equal(22, p[11]);
+                Array.Copy(p, 12, got, (p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7], p.Length - 12);
+            }
+            var finish = receiver.Receive(m => m.Contains("mode=finish"));
+
+            Assert.Equal(file, got);
+            Assert.Equal("2500", Field(finish, "length"));
+            uint crc = 0;
+            foreach (byte b in file)
+                for (uint i = 0, t = (uint)b << 24; i < 8; i++, t <<= 1)
+                    crc = ((crc ^ t) & 0x80000000) != 0 ? (crc << 1) ^ 0x04c11db7 : crc << 1;
+            Assert.Equal(crc.ToString(), Field(finish, "crc"));
         }
     }
 }
