@@ -1,8 +1,11 @@
 // Stand-in for the SIP SDK (PortSIP VoIP SDK), which no package registry serves: the SDK object,
 // with the members that the apps call. Signalling is real: plain SIP text (RFC 3261) over UDP,
 // from the local port that initialize binds to the server that setUser names (OPTIONS go to the
-// address they name). Audio, video, codecs, devices, QoS and recording are a device with no
-// media: those calls are accepted and do nothing. TLS/TCP are not spoken: every transport is UDP.
+// address they name); a REGISTER challenged for digest credentials is sent again with the
+// password. Media: RTP that a call's far end sends to the call's audio port raises
+// onReceivedRTPPacket, and sendDtmf sends RFC 2833 events there; audio, video, codecs, devices,
+// QoS and recording are a device: those calls are accepted and do nothing. TLS/TCP are not
+// spoken: every transport is UDP.
 // Conventions as the SDK: 0 = success, negative = error; session and message ids are positive.
 // Callbacks come on the stand-in's receive thread (the callers marshal to their main thread).
 // Of SipBase's overloaded callbacks the stand-in raises onInviteRinging(id, text, code) and the

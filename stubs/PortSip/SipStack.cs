@@ -1,7 +1,8 @@
 // Stand-in for the SIP SDK (PortSIP VoIP SDK), which no package registry serves: the SIP engine
 // behind PortSipLib. One UDP socket; one thread receives, answers and raises the callbacks, and
 // between packets resends unanswered requests (RFC 3261 timers, 32 s limit = local 408) and
-// refreshes the registration. State changes under one lock; sends and callbacks run after it.
+// refreshes the registration (answering a digest challenge, RFC 2617). A second UDP socket, the
+// calls' audio port, takes the far end's RTP. State changes under one lock; sends and callbacks run after it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
