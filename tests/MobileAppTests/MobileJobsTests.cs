@@ -65,4 +65,34 @@ namespace AppTests
             Assert.Contains("#ptt_text \"PTT BUTTON\"", after);
         }
     }
+
+    /// <summary>Calls that the server places to the mobile app.</summary>
+    public class MobileIncomingCallTests
+    {
+        [Fact]
+        public void AnsweredIncomingPrivateCallIsRecordedAsAPrivateCall()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. MobileJobsTests.Login, "wait 2000", "server call 1001", "wait 1500", "press PttButton", "wait 800", "release PttButton", "wait 500",
+                 "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
+
+            Assert.Contains("PTT from 1001 pttState=ON", run.Server);
+            var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
+            Assert.Contains("#typeText \"Operator\"", recent);
+            Assert.Contains("#textmessage \"Private call\"", recent);
+            Assert.DoesNotContain("No answered Private Call", run.Screens);
+        }
+
+        [Fact(Skip = "needs the server stand-in to place a duplex call (mobile-extention.callMode: duplex), e.g. 'call <user> duplex'")]
+        public void IncomingDuplexCallOpensItsWindowAndAnswersIntoTheCall()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. MobileJobsTests.Login, "wait 2000", "server call 1001 duplex", "wait 1500", "screen", "press button_image_left", "release button_image_left", "wait 1500"]);
+
+            var ringing = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
+            Assert.Contains("#label_name \"Operator\"", ringing);
+            Assert.Contains("#alarm_button_green", ringing);
+            Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
+        }
+    }
 }
