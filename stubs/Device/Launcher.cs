@@ -42,6 +42,14 @@ namespace Device
             "  notification        tap the last notification\n" +
             "  qr TEXT             a QR code with that text (\\n: a line break) in front of the camera\n" +
             "  file PATH           answer the pending file chooser, gallery or camera request with that file (file alone: cancel)\n" +
+            "  accel X Y Z         an accelerometer reading in m/s² (lying still on its back: 0 0 9.81)\n" +
+            "  shake               the phone shaken hard for 2 s\n" +
+            "  gps off|on          switch the device's location off or on\n" +
+            "  ble NAME            a Bluetooth LE PTT accessory with that name comes in range\n" +
+            "  blebutton NAME N    that accessory's buttons report N (1 PTT, 2 orange, 4 right, 0 released)\n" +
+            "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
+            "  tile                tap the app's quick-settings tile\n" +
+            "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -183,6 +191,37 @@ namespace Device
                         Out.WriteLine("! no file " + picked);
                     else if (!Results.Answer(picked))
                         Out.WriteLine("! no file chooser, gallery or camera request is pending");
+                    return true;
+                case "accel" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 2:
+                    var yz = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Sensors.Acceleration(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(yz[0], CultureInfo.InvariantCulture), float.Parse(yz[1], CultureInfo.InvariantCulture));
+                    return true;
+                case "shake":
+                    Sensors.Shake();
+                    return true;
+                case "gps" when arg == "off" || arg == "on":
+                    Locations.Switch(arg == "on");
+                    return true;
+                case "ble" when arg != null:
+                    Ble.InRange(line.Substring(line.IndexOf(' ') + 1).Trim());
+                    return true;
+                case "blebutton" when parts.Length == 3:
+                    var cut = line.TrimEnd().LastIndexOf(' ');
+                    var accessory = line.Substring(line.IndexOf(' ') + 1, cut - line.IndexOf(' ') - 1).Trim();
+                    if (!Ble.Button(accessory, int.Parse(line.Substring(cut + 1), CultureInfo.InvariantCulture)))
+                        Out.WriteLine("! no Bluetooth accessory " + accessory + " in range");
+                    return true;
+                case "beacon" when parts.Length == 3 && parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Length == 3:
+                    var ids = parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                    Beacons.Show(arg, ids[0], ids[1], ids[2]);
+                    return true;
+                case "tile":
+                    if (!Widgets.ClickTile())
+                        Out.WriteLine("! the app has no quick-settings tile");
+                    return true;
+                case "widget":
+                    if (arg == null ? !Widgets.UpdateWidget() : !Widgets.ClickWidget(arg))
+                        Out.WriteLine(arg == null ? "! the app has no widget" : "! no tap on the widget's " + arg);
                     return true;
                 default:
                     Out.WriteLine("! unknown command: " + line + " (\"help\" lists them)");
@@ -326,6 +365,9 @@ namespace Device
         {
             var sb = new StringBuilder();
             var activity = Activities.Current;
+            AndroidHost.Screen.Draw(ContentView(activity));
+            foreach (var dialog in Dialogs())
+                AndroidHost.Screen.Draw(dialog.HostView);
             sb.AppendLine("=== " + (activity == null ? "(no activity)" : activity.GetType().Name));
             var root = ContentView(activity);
             if (root != null)
