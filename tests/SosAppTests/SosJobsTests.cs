@@ -82,7 +82,7 @@ namespace AppTests
             Assert.Contains(token, run.Server);
         }
 
-        [Fact(Skip = "Waits for the device stand-in: the widget and tile commands")]
+        [Fact]
         public void WidgetTapReachesTheAppAndTheTileShowsItsState()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "widget", "widget imageViewManDownOn", "tile"]);
