@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -85,7 +86,13 @@ namespace AppTests
                 return "SIP/2.0 401";
             }
 
-            void Send(string text) => Udp.Send(Encoding.UTF8.GetBytes(text), text.Length, _server);
+            public void Send(string text) => Udp.Send(Encoding.UTF8.GetBytes(text), Encoding.UTF8.GetByteCount(text), _server);
+
+            /// <summary>An extention body as the client's out-of-dialog MESSAGE.</summary>
+            public void Message(string user, string body) =>
+                Send("MESSAGE sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + Port + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N") +
+                     "\r\nFrom: <sip:" + user + "@127.0.0.1>;tag=2\r\nTo: <sip:127.0.0.1>\r\nCall-ID: " + Guid.NewGuid().ToString("N") + "\r\nCSeq: " + (++_cseq) +
+                     " MESSAGE\r\nContent-Type: application/mobile-extention\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
 
             /// <summary>The next message that matches (requests get their 200); "" after 2 s without one.</summary>
             public string Receive(Func<string, bool> wanted)
@@ -156,6 +163,204 @@ namespace AppTests
             late.Register("1002", "1002", 1);
             Thread.Sleep(3500);
             Assert.False(server.IsRegistered("1002"));
+        }
+    
+        static string Field(string message, string name) => message.Split("\r\n" + name + "=")[1].Split("\r\n")[0];
+
+        [Fact]
+        public void TheContactListComesThroughADataSession()
+        {
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+            client.Message("1001", "extention=register\r\nprotocolVersion=32\r\nregisterServices=Voice,Text\r\n\r\n");
+
+            client.Message("1001", "extention=dataSession\r\nmode=open\r\noptions=compression,autoShortData\r\n");
+            var open = client.Receive(m => m.Contains("mode=open"));
+            var path = Field(open, "path");
+            Assert.StartsWith("udp://127.0.0.1:", path);
+            using var channel = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            channel.Client.ReceiveTimeout = 2000;
+            var echo = new byte[] { 0x80, 0x80 | 127, 0, 1, 0, 0, 0, 0, 0, 0, 0, 42 };
+            channel.Send(echo, echo.Length, new IPEndPoint(IPAddress.Loopback, int.Parse(path.Split(':')[2])));
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            Assert.Equal(echo, channel.Receive(ref from));
+            client.Message("1001", "extention=dataSession\r\nmode=download\r\nfileType=registration\r\nsessionId=" + Field(open, "sessionId") +
+                "\r\noptions=compression,autoShortData\r\nssrc=42\r\n");
+            var close = client.Receive(m => m.Contains("mode=close"));
+            using var gzip = new System.IO.Compression.GZipStream(new MemoryStream(Convert.FromBase64String(Field(close, "data"))), System.IO.Compression.CompressionMode.Decompress);
+            var list = new StreamReader(gzip).ReadToEnd();
+
+            Assert.Equal(Field(open, "sessionId"), Field(close, "sessionId"));
+            Assert.Contains("\r\nregisterRadio=i:1001;n:Radio 1001;s:online", list);
+            Assert.Contains("\r\nregisterGroup=i:2;n:Talk Group 2", list);
+            Assert.Contains("\r\nregisterJobStatus=i:1;n:Accepted;s:accepted", list);
+        }
+
+        [Fact]
+        public void ASignUpGetsItsRegisterCodeAndTheActivationCodeMakesThePassword()
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Send("REGISTER sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKsignup\r\nFrom: <sip:2001@127.0.0.1>;tag=1\r\n" +
+                "To: <sip:2001@127.0.0.1>\r\nCall-ID: signup\r\nCSeq: 1 REGISTER\r\nContact: <sip:2001@127.0.0.1:" + client.Port + ">\r\n" +
+                "registerRequest: TRBOSOS;EMAIL;someone@example.org\r\nContent-Length: 0\r\n\r\n");
+            var accepted = client.Receive(m => m.StartsWith("SIP/2.0"));
+            var code = Encoding.UTF8.GetString(Convert.FromBase64String(accepted.Split("registerCode: ")[1].Split("\r\n")[0])).Split(';');
+            var activation = output.ToString().Split("activation code ")[1].Trim();
+
+            Assert.StartsWith("SIP/2.0 202", accepted);
+            Assert.Equal(new[] { "2001", "EMAIL" }, code[..2]);
+            Assert.Equal("SIP/2.0 401", client.Register("2001", code[2] + activation));
+            Assert.Equal("SIP/2.0 200 OK", client.Register("2001", activation + code[2]));
+        }
+    
+        [Fact]
+        public void TextsGoToTheRadioOrTheGroupsMembersAndTheSenderGetsItsAck()
+        {
+            StartServer(out int port);
+            using var first = new Client(port);
+            using var second = new Client(port);
+            first.Register("1001", "any");
+            second.Register("1002", "1002");
+
+            first.Message("1001", "extention=textMessage\r\ntarget=radio:1002:Radio 1002\r\nrequestId=7\r\nsubject=<JTS>12\r\ntext=do it\r\n");
+            var passed = second.Receive(m => m.Contains("extention=textMessage"));
+            var delivered = first.Receive(m => m.Contains("extention=textMessageAck"));
+            first.Message("1001", "extention=textMessage\r\ntarget=radio:1003:Radio 1003\r\nrequestId=8\r\ntext=hello\r\n");
+            var notDelivered = first.Receive(m => m.Contains("extention=textMessageAck"));
+            second.Message("1002", "extention=textMessage\r\ntarget=group:2:Talk Group 2\r\nrequestId=9\r\ntext=all\r\n");
+            var toGroup = first.Receive(m => m.Contains("extention=textMessage\r\n"));
+
+            Assert.Contains("\r\nsource=radio:1001@Radio 1001\r\n", passed);
+            Assert.Contains("\r\nsubject=<JTS>12\r\n", passed);
+            Assert.Contains("\r\ntext=do it\r\n", passed);
+            Assert.Contains("\r\nsource=radio:1002@Radio 1002\r\n", delivered);
+            Assert.Equal(Field(passed, "messageId"), Field(delivered, "messageId"));
+            Assert.Equal("7", Field(delivered, "requestId"));
+            Assert.Equal("1", Field(delivered, "success"));
+            Assert.Equal("8", Field(notDelivered, "requestId"));
+            Assert.Equal("0", Field(notDelivered, "success"));
+            Assert.Equal("1003 is not registered", Field(notDelivered, "reason"));
+            Assert.Contains("\r\ntarget=group:2@Talk Group 2\r\n", toGroup);
+            Assert.Contains("\r\nsource=radio:1002@Radio 1002\r\n", toGroup);
+        }
+
+        [Fact]
+        public void ACallAlertGetsItsPlaceInTheQueue()
+        {
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+
+            client.Message("1001", "extention=callAlert\r\ntarget=user:5:Operator\r\nrequestId=3\r\n");
+            var first = client.Receive(m => m.Contains("extention=callAlertAck"));
+            client.Message("1001", "extention=callAlert\r\ntarget=user:5:Operator\r\nrequestId=4\r\n");
+            var second = client.Receive(m => m.Contains("extention=callAlertAck"));
+
+            Assert.Equal("queued", Field(first, "state"));
+            Assert.Equal("3", Field(first, "requestId"));
+            Assert.Equal("1", Field(first, "queueNo"));
+            Assert.Equal("2", Field(second, "queueNo"));
+        }
+
+        [Fact]
+        public void ADuplexCallIsAnsweredOpenGetsRtpAndItsDtmfIsRead()
+        {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            StartServer(out int port);
+            using var client = new Client(port);
+            client.Register("1001", "any");
+            using var media = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            media.Client.ReceiveTimeout = 2000;
+            int mediaPort = ((IPEndPoint)media.Client.LocalEndPoint).Port;
+            string sdp = "v=0\r\no=- 1 1 IN IP4 127.0.0.1\r\ns=-\r\nc=IN IP4 127.0.0.1\r\nt=0 0\r\nm=audio " + mediaPort + " RTP/AVP 0\r\n";
+            client.Send("INVITE sip:1002@127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKcall\r\nFrom: <sip:1001@127.0.0.1>;tag=3\r\n" +
+                "To: <sip:1002@127.0.0.1>\r\nCall-ID: call1\r\nCSeq: 1 INVITE\r\nContact: <sip:1001@127.0.0.1:" + client.Port + ">\r\n" +
+                "mobile-extention.target: radio:1002:Radio 1002\r\nmobile-extention.callMode: duplex\r\nContent-Type: application/sdp\r\nContent-Length: " + sdp.Length + "\r\n\r\n" + sdp);
+            var ok = client.Receive(m => m.StartsWith("SIP/2.0 200"));
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            var rtp = media.Receive(ref from);
+            Assert.Contains("\r\nmobile-extention.pttState: ON\r\n", ok);
+            Assert.Equal(0x80, rtp[0]);
+            Assert.Equal(int.Parse(ok.Split("m=audio ")[1].Split(' ')[0]), from.Port);
+
+            var dtmf = new byte[] { 0x80, 101, 0, 1, 0, 0, 0, 9, 0, 0, 0, 1, 5, 10, 0, 160 };
+            media.Send(dtmf, dtmf.Length, from);
+            media.Send(dtmf, dtmf.Length, from);
+            Thread.Sleep(500);
+            Assert.Equal(2, output.ToString().Split("DTMF from 1001 call 1: 5").Length);
+        }
+    
+        /// <summary>Opens a data session and its channel (the echo comes back); the session id.</summary>
+        static string OpenSession(Client client, string user, UdpClient channel, uint ssrc, out IPEndPoint path)
+        {
+            client.Message(user, "extention=dataSession\r\nmode=open\r\n");
+            var open = client.Receive(m => m.Contains("mode=open"));
+            path = new IPEndPoint(IPAddress.Loopback, int.Parse(Field(open, "path").Split(':')[2]));
+            channel.Client.ReceiveTimeout = 2000;
+            var echo = Packet(127, 0, ssrc, new byte[0]);
+            channel.Send(echo, echo.Length, path);
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            channel.Receive(ref from);
+            return Field(open, "sessionId");
+        }
+
+        static byte[] Packet(int type, int offset, uint ssrc, byte[] payload) =>
+            new byte[] { 0x80, (byte)type, 0, 1, (byte)(offset >> 24), (byte)(offset >> 16), (byte)(offset >> 8), (byte)offset,
+                (byte)(ssrc >> 24), (byte)(ssrc >> 16), (byte)(ssrc >> 8), (byte)ssrc }.Concat(payload).ToArray();
+
+        [Fact]
+        public void AnAttachmentUploadedByOneClientReachesAnother()
+        {
+            StartServer(out int port);
+            using var sender = new Client(port);
+            using var receiver = new Client(port);
+            sender.Register("1001", "any");
+            receiver.Register("1002", "1002");
+            var file = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+            using var up = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            string session = OpenSession(sender, "1001", up, 11, out var path);
+
+            sender.Message("1001", "extention=dataSession\r\nmode=upload\r\nsessionId=" + session + "\r\nfileType=attachment\r\nfileId=f1\r\nlength=2500\r\nssrc=11\r\n");
+            Assert.Contains("mode=upload", sender.Receive(m => m.Contains("extention=dataSession")));
+            foreach (int at in new[] { 0, 2048 })
+                up.Send(Packet(126, at, 11, file.Skip(at).Take(1024).ToArray()), 12 + Math.Min(1024, 2500 - at), path);
+            Thread.Sleep(200);
+            sender.Message("1001", "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=2500\r\n");
+            Assert.Equal("1024:1024", Field(sender.Receive(m => m.Contains("mode=finish")), "lostData"));
+            up.Send(Packet(126, 1024, 11, file.Skip(1024).Take(1024).ToArray()), 12 + 1024, path);
+            Thread.Sleep(200);
+            sender.Message("1001", "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=2500\r\n");
+            Assert.DoesNotContain("lostData", sender.Receive(m => m.Contains("mode=finish")));
+            sender.Message("1001", "extention=textMessage\r\ntarget=radio:1002:Radio 1002\r\nrequestId=1\r\nattach=i:f1;n:photo.png;s:2500\r\ntext=\r\n");
+            Assert.Equal("i:f1;n:photo.png;s:2500", Field(receiver.Receive(m => m.Contains("extention=textMessage")), "attach"));
+
+            using var down = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            string downSession = OpenSession(receiver, "1002", down, 22, out _);
+            receiver.Message("1002", "extention=dataSession\r\nmode=download\r\nfileType=attachment\r\nsessionId=" + downSession + "\r\nfileId=f1\r\nssrc=22\r\n");
+            Assert.Equal("2500", Field(receiver.Receive(m => m.Contains("mode=download")), "length"));
+            var got = new byte[2500];
+            for (int n = 0; n < 3; n++)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                var p = down.Receive(ref from);
+                Assert.Equal(126, p[1] & 0x7F);
+                Assert.Equal(22, p[11]);
+                Array.Copy(p, 12, got, (p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7], p.Length - 12);
+            }
+            var finish = receiver.Receive(m => m.Contains("mode=finish"));
+
+            Assert.Equal(file, got);
+            Assert.Equal("2500", Field(finish, "length"));
+            uint crc = 0;
+            foreach (byte b in file)
+                for (uint i = 0, t = (uint)b << 24; i < 8; i++, t <<= 1)
+                    crc = ((crc ^ t) & 0x80000000) != 0 ? (crc << 1) ^ 0x04c11db7 : crc << 1;
+            Assert.Equal(crc.ToString(), Field(finish, "crc"));
         }
     }
 }
