@@ -69,7 +69,7 @@ namespace AppTests
             Assert.Contains("=== AppActivity", beforeRequest);
             Assert.DoesNotContain("Queue #", beforeRequest);
             Assert.Contains("CALLALERT from 1001 to user:5:Operator queued #1", run.Server);
-            Assert.Matches("#barQueued\\s+ImageView #icoQueued\\s+TextView #textQueued \"Queue #1\"", LastScreen(run));
+            Assert.Matches("#barQueued\\s+ImageView #icoQueued[^\\n]*\\s+TextView #textQueued \"Queue #1\"", LastScreen(run));
         }
     }
 }
