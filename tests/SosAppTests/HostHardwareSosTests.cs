@@ -58,5 +58,16 @@ namespace AppTests
             Assert.Contains("\"APTT Voice (CONNECTED)\"", run.Screens);
             Assert.Contains("TextView #textClick \"ALARM BUTTON\"", run.Screens.Substring(run.Screens.LastIndexOf("> blebutton")));
         }
+    
+        [Fact]
+        public void LocationSwitchedOffIsAskedForAndOnSendsTheFix()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, "gps off", "location 47.37 8.54", "tap BtnLocation", "wait 1000",
+                "gps on", "location 47.38 8.55", "tap BtnLocation", "wait 1500"]);
+
+            Assert.Contains("Location Services Off", run.Screens.Substring(run.Screens.IndexOf("> gps off")).Split("> gps on")[0]);
+            Assert.DoesNotContain("47.370000", run.Server);
+            Assert.Contains("47.380000,8.550000", run.Server);
+        }
     }
 }
