@@ -425,21 +425,29 @@ namespace DispatchServer
         SipMessage SignUp(SipMessage m, string id)
         {
             var request = m.Get("registerRequest").Split(';');
-            string activation = RandomNumberGenerator.GetInt32(1000, 10000).ToString(), part = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
-            _data.Accounts[id] = new Account { Id = id, Password = activation + part };
-            Print("SIGNUP " + id + " by " + (request.Length > 1 ? request[1] : "") + " to " + (request.Length > 2 ? request[2] : "") + ": activation code " + activation);
-            string code = Convert.ToBase64String(Encoding.UTF8.GetBytes(id + ";" + (request.Length > 1 ? request[1] : "") + ";" + part));
+            string type = request.Length > 1 ? request[1] : "";
+            // A repeated request of the same sign-up gets the same codes.
+            if (!_signUps.TryGetValue(id, out var codes))
+                _signUps[id] = codes = (RandomNumberGenerator.GetInt32(1000, 10000).ToString(), RandomNumberGenerator.GetInt32(1000, 10000).ToString());
+            _data.Accounts[id] = new Account { Id = id, Password = codes.activation + codes.part };
+            Print("REGISTER " + id + " contact " + SipMessage.Uri(m.Get("Contact")) + " sign-up by " + type + " to " + (request.Length > 2 ? request[2] : "") +
+                  ": activation code " + codes.activation);
+            string code = Convert.ToBase64String(Encoding.UTF8.GetBytes(id + ";" + type + ";" + codes.part));
             return m.Response("202 Accepted", Tag()).Add("registerCode", code).Add("Expires", "0");
         }
+
+        readonly Dictionary<string, (string activation, string part)> _signUps = new Dictionary<string, (string activation, string part)>();
 
         /// <summary>The digest answer (RFC 2617, MD5) to one of our nonces, made with the account's password.</summary>
         bool Authorized(SipMessage m, Account account)
         {
             string auth = m.Get("Authorization");
             string nonce = SipMessage.Quoted(auth, "nonce"), realm = SipMessage.Quoted(auth, "realm"), uri = SipMessage.Quoted(auth, "uri");
-            if (nonce == null || !_nonces.Contains(nonce) || SipMessage.Quoted(auth, "username") != account.Id)
+            string name = SipMessage.Quoted(auth, "username") ?? "";
+            // The user name is the SIP id as the client has it (a mail address as SIP id keeps its '@').
+            if (nonce == null || !_nonces.Contains(nonce) || SipMessage.User("sip:" + name + "@" + Local) != account.Id)
                 return false;
-            string ha1 = Md5(account.Id + ":" + realm + ":" + account.Password), ha2 = Md5(m.Method + ":" + uri);
+            string ha1 = Md5(name + ":" + realm + ":" + account.Password), ha2 = Md5(m.Method + ":" + uri);
             return SipMessage.Quoted(auth, "response") == Md5(ha1 + ":" + nonce + ":" + ha2);
         }
 

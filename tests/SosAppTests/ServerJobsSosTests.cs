@@ -29,5 +29,20 @@ namespace AppTests
             Assert.Contains("ALARM from 1001 eventType=key; key=i:4;t:ALARM_POLICE", run.Server);
             Assert.Contains("ALARM from 1001 eventType=key; key=i:1;t:ALARM_AID", run.Server);
         }
+    
+        [Fact]
+        public void ASignUpGetsTheActivationScreenAndAWrongCodeIsRefused()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll",
+                "wait 2000", "tap ManualButton", "tap registerManualServerName", "tap text_connectionMngTitle", "type nameProfile Local",
+                "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001", "tap OK", "tap text_connectionMngName",
+                "tap registerManualEmailButton", "type inputEditTextField someone@example.com", "tap NextButton", "wait 4000",
+                "type activateInputField 0000", "tap registerActivateActivateButton", "wait 5000");
+
+            Assert.Contains("sign-up by EMAIL to someone@example.com: activation code", run.Server);
+            Assert.Contains("=== RegisterActivate", run.Screens);
+            Assert.Contains("REGISTER someone refused: wrong password", run.Server);
+            Assert.Contains("\"401 - Incorrect Activation Code\"", run.Screens);
+        }
     }
 }
