@@ -5,13 +5,14 @@ namespace AppTests
     /// <summary>The SOS app's sign-up, incoming events, push token, widget and tile, from its start.</summary>
     public class SosJobsTests
     {
-        // A server profile for the stand-in, added from the sign-up screen; the device is then on RegisterManual.
-        static readonly string[] SignUpServer =
-        {
+        // A server profile for the stand-in, added from the sign-up screen (its user field takes the address
+        // to sign up); the device is then on RegisterManual.
+        static string[] SignUpServer(string user) =>
+        [
             "wait 2000", "tap ManualButton", "tap registerManualServerName", "tap text_connectionMngTitle",
-            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "tap OK",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user " + user, "tap OK",
             "tap text_connectionMngName",
-        };
+        ];
 
         static readonly string[] Login =
         {
@@ -22,28 +23,31 @@ namespace AppTests
 
         static string After(string screens, string command) => screens.Substring(screens.LastIndexOf("> " + command));
 
-        [Fact(Skip = "Waits for the server stand-in: the sign-up 202 with registerCode, and the REGISTER registerRequest printed")]
+        [Fact]
         public void EmailSignUpSendsItsRequestAndOpensTheActivation()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer, "tap registerManualEmailButton",
+            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer("a@b.com"), "tap registerManualEmailButton",
                 "type inputEditTextField a@b..c", "type inputEditTextField a@b.com", "tap NextButton", "wait 4000"]);
 
             // The e-mail rules of RegisterPhoneMail hold NEXT for an address they refuse.
             Assert.Contains("Button #NextButton \"NEXT\" [disabled]", After(run.Screens, "type inputEditTextField a@b..c").Split("\n>")[0]);
-            Assert.Contains("TRBOSOS;EMAIL;a@b.com", run.Server);
+            Assert.Matches("SIGNUP .* by EMAIL to a@b.com", run.Server);
             Assert.Contains("=== RegisterActivate", run.Screens);
             Assert.Contains("Email:a@b.com", After(run.Screens, "wait 4000"));
         }
 
-        [Fact(Skip = "Waits for the server stand-in: the sign-up 202 with registerCode, and the REGISTER registerRequest printed")]
-        public void PhoneSignUpSendsTheNumberAsAnSmsRequest()
+        [Fact]
+        public void PhoneSignUpSendsTheNumberAsAnSmsRequestAndChecksTheCode()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer, "tap registerManualPhoneButton",
-                "type inputEditTextField 49 12a3-4567", "tap NextButton", "wait 4000"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. SignUpServer("491234567"), "tap registerManualPhoneButton",
+                "type inputEditTextField 49 12a3-4567", "tap NextButton", "wait 4000",
+                "type activateInputField 0000", "tap registerActivateActivateButton", "wait 5000"]);
 
             // Letters and separators are dropped and the number starts with '+'.
-            Assert.Contains("TRBOSOS;SMS;+491234567", run.Server);
+            Assert.Contains("SIGNUP +491234567 by SMS to +491234567", run.Server);
             Assert.Contains("Phone Number:+491234567", After(run.Screens, "wait 4000"));
+            // The password made from the server's code and a wrong activation code is refused.
+            Assert.Contains("Incorrect Activation Code", After(run.Screens, "wait 5000"));
         }
 
         [Fact]
@@ -62,7 +66,7 @@ namespace AppTests
             Assert.Contains("hello from dispatch", After(run.Screens, "screen"));
         }
 
-        [Fact(Skip = "Waits for the device stand-in: home (AppInBackground)")]
+        [Fact]
         public void CallAlertInTheBackgroundShowsANotification()
         {
             // Only the mobile app takes the screen for a call alert; the SOS app notifies while in the background.
