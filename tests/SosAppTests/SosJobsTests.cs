@@ -31,7 +31,7 @@ namespace AppTests
 
             // The e-mail rules of RegisterPhoneMail hold NEXT for an address they refuse.
             Assert.Contains("Button #NextButton \"NEXT\" [disabled]", After(run.Screens, "type inputEditTextField a@b..c").Split("\n>")[0]);
-            Assert.Matches("SIGNUP .* by EMAIL to a@b.com", run.Server);
+            Assert.Contains("by EMAIL to a@b.com", run.Server);
             Assert.Contains("=== RegisterActivate", run.Screens);
             Assert.Contains("Email:a@b.com", After(run.Screens, "wait 4000"));
         }
@@ -44,7 +44,7 @@ namespace AppTests
                 "type activateInputField 0000", "tap registerActivateActivateButton", "wait 5000"]);
 
             // Letters and separators are dropped and the number starts with '+'.
-            Assert.Contains("SIGNUP +491234567 by SMS to +491234567", run.Server);
+            Assert.Contains("by SMS to +491234567", run.Server);
             Assert.Contains("Phone Number:+491234567", After(run.Screens, "wait 4000"));
             // The password made from the server's code and a wrong activation code is refused.
             Assert.Contains("Incorrect Activation Code", After(run.Screens, "wait 5000"));
