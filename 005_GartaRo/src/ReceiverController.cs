@@ -93,6 +93,11 @@ namespace GartaRo
             return filter;
         }
 
+        /// <summary>
+        /// The adapter switched on or off: the beacon scan follows it (BeaconsController.StateEvent).
+        /// </summary>
+        static void BluetoothChanged(bool state) => EventManager.BeaconState?.Invoke(BeaconHardware.Bluetooth, state);
+
         public void RegisterReceivers()
         {
             TryCatchMethod.ActionTryCatch(() =>
@@ -110,6 +115,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 _bluetoothRecever = new BluetoothRecever();
+                BluetoothRecever.BluetoothConnected -= BluetoothChanged;
+                BluetoothRecever.BluetoothConnected += BluetoothChanged;
                 AppRegisterReceiver(_bluetoothRecever, Filter(Android.Bluetooth.BluetoothDevice.ActionAclConnected,
                     Android.Bluetooth.BluetoothDevice.ActionAclDisconnected,
                     Android.Bluetooth.BluetoothHeadset.ActionConnectionStateChanged,
