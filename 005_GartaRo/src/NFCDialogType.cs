@@ -11,7 +11,7 @@ namespace GartaRo
 		Ok, 
 		NoInternetConnection, 
 		DontWorkOnBaground,
-		LockDevice,
-		Main
+		LockDevice = DontWorkOnBaground,
+		Main = Scan
 	}
 }
