@@ -38,6 +38,7 @@ namespace GartaRo
         /// </summary>
         protected Dictionary<string, BeaconType> _rangeList = new Dictionary<string, BeaconType>();
         private TextView _textPermission;
+        private StateLocationText _state = StateLocationText.NoTest;
         private ImageView _animationIco;
 
         protected TableBeacons_Adapter adapter;
@@ -65,6 +66,7 @@ namespace GartaRo
         {
             View view = inflater.Inflate(Resource.Layout.BeaconsList, container, false);
             _textPermission = view.FindViewById<TextView>(Resource.Id.TextPermission);
+            _textPermission.Click += (sender, e) => PermissionClick();
             _animationIco = view.FindViewById<ImageView>(Resource.Id.AnimationIco);
             SetBgColor(view);
             InitEvent(view);
@@ -131,6 +133,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 if (_textPermission == null) return;
+                _state = state;
                 _textPermission.Text = text;
                 _textPermission.Visibility = string.IsNullOrEmpty(text) ? ViewStates.Gone : ViewStates.Visible;
                 if (string.IsNullOrEmpty(text) && _rangeList.Count == 0)
@@ -139,6 +142,23 @@ namespace GartaRo
                     _animationIco.StartAnimation(Android.Views.Animations.AnimationUtils.LoadAnimation(NavigationUi.Instance.CurrentContext, Resource.Animation.rotate_corners));
                 }
                 else TimerAnimationStop();
+            });
+        }
+
+        /// <summary>
+        /// The hint reads "Press to ...": a press does what it names (Bluetooth on, the location
+        /// permission, the location settings).
+        /// </summary>
+        private void PermissionClick()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                switch (_state)
+                {
+                    case StateLocationText.BluetoothDisable: TRBOnetMobileService.Instance?.BluetothEnable(true); break;
+                    case StateLocationText.LocationPermissionDenied: NavigationUi.Instance.GetLocationPermission(true); break;
+                    case StateLocationText.LocationDisable: NavigationUi.Instance.EnableGPS(); break;
+                }
             });
         }
 
