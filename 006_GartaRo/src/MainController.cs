@@ -515,7 +515,8 @@ namespace GartaRo
 
         /// <summary>
         /// The server accepted the register message: the service shows the ready state and starts
-        /// location, its receivers and the network watch; the login screen opens the main screen.
+        /// location, its receivers and the network watch, the contacts are ready; the login screen
+        /// opens the main screen.
         /// </summary>
         public override void ConnectOk()
         {
@@ -528,6 +529,9 @@ namespace GartaRo
                     ServiceConnect.StartServiceParam(ServiceConnectionParamType.SOSReady);
                     ServiceConnect.StartServiceParam(ServiceConnectionParamType.LocationInit);
                     ServiceConnect.StartServiceParam(ServiceConnectionParamType.ConnectivityChange);
+                    // The contacts count as loaded (the SOS SendFile has no list to fetch), so text
+                    // messages are no longer held.
+                    if (!AppData.SIPContact) SendFile.Instance.AddDataContact();
                     if (AppData.LoginActive && NavigationUi.Instance.CurrentActivity is LoginActivity)
                     {
                         Login.ConnectOk();

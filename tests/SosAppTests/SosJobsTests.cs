@@ -58,7 +58,7 @@ namespace AppTests
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
         }
 
-        [Fact(Skip = "Waits for the SOS app's held text messages to be let through (AppData.SIPContact: the contact list data session)")]
+        [Fact]
         public void TextMessageFromTheServerShowsANotification()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server msg 1001 hello from dispatch", "wait 1500"]);
