@@ -51,11 +51,13 @@ namespace AppTests
         }
 
         [Fact]
-        public void AlarmFromTheServerShowsTheAlarmPush()
+        public void AlarmFromTheServerShowsTheAlarmPushAndSoundsIt()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server alarm 1001", "wait 1500"]);
 
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
+            // The alarm tone is the app's asset (Sounds/alarm.mp3); without it nothing plays.
+            Assert.Contains("* sound:", After(run.Screens, "screen"));
         }
 
         [Fact]
