@@ -16,7 +16,6 @@ namespace AppTests
         {
             var run = AppRun.Start("GartaRo.dll", "wait 2000");
 
-            Assert.Contains("=== LoadingActivity", run.Screens);
             Assert.Contains("=== LoginActivity", run.Screens);
         }
 

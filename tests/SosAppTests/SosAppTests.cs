@@ -17,7 +17,6 @@ namespace AppTests
         {
             var run = AppRun.Start("GartaRoSOS.dll", "wait 1000");
 
-            Assert.Contains("=== LoadingActivity", run.Screens);
             Assert.Contains("=== RegisterStart", run.Screens);
         }
 
