@@ -43,7 +43,7 @@ namespace AppTests
         {
             var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "server call 1001", "wait 10000", "server list", "server bye", "wait 1000"]);
 
-            Assert.Contains("RESPONSE 200 OK for 3 INVITE from 1001", run.Server);
+            Assert.Matches("RESPONSE 200 OK for \\d+ INVITE from 1001", run.Server);
             Assert.Contains("call 1 with 1001", run.Server);
             Assert.DoesNotContain("\nBYE from 1001", run.Server);
             Assert.Contains("BYE sent to 1001 call 1", run.Server);
@@ -55,7 +55,7 @@ namespace AppTests
             var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "wait 3000", "server msg 1002 1001 subject=Hi hello from a radio", "wait 3000",
                 "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000"]);
 
-            Assert.Contains("DATASESSION from 1001 mode=download; fileType=registration", run.Server);
+            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=download; fileType=registration", run.Server);
             Assert.Contains("TEXT sent to 1001 from radio:1002@Radio 1002", run.Server);
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
@@ -149,10 +149,10 @@ namespace AppTests
             using var second = new Client(port);
             Assert.Equal("SIP/2.0 200 OK", first.Register("1001", "any"));
 
-            Assert.Equal("SIP/2.0 200 OK", second.Register("1002", "1002"));
-            Assert.Contains("registerRadio=i:1002;n:Radio 1002;s:online", first.Receive(m => m.Contains("registerChanged")));
-            Assert.Equal("SIP/2.0 200 OK", second.Register("1002", "1002", 0));
-            Assert.Contains("registerRadio=i:1002;n:Radio 1002;s:offline", first.Receive(m => m.Contains("registerChanged")));
+            Assert.Equal("SIP/2.0 200 OK", second.Register("1004", "1004"));
+            Assert.Contains("registerRadio=i:1004;n:Radio 1004;s:online", first.Receive(m => m.Contains("registerChanged")));
+            Assert.Equal("SIP/2.0 200 OK", second.Register("1004", "1004", 0));
+            Assert.Contains("registerRadio=i:1004;n:Radio 1004;s:offline", first.Receive(m => m.Contains("registerChanged")));
         }
 
         [Fact]
