@@ -602,7 +602,7 @@ namespace DispatchServer
             string mode = Value(fields, "mode"), session = Value(fields, "sessionId"), fileType = Value(fields, "fileType"), fileId = Value(fields, "fileId");
             uint.TryParse(Value(fields, "ssrc"), out uint ssrc);
             var lostData = fields.Where(f => f.Key == "lostData").Select(f => f.Value).ToList();
-            Print("MESSAGE extention=dataSession from " + user + " " + (rest.Length > 300 ? rest.Substring(0, 300) : rest));
+            Print("DATASESSION from " + user + " " + (rest.Length > 300 ? rest.Substring(0, 300) : rest));
             string reply = "extention=dataSession\r\n";
             switch (mode)
             {

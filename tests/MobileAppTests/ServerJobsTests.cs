@@ -55,7 +55,7 @@ namespace AppTests
             var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "wait 3000", "server msg 1002 1001 subject=Hi hello from a radio", "wait 3000",
                 "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000"]);
 
-            Assert.Contains("MESSAGE extention=dataSession from 1001 mode=download; fileType=registration", run.Server);
+            Assert.Contains("DATASESSION from 1001 mode=download; fileType=registration", run.Server);
             Assert.Contains("TEXT sent to 1001 from radio:1002@Radio 1002", run.Server);
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
