@@ -103,7 +103,10 @@ namespace Android.Content
                     _ => new XElement("set", name, ((IEnumerable<string>)kv.Value).Select(x => new XElement("string", x))),
                 });
             }
-            new XDocument(map).Save(_file);
+            // Written beside and moved in place, so that a reader never sees half a file.
+            var part = _file + "." + Environment.ProcessId + ".tmp";
+            new XDocument(map).Save(part);
+            File.Move(part, _file, true);
         }
 
         public IDictionary<string, object> All
