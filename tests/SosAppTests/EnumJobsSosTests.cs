@@ -34,6 +34,23 @@ namespace AppTests
         }
 
         /// <summary>
+        /// A completed hold on the PTT button with the server's PTT key in "ptt" role (PTTType.PTT):
+        /// the SOS app's voice-call case is PTTType.Emergency. MainActivity.PTTButton looks the button
+        /// up as BtnLWCloseText.
+        /// </summary>
+        [Fact]
+        public void PttHoldInPttRoleStartsTheVoiceCall()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll",
+                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+                "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok",
+                "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 500");
+
+            Assert.Contains("INVITE from 1001", run.Server);
+        }
+
+        /// <summary>
         /// The home-screen widget reads the man-down flag as the app stores it, run on the app's own
         /// classes (the device stand-in shows no widgets).
         /// </summary>
