@@ -10,6 +10,24 @@ namespace AppTests
     /// </summary>
     public class EnumJobsTests
     {
+        /// <summary>
+        /// A number called from the SIP dialer is a phone call (TypeSwich.Sip, which the core's call
+        /// rules and the address know); an empty number calls nothing.
+        /// </summary>
+        [Fact]
+        public void DialerCallReachesTheServerAsAPhoneCall()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+                "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
+                "tap lblServerName", "tap ConnectButButton", "wait 6000", "tap OK",
+                "tap SIP Dialer", "tap _button_call", "wait 300", "type _text_Input 555", "tap _button_call", "wait 1500");
+
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "INVITE from 1001 to phone:"));
+            Assert.Contains("INVITE from 1001 to phone:555", run.Server);
+            Assert.DoesNotContain("Sorry, this action is unavailable", run.Screens);
+        }
+
         /// <summary>Settings > Position accuracy: the mode the app keeps is the one the list shows selected.</summary>
         [Fact]
         public void PositionAccuracyShowsTheKeptMode()
