@@ -125,6 +125,7 @@ namespace Android.Hardware.Camera2
         {
             if (cameraId != BackCamera)
                 throw new CameraAccessException("No camera " + cameraId);
+            AndroidHost.Device.Show("torch " + (enabled ? "on" : "off"));
         }
     }
 
