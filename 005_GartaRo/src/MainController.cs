@@ -146,6 +146,7 @@ namespace GartaRo
         public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
         public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
         protected override bool LocationEnabled => Settings.LocationHardwareState;
+        protected override string GetBeacon => Beacons.GetFullBeacon;
 
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
         protected override string ModelName => Build.Model;

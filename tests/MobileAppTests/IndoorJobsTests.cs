@@ -9,13 +9,14 @@ namespace AppTests
         const string Other = "11111111-2222-3333-4444-555555555555";
 
         /// <summary>One session: log in, answer Yes to the Bluetooth prompt, a beacon of the filter's UUID and a nearer one of
-        /// another UUID in range until the periodic indoor report, the Beacons screen, the NFC window, a tag with a beacon id
+        /// another UUID in range until the periodic indoor report, the server's location request, the Beacons screen, the NFC window, a tag with a beacon id
         /// and one without.</summary>
         public class LoggedIn
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
                 .. MobileJobsTests.Login, "tap Yes", "beacon " + Filter + " 1 1 -60", "beacon " + Other + " 7 7 -50", "wait 12000",
+                "server locreq 1001", "wait 1000",
                 "tap menu_btn", "tap btn_beacon", "wait 500", "screen", "tap menu_btn", "tap btn_nfc", "wait 300",
                 "nfc NSI#1:1", "wait 1000", "tap NFCOkBtn", "nfc hello", "wait 1000",
             ]);
@@ -30,6 +31,14 @@ namespace AppTests
         {
             Assert.Contains("* Dialog: Turn Bluetooth on | Press to Enable Bluetooth", _run.Screens);
             Assert.Matches(@"LOCATION from 1001 reason=periodic; [^\n]*indoor=\$BEACON," + Filter + @",1,1,", _run.Server);
+        }
+
+        [Fact]
+        public void LocationReportsCarryTheIndoorStateAndTheBeacon()
+        {
+            // The report at login, before Bluetooth is on, says why no beacon is known; the answer to the request carries it.
+            Assert.Contains("LOCATION from 1001 reason=periodic; nmea=$ERROR,0x0F,No Data*57; indoor=$ERROR,0x02,Bluetooth Off", _run.Server);
+            Assert.Matches(@"(?s)LOCATIONREQUEST sent to 1001.*LOCATION from 1001 reason=immediate; nmea=[^\n]*; indoor=\$BEACON," + Filter, _run.Server);
         }
 
         [Fact]
