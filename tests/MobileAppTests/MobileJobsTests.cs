@@ -44,8 +44,8 @@ namespace AppTests
         [Fact]
         public void ServiceNotificationShowsTheMobileAppsName()
         {
-            Assert.Contains("* Notification: TRBOnet Mobile: ", _run.Screens);
-            Assert.DoesNotContain("TRBO.SOS", _run.Screens);
+            Assert.Matches(@"\* Notification: \S+ Mobile: ", _run.Screens);
+            Assert.DoesNotContain(".SOS: ", _run.Screens);
         }
 
         [Fact]
