@@ -65,14 +65,24 @@ namespace AppTests
         }
 
         [Fact]
-        public void HomeSendsTheAppAwayAndTheAssistGestureOrItsNotificationBringsItBack()
+        public void AMessageWhileAtHomeIsNotifiedAndItsNotificationOpensTheChat()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist", "home", "notification 9", "notification 1"]);
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "wait 2000", "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
 
             Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
-            Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
+            Assert.Contains("* Notification: Messages: ", run.Screens);
             Assert.Contains("! no notification 9", run.Screens);
-            Assert.Matches("> notification 1\\r?\\n=== AppActivity", run.Screens);
+            var opened = run.Screens.Substring(run.Screens.LastIndexOf("> notification"));
+            Assert.Contains("=== AppActivity", opened);
+            Assert.Contains("#text_message_body \"hello from a radio\"", opened);
+        }
+
+        [Fact]
+        public void TheAssistGestureBringsTheAppBackFromHome()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist"]);
+
+            Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
         }
 
         [Fact]
