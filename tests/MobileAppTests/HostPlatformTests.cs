@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -101,6 +103,30 @@ namespace AppTests
             var run = AppRun.Start("GartaRo.dll", [.. Login, "tap Maps", "location 48.1 11.5"]);
 
             Assert.Contains("* map: own position lat/lng: (48.1,11.5)", run.Screens);
+        }
+
+        [Fact]
+        public void ASmallDisplayModelOpensTheSmallLoadingScreen()
+        {
+            Assert.Contains("=== LoadingActivityL", StartAs("e120"));
+            Assert.DoesNotContain("=== LoadingActivityL", StartAs("Pixel 7"));
+        }
+
+        /// <summary>The app's first screens on a device of that model (no server: it stays before the login).</summary>
+        static string StartAs(string model)
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), Path.Combine(AppContext.BaseDirectory, "GartaRo.dll"),
+                "--root", Directory.CreateTempSubdirectory("device-").FullName, "--model", model })
+                info.ArgumentList.Add(arg);
+            using var device = Process.Start(info);
+            device.ErrorDataReceived += (s, e) => { };
+            device.BeginErrorReadLine();
+            device.StandardInput.WriteLine("wait 1000");
+            device.StandardInput.Close();
+            var screens = device.StandardOutput.ReadToEnd();
+            device.WaitForExit();
+            return screens;
         }
 
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
