@@ -59,6 +59,13 @@ namespace AppTests
         }
 
         [Fact]
+        public void HoldingTheHardwareKeyOnASelectedProfileAsksToDeleteIt()
+        {
+            var held = AppRun.Start("GartaRo.dll", [.. AddProfile("5060"), "key DpadUp up", "key DpadDownLeft down", "wait 600", "key DpadDownLeft down"]);
+            Assert.Contains("[dialog] \"Delete \"Local\"\"", held.Screens);
+        }
+
+        [Fact]
         public void SosKeyPressAndReleaseSendTheAlarm()
         {
             var run = AppRun.Start("GartaRo.dll", [.. Login, "key sos down", "key sos up", "wait 1500"]);
