@@ -20,7 +20,7 @@ namespace AppTests
 
         static string[] Login => [.. AddProfile("PORT"), "tap lblServerName", "tap ConnectButButton", "wait 5000", "tap OK"];
 
-        [Fact(Skip = "the auto-connect start ends its own process: ServiceSOSConnector.KillServiceTRBO kills MyPid (app-side mend)")]
+        [Fact]
         public void RestartOnTheSameStorageConnectsByItself()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
