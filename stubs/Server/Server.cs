@@ -546,7 +546,7 @@ namespace DispatchServer
                     // Alarm buttons send eventType=key with key=<button>; others are events.
                     string eventType = Value(fields, "eventType");
                     Print((eventType == "key" || eventType == "" ? "ALARM" : "EVENT") + " from " + user + " " + rest);
-                    if (eventType == "key" || eventType == "")
+                    if (eventType == "key" || eventType == "" || Value(fields, "action") == "alarm")
                         SetAlarm(user);
                     break;
                 case "dataSession":

@@ -61,6 +61,17 @@ namespace AppTests
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
         }
 
+        [Fact]
+        public void AConsoleTaskAndLoneWorkerStartReachTheApp()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "wait 2000", "server task 1001 12 Fix the pump 2612151200",
+                "wait 1500", "server lw 1001 start 3", "wait 4500", "tap Jobs", "wait 1000"]);
+
+            Assert.Contains("#textLW \"ALARM\"", run.Screens);
+            Assert.Contains("EVENT from 1001 eventType=loneworker; action=alarm", run.Server);
+            Assert.Contains("#TextMessage \"Fix the pump \"", run.Screens);
+        }
+
         // ---- The server's rules, with plain SIP clients ----
 
         sealed class Client : IDisposable
