@@ -51,14 +51,16 @@ namespace AppTests
         }
 
         [Fact]
-        public void AlarmFromTheServerShowsTheAlarmPush()
+        public void AlarmFromTheServerShowsTheAlarmPushAndSoundsIt()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server alarm 1001", "wait 1500"]);
 
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
+            // The alarm tone is the app's asset (Sounds/alarm.mp3); without it nothing plays.
+            Assert.Contains("* sound:", After(run.Screens, "screen"));
         }
 
-        [Fact(Skip = "Waits for the SOS app's held text messages to be let through (AppData.SIPContact: the contact list data session)")]
+        [Fact]
         public void TextMessageFromTheServerShowsANotification()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server msg 1001 hello from dispatch", "wait 1500"]);
