@@ -249,10 +249,9 @@ namespace GartaRo
                 _timeAlarmDialog.Elapsed += (object sender, System.Timers.ElapsedEventArgs e) =>
                 {
                     _counter--;
-                    // The send is triggered only on the exact tick where the counter reaches zero.
-                    // A pre-alarm time of 0 makes the first tick yield -1, so that tick never
-                    // matches.
-                    if (_counter == 0)
+                    // The send is triggered on the tick where the counter reaches zero or below
+                    // (a pre-alarm time of 0 sends on the first tick).
+                    if (_counter <= 0)
                     {
                         sendAlarm?.Invoke();
                     }
@@ -667,6 +666,7 @@ namespace GartaRo
                 long requestId = MainController.Instance.GetRequestID();
                 attach.RequetId = requestId;
                 attachMessage.Add(attach);
+                SendFile.Instance.AddData(DataSessionType.Upload, "", attachMessage, FileAttachmentType.Message);
             });
         }
 

@@ -43,11 +43,12 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// The SendingType (as int) that the BLE button sends; -1 until one is saved.
+        /// The SendingType (as int) that the BLE button sends; Empty (the first registered service)
+        /// until one is saved.
         /// </summary>
         public int BleService
         {
-            get { return IntForKey("BleServiceKey"); }
+            get { int val = IntForKey("BleServiceKey"); return val < 0 ? (int)SendingType.Empty : val; }
             set { SetInt(value, "BleServiceKey"); Synchronize(); }
         }
 

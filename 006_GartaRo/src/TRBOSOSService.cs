@@ -301,6 +301,7 @@ namespace GartaRo
                 Instance = this;
                 AppData.StartTime = DateTime.Now;
                 UpdateStateNotifyAction = UpdateStateNotify;
+                MainController.Instance?.Settings?.GetSettings();
                 
                 // Schedules the daily restart; 1440 minutes is 24 hours, and OnDestroy cancels the
                 // schedule through StopServiceReceiver.Cancel.

@@ -270,7 +270,7 @@ public enum ProblemType
 {
     NoProblem = 0, ConnectionProblem = 1, WaitingForConnection = 2,
     Error = 3,
-    OK = 4,
+    OK = NoProblem,
     Red = 5
 }
 
@@ -424,7 +424,7 @@ public enum ProtocolDataType
 public enum SessionState
 {
     Closed = 0, Opened = 1, Opening = 2, Closing = 3,
-    Ready = 4,
+    Ready = Opened,
     close = Closed,
     stoped = 6,
     Transfer = 7,
