@@ -806,7 +806,7 @@ namespace GartaRo
 
         protected override void RefreshRegisterEvent()
         {
-            StartRefreshRegister();
+            Connector.RefreshRegister();
         }
 
         /// <summary>

@@ -95,4 +95,21 @@ namespace AppTests
             Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
         }
     }
+
+    /// <summary>The registration's refresh: one REGISTER a login, not an unregister and register again without end.</summary>
+    public class RegisterRefreshTests
+    {
+        [Fact]
+        public void LoginWithAPasswordRegistersOnce()
+        {
+            string[] login = [.. MobileJobsTests.Login, "wait 8000"];
+            login[7] = "type userInput 1002";
+            login[8] = "type passwordInput 1002";
+            var run = AppRun.Start("GartaRo.dll", login);
+
+            Assert.Contains("=== AppActivity", run.Screens);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "REGISTER 1002 contact"));
+            Assert.DoesNotContain("UNREGISTER 1002", run.Server);
+        }
+    }
 }
