@@ -479,7 +479,8 @@ namespace PortSIP
                 : Resolve(outboundServer, outboundServerPort > 0 ? outboundServerPort : 5060);
             if (server == null)
                 return Failed;
-            _user = userName;
+            // RFC 3261: an '@' in the user part (a mail address as SIP id) is escaped.
+            _user = userName.Replace("@", "%40");
             _displayName = displayName;
             _domain = !string.IsNullOrEmpty(userDomain) ? userDomain : port == 5060 ? sipServer : sipServer + ":" + port;
             _server = server;

@@ -20,7 +20,7 @@ namespace DispatchServer
             "  task <user> <id> <text> [yyMMddHHmm]  a task (a text with subject <JTS>id), with a deadline\n" +
             "  lw <user> start|stop|reset <n>  lone worker event with its interval\n" +
             "  loc <radioId> <lat> <lon>  a radio's position to every other registered user\n" +
-            "  call <user>                incoming private call from the first dispatcher\n" +
+            "  call <user> [duplex]       incoming private call (PTT, or full duplex) from the first dispatcher\n" +
             "  groupcall <group> [user]   incoming group call to the group's registered members (or one)\n" +
             "  callalert <user>           call alert to a user (from the first dispatcher)\n" +
             "  alarm <user> [radioId]     alarm of a radio (the first other radio by default) to a user\n" +
@@ -144,7 +144,7 @@ namespace DispatchServer
                     Console.WriteLine("LONEWORKER " + lw[0] + " sent to " + user);
                     break;
                 case "call":
-                    Console.WriteLine("CALL to " + user + " call " + server.Invite(user, fromDispatcher));
+                    Console.WriteLine("CALL to " + user + " call " + server.Invite(user, fromDispatcher, "", text.Trim()));
                     break;
                 case "callalert":
                     server.SendBody(user, "extention=callAlert\r\nsource=" + fromDispatcher + "\r\n\r\n");

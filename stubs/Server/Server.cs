@@ -395,6 +395,13 @@ namespace DispatchServer
                 response.Add("Expires", "0");
                 return response;
             }
+            // The first registration with a sign-up's activation code activates the account: 202,
+            // which the client's activation screen waits for; it registers again after it.
+            if (_signUps.Remove(id))
+            {
+                Print("REGISTER " + id + " activated");
+                return m.Response("202 Accepted", Tag()).Add("Expires", "0");
+            }
             string uri = SipMessage.Uri(contact);
             var target = TargetOf(uri, from);
             foreach (var old in _users.Values.Where(u => u.Id != id && u.Target.Equals(target)).ToList())
@@ -445,7 +452,7 @@ namespace DispatchServer
             string nonce = SipMessage.Quoted(auth, "nonce"), realm = SipMessage.Quoted(auth, "realm"), uri = SipMessage.Quoted(auth, "uri");
             string name = SipMessage.Quoted(auth, "username") ?? "";
             // The user name is the SIP id as the client has it (a mail address as SIP id keeps its '@').
-            if (nonce == null || !_nonces.Contains(nonce) || SipMessage.User("sip:" + name + "@" + Local) != account.Id)
+            if (nonce == null || !_nonces.Contains(nonce) || name != account.Id)
                 return false;
             string ha1 = Md5(name + ":" + realm + ":" + account.Password), ha2 = Md5(m.Method + ":" + uri);
             return SipMessage.Quoted(auth, "response") == Md5(ha1 + ":" + nonce + ":" + ha2);
@@ -524,7 +531,7 @@ namespace DispatchServer
             switch (ext)
             {
                 case "register":
-                    Print("MESSAGE extention=register from " + user + " (" + rest + ")");
+                    Print("MESSAGE extention=register from " + user + " (" + rest + ")" + (m.Get("Push-Info") != "" ? " Push-Info: " + m.Get("Push-Info") : ""));
                     OnRegisterMessage(fields, user, from);
                     break;
                 case "textMessage":
@@ -795,7 +802,7 @@ namespace DispatchServer
 
         void SendTo(User user, string body)
         {
-            var m = Request("MESSAGE", user.Contact, "<sip:dispatch@" + Local + ">;tag=" + Tag(), "<sip:" + user.Id + "@" + Local + ">",
+            var m = Request("MESSAGE", user.Contact, "<sip:dispatch@" + Local + ">;tag=" + Tag(), "<sip:" + user.Id.Replace("@", "%40") + "@" + Local + ">",
                 Guid.NewGuid().ToString("N") + "@127.0.0.1", (_cseq++) + " MESSAGE");
             m.Add("Content-Type", "application/mobile-extention");
             m.Body = body;
@@ -815,11 +822,11 @@ namespace DispatchServer
         }
 
         /// <summary>
-        /// An incoming call for a registered user: a private PTT call from the first dispatcher, or
-        /// (group given) a group call; the INVITE carries the mobile-extention headers the client's
+        /// An incoming call for a registered user: a private PTT call (or, mode "duplex", a full-duplex
+        /// call) from the first dispatcher, or (group given) a group call; the INVITE carries the mobile-extention headers the client's
         /// ParseInvite reads. Returns the call number.
         /// </summary>
-        public int Invite(string to, string source, string group = "")
+        public int Invite(string to, string source, string group = "", string mode = "")
         {
             lock (_gate)
             {
@@ -828,7 +835,7 @@ namespace DispatchServer
                 var call = new Call
                 {
                     Number = _callNumber++, User = to, CallId = Guid.NewGuid().ToString("N") + "@127.0.0.1", Outgoing = true,
-                    Local = "<sip:dispatch@" + Local + ">;tag=" + Tag(), Remote = "<sip:" + to + "@" + Local + ">", Contact = user.Contact, Target = user.Target,
+                    Local = "<sip:dispatch@" + Local + ">;tag=" + Tag(), Remote = "<sip:" + to.Replace("@", "%40") + "@" + Local + ">", Contact = user.Contact, Target = user.Target,
                 };
                 var m = Request("INVITE", user.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " INVITE");
                 m.Add("Contact", "<sip:dispatch@" + Local + ">");
@@ -836,6 +843,8 @@ namespace DispatchServer
                 m.Add("mobile-extention.source", source);
                 if (group != "")
                     m.Add("mobile-extention.target", group);
+                if (mode != "")
+                    m.Add("mobile-extention.callMode", mode);
                 m.Add("Content-Type", "application/sdp");
                 m.Body = Sdp();
                 _calls.Add(call);
@@ -880,7 +889,7 @@ namespace DispatchServer
         {
             if (!_users.TryGetValue(id, out var user))
             {
-                user = new User { Id = id, Contact = "sip:" + id + "@" + from, Target = from };
+                user = new User { Id = id, Contact = "sip:" + id.Replace("@", "%40") + "@" + from, Target = from };
                 _users[id] = user;
             }
             return user;

@@ -124,7 +124,8 @@ namespace DispatchServer
         }
 
         /// <summary>
-        /// The user part of a From, To or Contact value, for example 1001.
+        /// The user part of a From, To or Contact value, for example 1001, unescaped (a%40b.com is
+        /// the mail address a@b.com).
         /// </summary>
         public static string User(string value)
         {
@@ -133,7 +134,7 @@ namespace DispatchServer
             int at = uri.IndexOf('@');
             if (at < 0)
                 return "";
-            return uri.Substring(colon + 1, at - colon - 1);
+            return System.Uri.UnescapeDataString(uri.Substring(colon + 1, at - colon - 1));
         }
 
         /// <summary>

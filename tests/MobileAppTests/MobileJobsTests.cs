@@ -83,7 +83,7 @@ namespace AppTests
             Assert.DoesNotContain("No answered Private Call", run.Screens);
         }
 
-        [Fact(Skip = "needs the server stand-in to place a duplex call (mobile-extention.callMode: duplex), e.g. 'call <user> duplex'")]
+        [Fact]
         public void IncomingDuplexCallOpensItsWindowAndAnswersIntoTheCall()
         {
             var run = AppRun.Start("GartaRo.dll",

@@ -94,9 +94,10 @@ namespace AppTests
                 string auth = null;
                 for (int i = 0; i < 2; i++)
                 {
+                    string uri = user.Replace("@", "%40") + "@127.0.0.1";
                     Send("REGISTER sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + Port + ";branch=z9hG4bK" + Guid.NewGuid().ToString("N") +
-                         "\r\nFrom: <sip:" + user + "@127.0.0.1>;tag=1\r\nTo: <sip:" + user + "@127.0.0.1>\r\nCall-ID: reg" + Port + "\r\nCSeq: " + (++_cseq) +
-                         " REGISTER\r\nContact: <sip:" + user + "@127.0.0.1:" + Port + ">\r\nExpires: " + expires + "\r\n" + (auth != null ? "Authorization: " + auth + "\r\n" : "") +
+                         "\r\nFrom: <sip:" + uri + ">;tag=1\r\nTo: <sip:" + uri + ">\r\nCall-ID: reg" + Port + "\r\nCSeq: " + (++_cseq) +
+                         " REGISTER\r\nContact: <sip:" + uri + ":" + Port + ">\r\nExpires: " + expires + "\r\n" + (auth != null ? "Authorization: " + auth + "\r\n" : "") +
                          "Content-Length: 0\r\n\r\n");
                     var answer = Receive(m => m.Contains(" REGISTER\r\n") && m.StartsWith("SIP/2.0"));
                     if (!answer.StartsWith("SIP/2.0 401"))
@@ -221,23 +222,26 @@ namespace AppTests
         }
 
         [Fact]
-        public void ASignUpGetsItsRegisterCodeAndTheActivationCodeMakesThePassword()
+        public void ASignUpGetsItsRegisterCodeAndTheActivationCodeMakesThePasswordAndActivates()
         {
             var output = new StringWriter();
             Console.SetOut(output);
             StartServer(out int port);
             using var client = new Client(port);
-            client.Send("REGISTER sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKsignup\r\nFrom: <sip:2001@127.0.0.1>;tag=1\r\n" +
-                "To: <sip:2001@127.0.0.1>\r\nCall-ID: signup\r\nCSeq: 1 REGISTER\r\nContact: <sip:2001@127.0.0.1:" + client.Port + ">\r\n" +
+            // A mail address as SIP id, its '@' escaped in the user part.
+            client.Send("REGISTER sip:127.0.0.1 SIP/2.0\r\nVia: SIP/2.0/UDP 127.0.0.1:" + client.Port + ";branch=z9hG4bKsignup\r\nFrom: <sip:a%40b.com@127.0.0.1>;tag=1\r\n" +
+                "To: <sip:a%40b.com@127.0.0.1>\r\nCall-ID: signup\r\nCSeq: 1 REGISTER\r\nContact: <sip:a%40b.com@127.0.0.1:" + client.Port + ">\r\n" +
                 "registerRequest: TRBOSOS;EMAIL;someone@example.org\r\nContent-Length: 0\r\n\r\n");
             var accepted = client.Receive(m => m.StartsWith("SIP/2.0"));
             var code = Encoding.UTF8.GetString(Convert.FromBase64String(accepted.Split("registerCode: ")[1].Split("\r\n")[0])).Split(';');
             var activation = output.ToString().Split("activation code ")[1].Trim();
 
             Assert.StartsWith("SIP/2.0 202", accepted);
-            Assert.Equal(new[] { "2001", "EMAIL" }, code[..2]);
-            Assert.Equal("SIP/2.0 401", client.Register("2001", code[2] + activation));
-            Assert.Equal("SIP/2.0 200 OK", client.Register("2001", activation + code[2]));
+            Assert.Equal(new[] { "a@b.com", "EMAIL" }, code[..2]);
+            Assert.Equal("SIP/2.0 401", client.Register("a@b.com", code[2] + activation));
+            // The first registration with the right code is the activation (202), the next a login.
+            Assert.Equal("SIP/2.0 202 Accepted", client.Register("a@b.com", activation + code[2]));
+            Assert.Equal("SIP/2.0 200 OK", client.Register("a@b.com", activation + code[2]));
         }
     
         [Fact]

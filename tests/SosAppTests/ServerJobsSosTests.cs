@@ -39,9 +39,11 @@ namespace AppTests
                 "tap registerManualEmailButton", "type inputEditTextField someone@example.com", "tap NextButton", "wait 4000",
                 "type activateInputField 0000", "tap registerActivateActivateButton", "wait 5000");
 
+            // The mail address is the SIP id: its '@' travels escaped and is the server's user again.
+            Assert.Contains("REGISTER someone@example.com contact sip:someone%40example.com@", run.Server);
             Assert.Contains("sign-up by EMAIL to someone@example.com: activation code", run.Server);
             Assert.Contains("=== RegisterActivate", run.Screens);
-            Assert.Contains("REGISTER someone refused: wrong password", run.Server);
+            Assert.Contains("REGISTER someone@example.com refused: wrong password", run.Server);
             Assert.Contains("\"401 - Incorrect Activation Code\"", run.Screens);
         }
     }

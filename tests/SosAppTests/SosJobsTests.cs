@@ -77,7 +77,7 @@ namespace AppTests
             Assert.Contains("Notification: Request to Talk", After(run.Screens, "screen"));
         }
 
-        [Fact(Skip = "Waits for the server stand-in: the register MESSAGE's Push-Info printed")]
+        [Fact]
         public void PushTokenReachesTheServer()
         {
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
