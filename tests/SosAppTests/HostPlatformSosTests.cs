@@ -58,7 +58,7 @@ namespace AppTests
                 "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001", "tap OK", "tap text_connectionMngName",
                 "tap registerManualEmailButton", "type inputEditTextField user@example.com", "tap NextButton", "wait 3000");
 
-            Assert.Matches("REGISTER user .*by EMAIL to user@example.com", run.Server);
+            Assert.Matches("REGISTER user@example.com .*by EMAIL to user@example.com", run.Server);
             Assert.Contains("=== RegisterActivate", run.Screens);
         }
     }
