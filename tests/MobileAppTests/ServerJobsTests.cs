@@ -41,7 +41,8 @@ namespace AppTests
         [Fact]
         public void AnIncomingCallStaysOpenOnTheServersRtp()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "server call 1001", "wait 10000", "server list", "server bye", "wait 1000"]);
+            // Under load the login's messages may still be going out: the call waits for them (and its INVITE's CSeq is any).
+            var run = AppRun.Start("GartaRo.dll", [.. Login("1001", "1001"), "tap OK", "wait 2000", "server call 1001", "wait 10000", "server list", "server bye", "wait 1000"]);
 
             Assert.Matches("RESPONSE 200 OK for \\d+ INVITE from 1001", run.Server);
             Assert.Contains("call 1 with 1001", run.Server);
