@@ -1,0 +1,31 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The SOS app's PTT button and the file events of its uploads, from the app's start.</summary>
+    public class SosPttTests
+    {
+        static readonly string[] Login =
+        {
+            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok",
+        };
+
+        /// <summary>
+        /// A hold on the PTT button (the key in the "ptt" role) calls the register reply's default target,
+        /// the system dispatcher; the release sends the talk's end and the session is hung up after the
+        /// hang time.
+        /// </summary>
+        [Fact]
+        public void PttHoldTalksToTheDefaultTargetAndEndsAfterTheRelease()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 11000"]);
+
+            Assert.Matches("INVITE from 1001 to user:9:system call (\\d+)", run.Server);
+            var call = System.Text.RegularExpressions.Regex.Match(run.Server, "INVITE from 1001 to user:9:system call (\\d+)").Groups[1].Value;
+            Assert.Matches("PTT from 1001 pttState=OFF", run.Server);
+            Assert.Contains("BYE from 1001 call " + call, run.Server);
+        }
+    }
+}
