@@ -237,8 +237,11 @@ namespace GartaRo
         protected override void UploadDownloadEvent(string filePath, string uuid, FileStateType state, string reason, bool music,
             bool registration = false, bool autoDownload = false, DataSessionType dataSessionType = DataSessionType.Audio, string fileName = "",
             string chatId = "") => TryCatchMethod.ActionTryCatch(() =>
-            NotificationController.Instance.UploadDownloadEvent(filePath, uuid, state, reason, music,
-                registration, autoDownload, dataSessionType, fileName, chatId));
+            {
+                NotificationController.Instance.UploadDownloadEvent(filePath, uuid, state, reason, music,
+                    registration, autoDownload, dataSessionType, fileName, chatId);
+                base.UploadDownloadEvent(filePath, uuid, state, reason, music, registration, autoDownload, dataSessionType, fileName, chatId);
+            });
 
         protected override void ReceiveDataSession(ProtocolDataType dataType) =>
             TryCatchMethod.ActionTryCatch(() =>

@@ -129,7 +129,7 @@ public enum FileStateType
     Exists = 23,
     NeedPrew = 24,
     Completed = 25,
-    Error = 26,
+    Error = Failure,
     Retry = 27,
     BigFileReady = Downloaded,
     CloudReady = NeedDownload,

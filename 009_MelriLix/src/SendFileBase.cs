@@ -819,7 +819,7 @@ public class SendFileBase
 
     protected virtual void UploadDownloadEvent(string filePath, string uuid, FileStateType state, string reason, bool music, bool registration = false, bool autoDownload = false, DataSessionType dataSessionType = DataSessionType.None, string fileName = "", string chatId = "")
     {
-
+        EventManager.UploadDownloadEvent?.Invoke(filePath, state);
     }
 
     protected virtual long SendMessageOutDialog(string message, ref string extentionVal)
