@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -18,7 +20,7 @@ namespace AppTests
 
         static string[] Login => [.. AddProfile("PORT"), "tap lblServerName", "tap ConnectButButton", "wait 5000", "tap OK"];
 
-        [Fact(Skip = "the auto-connect start ends its own process: ServiceSOSConnector.KillServiceTRBO kills MyPid (app-side mend)")]
+        [Fact]
         public void RestartOnTheSameStorageConnectsByItself()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
@@ -57,6 +59,13 @@ namespace AppTests
         }
 
         [Fact]
+        public void HoldingTheHardwareKeyOnASelectedProfileAsksToDeleteIt()
+        {
+            var held = AppRun.Start("GartaRo.dll", [.. AddProfile("5060"), "key DpadUp up", "key DpadDownLeft down", "wait 600", "key DpadDownLeft down"]);
+            Assert.Contains("[dialog] \"Delete \"Local\"\"", held.Screens);
+        }
+
+        [Fact]
         public void SosKeyPressAndReleaseSendTheAlarm()
         {
             var run = AppRun.Start("GartaRo.dll", [.. Login, "key sos down", "key sos up", "wait 1500"]);
@@ -65,14 +74,24 @@ namespace AppTests
         }
 
         [Fact]
-        public void HomeSendsTheAppAwayAndTheAssistGestureOrItsNotificationBringsItBack()
+        public void AMessageWhileAtHomeIsNotifiedAndItsNotificationOpensTheChat()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist", "home", "notification 9", "notification 1"]);
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "wait 2000", "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
 
             Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
-            Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
+            Assert.Contains("* Notification: Messages: ", run.Screens);
             Assert.Contains("! no notification 9", run.Screens);
-            Assert.Matches("> notification 1\\r?\\n=== AppActivity", run.Screens);
+            var opened = run.Screens.Substring(run.Screens.LastIndexOf("> notification"));
+            Assert.Contains("=== AppActivity", opened);
+            Assert.Contains("#text_message_body \"hello from a radio\"", opened);
+        }
+
+        [Fact]
+        public void TheAssistGestureBringsTheAppBackFromHome()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist"]);
+
+            Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
         }
 
         [Fact]
@@ -91,6 +110,30 @@ namespace AppTests
             var run = AppRun.Start("GartaRo.dll", [.. Login, "tap Maps", "location 48.1 11.5"]);
 
             Assert.Contains("* map: own position lat/lng: (48.1,11.5)", run.Screens);
+        }
+
+        [Fact]
+        public void ASmallDisplayModelOpensTheSmallLoadingScreen()
+        {
+            Assert.Contains("=== LoadingActivityL", StartAs("e120"));
+            Assert.DoesNotContain("=== LoadingActivityL", StartAs("Pixel 7"));
+        }
+
+        /// <summary>The app's first screens on a device of that model (no server: it stays before the login).</summary>
+        static string StartAs(string model)
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), Path.Combine(AppContext.BaseDirectory, "GartaRo.dll"),
+                "--root", Directory.CreateTempSubdirectory("device-").FullName, "--model", model })
+                info.ArgumentList.Add(arg);
+            using var device = Process.Start(info);
+            device.ErrorDataReceived += (s, e) => { };
+            device.BeginErrorReadLine();
+            device.StandardInput.WriteLine("wait 1000");
+            device.StandardInput.Close();
+            var screens = device.StandardOutput.ReadToEnd();
+            device.WaitForExit();
+            return screens;
         }
 
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
