@@ -13,19 +13,20 @@ namespace AppTests
         };
 
         /// <summary>
-        /// A hold on the PTT button (the key in the "ptt" role) calls the register reply's default target,
-        /// the system dispatcher; the release sends the talk's end and the session is hung up after the
-        /// hang time.
+        /// A short tap on the PTT button (the key in the "ptt" role) calls no one; a hold calls the register
+        /// reply's default target, the system dispatcher; the release sends the talk's end and the session is
+        /// hung up after the hang time.
         /// </summary>
         [Fact]
         public void PttHoldTalksToTheDefaultTargetAndEndsAfterTheRelease()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 11000"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "press BtnLWCloseText", "wait 200", "release BtnLWCloseText", "wait 500",
+                "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 11000"]);
 
-            Assert.Matches("INVITE from 1001 to user:9:system call (\\d+)", run.Server);
-            var call = System.Text.RegularExpressions.Regex.Match(run.Server, "INVITE from 1001 to user:9:system call (\\d+)").Groups[1].Value;
-            Assert.Matches("PTT from 1001 pttState=OFF", run.Server);
-            Assert.Contains("BYE from 1001 call " + call, run.Server);
+            Assert.Contains("INVITE from 1001 to user:9:system call 1", run.Server);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "INVITE from 1001 to user"));
+            Assert.Contains("PTT from 1001 pttState=OFF", run.Server);
+            Assert.Contains("BYE from 1001 call 1", run.Server);
         }
     }
 }
