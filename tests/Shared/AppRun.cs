@@ -32,7 +32,8 @@ namespace AppTests
             {
                 root ??= Directory.CreateTempSubdirectory("device-").FullName;
                 var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
-                device.ErrorDataReceived += (s, e) => { };
+                var errors = new StringBuilder();
+                device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
                 device.BeginErrorReadLine();
                 var screens = new StringBuilder();
                 int screensSeen = 0, screensSent = 0;
@@ -47,8 +48,11 @@ namespace AppTests
                     }
                 };
                 device.BeginOutputReadLine();
+                bool early = false;
                 foreach (var raw in commands)
                 {
+                    if (early = device.HasExited)
+                        break;
                     var command = raw.Replace("PORT", port.ToString());
                     if (command.StartsWith("server "))
                     {
@@ -62,12 +66,17 @@ namespace AppTests
                     }
                     if (command == "screen")
                         screensSent++;
-                    device.StandardInput.WriteLine(command);
+                    try { device.StandardInput.WriteLine(command); }
+                    catch (IOException) { early = true; break; }
                 }
-                device.StandardInput.Close();
+                try { device.StandardInput.Close(); }
+                catch (IOException) { }
                 if (!device.WaitForExit(120000))
                     device.Kill(true);
                 device.WaitForExit();
+                if (early || device.ExitCode != 0)
+                    lock (errors)
+                        screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
                 lock (serverOut)
                     lock (screens)
                         return new AppRun { Screens = screens.ToString(), Server = serverOut.ToString() };
