@@ -1246,8 +1246,8 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// A running timer is shown as it is. Otherwise the chosen duration, LWChooseSec, is opened
-        /// in the Reset state.
+        /// A running timer is shown as it is. Otherwise the chosen duration, LWChooseSec, is started
+        /// in the ServerRun (Init) state, which sends the start to the server.
         /// </summary>
         private void OpenLW()
         {
@@ -1259,7 +1259,7 @@ namespace GartaRo
                     OpenTeloLWAlarm();
                 }
                 else
-                    OpenLW(LoneWorker.LWChooseSec, LWStateType.Reset);
+                    OpenLW(LoneWorker.LWChooseSec, LWStateType.ServerRun);
             });
         }
 

@@ -146,6 +146,7 @@ namespace GartaRo
         public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
         public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
         protected override bool LocationEnabled => Settings.LocationHardwareState;
+        protected override double GetLWTimeLeft => LoneWorker.LWLeftSec;
 
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
         protected override string ModelName => Build.Model;
@@ -437,6 +438,12 @@ namespace GartaRo
         public override void ShowDuplexWindow(SourseConnect sourse)
         {
             base.ShowDuplexWindow(sourse);
+            AlarmAlertWindow();
+        }
+
+        public override void ShowLWWindow(SourseConnect sourse)
+        {
+            base.ShowLWWindow(sourse);
             AlarmAlertWindow();
         }
 

@@ -549,7 +549,7 @@ public enum LWStateType
     Init = 4,
     None = 5,
     Alarm = 6,
-    ServerRun = 7,
+    ServerRun = Init,
     horn = 8
 }
 
