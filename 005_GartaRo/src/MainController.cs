@@ -147,6 +147,7 @@ namespace GartaRo
         public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
         protected override bool LocationEnabled => Settings.LocationHardwareState;
         protected override double GetLWTimeLeft => LoneWorker.LWLeftSec;
+        protected override string GetBeacon => Beacons.GetFullBeacon;
 
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
         protected override string ModelName => Build.Model;
@@ -812,7 +813,7 @@ namespace GartaRo
 
         protected override void RefreshRegisterEvent()
         {
-            StartRefreshRegister();
+            Connector.RefreshRegister();
         }
 
         /// <summary>
