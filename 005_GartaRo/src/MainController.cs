@@ -146,6 +146,7 @@ namespace GartaRo
         public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
         public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
         protected override bool LocationEnabled => Settings.LocationHardwareState;
+        protected override double GetLWTimeLeft => LoneWorker.LWLeftSec;
         protected override string GetBeacon => Beacons.GetFullBeacon;
 
         protected override string OsVersion => GetAndroidOSVersion((int)Build.VERSION.SdkInt, Build.VERSION.Release);
@@ -438,6 +439,12 @@ namespace GartaRo
         public override void ShowDuplexWindow(SourseConnect sourse)
         {
             base.ShowDuplexWindow(sourse);
+            AlarmAlertWindow();
+        }
+
+        public override void ShowLWWindow(SourseConnect sourse)
+        {
+            base.ShowLWWindow(sourse);
             AlarmAlertWindow();
         }
 

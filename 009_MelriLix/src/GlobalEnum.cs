@@ -129,7 +129,7 @@ public enum FileStateType
     Exists = 23,
     NeedPrew = 24,
     Completed = 25,
-    Error = 26,
+    Error = Failure,
     Retry = 27,
     BigFileReady = Downloaded,
     CloudReady = NeedDownload,
@@ -549,7 +549,7 @@ public enum LWStateType
     Init = 4,
     None = 5,
     Alarm = 6,
-    ServerRun = 7,
+    ServerRun = Init,
     horn = 8
 }
 

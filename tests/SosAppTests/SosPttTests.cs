@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace AppTests
+{
+    /// <summary>The SOS app's PTT button and the file events of its uploads, from the app's start.</summary>
+    public class SosPttTests
+    {
+        static readonly string[] Login =
+        {
+            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok",
+        };
+
+        /// <summary>
+        /// A short tap on the PTT button (the key in the "ptt" role) calls no one; a hold calls the register
+        /// reply's default target, the system dispatcher; the release sends the talk's end and the session is
+        /// hung up after the hang time.
+        /// </summary>
+        [Fact]
+        public void PttHoldTalksToTheDefaultTargetAndEndsAfterTheRelease()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "press BtnLWCloseText", "wait 200", "release BtnLWCloseText", "wait 500",
+                "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 11000"]);
+
+            Assert.Contains("INVITE from 1001 to user:9:system call 1", run.Server);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "INVITE from 1001 to user"));
+            Assert.Contains("PTT from 1001 pttState=OFF", run.Server);
+            Assert.Contains("BYE from 1001 call 1", run.Server);
+        }
+    }
+}
