@@ -61,8 +61,8 @@ namespace AppTests
         public void AlarmAndCallAlertOpenTheirWindowAndAcceptOpensPtt()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "server alarm 1001 1002", "wait 1200", "press button_image_left", "release button_image_left", "wait 800",
-                 "server callalert 1001", "wait 1201", "press button_image_left", "release button_image_left", "wait 800"]);
+                [.. MobileJobsTests.Login, "server alarm 1001 1002", "wait 1200", "press button_image_left", "release button_image_left",
+                 "server callalert 1001", "wait 1201", "press button_image_left", "release button_image_left"]);
 
             var alarm = After(run, "wait 1200");
             Assert.Contains("#label_name \"Radio 1002\"", alarm);
