@@ -67,7 +67,8 @@ namespace DispatchServer
                 foreach (var field in entry.Fields.Split(';'))
                     if (field.StartsWith("members:"))
                         entry.Members = field;
-                entry.Fields = entry.Fields.Replace(";" + entry.Members, "");
+                if (entry.Members != "")
+                    entry.Fields = entry.Fields.Replace(";" + entry.Members, "");
                 data.Entries.Add(entry);
             }
             return data;

@@ -22,6 +22,8 @@ namespace AppTests
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
         public static AppRun StartIn(string root, string appDll, params string[] commands)
         {
+            // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
+            using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
             var server = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
@@ -86,6 +88,19 @@ namespace AppTests
                 server.Kill(true);
             }
         }
+
+        static FileStream Turn()
+        {
+            while (true)
+            {
+                for (int slot = 0; slot < Slots; slot++)
+                    try { return new FileStream(Path.Combine(Path.GetTempPath(), "gartaro-app-run-" + slot + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
+                    catch (IOException) { }
+                Thread.Sleep(100);
+            }
+        }
+
+        const int Slots = 3;
 
         static ProcessStartInfo Info(params string[] args)
         {

@@ -131,8 +131,11 @@ namespace Android.Views.Animations
                 {
                     _run = null;
                     End();
-                }, StartOffset + Duration * (RepeatCount + 1), token);
+                }, Math.Max(FrameMillis, StartOffset + Duration * (RepeatCount + 1)), token);
         }
+
+        /// <summary>An animation ends no sooner than the next frame, as on a screen (an empty one too).</summary>
+        const long FrameMillis = 16;
 
         void End()
         {

@@ -437,8 +437,8 @@ namespace AndroidX.Fragment.App
 
         void RunOps()
         {
-            foreach (var op in _ops)
-                op();
+            for (int i = 0; i < _ops.Count; i++)
+                _ops[i]();
             if (_backStack)
                 _manager.AddToBackStack(this);
         }
