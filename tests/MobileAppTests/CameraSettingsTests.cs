@@ -21,7 +21,7 @@ namespace AppTests
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var run = AppRun.StartIn(root, "GartaRo.dll",
-                [.. Login, "tap Radio 1001", "tap Message[0]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
+                [.. Login, "tap Radio 1002", "tap Message[0]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
                  "tap bRecord", "wait 1000", "tap tvRecordSend", "wait 1000", "tap button_chatbox_send", "wait 2000"]);
 
             // The camera's frame is the photo's file, and the chat holds it as the attachment it sends.
@@ -30,7 +30,7 @@ namespace AppTests
             Assert.Contains("=== CameraActivity", run.Screens);
             Assert.Contains("\"" + Path.GetFileName(photo) + "\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap tvRecordSend")));
             // The file goes out in a data session with the text message to the chat.
-            Assert.Contains("TEXT from 1001 to radio:1001", run.Server);
+            Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
             Assert.Contains("DATASESSION from 1001 mode=open", run.Server);
         }
 
@@ -39,13 +39,13 @@ namespace AppTests
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var run = AppRun.StartIn(root, "GartaRo.dll",
-                [.. Login, "tap Radio 1001", "tap FastVideo[0]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
+                [.. Login, "tap Radio 1002", "tap FastVideo[0]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
                  "tap bRecord", "wait 7000", "tap tvRecordSend", "wait 2000"]);
 
             // The recording is the video's file, sent with no draft step as soon as its chat opens.
             Assert.Single(Directory.GetFiles(Path.Combine(root, "data", "files", "Video"), "*.mp4"));
             Assert.Contains("\"SEND\"", run.Screens);
-            Assert.Contains("TEXT from 1001 to radio:1001", run.Server);
+            Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
             Assert.Contains("DATASESSION from 1001 mode=open", run.Server);
         }
 

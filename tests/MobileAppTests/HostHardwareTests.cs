@@ -16,9 +16,9 @@ namespace AppTests
         [Fact]
         public void OnScreenButtonReleasedInsideHangsUpTheDuplexCall()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1001", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
 
-            Assert.Contains("INVITE from 1001 to radio:1001", run.Server);
+            Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
         }
 
@@ -38,7 +38,7 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1001", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1500"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
