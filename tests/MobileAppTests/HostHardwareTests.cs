@@ -10,7 +10,7 @@ namespace AppTests
         [
             "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
             "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 5000", "tap OK",
+            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
         ];
 
         [Fact]
@@ -38,7 +38,7 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));

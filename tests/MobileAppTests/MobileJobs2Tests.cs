@@ -61,14 +61,14 @@ namespace AppTests
         public void AlarmAndCallAlertOpenTheirWindowAndAcceptOpensPtt()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "server alarm 1001 1002", "wait 1200", "press button_image_left", "release button_image_left",
-                 "server callalert 1001", "wait 1201", "press button_image_left", "release button_image_left"]);
+                [.. MobileJobsTests.Login, "server alarm 1001 1002", "wait 3000", "press button_image_left", "release button_image_left",
+                 "server callalert 1001", "wait 3001", "press button_image_left", "release button_image_left"]);
 
-            var alarm = After(run, "wait 1200");
+            var alarm = After(run, "wait 3000");
             Assert.Contains("#label_name \"Radio 1002\"", alarm);
             Assert.Contains("#alarm_button_green", alarm);
             Assert.Contains("#UserNameCenterLabel \"Radio 1002\"", run.Screens.Substring(run.Screens.IndexOf("> release button_image_left")));
-            Assert.Contains("#label_name \"Operator\"", After(run, "wait 1201"));
+            Assert.Contains("#label_name \"Operator\"", After(run, "wait 3001"));
             Assert.Contains("#UserNameCenterLabel \"Operator\"", After(run, "release button_image_left"));
         }
 

@@ -100,7 +100,7 @@ namespace AppTests
             }
         }
 
-        const int Slots = 3;
+        const int Slots = 2;
 
         static ProcessStartInfo Info(params string[] args)
         {
