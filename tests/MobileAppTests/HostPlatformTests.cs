@@ -26,13 +26,13 @@ namespace AppTests
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRo.dll", Login);
             // The stored profile names the first run's server port: what the restart sends there is read here.
-            using var server = Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
+            using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
 
             var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 4000");
 
             Assert.DoesNotContain("=== LoginActivity", restart.Screens);
             Assert.Contains("=== AppActivity", restart.Screens);
-            Assert.StartsWith("REGISTER sip:", Received(server));
+            Assert.StartsWith("REGISTER sip:", AppRun.Received(server));
         }
 
         [Fact]
@@ -134,23 +134,6 @@ namespace AppTests
             var screens = device.StandardOutput.ReadToEnd();
             device.WaitForExit();
             return screens;
-        }
-
-        /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
-        static UdpClient Listen(int port)
-        {
-            for (int i = 0; ; i++)
-                try { return new UdpClient(new IPEndPoint(IPAddress.Loopback, port)); }
-                catch (SocketException) when (i < 50) { System.Threading.Thread.Sleep(100); }
-        }
-
-        static string Received(UdpClient server)
-        {
-            var sb = new StringBuilder();
-            var from = new IPEndPoint(IPAddress.Any, 0);
-            while (server.Available > 0)
-                sb.Append(Encoding.UTF8.GetString(server.Receive(ref from)));
-            return sb.ToString();
         }
     }
 }

@@ -89,6 +89,23 @@ namespace AppTests
             }
         }
 
+        /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves: what a restart sends there is read with Received.</summary>
+        public static UdpClient Listen(int port)
+        {
+            for (int i = 0; ; i++)
+                try { return new UdpClient(new IPEndPoint(IPAddress.Loopback, port)); }
+                catch (SocketException) when (i < 50) { System.Threading.Thread.Sleep(100); }
+        }
+
+        public static string Received(UdpClient server)
+        {
+            var sb = new StringBuilder();
+            var from = new IPEndPoint(IPAddress.Any, 0);
+            while (server.Available > 0)
+                sb.Append(Encoding.UTF8.GetString(server.Receive(ref from)));
+            return sb.ToString();
+        }
+
         static FileStream Turn()
         {
             while (true)

@@ -23,30 +23,13 @@ namespace AppTests
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRoSOS.dll", Login);
             // The stored profile names the first run's server port: what the later start sends there is read here.
-            using var server = Listen(int.Parse(Regex.Match(first.Screens, "> type port (\\d+)").Groups[1].Value));
+            using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type port (\\d+)").Groups[1].Value));
 
             var later = AppRun.StartIn(root, "GartaRoSOS.dll", "wait 4000");
 
             Assert.DoesNotContain("=== RegisterStart", later.Screens);
             Assert.Contains("=== MainActivity", later.Screens);
-            Assert.StartsWith("REGISTER sip:", Received(server));
-        }
-
-        /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves.</summary>
-        static UdpClient Listen(int port)
-        {
-            for (int i = 0; ; i++)
-                try { return new UdpClient(new IPEndPoint(IPAddress.Loopback, port)); }
-                catch (SocketException) when (i < 50) { System.Threading.Thread.Sleep(100); }
-        }
-
-        static string Received(UdpClient server)
-        {
-            var sb = new StringBuilder();
-            var from = new IPEndPoint(IPAddress.Any, 0);
-            while (server.Available > 0)
-                sb.Append(Encoding.UTF8.GetString(server.Receive(ref from)));
-            return sb.ToString();
+            Assert.StartsWith("REGISTER sip:", AppRun.Received(server));
         }
 
         [Fact]
