@@ -17,6 +17,22 @@ namespace AppTests
     {
         public string Screens = "", Server = "";
 
+        /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
+        public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput " + user, "type passwordInput " + password, "tap OK",
+            "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : [],
+        ];
+
+        /// <summary>The SOS app's login the README's way: sign up as a registered user, a server profile for the stand-in, connect.</summary>
+        public static readonly string[] SosLogin =
+        [
+            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
+            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
+            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 8000",
+        ];
+
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
