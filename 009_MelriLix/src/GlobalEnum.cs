@@ -203,13 +203,13 @@ public enum LocationModeType
     OffMode = NoGPS,
     SavingModeType = WiFiMobile,
     GPS = GPSWiFiMobile,
-    On = 9,
-    GPS_and_Services = 10,
-    Location_without_Services = 11,
-    Only_Services = 12,
-    gps = 13,
-    network = 14,
-    passive = 15
+    On = GPSWiFiMobile,
+    GPS_and_Services = GPSWiFiMobile,
+    Location_without_Services = NoGPS,
+    Only_Services = WiFiMobile,
+    gps = GPSWiFiMobile,
+    network = WiFiMobile,
+    passive = NoGPS
 }
 
 public enum PhoneCall

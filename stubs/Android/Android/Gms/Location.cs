@@ -170,6 +170,7 @@ namespace Android.Gms.Location
         {
             public PendingResult RequestLocationUpdates(GoogleApiClient client, LocationRequest request, ILocationListener listener)
             {
+                AndroidHost.Device.Show("fused location updates, priority " + request.Priority + " every " + request.Interval + " ms");
                 Add(listener, listener.OnLocationChanged);
                 return new PendingResult(new Statuses(CommonStatusCodes.Success));
             }
@@ -206,6 +207,7 @@ namespace Android.Gms.Location
 
         public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper)
         {
+            AndroidHost.Device.Show("fused location updates, priority " + request.Priority + " every " + request.Interval + " ms");
             LocationServices.Add(callback, l => callback.OnLocationResult(new LocationResult(new List<Android.Locations.Location> { l })));
             return Android.Gms.Tasks.Task.FromResult(null);
         }

@@ -153,9 +153,16 @@ namespace Android.Locations
 
         public Location GetLastKnownLocation(string provider) => AndroidHost.Locations.LastFix == null ? null : new Location(AndroidHost.Locations.LastFix) { Provider = provider };
 
-        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener) => AndroidHost.Locations.Add(listener);
+        /// <summary>Shows the provider asked for; an unnamed provider is refused as Android does.</summary>
+        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
+        {
+            if (string.IsNullOrEmpty(provider))
+                throw new Java.Lang.IllegalArgumentException("invalid provider: " + provider);
+            AndroidHost.Device.Show("location updates from " + provider + " every " + minTimeMs + " ms");
+            AndroidHost.Locations.Add(listener);
+        }
 
-        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener, Looper looper) => AndroidHost.Locations.Add(listener);
+        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener, Looper looper) => RequestLocationUpdates(provider, minTimeMs, minDistanceM, listener);
 
         public void RequestSingleUpdate(string provider, ILocationListener listener, Looper looper) => AndroidHost.Locations.Add(listener, true);
 
