@@ -10,6 +10,37 @@ namespace AppTests
     /// </summary>
     public class EnumJobsTests
     {
+        /// <summary>Settings > Change hardware button code: key 135 bound to the alarm sends the alarm, and a restart keeps the binding.</summary>
+        [Fact]
+        public void HardwareKeyBoundToTheAlarmSendsItAndIsKept()
+        {
+            var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
+            var first = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap btn_settings", "tap PRESS BUTTON ACTION",
+                "tap CHANGE HARDWARE BUTTON CODE", "tap alarm", "key 135 down", "key 135 up", "back", "back", "key 135 down", "key 135 up", "wait 1500"]);
+            var again = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE");
+
+            Assert.Contains("ALARM from 1001 alarmType=alarm", first.Server);
+            Assert.Contains("#alarm_key \"135\"", again.Screens.Substring(again.Screens.LastIndexOf("> tap CHANGE")));
+        }
+
+        /// <summary>A radio's new position from the server moves its marker on the open map.</summary>
+        [Fact]
+        public void RadioMarkerFollowsItsPositionOnTheOpenMap()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Maps", "wait 1000", "server loc 1002 47.39 8.55", "wait 1500"]);
+
+            Assert.Contains("marker \"Radio 1002\" moved to lat/lng: (47.389", run.Screens);
+        }
+
+        /// <summary>Selecting the System dispatcher row shows its buttons.</summary>
+        [Fact]
+        public void SystemDispatcherRowShowsItsButtons()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Contacts", "tap DISPATCHERS", "tap System", "wait 500"]);
+
+            Assert.Contains("LinearLayout #LayoutButtons", run.Screens.Substring(run.Screens.LastIndexOf("> tap System")));
+        }
+
         /// <summary>
         /// A number called from the SIP dialer is a phone call (TypeSwich.Sip, which the core's call
         /// rules and the address know); an empty number calls nothing.
