@@ -174,19 +174,19 @@ public enum MessageImageSizeType
     SizeOriginal = 6,
     /// <summary> Размер для thumb </summary>
     SizeThumb = 7,
-    _1024x768 = 8,
-    Large = 9,
-    Medium = 10,
-    Small = 11,
-    PlaceHolder = 12,
+    _1024x768 = SizeHD,
+    Large = Size2KUHD,
+    Medium = SizeFullHD,
+    Small = SizeHD,
+    PlaceHolder = SizeQHD,
     Tiny = 13,
-    ProfileSmall = 14,
-    Real = 15,
+    ProfileSmall = SizeThumb,
+    Real = SizeOriginal,
     VS_240 = 16,
-    VS_960 = 17,
-    VS_1280 = 18,
-    VS_1920 = 19,
-    VS_2048 = 20
+    VS_960 = SizeQHD,
+    VS_1280 = SizeHD,
+    VS_1920 = SizeFullHD,
+    VS_2048 = Size2KUHD
 }
 
 public enum DataSessionType

@@ -6,6 +6,19 @@ namespace AppTests
     /// <summary>SOS app jobs whose writer and reader used two spellings of one value.</summary>
     public class EnumJobsSosTests
     {
+        /// <summary>A wide report photo is shrunk to the default image size (HD) and sent.</summary>
+        [Fact]
+        public void WideReportPhotoIsShrunkAndSent()
+        {
+            // A camera picture 2000x100 (its PNG header names the size).
+            var photo = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("photo-").FullName, "photo.png");
+            System.IO.File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 7, 208, 0, 0, 0, 100]);
+
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap BtnReport", "file " + photo, "wait 1000", "tap Send", "wait 2500"]);
+
+            Assert.Matches("ATTACHMENT \\S+ from 1001", run.Server);
+        }
+
         /// <summary>The SOS app runs as AppType.SOS; the profile dialog checks it under TRBO_SOS.</summary>
         [Fact]
         public void ProfileWithoutALoginIsRefusedBeforeConnecting()
