@@ -42,9 +42,9 @@ namespace GartaRo
 			pinOn,
 			pinOff,
 			recentLast,
-			allUsers,
-			archivied,
-			hasArchiviedNew
+			allUsers = none,
+			archivied = archiveEdit,
+			hasArchiviedNew = archiveEdit
 		};
 		public enum menuButtonType
 		{

@@ -32,6 +32,23 @@ namespace AppTests
             Assert.Contains("marker \"Radio 1002\" moved to lat/lng: (47.389", run.Screens);
         }
 
+        /// <summary>Chats: a chat archived from its selection is found behind the archive button and unarchived there.</summary>
+        [Fact]
+        public void ArchiveButtonOpensTheArchivedChats()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "server msg 1001 first note", "wait 1000", "tap Messages", "wait 500",
+                "longtap Operator", "tap btn_navigate_map", "wait 400", "tap btn_navigate_dial", "wait 500", "longtap Operator", "tap btn_navigate_map", "back", "wait 600"]);
+
+            // Archived, the chat leaves the list and the archive button shows; the archive holds it; unarchived, it is back in the list.
+            var archived = run.Screens.Split("> wait 400")[1].Split("> tap btn_navigate_dial")[0];
+            Assert.Contains("View #btn_navigate_dial", archived);
+            Assert.DoesNotContain("#tvName \"Operator\"", archived);
+            Assert.Contains("#tvName \"Operator\"", run.Screens.Split("> wait 500")[2].Split("> longtap")[0]);
+            var back = run.Screens.Split("> wait 600")[1];
+            Assert.Contains("#tvName \"Operator\"", back);
+            Assert.DoesNotContain("View #btn_navigate_dial", back);
+        }
+
         /// <summary>Selecting the System dispatcher row shows its buttons.</summary>
         [Fact]
         public void SystemDispatcherRowShowsItsButtons()
