@@ -160,7 +160,7 @@ public enum MessageState
     Sending = 6,
     Failure = 9,
     Sended = 10,
-    Encrypted = 11,
+    Encrypted = NotDelivered,
     WAIT_AQUEUED = 12
 }
 

@@ -49,6 +49,16 @@ namespace AppTests
             Assert.DoesNotContain("View #btn_navigate_dial", back);
         }
 
+        /// <summary>A text to a radio that is not registered (1002, on the air only) shows the not-delivered mark once the server's ack says so.</summary>
+        [Fact]
+        public void TextToAnUnregisteredRadioShowsNotDelivered()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "wait 1000",
+                "type edittext_chatbox hi radio", "tap button_chatbox_send", "wait 1500"]);
+
+            Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
+        }
+
         /// <summary>Selecting the System dispatcher row shows its buttons.</summary>
         [Fact]
         public void SystemDispatcherRowShowsItsButtons()
