@@ -23,6 +23,19 @@ namespace AppTests
             Assert.Contains("#alarm_key \"135\"", again.Screens.Substring(again.Screens.LastIndexOf("> tap CHANGE")));
         }
 
+        /// <summary>Settings > Position accuracy: High accuracy asks for GPS at high priority, Power saving (the third row of the section) at balanced priority.</summary>
+        [Fact]
+        public void PositionAccuracyAsksForItsProviderAndPriority()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY",
+                "tap elementText[2]", "wait 1000"]);
+
+            var high = run.Screens.Substring(0, run.Screens.IndexOf("> tap elementText[2]"));
+            Assert.Contains("location updates from gps every", high);
+            Assert.Contains("fused location updates, priority 100 every", high);
+            Assert.Contains("fused location updates, priority 102 every", run.Screens.Substring(run.Screens.IndexOf("> tap elementText[2]")));
+        }
+
         /// <summary>A radio's new position from the server moves its marker on the open map.</summary>
         [Fact]
         public void RadioMarkerFollowsItsPositionOnTheOpenMap()

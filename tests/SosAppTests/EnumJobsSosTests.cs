@@ -6,6 +6,17 @@ namespace AppTests
     /// <summary>SOS app jobs whose writer and reader used two spellings of one value.</summary>
     public class EnumJobsSosTests
     {
+        /// <summary>The Bluetooth accessory's PTT: the press talks, the release ends the talk.</summary>
+        [Fact]
+        public void AccessoryPttReleaseEndsTheTalk()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "ble APTT Voice", "tap BtnBluetooth", "tap enableButton", "wait 2500",
+                "tap APTT Voice", "wait 2500", "tap OK", "blebutton APTT Voice 1", "wait 2000", "blebutton APTT Voice 0", "wait 1500"]);
+
+            Assert.Contains("PTT from 1001 pttState=OFF", run.Server);
+            Assert.Contains("#PTTLabel \"PTT\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
+        }
+
         /// <summary>A wide report photo is shrunk to the default image size (HD) and sent.</summary>
         [Fact]
         public void WideReportPhotoIsShrunkAndSent()
