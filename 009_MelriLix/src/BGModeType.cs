@@ -11,15 +11,15 @@ public enum BGModeType
 
     /// <summary>Все работает но не в фоне а на переднем плане</summary>
     Destroy = 3,
-    Dynamic = 4,
+    Dynamic = Always,
     BgMode = Pause,
     Full = 6,
     OffMode = Destroy,
     Points = 8,
-    RouteBackground = 9,
+    RouteBackground = Destroy,
     SmartMode = Always,
     Active = 11,
     Mode2 = 12,
     Mode3 = 13,
-    _2_On = 14
+    _2_On = Destroy
 }

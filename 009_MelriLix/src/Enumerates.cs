@@ -37,7 +37,7 @@ public enum PTTStateButton
     Idle = 14,
     Talk = Ptt,
     Hearing = Listener,
-    DFD = 17,
+    DFD = PttDisabled,
     JustTalking = DuplexEndCall,
     DFDInactive = 19
 }
@@ -81,7 +81,7 @@ public enum PTTTypes
 
     /// <summary> Hardware </summary>
     Hardware = 3,
-    TRBO = 4
+    TRBO = ScreenOnlyPTT
 
 }
 
@@ -226,7 +226,7 @@ public enum MessageVideoQualityType
     At960x540 = 4,
     At1280x720 = 5,
     At640x480 = 6,
-    _360p = 7
+    _360p = Medium
 }
 
 /// <summary>

@@ -198,7 +198,7 @@ public enum LocationModeType
     GPSWiFiMobile = 1, //WiFi/A-GPS/GPS
     WiFiMobile = 2, //WiFi/A-GPS
     NoGPS = 3, //No GPS use Mapquest
-    Dynamic = 4,
+    Dynamic = GPSWiFiMobile,
     HighAccuracy = GPSWiFiMobile,
     OffMode = NoGPS,
     SavingModeType = WiFiMobile,
@@ -517,7 +517,7 @@ public enum ContactsModeType
     PTT = 1,
     Messages = 2,
     None = 3,
-    All = 4,
+    All = PTT,
     MyDevices = 5
 }
 
@@ -569,7 +569,7 @@ public enum NightModeType
     System = 0,
     Night = 1,
     Light = 2,
-    Disabled = 3
+    Disabled = Light
 }
 
 public enum PlayBackRecordType
