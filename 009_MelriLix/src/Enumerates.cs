@@ -515,9 +515,9 @@ public enum OffsetLevelType
 public enum GroupConnectionState
 {
     Connected = 1, Connection = 2, Disconnected = 3,
-    Idle = 4,
-    Monitoring = 5,
-    NotActive = 6,
+    Idle = Disconnected,
+    Monitoring = Connected,
+    NotActive = Disconnected,
     Speaking = 7
 }
 

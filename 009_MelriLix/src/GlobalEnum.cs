@@ -226,8 +226,8 @@ public enum PhoneCall
     Start = Offhook,
     End = Idle,
     IncomingCall = Ringing,
-    OutgoingCall = 9,
-    Nothing = 10
+    OutgoingCall = Offhook,
+    Nothing = Idle
 }
 
 /// <summary>
