@@ -6,8 +6,8 @@ namespace GartaRo
 {
     /// <summary>
     /// The settings list shown by SettingsActivity. Rows come from AppSettings; a tap on a header
-    /// opens or closes its section, a tap on a switch or check box flips it, and a tap on a radio
-    /// or button row selects it.
+    /// opens or closes its section, a tap on a switch or check box flips it, a tap on a radio
+    /// or button row selects it, and a tap on the language row steps to the next language.
     /// </summary>
     public class TableSettingsList : TableBase
     {
@@ -101,13 +101,20 @@ namespace GartaRo
                 switch (item.CurrentElement)
                 {
                     case TypeElementInput.Switch:
-                    case TypeElementInput.ChekBox:
                         bool value = MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn);
                         MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn, !value);
                         break;
                     case TypeElementInput.Radio:
                     case TypeElementInput.Button:
                         MainController.Instance.Settings.ValueSetting(item.CurrentSwitchElemetn, true);
+                        break;
+                    case TypeElementInput.ImageLanguage:
+                        // The next language of Localize's list, as the SOS app's settings list does;
+                        // the table is rebuilt in it through EventManager.UpdateLanguage.
+                        Localize.GetNextLanguage(out string language, MainController.Instance.CurrentLanguageString);
+                        MainController.Instance.CurrentLanguageString = language;
+                        Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(language));
+                        EventManager.UpdateLanguage?.Invoke();
                         break;
                 }
                 _adapter.NotifyDataSetChanged();

@@ -76,7 +76,7 @@ namespace GartaRo
 				// would throw here.
 				SwitchClick(!value.Value, position);
 			}
-			if (_rangeList[position].CurrentElement == TypeElementInput.DetailButton)
+			if (_rangeList[position].CurrentElement == TypeElementInput.DetailButton || _rangeList[position].CurrentElement == TypeElementInput.Radio)
 			{
 				MainController.Instance.Settings.ValueSetting(_rangeList[position].CurrentSwitchElemetn, true);
 			}

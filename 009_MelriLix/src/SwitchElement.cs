@@ -1,9 +1,10 @@
 /// <summary>
-/// Stored state of an on/off setting (AppSettingsBase.GetValuePrefs). Any other stored value, such
-/// as -1 for a missing key, means not set yet.
+/// Stored state of an on/off setting, as AppSettingsBase.ValueSetting(element, bool) writes it (1
+/// for false, 2 for true) and GetValuePrefs reads it. Any other stored value, such as -1 for a
+/// missing key, means not set yet.
 /// </summary>
 public enum SwitchElement
 {
-    Off = 0,
-    On = 1,
+    Off = 1,
+    On = 2,
 }
