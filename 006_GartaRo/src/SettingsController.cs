@@ -79,6 +79,7 @@ namespace GartaRo
 			if (_rangeList[position].CurrentElement == TypeElementInput.DetailButton || _rangeList[position].CurrentElement == TypeElementInput.Radio)
 			{
 				MainController.Instance.Settings.ValueSetting(_rangeList[position].CurrentSwitchElemetn, true);
+				_adapter.NotifyDataSetChanged();
 			}
 			if (_rangeList[position].CurrentElement == TypeElementInput.LanguageButton && _rangeList[position].CurrentSwitchElemetn == SwitchElemetnName.Language)
 			{

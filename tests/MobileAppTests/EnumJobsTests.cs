@@ -72,5 +72,33 @@ namespace AppTests
             Assert.True(activity.OpenByIntent(intent, false));
             Assert.Equal("MessagesActivity", window.GetValue(activity));
         }
+
+        /// <summary>
+        /// Settings switch rows show their check box, flip on a tap, and come back so after a restart
+        /// on the same storage: QoS and Talk Permit Tone (on by default) off, Keep Screen ON and Hide
+        /// System Names on.
+        /// </summary>
+        [Fact]
+        public void SettingsSwitchesFlipAndAreKeptAfterARestart()
+        {
+            var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
+            AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap btn_settings", "tap AUDIO & VIDEO", "tap QoS",
+                "tap Talk Permit Tone", "tap APPEARANCE", "tap Keep Screen ON", "tap Hide System Names"]);
+
+            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap AUDIO", "tap APPEARANCE", "wait 300");
+
+            var settings = restart.Screens.Substring(restart.Screens.LastIndexOf("\n=== "));
+            foreach (var (row, state) in new[] { ("QoS", "unchecked"), ("Talk Permit Tone", "unchecked"), ("Keep Screen ON", "checked"), ("Hide System Names", "checked") })
+                Assert.Matches($"\"{row}\"\\n.*\\n\\s*CheckBox #checkItem \"\" \\[{state}\\]", settings);
+        }
+
+        /// <summary>Settings > Appearance > Language steps to the next language: Russian, then French.</summary>
+        [Fact]
+        public void LanguageRowPicksTheNextLanguage()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap btn_settings", "tap APPEARANCE", "tap Language", "tap Язык", "wait 300"]);
+
+            Assert.Contains("\"Langage\"", run.Screens.Substring(run.Screens.LastIndexOf("\n=== ")));
+        }
     }
 }
