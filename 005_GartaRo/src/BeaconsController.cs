@@ -96,14 +96,8 @@ namespace GartaRo
                 // location request is pending.
                 if ((val <= 0 || AppData.CountBeacon <= 0) && !AppData.LocationRequest) return;
                 if (TRBOnetMobileService.Instance == null
+                    || !TRBOnetMobileService.Instance.BluetothState
                     || !NavigationUi.Instance.LocationPermissionBeacons) return;
-                // With Bluetooth off the user is asked to switch it on; the scan starts when the
-                // adapter reports itself on (BeaconHardware.Bluetooth).
-                if (!TRBOnetMobileService.Instance.BluetothState)
-                {
-                    TRBOnetMobileService.Instance.BluetothEnable();
-                    return;
-                }
                 // StartTimerBeacon calls StopTimers first, so calling it again only replaces the
                 // send timer.
                 StartTimerBeacon();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace GartaRo
 {
@@ -38,6 +40,47 @@ namespace GartaRo
         {
             UpdateGroup(uniqueKey);
             return AppData.GroupList.ContainsKey(uniqueKey) ? AppData.GroupList[uniqueKey].IndexUpdate : -1;
+        }
+
+        /// <summary>
+        /// The groups the channel keys step through (PttButtonReceiver.Channel counts the same).
+        /// </summary>
+        static List<KeyValuePair<string, RadioType>> ChannelGroups => AppData.GroupList.Where(a => a.Value.State != RadioState.AreaNoDisplay).ToList();
+
+        /// <summary>
+        /// The home group's name and server for the home panel of the small display; the channel
+        /// keys step on from it.
+        /// </summary>
+        public override void HomeNotification(string uniqueKey)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.GroupList.TryGetValue(uniqueKey, out RadioType group))
+                {
+                    EventManager.SetHomeGroupChannel?.Invoke(ChannelGroups.FindIndex(a => a.Key == uniqueKey));
+                    EventManager.HomeNotificationInfoEvent?.Invoke(group.UserName, HideSystemNames() ? string.Empty : group.ServerName);
+                }
+            });
+        }
+
+        /// <summary>
+        /// A channel key chose the channelVal-th group: it becomes the home group, as its home
+        /// check box makes it.
+        /// </summary>
+        protected override void ChannelChanged(int channelVal)
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var group = ChannelGroups.ElementAtOrDefault(channelVal);
+                if (group.Value == null || group.Key == AppData.HomeGroup || !AppData.CurrentRegisterService.GroupCalls) return;
+                var oldGroup = AppData.HomeGroup;
+                AppData.SetHomeGroupState(true, group.Key);
+                if (!string.IsNullOrEmpty(oldGroup))
+                {
+                    RejectGroup(new MessageKeyType() { UniqueKey = oldGroup, TypeUser = TypeSwich.Group, HomeGroup = true }, false);
+                }
+                ConnectionGroupTimer(new MessageKeyType() { UniqueKey = group.Key, UserName = group.Value.UserName, TypeUser = TypeSwich.Group, HomeGroup = true });
+            });
         }
 
         public override void OnMainThread(Action action)

@@ -8,14 +8,14 @@ namespace AppTests
         const string Filter = "f7826da6-4fa2-4e98-8024-bc5b71e0893e";
         const string Other = "11111111-2222-3333-4444-555555555555";
 
-        /// <summary>One session: log in, answer Yes to the Bluetooth prompt, a beacon of the filter's UUID and a nearer one of
+        /// <summary>One session: log in, switch Bluetooth on from the Beacons screen's hint, a beacon of the filter's UUID and a nearer one of
         /// another UUID in range until the periodic indoor report, the server's location request, the Beacons screen, the NFC window, a tag with a beacon id
         /// and one without.</summary>
         public class LoggedIn
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
-                .. MobileJobsTests.Login, "tap Yes", "wait 300", "beacon " + Filter + " 1 1 -60", "beacon " + Other + " 7 7 -50", "wait 12000",
+                .. MobileJobsTests.Login, "tap menu_btn", "tap btn_beacon", "wait 300", "tap TextPermission", "wait 300", "beacon " + Filter + " 1 1 -60", "beacon " + Other + " 7 7 -50", "wait 12000",
                 "server locreq 1001", "wait 1000",
                 "tap menu_btn", "tap btn_beacon", "wait 500", "screen", "tap menu_btn", "tap btn_nfc", "wait 300",
                 "nfc NSI#1:1", "wait 1000", "tap NFCOkBtn", "nfc hello", "wait 1000",
@@ -29,7 +29,8 @@ namespace AppTests
         [Fact]
         public void BeaconInRangeReachesTheServerAfterLogin()
         {
-            Assert.Contains("* Dialog: Turn Bluetooth on | Press to Enable Bluetooth", _run.Screens);
+            Assert.Contains("#TextPermission \"Press to Enable Bluetooth\"", _run.Screens);
+            Assert.DoesNotContain("* Dialog: Turn Bluetooth on", _run.Screens);
             Assert.Matches(@"LOCATION from 1001 reason=periodic; [^\n]*indoor=\$BEACON," + Filter + @",1,1,", _run.Server);
         }
 
@@ -69,23 +70,6 @@ namespace AppTests
         {
             Assert.Contains("#NFCInfoText \"Error processing the NFC tag\"", _run.Screens.Substring(_run.Screens.LastIndexOf("> nfc hello")));
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(_run.Server, "reason=immediate; indoor="));
-        }
-    }
-
-    /// <summary>The Bluetooth prompt declined: the Beacons screen's hint switches Bluetooth on.</summary>
-    public class IndoorBluetoothHintTests
-    {
-        [Fact]
-        public void BeaconsHintPressSwitchesBluetoothOnAndTheBeaconShows()
-        {
-            var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "tap CANCEL", "tap menu_btn", "tap btn_beacon", "wait 300", "tap TextPermission", "wait 300",
-                 "beacon f7826da6-4fa2-4e98-8024-bc5b71e0893e 1 2 -70", "wait 1000"]);
-
-            Assert.Contains("#TextPermission \"Press to Enable Bluetooth\"", run.Screens);
-            var after = run.Screens.Substring(run.Screens.LastIndexOf("> wait 1000"));
-            Assert.DoesNotContain("#TextPermission", after);
-            Assert.Contains("#setting_androidIdValue \"    2\"", after);
         }
     }
 }
