@@ -319,12 +319,12 @@ namespace GartaRo
             {
                 TryCatchMethod.ActionTryCatch(() =>
                 {
+                    // At login the login screen stops its wait as well; the message shows either way.
                     if (AppData.LoginActive)
                     {
                         Login.UserDisabled();
-                        return;
                     }
-                    HideUserDisabledDialog();
+                    _userDisabledDialog?.Hide();
                     _userDisabledDialog = ShowDialogOkNo(Localize.CurrentLanguage.UserDisabled, null, RedundancyConnection.ServerName);
                 });
             });

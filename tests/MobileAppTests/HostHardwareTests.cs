@@ -23,6 +23,16 @@ namespace AppTests
         }
 
         [Fact]
+        public void TeloHomePanelNamesTheHomeGroupAndTheChannelKeyChangesIt()
+        {
+            var run = AppRun.StartOn("TELO_TE300K", "GartaRo.dll", [.. AppRun.MobileLogin(), "tap CheckHomeItem[0]", "wait 3000", "broadcast android.intent.action.CHANNELUP.down", "wait 3000"]);
+
+            Assert.Contains("#Telo_TextCenter \"Talk Group 1\"", run.Screens.Substring(run.Screens.IndexOf("> tap CheckHomeItem[0]")));
+            Assert.Contains("#Telo_TextCenter \"Talk Group 2\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 3000")));
+            Assert.Matches("(?s)INVITE from 1001 to group:1:.*BYE from 1001.*INVITE from 1001 to group:2:", run.Server);
+        }
+
+        [Fact]
         public void SearchFiltersTheTalkGroups()
         {
             var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);

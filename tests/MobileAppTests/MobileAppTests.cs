@@ -34,6 +34,15 @@ namespace AppTests
         }
 
         [Fact]
+        public void DisabledUserIsToldSoAtLogin()
+        {
+            var run = AppRun.Start("GartaRo.dll", AppRun.MobileLogin("1003", "1003", closeWarning: false));
+
+            Assert.Contains("REGISTER 1003 refused: disabled", run.Server);
+            Assert.Contains("* Dialog: Local | User Disabled", run.Screens);
+        }
+
+        [Fact]
         public void MissingOrUnansweringServerGivesTheAppsOwnMessage()
         {
             var empty = AppRun.Start("GartaRo.dll", AddProfile("", "5060"));
