@@ -1183,20 +1183,21 @@ namespace GartaRo
 
 
         /// <summary>
-        /// When the base accepts the entry, a rejected session is logged under the duplex event
-        /// type. A missed call that was being responded to is logged as Responding. The method
-        /// returns true whether or not anything was added.
+        /// When the base accepts the entry, the call's start (none) is logged under the duplex event
+        /// type (outgoing or incoming), which opens its row. A call ended while still waiting for
+        /// the answer is logged as Responding (calling). The method returns true whether or not
+        /// anything was added.
         /// </summary>
         protected override bool AddRecentDuplexCall(MessageKeyType item, CallsEventType callsType, CallsEventType duplexCall, bool video)
         {
             //базовый вызов
             if (base.AddRecentDuplexCall(item, callsType, duplexCall, video))
             {
-                if(callsType == CallsEventType.rejected)
+                if(callsType == CallsEventType.none)
                 {
                     callsType = duplexCall;
                 }
-                if(callsType == CallsEventType.missing && duplexCall == CallsEventType.Responding)
+                if(callsType == CallsEventType.cancell && duplexCall == CallsEventType.Responding)
                 {
                     callsType = duplexCall;
                 }

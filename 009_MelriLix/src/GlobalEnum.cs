@@ -96,7 +96,7 @@ public enum CallsEventType
     noanswered = 8,
     none = 9,
     calling = 10,
-    Responding = 11,
+    Responding = calling,
     Me = 12,
     RealtimeText = 13,
     Dispatcher = 14,

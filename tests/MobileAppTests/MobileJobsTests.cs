@@ -94,6 +94,18 @@ namespace AppTests
             Assert.Contains("#alarm_button_green", ringing);
             Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
         }
+
+        [Fact]
+        public void AnsweredIncomingDuplexCallIsListedInRecentCalls()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "press button_image_left", "release button_image_left", "wait 1500",
+                 "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
+
+            var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
+            Assert.Contains("#typeText \"Operator\"", recent);
+            Assert.Contains("#textmessage \"Private duplex call\"", recent);
+        }
     }
 
     /// <summary>The registration's refresh: one REGISTER a login, not an unregister and register again without end.</summary>
