@@ -547,7 +547,7 @@ public enum LWStateType
     Completed = 2,
     Reset = 3,
     Init = 4,
-    None = 5,
+    None = Stop,
     Alarm = 6,
     ServerRun = Init,
     horn = 8

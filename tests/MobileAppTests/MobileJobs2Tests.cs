@@ -26,6 +26,17 @@ namespace AppTests
             Assert.Matches("#label_ico_text \"(02:00|01:59)\"", After(run, "screen"));
         }
 
+        /// <summary>The status bar's lone-worker time goes away when the timer is stopped.</summary>
+        [Fact]
+        public void LoneWorkerStopHidesTheStatusBarTime()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "tap lw_ico", "wait 1200", "press button_image_right", "release button_image_right", "wait 1500"]);
+
+            Assert.Contains("#textLW \"00:59\"", After(run, "wait 1200"));
+            Assert.DoesNotContain("#textLW", After(run, "wait 1500"));
+        }
+
         /// <summary>The Messages tab's add button opens the recipient chooser; a radio's and a group's chat send to them.</summary>
         [Fact]
         public void ChooserChatSendsToTheChosenRadioAndGroup()
