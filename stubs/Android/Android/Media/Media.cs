@@ -1,7 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): android.media playback and recording. There is no sound
 // hardware: a started player plays nothing and completes at once (unless it loops); a sound pool loads and
-// "plays" its sounds; the microphone (AudioRecord) hears silence at the real pace; the recorder writes an
-// empty file; ringtones play nothing. Codecs: the device has none (creating one fails as on a device without it).
+// "plays" its sounds; the microphone (AudioRecord) hears silence at the real pace; the recorder records it from
+// start to stop into the file it was given (AAC in MPEG-4 or 3GPP); ringtones play nothing. Codecs: the device has none (creating one fails as on a device without it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -360,7 +360,9 @@ namespace Android.Media
         MaxFilesizeReached = 801,
     }
 
-    /// <summary>The recorder: Start creates the output file, empty (nothing is heard).</summary>
+    /// <summary>The recorder: from Start to Stop it records the microphone (AudioRecord) through the AAC encoder into
+    /// the output file (MediaMuxer), at the rate and channels asked for. The device records AAC into an MPEG-4 or
+    /// 3GPP file: Prepare fails with another output format or audio encoder.</summary>
     public class MediaRecorder : Java.Lang.Object
     {
         public interface IOnInfoListener : IJavaObject
@@ -369,19 +371,26 @@ namespace Android.Media
         }
 
         string _path;
+        AudioSource _source;
+        OutputFormat _format;
+        AudioEncoder _encoder;
+        int _rate = 8000, _channels = 1;
+        AudioRecord _mic;
+        MediaMuxer _muxer;
+        System.Threading.Tasks.Task _run;
 
         public MediaRecorder() { }
 
         public MediaRecorder(Context context) { }
 
-        public void SetAudioSource([GeneratedEnum] AudioSource audioSource) { }
+        public void SetAudioSource([GeneratedEnum] AudioSource audioSource) => _source = audioSource;
         public void SetVideoSource([GeneratedEnum] VideoSource videoSource) { }
-        public void SetOutputFormat([GeneratedEnum] OutputFormat outputFormat) { }
-        public void SetAudioEncoder([GeneratedEnum] AudioEncoder audioEncoder) { }
+        public void SetOutputFormat([GeneratedEnum] OutputFormat outputFormat) => _format = outputFormat;
+        public void SetAudioEncoder([GeneratedEnum] AudioEncoder audioEncoder) => _encoder = audioEncoder;
         public void SetVideoEncoder([GeneratedEnum] VideoEncoder videoEncoder) { }
-        public void SetAudioSamplingRate(int samplingRate) { }
+        public void SetAudioSamplingRate(int samplingRate) => _rate = samplingRate;
         public void SetAudioEncodingBitRate(int bitRate) { }
-        public void SetAudioChannels(int numChannels) { }
+        public void SetAudioChannels(int numChannels) => _channels = numChannels;
         public void SetVideoEncodingBitRate(int bitRate) { }
         public void SetVideoFrameRate(int rate) { }
         public void SetVideoSize(int width, int height) { }
@@ -391,17 +400,63 @@ namespace Android.Media
         public void SetOutputFile(Java.IO.File file) => _path = file?.AbsolutePath;
         public void SetOnInfoListener(IOnInfoListener listener) { }
         public Android.Views.Surface Surface => new Android.Views.Surface();
-        public void Prepare() { }
+
+        public void Prepare()
+        {
+            if (_format != OutputFormat.Mpeg4 && _format != OutputFormat.ThreeGpp || _encoder != AudioEncoder.Aac)
+                throw new Java.IO.IOException("prepare failed: no " + _encoder + " encoder for " + _format);
+        }
 
         public void Start()
         {
-            if (_path != null)
-                File.WriteAllBytes(_path, new byte[0]);
+            var codec = MediaCodec.CreateEncoderByType(MediaFormat.MimetypeAudioAac);
+            codec.Configure(MediaFormat.CreateAudioFormat(MediaFormat.MimetypeAudioAac, _rate, _channels), null, null, MediaCodecConfigFlags.Encode);
+            codec.Start();
+            var muxer = _muxer = new MediaMuxer(_path, _format == OutputFormat.ThreeGpp ? MuxerOutputType.ThreeGpp : MuxerOutputType.Mpeg4);
+            int track = muxer.AddTrack(codec.OutputFormat);
+            muxer.Start();
+            var mic = _mic = new AudioRecord(_source, _rate, _channels == 2 ? ChannelIn.Stereo : ChannelIn.Mono, Encoding.Pcm16bit, 2048 * _channels);
+            mic.StartRecording();
+            int bytesPerSecond = 2 * _channels * _rate;
+            _run = System.Threading.Tasks.Task.Run(() =>
+            {
+                var pcm = new byte[2048 * _channels];
+                var info = new MediaCodec.BufferInfo();
+                long read = 0;
+                for (int n; (n = mic.Read(pcm, 0, pcm.Length)) > 0; read += n)
+                {
+                    int i = codec.DequeueInputBuffer(-1);
+                    codec.GetInputBuffer(i).Clear().Put(pcm, 0, n);
+                    codec.QueueInputBuffer(i, 0, n, read * 1000000 / bytesPerSecond, MediaCodecBufferFlags.None);
+                    for (int o; (o = codec.DequeueOutputBuffer(info, 0)) != (int)MediaCodecInfoState.TryAgainLater;)
+                        if (o >= 0)
+                        {
+                            muxer.WriteSampleData(track, codec.GetOutputBuffer(o), info);
+                            codec.ReleaseOutputBuffer(o, false);
+                        }
+                }
+                codec.Release();
+            });
         }
 
-        public void Stop() { }
-        public void Reset() => _path = null;
-        public void Release() => _path = null;
+        public void Stop()
+        {
+            if (_run == null)
+                return;
+            _mic.Stop();
+            _run.Wait();
+            _run = null;
+            _muxer.Stop();
+            _muxer.Release();
+        }
+
+        public void Reset()
+        {
+            Stop();
+            _path = null;
+        }
+
+        public void Release() => Reset();
         public int MaxAmplitude => 0;
     }
 
