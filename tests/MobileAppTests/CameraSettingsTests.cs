@@ -42,11 +42,12 @@ namespace AppTests
                 [.. Login, "tap Radio 1002", "tap FastVideo[0]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
                  "tap bRecord", "wait 7000", "tap tvRecordSend", "wait 2000"]);
 
-            // The recording is the video's file, sent with no draft step as soon as its chat opens.
-            Assert.Single(Directory.GetFiles(Path.Combine(root, "data", "files", "Video"), "*.mp4"));
+            // The recording is the video's file, sent whole with no draft step as soon as its chat opens.
+            var video = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Video"), "*.mp4").Single());
+            Assert.True(video.Length > 0);
             Assert.Contains("\"SEND\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002", run.Server);
-            Assert.Contains("DATASESSION from 1001 mode=open", run.Server);
+            Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=" + video.Length + ";", run.Server);
         }
 
         [Fact]

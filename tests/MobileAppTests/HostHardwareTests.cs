@@ -1,9 +1,10 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser.</summary>
+    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser, the microphone.</summary>
     public class HostHardwareTests
     {
         static readonly string[] LoggedIn =
@@ -43,6 +44,19 @@ namespace AppTests
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=5;", run.Server);
+        }
+
+        [Fact]
+        public void VoiceNoteHeldOnTheSendButtonIsRecordedAndSent()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
+
+            // The microphone is recorded while the button is held, and the note goes out whole.
+            var note = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Audio"), "VoiceMessage*.aac").Single());
+            Assert.True(note.Length > 0);
+            Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=" + note.Length + ";", run.Server);
+            Assert.Contains("DATASESSION from 1001 mode=finish", run.Server);
         }
     }
 }

@@ -2,7 +2,8 @@
 // The old API finds no camera. Camera2 lists one back camera, id "0" (flash, sensor turned 90 degrees, 1920x1080,
 // 1280x720 and 640x480 outputs): it opens, a capture session is configured, and each capture (10 a second
 // while a repeating request runs) gives every ImageReader target a plain mid-grey frame of its size and format
-// and the capture callbacks; frames to other surfaces (a preview, an encoder) are not drawn.
+// and the capture callbacks (an encoder's input surface is such a reader: its encoder takes the frame); frames to
+// other surfaces (a preview) are not drawn.
 using System;
 using System.Collections.Generic;
 using Android.OS;
