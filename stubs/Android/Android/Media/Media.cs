@@ -1,7 +1,8 @@
 // Stand-in for the Android platform (Mono.Android): android.media playback and recording. There is no sound
 // hardware: a started player plays nothing and completes at once (unless it loops); a sound pool loads and
 // "plays" its sounds; the microphone (AudioRecord) hears silence at the real pace; the recorder records it from
-// start to stop into the file it was given (AAC in MPEG-4 or 3GPP); ringtones play nothing. Codecs: the device has none (creating one fails as on a device without it).
+// start to stop into the file it was given (AAC in MPEG-4 or 3GPP, with the codec and muxer of Codec.cs);
+// ringtones play nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
