@@ -96,7 +96,7 @@ public enum CallsEventType
     noanswered = 8,
     none = 9,
     calling = 10,
-    Responding = 11,
+    Responding = calling,
     Me = 12,
     RealtimeText = 13,
     Dispatcher = 14,
@@ -547,7 +547,7 @@ public enum LWStateType
     Completed = 2,
     Reset = 3,
     Init = 4,
-    None = 5,
+    None = Stop,
     Alarm = 6,
     ServerRun = Init,
     horn = 8
