@@ -856,7 +856,7 @@ namespace GartaRo
                                     currentGroup = AppData.GroupList[AppData.HomeGroup];
 
 
-                                if (currentGroup == null || AppData.UnregisterStateByID(TypeSwich.SystemDispatcher, AppData.HomeGroup))
+                                if (currentGroup == null || AppData.UnregisterStateByID(TypeSwich.TrbonetSystem, AppData.HomeGroup))
                                 {
                                     MainController.Instance.ShowDialogOk(Localize.CurrentLanguage.Task_SorryThisActionIsUnavailable);
                                     CloseWindow();
@@ -1179,7 +1179,7 @@ namespace GartaRo
 
                     // The icon is tinted only when the PTT source is the system dispatcher; other
                     // icons keep their resource colours.
-                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.SystemDispatcher)
+                    if (AppData.PttExtentionSourse.CurrentType == TypeSwich.TrbonetSystem)
                     {
                         var colorVal = Color.ParseColor("#ff" + colorIco);
                         DataImages.SetTintColor(AlarmCallAlertActivity.NewInstance().UserIcoElement, colorVal);

@@ -278,7 +278,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 if (_userIcoImg != null)
-                    DataImages.SetIco(new MessageKeyType() { TypeUser = TypeSwich.AVATAR }, _userStateIco, _userIcoImg, null, ResType.Main, NavigationUi.Instance.HeightIco);
+                    DataImages.SetIco(new MessageKeyType() { TypeUser = TypeSwich.Me }, _userStateIco, _userIcoImg, null, ResType.Main, NavigationUi.Instance.HeightIco);
             });
         }
         void UpdateSIP(bool show)

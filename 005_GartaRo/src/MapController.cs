@@ -188,7 +188,7 @@ namespace GartaRo
                 {
                     UniqueKey = uniqueKey,
                     UserName = AppData.RadioList[uniqueKey].UserName,
-                    TypeUser = TypeSwich.RadioList
+                    TypeUser = TypeSwich.Radio
                 };
 
                 // PTT is preferred; a call is offered only when PTT is not supported, and if
@@ -627,7 +627,7 @@ namespace GartaRo
                             if (string.IsNullOrEmpty(radio.Value.MapInfo) ||
                                 !ValueInFilter(radio.Value)) continue;
                             AddMarker(radio.Key, radio.Value.MapInfo, radio.Value.UserName, radio.Value.SipId.ToString(),
-                                TypeSwich.RadioList);
+                                TypeSwich.Radio);
                             NavigateMarker(radio.Key, _titleNavigate);
                         }
                     }
@@ -642,7 +642,7 @@ namespace GartaRo
                             if (string.IsNullOrEmpty(radio.Value.Location)||
                                 !DataValues.Instance.MapFilterBeacon) continue;
                             AddMarker(radio.Key, radio.Value.Location, radio.Value.Name, radio.Key,
-                                TypeSwich.FreeBeaconList);
+                                TypeSwich.Beacon);
                             NavigateMarker(radio.Key, _titleNavigate);
                         }
                     }
@@ -670,7 +670,7 @@ namespace GartaRo
                             var radio = AppData.RadioList[marker.Key];
                             if (ValueInFilter(radio))
                             {
-                                AddMarker(marker.Key, radio.MapInfo, radio.UserName, radio.SipId.ToString(), TypeSwich.RadioList);
+                                AddMarker(marker.Key, radio.MapInfo, radio.UserName, radio.SipId.ToString(), TypeSwich.Radio);
                                 // The return leaves the whole loop after the first kept marker, so
                                 // later markers are not visited. Removing from _markersList inside
                                 // this foreach would throw on the next iteration, which
@@ -690,7 +690,7 @@ namespace GartaRo
                                     beacon.Location,
                                     beacon.Name,
                                     beacon.Name,
-                                    TypeSwich.FreeBeaconList);
+                                    TypeSwich.Beacon);
                                 return;
                             }
                         }
@@ -766,7 +766,7 @@ namespace GartaRo
 
                 var location = LocationConvertor.GetGPS(mapInfo);
                 var latLng = new LatLng(location.Latitude, location.Longitude);
-                if (_markersList.ContainsKey(key) && currentType==TypeSwich.RadioList)
+                if (_markersList.ContainsKey(key) && currentType==TypeSwich.Radio)
                 {
                     if (_markersList[key].UserName != userName)
                     {
@@ -852,7 +852,7 @@ namespace GartaRo
                         // Kept before AddMarker, since a rebuilt beacon marker is a new object;
                         // NavigateMarker then matches by title to keep following it.
                         var old = _userMarker;
-                        AddMarker(id, beacon.Location, beacon.Name, id, TypeSwich.FreeBeaconList);
+                        AddMarker(id, beacon.Location, beacon.Name, id, TypeSwich.Beacon);
                         NavigateMarker(id, old);
                     }
                     else
@@ -925,7 +925,7 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(delegate
             {
                 if (!_mapReady) return;
-                if (userKey.TypeUser == TypeSwich.RadioList)
+                if (userKey.TypeUser == TypeSwich.Radio)
                 {
                     if (AppData.RadioList.ContainsKey(userKey.UniqueKey))
                     {
@@ -935,7 +935,7 @@ namespace GartaRo
                             && ValueInFilter(radio))
                         {
                             var old = _userMarker;
-                            AddMarker(userKey.UniqueKey, radio.MapInfo, radio.UserName, radio.SipId.ToString(), TypeSwich.RadioList);
+                            AddMarker(userKey.UniqueKey, radio.MapInfo, radio.UserName, radio.SipId.ToString(), TypeSwich.Radio);
                             NavigateMarker(userKey.UniqueKey, old);
                             return;
                         }

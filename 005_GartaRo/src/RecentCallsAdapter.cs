@@ -255,10 +255,10 @@ namespace GartaRo
                     RecentCallsType info = RecentCallsControllerBase.History[historyPosition];
 
                     // Changes the shared History item itself, not a copy. Once flagged, a system
-                    // dispatcher is typed UserDispatcher for every later reader, including
+                    // dispatcher is typed TrbonetSystem for every later reader, including
                     // GetTextInfo further down.
                     if(AppData.SystemDispatcher(info.Item))
-                        info.Item.TypeUser = TypeSwich.UserDispatcher;
+                        info.Item.TypeUser = TypeSwich.TrbonetSystem;
 
                     // A header entry carries only a date. It shows the date line between two
                     // divider views tinted in the same colour, and no user data.

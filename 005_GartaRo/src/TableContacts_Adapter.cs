@@ -93,8 +93,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(delegate
             {
                 // Dispatcher detection overrides the stored TypeUser before the switch, so such
-                // items always take the SystemDispatcher branch.
-                if (AppData.SystemDispatcher(item.InfoItem)) item.InfoItem.TypeUser = TypeSwich.SystemDispatcher;
+                // items always take the TrbonetSystem branch.
+                if (AppData.SystemDispatcher(item.InfoItem)) item.InfoItem.TypeUser = TypeSwich.TrbonetSystem;
 
                 switch (item.InfoItem.TypeUser)
                 {
@@ -120,7 +120,7 @@ namespace GartaRo
                         Buttons(holder, item.InfoItem);
                         break;
                     case TypeSwich.Dispatcher:
-                    case TypeSwich.SystemDispatcher:
+                    case TypeSwich.TrbonetSystem:
                         holder = new MyViewHolder();
                         LoadButtons(holder, convertView);
                         if (holder.ImgTitle != null)
@@ -157,7 +157,7 @@ namespace GartaRo
                 holder.TextSubTitle.Text = "";
                 switch (item.InfoItem.TypeUser)
                 {
-                    case TypeSwich.SystemDispatcher:
+                    case TypeSwich.TrbonetSystem:
                         var serverOnline = "";
                         // The dictionary indexer throws if the key is missing, and ActionTryCatch
                         // then stops the rest of the bind, including the icons.
@@ -247,7 +247,7 @@ namespace GartaRo
                     // apply only to radios, contacts and dispatchers, never groups.
                     var DG = AppData.CurrentRegisterService.InitializeCall && AppData.CurrentRegisterService.PrivateFullDuplexCalls &&
                               (item.TypeUser == TypeSwich.Radio || item.TypeUser == TypeSwich.Dispatcher
-                              || item.TypeUser == TypeSwich.SystemDispatcher);
+                              || item.TypeUser == TypeSwich.TrbonetSystem);
 
                     bool isRadio = item.TypeUser == TypeSwich.Radio;
 

@@ -585,7 +585,7 @@ namespace GartaRo
 
 					// System dispatchers keep their own type so they get a distinct icon.
 					if (AppData.SystemDispatcher(markKey))
-						markKey.TypeUser = TypeSwich.SystemDispatcher;
+						markKey.TypeUser = TypeSwich.TrbonetSystem;
 
 					DataImages.SetIco(markKey, holder.ImgTint,
 						holder.ImgIco, holder.ImgTitle,

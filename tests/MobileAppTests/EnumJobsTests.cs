@@ -50,7 +50,7 @@ namespace AppTests
         public void ArchiveButtonOpensTheArchivedChats()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "server msg 1001 first note", "wait 1000", "tap Messages", "wait 500",
-                "longtap Operator", "tap btn_navigate_map", "wait 400", "tap btn_navigate_dial", "wait 500", "longtap Operator", "tap btn_navigate_map", "back", "wait 600"]);
+                "longtap Operator", "tap btn_navigate_map", "wait 400", "tap btn_navigate_dial", "wait 500", "longtap Operator", "tap btn_navigate_map", "tap menu_btn", "wait 600"]);
 
             // Archived, the chat leaves the list and the archive button shows; the archive holds it; unarchived, it is back in the list.
             var archived = run.Screens.Split("> wait 400")[1].Split("> tap btn_navigate_dial")[0];
