@@ -503,11 +503,16 @@ namespace Device
                 sb.Append(" \"").Append(Flat(tv.Text)).Append('"');
             if (view is CompoundButton cb)
                 sb.Append(cb.Checked ? " [checked]" : " [unchecked]");
-            // What an image shows: its drawable resource, else the size of the bitmap it was given; a shape that the code coloured: its colour.
+            // What an image shows: its drawable resource, else the size of the bitmap it was given and the text a QR reader
+            // reads from it; a shape that the code coloured: its colour.
             if (view is ImageView image && image.ImageResource != 0)
                 sb.Append(" [image ").Append(_drawableNames.TryGetValue(image.ImageResource, out var art) ? art : "#" + image.ImageResource.ToString("x")).Append(']');
             else if (view is ImageView { Drawable: Android.Graphics.Drawables.BitmapDrawable { Bitmap: { } bitmap } })
+            {
                 sb.Append(" [image ").Append(bitmap.Width).Append('x').Append(bitmap.Height).Append(']');
+                if (Barcodes.Read(bitmap) is { } qr)
+                    sb.Append(" [qr \"").Append(Flat(qr)).Append("\"]");
+            }
             var colour = view.Background switch
             {
                 Android.Graphics.Drawables.GradientDrawable g => g.Color.ToArgb(),

@@ -1,65 +1,55 @@
-// Stand-in for ZXing.Net (its MonoAndroid build): the barcode writer returns a blank bitmap of the asked size;
-// nothing is encoded (there is no screen to show it and no camera to read it back).
-using System.Collections.Generic;
+// Stand-in for ZXing.Net's MonoAndroid build: its BarcodeWriter, which renders the code into an Android bitmap.
+// The encoding (BarcodeFormat, EncodingOptions, the QR encoder) is ZXing.Net's own, from its NuGet package;
+// the renderer draws the modules black on white, pixel for pixel, as the Android build's BitmapRenderer does.
+// AndroidHost.Barcodes.Read reads a code back from a bitmap, as a phone's QR reader pointed at the screen.
+using Android.Graphics;
+using ZXing;
+using ZXing.Common;
+using ZXing.Rendering;
 
 namespace ZXing
 {
-    public enum BarcodeFormat
+    public class BarcodeWriter : BarcodeWriter<Bitmap>
     {
-        AZTEC = 1,
-        CODABAR = 2,
-        CODE_39 = 4,
-        CODE_93 = 8,
-        CODE_128 = 16,
-        DATA_MATRIX = 32,
-        EAN_8 = 64,
-        EAN_13 = 128,
-        ITF = 256,
-        MAXICODE = 512,
-        PDF_417 = 1024,
-        QR_CODE = 2048,
-        RSS_14 = 4096,
-        RSS_EXPANDED = 8192,
-        UPC_A = 16384,
-        UPC_E = 32768,
-    }
-
-    public enum EncodeHintType
-    {
-        WIDTH,
-        HEIGHT,
-        PURE_BARCODE,
-        ERROR_CORRECTION,
-        CHARACTER_SET,
-        MARGIN,
-    }
-
-    public class BarcodeWriter
-    {
-        public BarcodeFormat Format { get; set; }
-
-        public ZXing.Common.EncodingOptions Options { get; set; } = new ZXing.Common.EncodingOptions();
-
-        public Android.Graphics.Bitmap Write(string contents)
+        public BarcodeWriter()
         {
-            int w = Options?.Width > 0 ? Options.Width : 100, h = Options?.Height > 0 ? Options.Height : 100;
-            return Android.Graphics.Bitmap.CreateBitmap(w, h, Android.Graphics.Bitmap.Config.Argb8888);
+            Renderer = new BitmapRenderer();
         }
     }
 }
 
-namespace ZXing.Common
+namespace ZXing.Rendering
 {
-    public class EncodingOptions
+    public class BitmapRenderer : IBarcodeRenderer<Bitmap>
     {
-        public IDictionary<ZXing.EncodeHintType, object> Hints { get; } = new Dictionary<ZXing.EncodeHintType, object>();
+        public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content) => Render(matrix, format, content, null);
 
-        public int Width { get; set; }
+        public Bitmap Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options)
+        {
+            var pixels = new int[matrix.Width * matrix.Height];
+            for (int y = 0; y < matrix.Height; y++)
+                for (int x = 0; x < matrix.Width; x++)
+                    pixels[y * matrix.Width + x] = matrix[x, y] ? Color.Black.ToArgb() : Color.White.ToArgb();
+            return Bitmap.CreateBitmap(pixels, matrix.Width, matrix.Height, Bitmap.Config.Argb8888);
+        }
+    }
+}
 
-        public int Height { get; set; }
-
-        public int Margin { get; set; }
-
-        public bool PureBarcode { get; set; }
+namespace AndroidHost
+{
+    public static partial class Barcodes
+    {
+        /// <summary>The text a QR reader reads from the bitmap, or null when it holds no code (a bitmap that was not drawn holds none).</summary>
+        public static string Read(Bitmap bitmap)
+        {
+            if (bitmap?.Pixels == null)
+                return null;
+            var pixels = new int[bitmap.Width * bitmap.Height];
+            bitmap.GetPixels(pixels, 0, bitmap.Width, 0, 0, bitmap.Width, bitmap.Height);
+            var bytes = new byte[pixels.Length * 4];
+            System.Buffer.BlockCopy(pixels, 0, bytes, 0, bytes.Length);
+            var reader = new BarcodeReaderGeneric { Options = { PossibleFormats = new[] { BarcodeFormat.QR_CODE } } };
+            return reader.Decode(bytes, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.BGRA32)?.Text;
+        }
     }
 }

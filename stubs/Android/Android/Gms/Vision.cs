@@ -141,7 +141,7 @@ namespace Android.Util
 namespace AndroidHost
 {
     /// <summary>What the camera sees, for barcode detectors: a host shows a code's text.</summary>
-    public static class Barcodes
+    public static partial class Barcodes
     {
         static readonly List<Android.Gms.Vision.Detector> _running = new List<Android.Gms.Vision.Detector>();
 

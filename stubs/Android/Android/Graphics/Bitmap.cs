@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): android.graphics bitmaps and drawing.
 // A bitmap knows its size and, when it came from an encoded image, those bytes: decoding reads the size
 // from the PNG/JPEG header, scaling and rotating keep the source bytes, Compress writes them back.
+// One made from colours (CreateBitmap(int[], ...)) keeps them, and GetPixels gives them back.
 // Drawing on a canvas records nothing (there is no screen).
 using System;
 using System.IO;
@@ -24,6 +25,8 @@ namespace Android.Graphics
 
         internal byte[] Encoded;
 
+        internal int[] Pixels;
+
         internal Bitmap(int width, int height, byte[] encoded)
         {
             Width = width;
@@ -42,7 +45,16 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, null);
 
-        public static Bitmap CreateBitmap(Bitmap src) => new Bitmap(src.Width, src.Height, src.Encoded);
+        public static Bitmap CreateBitmap(int[] colors, int width, int height, Config config) => new Bitmap(width, height, null) { Pixels = (int[])colors.Clone() };
+
+        public void GetPixels(int[] pixels, int offset, int stride, int x, int y, int width, int height)
+        {
+            for (int row = 0; row < height; row++)
+                for (int col = 0; col < width; col++)
+                    pixels[offset + row * stride + col] = Pixels?[(y + row) * Width + x + col] ?? 0;
+        }
+
+        public static Bitmap CreateBitmap(Bitmap src) => new Bitmap(src.Width, src.Height, src.Encoded) { Pixels = src.Pixels };
 
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
