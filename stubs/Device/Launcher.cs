@@ -459,6 +459,9 @@ namespace Device
             var root = ContentView(activity);
             if (root != null)
                 Tree(sb, root, 1);
+            // A Telo's sub-display, once the app draws on it: its texts, top to bottom.
+            if (SubDisplay.Texts is { Count: > 0 } sub)
+                sb.AppendLine("  [sub-display] \"" + string.Join("\" \"", sub.Select(Flat)) + "\"");
             foreach (var dialog in Dialogs())
             {
                 var title = dialog.HostTitle;

@@ -1,9 +1,11 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser.</summary>
+    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser,
+    /// the camera that reads a QR code off another device's screen, a Telo's sub-display.</summary>
     public class HostHardwareTests
     {
         static readonly string[] LoggedIn =
@@ -43,6 +45,25 @@ namespace AppTests
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=5;", run.Server);
+        }
+
+        [Fact]
+        public void AProfileSharedAsAQrIsScannedOnAnotherDevice()
+        {
+            var shown = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin()[..10], "tap icoShare"]);
+            var code = Regex.Match(shown.Screens, "#imageViewQr \\[image 600x600\\] \\[qr \"(.+)\"\\]").Groups[1].Value;
+            Assert.NotEmpty(code);
+
+            var scanned = AppRun.Start("GartaRo.dll", "wait 2000", "tap ServerName_", "tap Scan QR code", "wait 300", "qr " + code, "wait 1000");
+            Assert.Contains("#lblProfileName \"Local\"", scanned.Screens.Substring(scanned.Screens.LastIndexOf("> wait 1000")));
+        }
+
+        [Fact]
+        public void ATeloShowsTheAppOnItsSubDisplay()
+        {
+            var run = AppRun.StartOn("TELO_TE300K", "GartaRo.dll", AppRun.MobileLogin());
+
+            Assert.Matches("\\[sub-display\\] \".+\" \"Welcome!\"", run.Screens);
         }
     }
 }

@@ -35,8 +35,13 @@ namespace AppTests
 
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
+        /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120, TELO_TE300K ...).</summary>
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
+
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands)
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(root, null, appDll, commands);
+
+        static AppRun Run(string root, string model, string appDll, string[] commands)
         {
             // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
             using var turn = Turn();
@@ -49,7 +54,7 @@ namespace AppTests
             try
             {
                 root ??= Directory.CreateTempSubdirectory("device-").FullName;
-                var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
+                var device = Process.Start(Info([Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root, .. model != null ? new[] { "--model", model } : []]));
                 var errors = new StringBuilder();
                 device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
                 device.BeginErrorReadLine();

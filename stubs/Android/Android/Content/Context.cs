@@ -129,6 +129,7 @@ namespace Android.Content
                 case UiModeService: return new Android.App.UiModeManager();
                 case StorageService: return new Android.OS.Storage.StorageManager();
                 case VibratorManagerService: return new VibratorManager();
+                case "sublcd": return Android.OS.Sublcd.Service();
                 default: return null;
             }
         }

@@ -1,7 +1,8 @@
 // Stand-in for the Android platform (Mono.Android): the JNI layer that generated bindings call.
 // There is no Java VM here: handles are keys of a table of managed objects, strings and arrays;
 // classes, methods and fields get stable ids; static fields keep what is stored in them; calls into
-// Java methods do nothing and return the type's default.
+// Java methods do nothing and return the type's default, except on a Java object that the platform itself
+// serves (a JavaSide, as the Telo's sub-display): those reach its Call with the arguments the signature names.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -37,6 +38,14 @@ namespace Android.Runtime
         public JValue(double value) : this() { d = value; }
         public JValue(IntPtr value) : this() { l = value; }
         public JValue(IJavaObject value) : this() { l = value == null ? IntPtr.Zero : value.Handle; }
+
+        internal object As(char type) => type switch { 'Z' => z, 'B' => b, 'C' => c, 'S' => s, 'I' => i, 'J' => j, 'F' => f, 'D' => d, _ => JNIEnv.Resolve(l) };
+    }
+
+    /// <summary>A Java object that the platform serves (no binding of it in the app): JNI calls on its handle run Call.</summary>
+    internal abstract class JavaSide
+    {
+        internal abstract object Call(string method, object[] args);
     }
 
     /// <summary>java.util.Set views of managed collections.</summary>
@@ -57,6 +66,8 @@ namespace Android.Runtime
         static readonly ConcurrentDictionary<IntPtr, WeakReference<object>> _peers = new ConcurrentDictionary<IntPtr, WeakReference<object>>();
         static readonly ConcurrentDictionary<string, IntPtr> _ids = new ConcurrentDictionary<string, IntPtr>();
         static readonly ConcurrentDictionary<(IntPtr, IntPtr), object> _staticFields = new ConcurrentDictionary<(IntPtr, IntPtr), object>();
+        static readonly ConcurrentDictionary<IntPtr, string> _methods = new ConcurrentDictionary<IntPtr, string>();
+        static readonly ConcurrentDictionary<IntPtr, JavaSide> _served = new ConcurrentDictionary<IntPtr, JavaSide>();
 
         internal static IntPtr NewHandle() => new IntPtr(Interlocked.Increment(ref _next));
 
@@ -99,7 +110,50 @@ namespace Android.Runtime
             return cachedJniClassHandle;
         }
 
-        public static IntPtr GetMethodID(IntPtr kls, string name, string signature) => Id("method:" + kls + ":" + name + signature);
+        public static IntPtr GetMethodID(IntPtr kls, string name, string signature)
+        {
+            var id = Id("method:" + kls + ":" + name + signature);
+            _methods.TryAdd(id, name + signature);
+            return id;
+        }
+
+        /// <summary>The managed peer of a Java object that the platform serves, of the type whose [Register] names its Java
+        /// class (as the binding's type map finds it), or null when no loaded assembly binds that class.</summary>
+        internal static Java.Lang.Object Serve(JavaSide java, string javaClass)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (var type in types)
+                    if (type != null && !type.IsInterface && typeof(Java.Lang.Object).IsAssignableFrom(type) && System.Reflection.CustomAttributeExtensions.GetCustomAttribute<RegisterAttribute>(type, false)?.Name == javaClass)
+                    {
+                        var handle = NewHandle();
+                        _served[handle] = java;
+                        return (Java.Lang.Object)Activator.CreateInstance(type, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { handle, JniHandleOwnership.DoNotTransfer }, null);
+                    }
+            }
+            return null;
+        }
+
+        /// <summary>A call on a served Java object: its arguments read by the method's signature; null on any other object.</summary>
+        static unsafe object Call(IntPtr jobject, IntPtr jmethod, JValue* parms)
+        {
+            if (!_served.TryGetValue(jobject, out var java) || !_methods.TryGetValue(jmethod, out var method))
+                return null;
+            var args = new System.Collections.Generic.List<object>();
+            for (int k = method.IndexOf('(') + 1; method[k] != ')'; k++)
+            {
+                char type = method[k];
+                while (method[k] == '[')
+                    k++;
+                if (method[k] == 'L')
+                    k = method.IndexOf(';', k);
+                args.Add(parms[args.Count].As(type));
+            }
+            return java.Call(method.Substring(0, method.IndexOf('(')), args.ToArray());
+        }
 
         public static IntPtr GetStaticFieldID(IntPtr jclass, string name, string sig) => Id("sfield:" + jclass + ":" + name + sig);
 
@@ -177,18 +231,18 @@ namespace Android.Runtime
 
         public static unsafe void FinishCreateInstance(IntPtr instance, IntPtr jclass, IntPtr constructorId, JValue* constructorParameters) { }
 
-        // Calls into Java: nothing is there to answer, so they return the default value.
+        // Calls into Java: a served Java object answers; on any other nothing is there to answer, so they return the default value.
         public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod) { }
         public static void CallVoidMethod(IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
-        public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) { }
+        public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, parms);
         public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) { }
         public static unsafe void CallNonvirtualVoidMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) { }
-        public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) => false;
-        public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => false;
+        public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, jmethod, null) is true;
+        public static unsafe bool CallBooleanMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, parms) is true;
         public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => false;
         public static unsafe bool CallNonvirtualBooleanMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => false;
-        public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod) => 0;
-        public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => 0;
+        public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod) => Call(jobject, jmethod, null) is int n ? n : 0;
+        public static unsafe int CallIntMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, parms) is int n ? n : 0;
         public static unsafe int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod) => 0;
         public static unsafe int CallNonvirtualIntMethod(IntPtr jobject, IntPtr jclass, IntPtr jmethod, JValue* parms) => 0;
         public static unsafe long CallLongMethod(IntPtr jobject, IntPtr jmethod) => 0;
