@@ -113,6 +113,14 @@ namespace AppTests
         }
 
         [Fact]
+        public void PowerSavingChosenWithLocationOffAsksToTurnLocationOn()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "gps off", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY", "tap elementText[2]"]);
+
+            Assert.Contains("[dialog] \"Turn on device location\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap elementText[2]")));
+        }
+
+        [Fact]
         public void ASmallDisplayModelOpensTheSmallLoadingScreen()
         {
             Assert.Contains("=== LoadingActivityL", StartAs("e120"));

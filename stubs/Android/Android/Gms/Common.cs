@@ -102,9 +102,20 @@ namespace Android.Gms.Common.Apis
 
         public Statuses Status => this;
 
-        /// <summary>No resolution screen exists here: the activity gets OnActivityResult(requestCode, Canceled).</summary>
-        public void StartResolutionForResult(Activity activity, int requestCode) =>
-            Looper.MainLooper.Enqueue(() => activity.PerformActivityResult(requestCode, Result.Canceled, null), 0, null);
+        /// <summary>A location settings check's resolution (ResolutionRequired) is Play services' prompt to turn on the device's
+        /// location, over the activity: OK turns it on and gives OnActivityResult(requestCode, Ok), No thanks gives Canceled.
+        /// No other resolution screen exists here: the activity gets OnActivityResult(requestCode, Canceled).</summary>
+        public void StartResolutionForResult(Activity activity, int requestCode)
+        {
+            if (StatusCode != CommonStatusCodes.ResolutionRequired)
+            {
+                Looper.MainLooper.Enqueue(() => activity.PerformActivityResult(requestCode, Result.Canceled, null), 0, null);
+                return;
+            }
+            Looper.MainLooper.Enqueue(() => new AlertDialog.Builder(activity).SetTitle("Turn on device location").SetMessage("For a better experience, turn on device location.").SetCancelable(false)
+                .SetPositiveButton("OK", (s, e) => { AndroidHost.Locations.Switch(true); activity.PerformActivityResult(requestCode, Result.Ok, null); })
+                .SetNegativeButton("No thanks", (s, e) => activity.PerformActivityResult(requestCode, Result.Canceled, null)).Show(), 0, null);
+        }
     }
 
     public class ApiException : Java.Lang.Exception

@@ -1,4 +1,5 @@
-// Stand-in for Google Play Services location (Android.Gms.Location): location settings are always satisfied;
+// Stand-in for Google Play Services location (Android.Gms.Location): location settings are satisfied while the
+// device's location is on (or every request is of no-power priority); else the check answers resolution required;
 // fused location updates come only from fixes a host feeds (AndroidHost.Locations.Fix), to every listener
 // and LocationCallback registered here, on the main thread.
 using System;
@@ -70,20 +71,26 @@ namespace Android.Gms.Location
 
     public sealed class LocationSettingsRequest : Java.Lang.Object
     {
+        internal readonly List<LocationRequest> Requests = new List<LocationRequest>();
+
+        /// <summary>Satisfied while the device's location is on, or when no request needs a provider (no-power priority).</summary>
+        internal bool Satisfied => AndroidHost.Locations.Enabled || Requests.TrueForAll(r => r.Priority == LocationRequest.PriorityNoPower);
+
         public sealed class Builder : Java.Lang.Object
         {
-            public Builder AddLocationRequest(LocationRequest request) => this;
-            public Builder AddAllLocationRequests(ICollection<LocationRequest> requests) => this;
+            readonly LocationSettingsRequest _request = new LocationSettingsRequest();
+            public Builder AddLocationRequest(LocationRequest request) { _request.Requests.Add(request); return this; }
+            public Builder AddAllLocationRequests(ICollection<LocationRequest> requests) { _request.Requests.AddRange(requests); return this; }
             public Builder SetAlwaysShow(bool show) => this;
-            public LocationSettingsRequest Build() => new LocationSettingsRequest();
+            public LocationSettingsRequest Build() => _request;
         }
     }
 
     public sealed class LocationSettingsStates : Java.Lang.Object
     {
-        public bool IsGpsUsable => true;
-        public bool IsLocationUsable => true;
-        public bool IsNetworkLocationUsable => true;
+        public bool IsGpsUsable => AndroidHost.Locations.Enabled;
+        public bool IsLocationUsable => AndroidHost.Locations.Enabled;
+        public bool IsNetworkLocationUsable => AndroidHost.Locations.Enabled;
     }
 
     public sealed class LocationSettingsResult : Java.Lang.Object, IResult
@@ -186,7 +193,7 @@ namespace Android.Gms.Location
         sealed class Settings : Java.Lang.Object, ISettingsApi
         {
             public System.Threading.Tasks.Task<LocationSettingsResult> CheckLocationSettingsAsync(GoogleApiClient client, LocationSettingsRequest locationSettingsRequest) =>
-                System.Threading.Tasks.Task.FromResult(new LocationSettingsResult(new Statuses(CommonStatusCodes.Success), new LocationSettingsStates()));
+                System.Threading.Tasks.Task.FromResult(new LocationSettingsResult(new Statuses(locationSettingsRequest?.Satisfied != false ? CommonStatusCodes.Success : CommonStatusCodes.ResolutionRequired), new LocationSettingsStates()));
         }
     }
 
