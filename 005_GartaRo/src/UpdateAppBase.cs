@@ -1,4 +1,7 @@
+using System.Threading.Tasks;
 using Android.Content;
+using Android.Gms.Extensions;
+using Xamarin.Google.Android.Play.Core.AppUpdate;
 
 namespace GartaRo
 {
@@ -25,14 +28,17 @@ namespace GartaRo
         protected abstract void ShowAlert(Context context);
 
         /// <summary>
-        /// Notes the app's package and its installed version.
+        /// Notes the app's package and its installed version, and asks Google Play for the newest
+        /// published one; both are version codes, as the store gives them.
         /// </summary>
         public void ChechVersion(string packageName)
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
                 _packageName = packageName;
-                _currentVersion = Android.App.Application.Context.PackageManager.GetPackageInfo(packageName, 0).VersionName;
+                _currentVersion = Android.App.Application.Context.PackageManager.GetPackageInfo(packageName, 0).LongVersionCode.ToString();
+                AppUpdateManagerFactory.Create(Android.App.Application.Context).AppUpdateInfo.AsAsync<AppUpdateInfo>()
+                    .ContinueWith(info => NewVersion = info.Result.AvailableVersionCode().ToString(), TaskContinuationOptions.OnlyOnRanToCompletion);
             });
         }
 

@@ -121,6 +121,18 @@ namespace AppTests
         }
 
         [Fact]
+        public void ANewerVersionInTheStoreIsOfferedUpdateOpensTheStoreAndSkipHoldsItBack()
+        {
+            var run = AppRun.Start("GartaRo.dll", ["store 2", .. AppRun.MobileLogin(), "tap Update", "home", "assist", "tap Skip", "home", "assist"]);
+
+            var updated = run.Screens.Substring(run.Screens.IndexOf("> tap Update"));
+            Assert.Contains("StartActivity: Intent { act=android.intent.action.VIEW dat=market://details?id=", updated);
+            var offeredAgain = updated.Substring(updated.IndexOf("> assist"));
+            Assert.Contains("[dialog] \"Update Available\"", offeredAgain.Substring(0, offeredAgain.IndexOf("> tap Skip")));
+            Assert.DoesNotContain("[dialog] \"Update Available\"", offeredAgain.Substring(offeredAgain.LastIndexOf("> assist")));
+        }
+
+        [Fact]
         public void ASmallDisplayModelOpensTheSmallLoadingScreen()
         {
             Assert.Contains("=== LoadingActivityL", StartAs("e120"));
