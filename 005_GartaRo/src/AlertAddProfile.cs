@@ -148,8 +148,10 @@ namespace GartaRo
 				var sip = promptView.FindViewById<TextView>(Resource.Id.sip);
 				var sport = promptView.FindViewById<TextView>(Resource.Id.sport);
 				var lockCheckBox = promptView.FindViewById<CheckBox>(Resource.Id.lockCheckBox);
-				// Every opening starts with the password hidden.
+				// Every opening starts with the password hidden and its new field unfocused (a closed
+				// dialog's field keeps the focus it had).
 				_passHide = true;
+				_focusable = false;
 				_hidePass.Click += (sender, e) => { SetPassState(!_passHide); };
 				SetPassState(_passHide);
 				lockCheckBox.Checked = lockProfile;

@@ -227,8 +227,10 @@ namespace GartaRo
                  lockCheckBox.Checked = lockProfile;
                  UpdateLayoutUserLogin(usedDefault, layoutLoginPassword);
 
-                 // The password starts masked each time the dialog opens.
+                 // The password starts masked and its new field unfocused each time the dialog opens
+                 // (a closed dialog's field keeps the focus it had).
                  _passHide = true;
+                 _focusable = false;
                  _hidePass.Click += delegate
                  {
                      SetPassState(!_passHide);

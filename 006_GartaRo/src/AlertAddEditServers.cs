@@ -182,8 +182,10 @@ namespace GartaRo
                 _userInput = view.FindViewById<TextInputEditText>(Resource.Id.user);
                 _passwordInput = view.FindViewById<TextInputEditText>(Resource.Id.password);
 
-                // The password starts hidden on each showing, and the toggle area flips the state.
+                // The password starts hidden and its new field unfocused on each showing (a closed
+                // dialog's field keeps the focus it had), and the toggle area flips the state.
                 _passHide = true;
+                _focusable = false;
 
                 _hidePass.Click += delegate
                 {
@@ -441,6 +443,7 @@ namespace GartaRo
                 UpdateLayoutUserLogin(usedDefault, layoutLoginPassword);
 
                 _passHide = true;
+                _focusable = false;
 
                 _hidePass.Click += delegate
                 {

@@ -133,6 +133,17 @@ namespace AppTests
         }
 
         [Fact]
+        public void AProfileSavedAfterAMissingAddressIsFixedKeepsItsPassword()
+        {
+            // The README's login as 1002, with the address typed only after OK has asked for it.
+            var login = AppRun.MobileLogin("1002", "1002");
+            var run = AppRun.Start("GartaRo.dll", [.. login[..5], .. login[6..10], "tap OK", login[5], .. login[9..]]);
+
+            Assert.Contains("Please enter a Server Address!", run.Screens);
+            Assert.Contains("MESSAGE extention=register from 1002", run.Server);
+        }
+
+        [Fact]
         public void ASmallDisplayModelOpensTheSmallLoadingScreen()
         {
             Assert.Contains("=== LoadingActivityL", StartAs("e120"));

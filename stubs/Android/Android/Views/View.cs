@@ -1,6 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): android.view.View and ViewGroup. Views keep their id,
 // visibility, enabled state, tag, background, layout parameters and listeners; PerformClick fires the click
-// listeners (a row of a list with no listener of its own reports an item click to its list).
+// listeners (a row of a list with no listener of its own reports an item click to its list). A view that takes
+// the focus takes it from the one that had it in its window.
 // Nothing is drawn or measured: a host prints the visible views instead. Animations end at once
 // (their listeners get start and end on the main thread).
 using System;
@@ -408,10 +409,16 @@ namespace Android.Views
 
         public void GetWindowVisibleDisplayFrame(Android.Graphics.Rect outRect) => outRect?.Set(0, 0, AndroidHost.Display.WidthPixels, AndroidHost.Display.HeightPixels);
 
+        /// <summary>As in a window, one view has the focus: the one that had it in this view's tree loses it first.
+        /// (A dialog's views stay as they are when it closes: Android moves no focus then.)</summary>
         public bool RequestFocus()
         {
             if (!_focused)
             {
+                View root = this;
+                while (root.Parent != null)
+                    root = root.Parent;
+                FocusedIn(root)?.ClearFocus();
                 _focused = true;
                 RaiseFocus(true);
             }
@@ -427,6 +434,17 @@ namespace Android.Views
                 _focused = false;
                 RaiseFocus(false);
             }
+        }
+
+        static View FocusedIn(View v)
+        {
+            if (v._focused)
+                return v;
+            if (v is ViewGroup g)
+                for (int i = 0; i < g.ChildCount; i++)
+                    if (FocusedIn(g.GetChildAt(i)) is View f)
+                        return f;
+            return null;
         }
 
         void RaiseFocus(bool hasFocus)
