@@ -57,7 +57,7 @@ namespace Device
             "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
             "  tile                tap the app's quick-settings tile\n" +
             "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
-            "  store CODE          Google Play publishes that version code of the app (installed: 1); the app asks at its start\n" +
+            "  store CODE          Google Play publishes that version code of the app (installed: 1); the app asks as it starts\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 

@@ -123,7 +123,10 @@ namespace AppTests
         [Fact]
         public void ANewerVersionInTheStoreIsOfferedUpdateOpensTheStoreAndSkipHoldsItBack()
         {
-            var run = AppRun.Start("GartaRo.dll", ["store 2", .. AppRun.MobileLogin(), "tap Update", "home", "assist", "tap Skip", "home", "assist"]);
+            // Google Play publishes version code 2; the app asks the store as it starts again.
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            AppRun.StartIn(root, "GartaRo.dll", "store 2");
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap Update", "home", "assist", "tap Skip", "home", "assist"]);
 
             var updated = run.Screens.Substring(run.Screens.IndexOf("> tap Update"));
             Assert.Contains("StartActivity: Intent { act=android.intent.action.VIEW dat=market://details?id=", updated);
