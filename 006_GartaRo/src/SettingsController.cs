@@ -76,9 +76,10 @@ namespace GartaRo
 				// would throw here.
 				SwitchClick(!value.Value, position);
 			}
-			if (_rangeList[position].CurrentElement == TypeElementInput.DetailButton)
+			if (_rangeList[position].CurrentElement == TypeElementInput.DetailButton || _rangeList[position].CurrentElement == TypeElementInput.Radio)
 			{
 				MainController.Instance.Settings.ValueSetting(_rangeList[position].CurrentSwitchElemetn, true);
+				_adapter.NotifyDataSetChanged();
 			}
 			if (_rangeList[position].CurrentElement == TypeElementInput.LanguageButton && _rangeList[position].CurrentSwitchElemetn == SwitchElemetnName.Language)
 			{

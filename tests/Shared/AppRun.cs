@@ -35,11 +35,11 @@ namespace AppTests
 
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
-        /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120, TELO_TE300K ...).</summary>
-        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
-
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
         public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(root, null, appDll, commands);
+
+        /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
 
         static AppRun Run(string root, string model, string appDll, string[] commands)
         {
