@@ -25,8 +25,8 @@ namespace AndroidBase
         }
 
         /// <summary>
-        /// The SOS sign-up: the server's register code is read like a QR line, in this plain form
-        /// (the server stand-in's sign-up answer makes it the same way); the SIP id is not part of it.
+        /// The SOS sign-up: the server's register code is read like a QR line, in this plain form;
+        /// the SIP id is not part of it.
         /// </summary>
         public static string Decode(string sipId, string code)
         {

@@ -3,11 +3,7 @@ using Xunit;
 
 namespace CoreTests
 {
-    /// <summary>
-    /// Jobs where the app writes an enum member added after the first commit and the core reads the
-    /// member it already had for the same meaning, driven in the core because the device or server
-    /// stand-in cannot reach them from the screen yet.
-    /// </summary>
+    /// <summary>What the core does for the apps: the lone-worker event, the location priority, the attachment queue, the target address.</summary>
     public class EnumJoinTests
     {
         class LoneWorkerController : CapturingController
@@ -83,20 +79,7 @@ namespace CoreTests
             Assert.Contains("a2 Waiting Upload", sendFile.Queued);
         }
 
-        /// <summary>A fresh install's PTT mode is one of the two that Settings shows and the PTT button handles.</summary>
-        [Fact]
-        public void FreshInstallPttModeIsShownSelected()
-        {
-            var settings = new AppSettingsBase();
-
-            Assert.True(settings.ValueSetting(SwitchElemetnName.PTTPressRelease));
-            Assert.False(settings.ValueSetting(SwitchElemetnName.PTTOne));
-        }
-    
-        /// <summary>
-        /// The server address names the kind by the member's name (radio:, group:, dispatcher:),
-        /// so no added spelling may take over the name of a kind the address carries.
-        /// </summary>
+        /// <summary>The server address names the target's kind: radio:, group:, dispatcher:, phone:.</summary>
         [Fact]
         public void TargetAddressNamesTheKindTheServerKnows()
         {

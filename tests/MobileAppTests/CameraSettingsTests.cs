@@ -7,13 +7,6 @@ namespace AppTests
     /// <summary>The mobile app's camera in a chat, the Appearance settings and the queue bar, from the app's start.</summary>
     public class CameraSettingsTests
     {
-        static readonly string[] Login =
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 6000", "tap OK",
-        ];
-
         static string LastScreen(AppRun run) => run.Screens.Substring(run.Screens.LastIndexOf("\n=== "));
 
         [Fact]
@@ -21,7 +14,7 @@ namespace AppTests
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var run = AppRun.StartIn(root, "GartaRo.dll",
-                [.. Login, "tap Radio 1002", "tap Message[0]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
+                [.. AppRun.MobileLogin(wait: 6000), "tap Radio 1002", "tap Message[0]", "wait 1000", "tap action_attach", "tap CameraLayout", "wait 1500",
                  "tap bRecord", "wait 1000", "tap tvRecordSend", "wait 1000", "tap button_chatbox_send", "wait 2000"]);
 
             // The camera's frame is the photo's file, and the chat holds it as the attachment it sends.
@@ -39,7 +32,7 @@ namespace AppTests
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var run = AppRun.StartIn(root, "GartaRo.dll",
-                [.. Login, "tap Radio 1002", "tap FastVideo[0]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
+                [.. AppRun.MobileLogin(wait: 6000), "tap Radio 1002", "tap FastVideo[0]", "wait 1500", "tap tvVideoMode", "wait 300", "tap bRecord", "wait 2000",
                  "tap bRecord", "wait 7000", "tap tvRecordSend", "wait 2000"]);
 
             // The recording is the video's file, sent with no draft step as soon as its chat opens.
@@ -52,7 +45,7 @@ namespace AppTests
         [Fact]
         public void AppearanceListsTheLanguageRowAndTheRowsPastIt()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap btn_settings", "tap APPEARANCE", "wait 500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "tap btn_settings", "tap APPEARANCE", "wait 500"]);
 
             var settings = LastScreen(run);
             Assert.Contains("\"THEME\"", settings);
@@ -63,7 +56,7 @@ namespace AppTests
         [Fact]
         public void QueueLabelIsShownAndHiddenWithItsBar()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap DISPATCHERS", "wait 500", "tap Operator", "tap RTT[0]", "tap OK", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "tap DISPATCHERS", "wait 500", "tap Operator", "tap RTT[0]", "tap OK", "wait 1500"]);
 
             var beforeRequest = run.Screens.Substring(0, run.Screens.IndexOf("> tap DISPATCHERS"));
             Assert.Contains("=== AppActivity", beforeRequest);

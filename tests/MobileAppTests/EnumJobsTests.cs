@@ -4,10 +4,7 @@ using Xunit;
 
 namespace AppTests
 {
-    /// <summary>
-    /// Mobile app jobs whose writer and reader used two spellings of one enum member, run on the app's
-    /// own classes where the device stand-in cannot reach them from the screen yet.
-    /// </summary>
+    /// <summary>The mobile app's SIP dialer call, the map's filter and a message notification's tap.</summary>
     public class EnumJobsTests
     {
         /// <summary>
@@ -18,26 +15,13 @@ namespace AppTests
         public void DialerCallReachesTheServerAsAPhoneCall()
         {
             var run = AppRun.Start("GartaRo.dll",
-                "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-                "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-                "tap lblServerName", "tap ConnectButButton", "wait 6000", "tap OK",
-                "tap SIP Dialer", "tap _button_call", "wait 300", "type _text_Input 555", "tap _button_call", "wait 1500");
+                [.. AppRun.MobileLogin(wait: 6000), "tap SIP Dialer", "tap _button_call", "wait 300", "type _text_Input 555", "tap _button_call", "wait 1500"]);
 
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "INVITE from 1001 to phone:"));
             Assert.Contains("INVITE from 1001 to phone:555", run.Server);
             Assert.DoesNotContain("Sorry, this action is unavailable", run.Screens);
         }
 
-        /// <summary>Settings > Position accuracy: the mode the app keeps is the one the list shows selected.</summary>
-        [Fact]
-        public void PositionAccuracyShowsTheKeptMode()
-        {
-            var settings = new GartaRo.AppSettings();
-
-            Assert.True(settings.ValueSetting(SwitchElemetnName.LocationGPSWifiMobile));
-            Assert.False(settings.ValueSetting(SwitchElemetnName.LocationWifiMobile));
-        }
-    
         /// <summary>
         /// The map's filter for a radio with a reliable GPS fix, under the location priority that the
         /// register reply sets (Location for "locationpriority=location", the core's default).

@@ -6,17 +6,10 @@ namespace AppTests
     /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser.</summary>
     public class HostHardwareTests
     {
-        static readonly string[] LoggedIn =
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
-        ];
-
         [Fact]
         public void OnScreenButtonReleasedInsideHangsUpTheDuplexCall()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
 
             Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
@@ -25,7 +18,7 @@ namespace AppTests
         [Fact]
         public void SearchFiltersTheTalkGroups()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
 
             var last = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
             Assert.Contains("\"Talk Group 2\"", last);
@@ -38,7 +31,7 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));

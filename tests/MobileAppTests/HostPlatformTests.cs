@@ -12,19 +12,11 @@ namespace AppTests
     /// <summary>The mobile app's jobs that rest on the device's platform behaviour (stored settings, lists, device events).</summary>
     public class HostPlatformTests
     {
-        static string[] AddProfile(string port) =>
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port " + port, "type userInput 1001", "type passwordInput 1001", "tap OK",
-        ];
-
-        static string[] Login => [.. AddProfile("PORT"), "tap lblServerName", "tap ConnectButButton", "wait 5000", "tap OK"];
-
         [Fact]
         public void RestartOnTheSameStorageConnectsByItself()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
-            var first = AppRun.StartIn(root, "GartaRo.dll", Login);
+            var first = AppRun.StartIn(root, "GartaRo.dll", AppRun.MobileLogin(wait: 5000));
             // The stored profile names the first run's server port: what the restart sends there is read here.
             using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
 
@@ -36,21 +28,9 @@ namespace AppTests
         }
 
         [Fact]
-        public void RecipientChooserListsItsRowsAndTheSentMessageShowsInItsBubble()
-        {
-            var run = AppRun.Start("GartaRo.dll",
-                [.. Login, "tap Messages", "tap btn_navigate_messages", "screen", "tap Operator", "type edittext_chatbox hi op", "tap button_chatbox_send", "wait 1000"]);
-
-            var chooser = run.Screens.Substring(run.Screens.IndexOf("> tap btn_navigate_messages"));
-            Assert.Contains("TextView #tvName \"Talk Group 2\"", chooser);
-            Assert.Contains("TextView #text_message_body \"hi op\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1000")));
-            Assert.Contains("TEXT from 1001 to user:5:Operator: hi op", run.Server);
-        }
-
-        [Fact]
         public void LongPressDeletesAServerProfile()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. AddProfile("5060"), "longtap lblServerName", "tap OK"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileProfile(port: "5060"), "longtap lblServerName", "tap OK"]);
 
             Assert.Contains("[dialog] \"Delete \"Local\"\"", run.Screens);
             var after = run.Screens.Substring(run.Screens.LastIndexOf("> tap OK"));
@@ -61,14 +41,14 @@ namespace AppTests
         [Fact]
         public void HoldingTheHardwareKeyOnASelectedProfileAsksToDeleteIt()
         {
-            var held = AppRun.Start("GartaRo.dll", [.. AddProfile("5060"), "key DpadUp up", "key DpadDownLeft down", "wait 600", "key DpadDownLeft down"]);
+            var held = AppRun.Start("GartaRo.dll", [.. AppRun.MobileProfile(port: "5060"), "key DpadUp up", "key DpadDownLeft down", "wait 600", "key DpadDownLeft down"]);
             Assert.Contains("[dialog] \"Delete \"Local\"\"", held.Screens);
         }
 
         [Fact]
         public void SosKeyPressAndReleaseSendTheAlarm()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "key sos down", "key sos up", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "key sos down", "key sos up", "wait 1500"]);
 
             Assert.Contains("ALARM from 1001 alarmType=alarm", run.Server);
         }
@@ -76,7 +56,7 @@ namespace AppTests
         [Fact]
         public void AMessageWhileAtHomeIsNotifiedAndItsNotificationOpensTheChat()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "wait 2000", "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "wait 2000", "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
 
             Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
             Assert.Contains("* Notification: Messages: ", run.Screens);
@@ -89,7 +69,7 @@ namespace AppTests
         [Fact]
         public void TheAssistGestureBringsTheAppBackFromHome()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "assist"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "home", "assist"]);
 
             Assert.Matches("> assist\\r?\\n=== AppActivity", run.Screens);
         }
@@ -100,14 +80,14 @@ namespace AppTests
             var fresh = AppRun.Start("GartaRo.dll", "wait 2000", "home", "broadcast android.intent.action.BOOT_COMPLETED", "wait 500");
             Assert.Matches("> wait 500\\r?\\n=== \\(home screen\\)", fresh.Screens);
 
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "home", "broadcast android.intent.action.BOOT_COMPLETED", "wait 500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "home", "broadcast android.intent.action.BOOT_COMPLETED", "wait 500"]);
             Assert.Matches("> broadcast android.intent.action.BOOT_COMPLETED\\r?\\n=== LoadingActivity", run.Screens);
         }
 
         [Fact]
         public void MapShowsTheOwnPositionAfterAFix()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. Login, "tap Maps", "location 48.1 11.5"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "tap Maps", "location 48.1 11.5"]);
 
             Assert.Contains("* map: own position lat/lng: (48.1,11.5)", run.Screens);
         }

@@ -15,7 +15,7 @@ namespace AppTests
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
-                .. MobileJobsTests.Login, "tap Yes", "wait 300", "beacon " + Filter + " 1 1 -60", "beacon " + Other + " 7 7 -50", "wait 12000",
+                .. AppRun.MobileLogin(), "tap Yes", "wait 300", "beacon " + Filter + " 1 1 -60", "beacon " + Other + " 7 7 -50", "wait 12000",
                 "server locreq 1001", "wait 1000",
                 "tap menu_btn", "tap btn_beacon", "wait 500", "screen", "tap menu_btn", "tap btn_nfc", "wait 300",
                 "nfc NSI#1:1", "wait 1000", "tap NFCOkBtn", "nfc hello", "wait 1000",
@@ -79,7 +79,7 @@ namespace AppTests
         public void BeaconsHintPressSwitchesBluetoothOnAndTheBeaconShows()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "tap CANCEL", "tap menu_btn", "tap btn_beacon", "wait 300", "tap TextPermission", "wait 300",
+                [.. AppRun.MobileLogin(), "tap CANCEL", "tap menu_btn", "tap btn_beacon", "wait 300", "tap TextPermission", "wait 300",
                  "beacon f7826da6-4fa2-4e98-8024-bc5b71e0893e 1 2 -70", "wait 1000"]);
 
             Assert.Contains("#TextPermission \"Press to Enable Bluetooth\"", run.Screens);

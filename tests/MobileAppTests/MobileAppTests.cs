@@ -5,12 +5,6 @@ namespace AppTests
     /// <summary>The mobile app, started the README's way and driven by typed commands.</summary>
     public class MobileAppTests
     {
-        static string[] AddProfile(string address, string port) =>
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip " + address, "type server_port " + port, "type userInput 1001", "type passwordInput 1001", "tap OK",
-        ];
-
         [Fact]
         public void StartOpensTheLoginScreen()
         {
@@ -23,7 +17,7 @@ namespace AppTests
         public void LoginShowsTheServersRadiosGroupsAndDispatchers()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AddProfile("127.0.0.1", "PORT"), "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK", "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
+                [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
 
             Assert.Contains("REGISTER 1001", run.Server);
             Assert.Contains("MESSAGE extention=register from 1001", run.Server);
@@ -36,10 +30,10 @@ namespace AppTests
         [Fact]
         public void MissingOrUnansweringServerGivesTheAppsOwnMessage()
         {
-            var empty = AppRun.Start("GartaRo.dll", AddProfile("", "5060"));
+            var empty = AppRun.Start("GartaRo.dll", AppRun.MobileProfile("", "5060"));
             Assert.Contains("Please enter a Server Address!", empty.Screens);
 
-            var silent = AppRun.Start("GartaRo.dll", [.. AddProfile("127.0.0.1", "5999"), "tap lblServerName", "tap ConnectButButton", "wait 30000"]);
+            var silent = AppRun.Start("GartaRo.dll", [.. AppRun.MobileProfile(port: "5999"), "tap lblServerName", "tap ConnectButButton", "wait 30000"]);
             Assert.Contains("Unable to connect to the server.", silent.Screens);
             Assert.DoesNotContain("=== AppActivity", silent.Screens);
         }

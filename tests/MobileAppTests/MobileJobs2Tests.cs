@@ -16,7 +16,7 @@ namespace AppTests
         public void LoneWorkerStartFromTheMenuReachesTheServerWithItsInterval()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "tap lw_ico", "wait 1200", "press button_image_left", "release button_image_left", "wait 300",
+                [.. AppRun.MobileLogin(), "tap lw_ico", "wait 1200", "press button_image_left", "release button_image_left", "wait 300",
                  "press button_image_right", "release button_image_right", "wait 500", "server lw 1001 start 120", "wait 800", "screen"]);
 
             Assert.Contains("EVENT from 1001 eventType=loneworker; interval=60; action=start", run.Server);
@@ -31,7 +31,7 @@ namespace AppTests
         public void ChooserChatSendsToTheChosenRadioAndGroup()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1002", "wait 800",
+                [.. AppRun.MobileLogin(), "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1002", "wait 800",
                  "type edittext_chatbox hi radio", "tap button_chatbox_send", "wait 1000",
                  "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Talk Group 2", "wait 800",
                  "type edittext_chatbox hi group", "tap button_chatbox_send", "wait 1000"]);
@@ -46,7 +46,7 @@ namespace AppTests
         public void EmptyChatSendSendsNothing()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1003", "wait 800",
+                [.. AppRun.MobileLogin(), "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1003", "wait 800",
                  "tap button_chatbox_send", "wait 800", "type edittext_chatbox now", "tap button_chatbox_send", "wait 1000"]);
 
             Assert.Single(Regex.Matches(run.Server, "TEXT from 1001 to radio:1003"));
@@ -61,7 +61,7 @@ namespace AppTests
         public void AlarmAndCallAlertOpenTheirWindowAndAcceptOpensPtt()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "server alarm 1001 1002", "wait 3000", "press button_image_left", "release button_image_left",
+                [.. AppRun.MobileLogin(), "server alarm 1001 1002", "wait 3000", "press button_image_left", "release button_image_left",
                  "server callalert 1001", "wait 3001", "press button_image_left", "release button_image_left"]);
 
             var alarm = After(run, "wait 3000");
@@ -77,7 +77,7 @@ namespace AppTests
         public void ConsoleTaskShowsInJobsAndItsStatusReachesTheServer()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "server task 1001 7 Check the gate", "wait 1000", "tap Jobs", "wait 801", "tap Check the gate", "wait 800",
+                [.. AppRun.MobileLogin(), "server task 1001 7 Check the gate", "wait 1000", "tap Jobs", "wait 801", "tap Check the gate", "wait 800",
                  "tap StatusButton", "wait 300", "tap In progress", "tap send", "wait 1200"]);
 
             Assert.Contains("#TaskId \"7\"", After(run, "wait 801"));

@@ -5,19 +5,12 @@ namespace AppTests
     /// <summary>The mobile app's jobs after login, each through the app as a person drives it.</summary>
     public class MobileJobsTests : IClassFixture<MobileJobsTests.LoggedIn>
     {
-        internal static readonly string[] Login =
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
-        ];
-
         /// <summary>One session: log in, a location fix and the server's location request, two texts from the dispatcher, the chat list, Settings > Change hardware button code.</summary>
         public class LoggedIn
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
-                .. Login, "location 55.75 37.61", "server locreq 1001", "wait 3000",
+                .. AppRun.MobileLogin(), "location 55.75 37.61", "server locreq 1001", "wait 3000",
                 "server msg 1001 first note", "server msg 1001 second note", "wait 1000", "tap Messages", "wait 500",
                 "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE", "wait 300",
             ]);
@@ -73,7 +66,7 @@ namespace AppTests
         public void AnsweredIncomingPrivateCallIsRecordedAsAPrivateCall()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "wait 2000", "server call 1001", "wait 1500", "press PttButton", "wait 800", "release PttButton", "wait 500",
+                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001", "wait 1500", "press PttButton", "wait 800", "release PttButton", "wait 500",
                  "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
 
             Assert.Contains("PTT from 1001 pttState=ON", run.Server);
@@ -87,7 +80,7 @@ namespace AppTests
         public void IncomingDuplexCallOpensItsWindowAndAnswersIntoTheCall()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. MobileJobsTests.Login, "wait 2000", "server call 1001 duplex", "wait 1500", "screen", "press button_image_left", "release button_image_left", "wait 1500"]);
+                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "screen", "press button_image_left", "release button_image_left", "wait 1500"]);
 
             var ringing = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
             Assert.Contains("#label_name \"Operator\"", ringing);
@@ -96,16 +89,13 @@ namespace AppTests
         }
     }
 
-    /// <summary>The registration's refresh: one REGISTER a login, not an unregister and register again without end.</summary>
+    /// <summary>A login's registration: one REGISTER, kept by its refresh.</summary>
     public class RegisterRefreshTests
     {
         [Fact]
         public void LoginWithAPasswordRegistersOnce()
         {
-            string[] login = [.. MobileJobsTests.Login, "wait 8000"];
-            login[7] = "type userInput 1002";
-            login[8] = "type passwordInput 1002";
-            var run = AppRun.Start("GartaRo.dll", login);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin("1002", "1002"), "wait 8000"]);
 
             Assert.Contains("=== AppActivity", run.Screens);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "REGISTER 1002 contact"));

@@ -17,13 +17,16 @@ namespace AppTests
     {
         public string Screens = "", Server = "";
 
-        /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
-        public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
+        /// <summary>The mobile app's server profile the README's way (the first part of its login), for a server at address and port.</summary>
+        public static string[] MobileProfile(string address = "127.0.0.1", string port = "PORT", string user = "1001", string password = "1001") =>
         [
             "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput " + user, "type passwordInput " + password, "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : [],
+            "type server_ip " + address, "type server_port " + port, "type userInput " + user, "type passwordInput " + password, "tap OK",
         ];
+
+        /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
+        public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
+            [.. MobileProfile(user: user, password: password), "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : []];
 
         /// <summary>The SOS app's login the README's way: sign up as a registered user, a server profile for the stand-in, connect.</summary>
         public static readonly string[] SosLogin =
@@ -38,7 +41,7 @@ namespace AppTests
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
         public static AppRun StartIn(string root, string appDll, params string[] commands)
         {
-            // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
+            // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();

@@ -3,10 +3,10 @@ using Xunit;
 
 namespace AppTests
 {
-    /// <summary>SOS app jobs whose writer and reader used two spellings of one value.</summary>
+    /// <summary>The SOS app's profile check, check-in timer and widget.</summary>
     public class EnumJobsSosTests
     {
-        /// <summary>The SOS app runs as AppType.SOS; the profile dialog checks it under TRBO_SOS.</summary>
+        /// <summary>A server profile without a phone number or e-mail is refused before connecting.</summary>
         [Fact]
         public void ProfileWithoutALoginIsRefusedBeforeConnecting()
         {
@@ -18,42 +18,16 @@ namespace AppTests
             Assert.DoesNotContain("REGISTER", run.Server);
         }
 
-        /// <summary>
-        /// The check-in timer's GO: the SOS app sends it as SendingType.TimeWarningLocation, the core
-        /// builds the lone-worker event for SendingType.ChekInTimer.
-        /// </summary>
+        /// <summary>The check-in timer's GO reaches the server as the lone-worker start.</summary>
         [Fact]
         public void CheckInTimerStartReachesTheServerAsLoneWorkerEvent()
         {
-            var run = AppRun.Start("GartaRoSOS.dll",
-                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
-                "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok", "tap BtnLWGoText", "wait 1500");
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnLWGoText", "wait 1500"]);
 
             Assert.Matches("EVENT from 1001 eventType=loneworker; .*interval=\\d+; action=start", run.Server);
         }
 
-        /// <summary>
-        /// A completed hold on the PTT button with the server's PTT key in "ptt" role (PTTType.PTT):
-        /// the SOS app's voice-call case is PTTType.Emergency. MainActivity.PTTButton looks the button
-        /// up as BtnLWCloseText.
-        /// </summary>
-        [Fact]
-        public void PttHoldInPttRoleStartsTheVoiceCall()
-        {
-            var run = AppRun.Start("GartaRoSOS.dll",
-                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
-                "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok",
-                "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 500");
-
-            Assert.Contains("INVITE from 1001", run.Server);
-        }
-
-        /// <summary>
-        /// The home-screen widget reads the man-down flag as the app stores it, run on the app's own
-        /// classes (the device stand-in shows no widgets).
-        /// </summary>
+        /// <summary>The home-screen widget reads the man-down flag as the app stores it.</summary>
         [Fact]
         public void WidgetReadsTheStoredManDownFlag()
         {

@@ -7,13 +7,6 @@ namespace AppTests
     /// <summary>The SOS app's safety jobs: the report photo, the man down, shake and no movement countdowns, the accessory's alarm button.</summary>
     public class SafetyJobsTests
     {
-        static readonly string[] LoggedIn =
-        [
-            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001", "tap OK",
-            "tap text_connectionMngName", "tap ConnectButButton", "wait 4000", "tap Ok",
-        ];
-
         static readonly string[] Fall =
             ["tap BtnManDown", "wait 2500", "accel 0 0 0", "wait 450", "accel 0 0 0", "wait 450", "accel 0 0 0", "wait 450", "accel 0 0 0", "wait 450"];
 
@@ -24,7 +17,7 @@ namespace AppTests
             var photo = Path.Combine(Directory.CreateTempSubdirectory("photo-").FullName, "photo.png");
             File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 2, 128, 0, 0, 1, 224]);
 
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, "tap BtnReport", "file " + photo, "wait 1000", "tap Send", "wait 2500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnReport", "file " + photo, "wait 1000", "tap Send", "wait 2500"]);
 
             Assert.Contains("ImageView #photoView [image 640x480]", run.Screens);
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment;", run.Server);
@@ -34,7 +27,7 @@ namespace AppTests
         [Fact]
         public void FallCountdownEndsInTheManDownAlarm()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, .. Fall, "wait 2000"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", .. Fall, "wait 2000"]);
 
             Assert.Contains("taken a fall", run.Screens);
             Assert.Contains("ALARM from 1001 alarmType=mandown", run.Server);
@@ -44,7 +37,7 @@ namespace AppTests
         [Fact]
         public void CancelledCountdownSendsNoAlarm()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, .. Fall, "tap Cancel", "wait 2000"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", .. Fall, "tap Cancel", "wait 2000"]);
 
             Assert.Contains("taken a fall", run.Screens);
             Assert.DoesNotContain("taken a fall", run.Screens.Substring(run.Screens.LastIndexOf("> tap Cancel")));
@@ -54,7 +47,7 @@ namespace AppTests
         [Fact]
         public void ShakeCountdownEndsInTheShakeAlarm()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, "tap BtnShake", "wait 2500", "shake", "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnShake", "wait 2500", "shake", "wait 1500"]);
 
             Assert.Contains("ALARM from 1001 alarmType=shake", run.Server);
         }
@@ -62,7 +55,7 @@ namespace AppTests
         [Fact]
         public void AccessoryAlarmButtonSendsTheAlarmOnceTheDialogIsClosed()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, "ble APTT Voice", "tap BtnBluetooth", "tap enableButton", "wait 2500",
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "ble APTT Voice", "tap BtnBluetooth", "tap enableButton", "wait 2500",
                 "tap APTT Voice", "wait 2500", "blebutton APTT Voice 2", "blebutton APTT Voice 0", "wait 500", "server list", "tap OK",
                 "blebutton APTT Voice 2", "blebutton APTT Voice 0", "wait 1500"]);
 
@@ -78,7 +71,7 @@ namespace AppTests
         {
             // Picked up once (detection starts on a movement), then lying still for the 25 s the detector waits.
             var still = Enumerable.Range(0, 66).SelectMany(_ => new[] { "accel 0 0 9.81", "wait 400" });
-            var run = AppRun.Start("GartaRoSOS.dll", [.. LoggedIn, "tap BtnNoMovements", "wait 2500", "accel 0 0 15", "wait 450", .. still, "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnNoMovements", "wait 2500", "accel 0 0 15", "wait 450", .. still, "wait 1500"]);
 
             Assert.Contains("stopped moving", run.Screens);
             Assert.Contains("ALARM from 1001 alarmType=nomovement", run.Server);

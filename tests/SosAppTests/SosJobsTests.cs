@@ -14,13 +14,6 @@ namespace AppTests
             "tap text_connectionMngName",
         ];
 
-        static readonly string[] Login =
-        {
-            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
-            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000",
-        };
-
         static string After(string screens, string command) => screens.Substring(screens.LastIndexOf("> " + command));
 
         [Fact]
@@ -53,7 +46,7 @@ namespace AppTests
         [Fact]
         public void AlarmFromTheServerShowsTheAlarmPushAndSoundsIt()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server alarm 1001", "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server alarm 1001", "wait 1500"]);
 
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
             // The alarm tone is the app's asset (Sounds/alarm.mp3); without it nothing plays.
@@ -63,7 +56,7 @@ namespace AppTests
         [Fact]
         public void TextMessageFromTheServerShowsANotification()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "server msg 1001 hello from dispatch", "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server msg 1001 hello from dispatch", "wait 1500"]);
 
             Assert.Contains("hello from dispatch", After(run.Screens, "screen"));
         }
@@ -72,7 +65,7 @@ namespace AppTests
         public void CallAlertInTheBackgroundShowsANotification()
         {
             // Only the mobile app takes the screen for a call alert; the SOS app notifies while in the background.
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "home", "server callalert 1001", "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "home", "server callalert 1001", "wait 1500"]);
 
             Assert.Contains("Notification: Request to Talk", After(run.Screens, "screen"));
         }
@@ -81,7 +74,7 @@ namespace AppTests
         public void PushTokenReachesTheServer()
         {
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
-            var run = AppRun.StartIn(root, "GartaRoSOS.dll", Login);
+            var run = AppRun.StartIn(root, "GartaRoSOS.dll", AppRun.SosLogin);
 
             // The token the push service gave this device at the app's start.
             var token = System.IO.File.ReadAllText(System.IO.Path.Combine(root, "data", "firebase", "token"));
@@ -91,7 +84,7 @@ namespace AppTests
         [Fact]
         public void WidgetTapReachesTheAppAndTheTileShowsItsState()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "widget", "widget imageViewManDownOn", "tile"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "widget", "widget imageViewManDownOn", "tile"]);
 
             // The tap goes through ControllButtons (man down toggled) and back as the widget's update.
             Assert.Contains("Widget: label_status_1 \"Man Down\"; taps: imageViewManDownOn", After(run.Screens, "widget imageViewManDownOn").Split("> tile")[0]);

@@ -5,13 +5,6 @@ namespace AppTests
     /// <summary>The SOS app's PTT button and the file events of its uploads, from the app's start.</summary>
     public class SosPttTests
     {
-        static readonly string[] Login =
-        {
-            "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user 1001",
-            "tap OK", "tap text_connectionMngName", "tap ConnectButButton", "wait 6000", "tap Ok",
-        };
-
         /// <summary>
         /// A short tap on the PTT button (the key in the "ptt" role) calls no one; a hold calls the register
         /// reply's default target, the system dispatcher; the release sends the talk's end and the session is
@@ -20,7 +13,7 @@ namespace AppTests
         [Fact]
         public void PttHoldTalksToTheDefaultTargetAndEndsAfterTheRelease()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. Login, "press BtnLWCloseText", "wait 200", "release BtnLWCloseText", "wait 500",
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "press BtnLWCloseText", "wait 200", "release BtnLWCloseText", "wait 500",
                 "press BtnLWCloseText", "wait 1500", "release BtnLWCloseText", "wait 11000"]);
 
             Assert.Contains("INVITE from 1001 to user:9:system call 1", run.Server);
