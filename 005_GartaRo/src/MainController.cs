@@ -25,39 +25,6 @@ namespace GartaRo
             Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
         }
 
-        const string LanguageKey = "LanguageKey";
-        /// <summary>
-        /// The language code ("en", "ru", ...), kept in DataValues; AppSettings switches the texts
-        /// when it changes.
-        /// </summary>
-        public override string CurrentLanguageString
-        {
-            get
-            {
-                if (string.IsNullOrEmpty(_currentLanguage))
-                {
-                    TryCatchMethod.ActionTryCatch(() =>
-                    {
-                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
-                    });
-                    if (string.IsNullOrEmpty(_currentLanguage))
-                    {
-                        _currentLanguage = GetLocalize(System.Globalization.CultureInfo.CurrentUICulture.Name);
-                    }
-                }
-                return _currentLanguage;
-            }
-            set
-            {
-                _currentLanguage = value;
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    DataValues.Instance.SetString(value, LanguageKey);
-                    DataValues.Instance.Synchronize();
-                });
-            }
-        }
-
         #region Controllers
         // Each controller is made on first use, so a window that is never opened costs nothing.
         WaitSender _waiter;
@@ -142,8 +109,6 @@ namespace GartaRo
         public int TargetVersion => (int)Application.Context.ApplicationInfo.TargetSdkVersion;
 
         public override string AppName => "TRBOnet Mobile";
-        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
-        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
         public override bool LocationInBgPermitDenie => !NavigationUi.Instance.LocationPermissionBg;
         protected override bool LocationEnabled => Settings.LocationHardwareState;
         protected override double GetLWTimeLeft => LoneWorker.LWLeftSec;
@@ -275,21 +240,6 @@ namespace GartaRo
                 dialog = alert;
             });
             return dialog;
-        }
-
-        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
-        {
-            NotificationController.Instance.ShowAlarmNotification(userKey, name);
-        }
-
-        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
-        {
-            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
-        }
-
-        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
-        {
-            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
         }
 
         public override void ShowRecentNotification(MessageKeyType message, string userName, TypeNotify typeNotify)
@@ -790,53 +740,14 @@ namespace GartaRo
             base.ConnectToServer(serverIp);
         }
 
-        protected override bool SetUser(string domain, out string serverIp, Action action)
-        {
-            if (!base.SetUser(domain, out serverIp, action)) return false;
-            if (AppData.SIPRegistered || UserSetting) return true;
-            int result = -1;
-            string ip = serverIp;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sip = RedundancyConnection.SipValue;
-                result = Sip.PortSIPSDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
-            });
-            if (result != 0)
-            {
-                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
-                ConnectionFailure(408);
-                return false;
-            }
-            UserSetting = true;
-            return true;
-        }
-
-        protected override void RefreshRegisterEvent()
-        {
-            Connector.RefreshRegister();
-        }
-
         /// <summary>
-        /// The SIP register answer. The first one of a connection is followed by the register
-        /// message (extention=register); refreshes only confirm the link.
+        /// The mobile app's part of the SIP register answer: the connection problem is hidden and the
+        /// reconnection controller learns of it.
         /// </summary>
-        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
+        partial void OnRegisterSuccessApp()
         {
-            OnMainThread(() =>
-            {
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    AppData.SIPRegistered = true;
-                    AppData.InternetConnection = true;
-                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
-                    NotificationController.Instance.InternetProblemHide(true);
-                    Connector.OnRegisterSuccessUpdate();
-                    if (!AppData.SIPRegisterData)
-                    {
-                        MessageRegister();
-                    }
-                });
-            });
+            NotificationController.Instance.InternetProblemHide(true);
+            Connector.OnRegisterSuccessUpdate();
         }
 
         public override void ConnectOk()

@@ -93,6 +93,45 @@ namespace GartaRo
 
         public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
 
+        const string LanguageKey = "LanguageKey";
+        /// <summary>
+        /// The language code ("en", "ru", ...), kept in DataValues: the stored one, or the device
+        /// language on the first start. What else setting it does is each app's LanguageSet.
+        /// </summary>
+        public override string CurrentLanguageString
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_currentLanguage))
+                {
+                    TryCatchMethod.ActionTryCatch(() =>
+                    {
+                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
+                    });
+                    if (string.IsNullOrEmpty(_currentLanguage))
+                    {
+                        _currentLanguage = GetLocalize(System.Globalization.CultureInfo.CurrentUICulture.Name);
+                    }
+                }
+                return _currentLanguage;
+            }
+            set
+            {
+                _currentLanguage = value;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    DataValues.Instance.SetString(value, LanguageKey);
+                    DataValues.Instance.Synchronize();
+                });
+                LanguageSet(value);
+            }
+        }
+
+        partial void LanguageSet(string value);
+
+        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
+        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
+
         public override string BundleVersion
         {
             get
@@ -160,6 +199,21 @@ namespace GartaRo
         public override void InternetProblemShow(bool show)
         {
             NotificationController.Instance.InternetProblemShow(show);
+        }
+
+        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowAlarmNotification(userKey, name);
+        }
+
+        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
+        }
+
+        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
+        {
+            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
         }
         #endregion
 
@@ -313,6 +367,60 @@ namespace GartaRo
                 }
             });
         }
+
+        protected override bool SetUser(string domain, out string serverIp, Action action)
+        {
+            if (!base.SetUser(domain, out serverIp, action)) return false;
+            if (AppData.SIPRegistered || UserSetting) return true;
+            int result = -1;
+            string ip = serverIp;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = SipValue;
+                result = SDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
+            });
+            if (result != 0)
+            {
+                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
+                ConnectionFailure(408);
+                return false;
+            }
+            UserSetting = true;
+            return true;
+        }
+
+        /// <summary>
+        /// A register refresh starts the connection check of the reconnection controller.
+        /// </summary>
+        protected override void RefreshRegisterEvent()
+        {
+            Connector.RefreshRegister();
+        }
+
+        /// <summary>
+        /// The SIP register answer. The first one of a connection is followed by the register
+        /// message (extention=register); refreshes only confirm the link. OnRegisterSuccessApp is
+        /// what an app adds.
+        /// </summary>
+        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    AppData.SIPRegistered = true;
+                    AppData.InternetConnection = true;
+                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
+                    OnRegisterSuccessApp();
+                    if (!AppData.SIPRegisterData)
+                    {
+                        MessageRegister();
+                    }
+                });
+            });
+        }
+
+        partial void OnRegisterSuccessApp();
 
         public override void RefreshRegisterServer()
         {

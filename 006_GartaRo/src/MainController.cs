@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -50,38 +49,13 @@ namespace GartaRo
 
         public override string AppName => "TRBO.SOS";
 
-        const string LanguageKey = "LanguageKey";
         /// <summary>
-        /// The language code ("en", "ru", ...). Setting it stores it and switches the texts.
+        /// A language set here switches the texts at once.
         /// </summary>
-        public override string CurrentLanguageString
+        partial void LanguageSet(string value)
         {
-            get
-            {
-                if (string.IsNullOrEmpty(_currentLanguage))
-                {
-                    TryCatchMethod.ActionTryCatch(() =>
-                    {
-                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
-                    });
-                    if (string.IsNullOrEmpty(_currentLanguage))
-                    {
-                        _currentLanguage = GetLocalize(CultureInfo.CurrentUICulture.Name);
-                    }
-                }
-                return _currentLanguage;
-            }
-            set
-            {
-                _currentLanguage = value;
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    DataValues.Instance.SetString(value, LanguageKey);
-                    DataValues.Instance.Synchronize();
-                });
-                Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(value));
-                EventManager.UpdateLanguage?.Invoke();
-            }
+            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(value));
+            EventManager.UpdateLanguage?.Invoke();
         }
 
         public override string GetAddress(string ipAdressValue, bool addresValue = false)
@@ -89,8 +63,6 @@ namespace GartaRo
             return IpController.Instance.GetAddress(ipAdressValue, CurrentContext, addresValue);
         }
 
-        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
-        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
         protected override bool LocationEnabled => LocationService.Instance.LocationEnable;
 
         protected override double GetLWTimeLeft => LWTimer.LeftValue;
@@ -291,21 +263,6 @@ namespace GartaRo
             });
         }
 
-        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
-        {
-            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
-        }
-
-        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
-        {
-            NotificationController.Instance.ShowAlarmNotification(userKey, name);
-        }
-
-        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
-        {
-            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
-        }
-
         /// <summary>
         /// The SOS app has no alarm window: a received alarm or call alert is its local push, at
         /// the alarm or the warning priority, which takes the screen (full-screen intent).
@@ -461,56 +418,6 @@ namespace GartaRo
                 Sip?.InitializeSIP();
             });
             base.ConnectToServer(serverIp);
-        }
-
-        protected override bool SetUser(string domain, out string serverIp, Action action)
-        {
-            if (!base.SetUser(domain, out serverIp, action)) return false;
-            if (AppData.SIPRegistered) return true;
-            int result = -1;
-            string ip = serverIp;
-            TryCatchMethod.ActionTryCatch(() =>
-            {
-                var sip = SipValue;
-                result = SDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
-            });
-            if (result != 0)
-            {
-                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
-                ConnectionFailure(408);
-                return false;
-            }
-            UserSetting = true;
-            return true;
-        }
-
-        /// <summary>
-        /// A register refresh starts the connection check of the reconnection controller.
-        /// </summary>
-        protected override void RefreshRegisterEvent()
-        {
-            Connector.RefreshRegister();
-        }
-
-        /// <summary>
-        /// The SIP register answer. The first one of a connection is followed by the register
-        /// message (extention=register); refreshes only confirm the link.
-        /// </summary>
-        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
-        {
-            OnMainThread(() =>
-            {
-                TryCatchMethod.ActionTryCatch(() =>
-                {
-                    AppData.SIPRegistered = true;
-                    AppData.InternetConnection = true;
-                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
-                    if (!AppData.SIPRegisterData)
-                    {
-                        MessageRegister();
-                    }
-                });
-            });
         }
 
         /// <summary>

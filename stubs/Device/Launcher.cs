@@ -576,12 +576,7 @@ namespace Device
         {
             foreach (var which in new[] { DialogInterface.ButtonPositive, DialogInterface.ButtonNeutral, DialogInterface.ButtonNegative })
             {
-                var button = dialog switch
-                {
-                    Android.App.AlertDialog a => a.GetButton(which),
-                    AndroidX.AppCompat.App.AlertDialog x => x.GetButton(which),
-                    _ => null,
-                };
+                var button = (dialog as Android.App.AlertDialog)?.GetButton(which);
                 if (button != null && button.Visibility == ViewStates.Visible)
                     yield return button;
             }

@@ -347,50 +347,65 @@ namespace Android.App
         /// <summary>The button (-1 positive, -2 negative, -3 neutral), or null when not set.</summary>
         public Android.Widget.Button GetButton(int whichButton) => Alert.GetButton(whichButton);
 
-        public class Builder : Java.Lang.Object
+        public class Builder : AlertBuilder<Builder, AlertDialog>
         {
-            readonly AlertParams _p = new AlertParams();
+            public Builder(Context context) : base(context) { }
 
-            public Builder(Context context) { _p.Context = context; }
+            public Builder(Context context, int themeResId) : base(context) { }
 
-            public Builder(Context context, int themeResId) : this(context) { }
+            internal override AlertDialog Make(Context context) => new AlertDialog(context);
+        }
+    }
 
-            public Context Context => _p.Context;
+    /// <summary>
+    /// What android.app's and AppCompat's AlertDialog.Builder do: keep the parameters, then make the
+    /// dialog and give them to it.
+    /// </summary>
+    public abstract class AlertBuilder<TBuilder, TDialog> : Java.Lang.Object where TBuilder : AlertBuilder<TBuilder, TDialog> where TDialog : AlertDialog
+    {
+        readonly AlertParams _p = new AlertParams();
 
-            public Builder SetTitle(string title) { _p.Title = title; return this; }
-            public Builder SetTitle(int titleId) { _p.Title = _p.Context?.Resources?.GetString(titleId); return this; }
-            public Builder SetMessage(string message) { _p.Message = message; return this; }
-            public Builder SetMessage(int messageId) { _p.Message = _p.Context?.Resources?.GetString(messageId); return this; }
-            public Builder SetView(View view) { _p.View = view; return this; }
-            public Builder SetView(int layoutResId) { _p.View = LayoutInflater.From(_p.Context).Inflate(layoutResId, null, false); return this; }
-            public Builder SetIcon(int iconId) => this;
-            public Builder SetIcon(Android.Graphics.Drawables.Drawable icon) => this;
-            public Builder SetCancelable(bool cancelable) { _p.Cancelable = cancelable; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _p.Buttons[-1] = (text, AlertParams.Of(handler)); return this; }
-            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) { _p.Buttons[-1] = (text, AlertParams.Of(listener)); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _p.Buttons[-2] = (text, AlertParams.Of(handler)); return this; }
-            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) { _p.Buttons[-2] = (text, AlertParams.Of(listener)); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _p.Buttons[-3] = (text, AlertParams.Of(handler)); return this; }
-            public Builder SetNeutralButton(string text, IDialogInterfaceOnClickListener listener) { _p.Buttons[-3] = (text, AlertParams.Of(listener)); return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _p.Items = items; _p.ItemListener = AlertParams.Of(handler); return this; }
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { _p.Items = items; _p.CheckedItem = checkedItem; _p.SingleChoice = true; _p.ItemListener = AlertParams.Of(handler); return this; }
-            public Builder SetOnKeyListener(IDialogInterfaceOnKeyListener l) { _p.KeyListener = l; return this; }
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener l) { _p.DismissListener = l; return this; }
-            public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener l) { _p.CancelListener = l; return this; }
+        internal AlertBuilder(Context context) { _p.Context = context; }
 
-            public AlertDialog Create()
-            {
-                var d = new AlertDialog(_p.Context);
-                _p.Apply(d, d.Alert);
-                return d;
-            }
+        internal abstract TDialog Make(Context context);
 
-            public AlertDialog Show()
-            {
-                var d = Create();
-                d.Show();
-                return d;
-            }
+        TBuilder Set(Action<AlertParams> set) { set(_p); return (TBuilder)this; }
+
+        public Context Context => _p.Context;
+
+        public TBuilder SetTitle(string title) => Set(p => p.Title = title);
+        public TBuilder SetTitle(int titleId) => Set(p => p.Title = p.Context?.Resources?.GetString(titleId));
+        public TBuilder SetMessage(string message) => Set(p => p.Message = message);
+        public TBuilder SetMessage(int messageId) => Set(p => p.Message = p.Context?.Resources?.GetString(messageId));
+        public TBuilder SetView(View view) => Set(p => p.View = view);
+        public TBuilder SetView(int layoutResId) => Set(p => p.View = LayoutInflater.From(p.Context).Inflate(layoutResId, null, false));
+        public TBuilder SetIcon(int iconId) => (TBuilder)this;
+        public TBuilder SetIcon(Android.Graphics.Drawables.Drawable icon) => (TBuilder)this;
+        public TBuilder SetCancelable(bool cancelable) => Set(p => p.Cancelable = cancelable);
+        public TBuilder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(p => p.Buttons[-1] = (text, AlertParams.Of(handler)));
+        public TBuilder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) => Set(p => p.Buttons[-1] = (text, AlertParams.Of(listener)));
+        public TBuilder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(p => p.Buttons[-2] = (text, AlertParams.Of(handler)));
+        public TBuilder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) => Set(p => p.Buttons[-2] = (text, AlertParams.Of(listener)));
+        public TBuilder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Set(p => p.Buttons[-3] = (text, AlertParams.Of(handler)));
+        public TBuilder SetNeutralButton(string text, IDialogInterfaceOnClickListener listener) => Set(p => p.Buttons[-3] = (text, AlertParams.Of(listener)));
+        public TBuilder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => Set(p => { p.Items = items; p.ItemListener = AlertParams.Of(handler); });
+        public TBuilder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => Set(p => { p.Items = items; p.CheckedItem = checkedItem; p.SingleChoice = true; p.ItemListener = AlertParams.Of(handler); });
+        public TBuilder SetOnKeyListener(IDialogInterfaceOnKeyListener l) => Set(p => p.KeyListener = l);
+        public TBuilder SetOnDismissListener(IDialogInterfaceOnDismissListener l) => Set(p => p.DismissListener = l);
+        public TBuilder SetOnCancelListener(IDialogInterfaceOnCancelListener l) => Set(p => p.CancelListener = l);
+
+        public TDialog Create()
+        {
+            var d = Make(_p.Context);
+            _p.Apply(d, d.Alert);
+            return d;
+        }
+
+        public TDialog Show()
+        {
+            var d = Create();
+            d.Show();
+            return d;
         }
     }
 
