@@ -18,13 +18,6 @@ namespace GartaRo
     /// </summary>
     public partial class MainController : MainControllersBase
     {
-        public MainController()
-        {
-            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
-            // is set: the stored one, or the device language on the first start.
-            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
-        }
-
         #region Controllers
         // Each controller is made on first use, so a window that is never opened costs nothing.
         WaitSender _waiter;

@@ -28,6 +28,16 @@ namespace GartaRo
             }
         }
 
+        public MainController()
+        {
+            AppCreated();
+            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
+            // is set: the stored one, or the device language on the first start.
+            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
+        }
+
+        partial void AppCreated();
+
         #region Controllers
         // Each controller is made on first use and then kept.
         AppSettings _settings;

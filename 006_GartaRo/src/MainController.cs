@@ -15,12 +15,12 @@ namespace GartaRo
     /// </summary>
     public partial class MainController : MainControllersBase
     {
-        public MainController()
+        /// <summary>
+        /// The SOS app's type is set before anything else.
+        /// </summary>
+        partial void AppCreated()
         {
             AppData.CurrentApp = AppType.SOS;
-            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
-            // is set: the stored one, or the device language on the first start.
-            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
         }
 
         #region Controllers
