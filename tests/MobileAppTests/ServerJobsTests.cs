@@ -33,6 +33,18 @@ namespace AppTests
             Assert.Contains("BYE sent to 1001 call 1", run.Server);
         }
 
+        /// <summary>The keypad of a duplex call sends the pressed key on the call as DTMF.</summary>
+        [Fact]
+        public void DuplexCallKeypadSendsTheKeyAsDtmf()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "tap Radio 1002", "tap Duplex[0]", "wait 1500", "tap CANCEL",
+                "tap btn_navigate_dial", "wait 500", "tap Button_5", "wait 1000"]);
+
+            Assert.Contains("INVITE from 1001 to radio:1002:Radio 1002 callMode=duplex call 1", run.Server);
+            Assert.Contains("#text_Input \"5\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap Button_5")));
+            Assert.Contains("DTMF from 1001 call 1: 5", run.Server);
+        }
+
         [Fact]
         public void AConsoleTextReachesTheChatAndTheReplyReachesTheServer()
         {
