@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace AppTests
@@ -43,6 +44,23 @@ namespace AppTests
             Assert.Contains("INVITE from 1001 to radio:1002:Radio 1002 callMode=duplex call 1", run.Server);
             Assert.Contains("#text_Input \"5\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap Button_5")));
             Assert.Contains("DTMF from 1001 call 1: 5", run.Server);
+        }
+
+        /// <summary>A file sent from one app's chat reaches the chat of the app it was sent to.</summary>
+        [Fact]
+        public void AFileSentFromOneAppShowsInTheRecipientsChat()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
+            File.WriteAllText(file, "hello");
+
+            var runs = AppRun.StartTwo("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "tap CANCEL", "wait 20000", "tap Messages", "wait 1000", "tap Radio 1004", "wait 1500"],
+                ["wait 4000", .. AppRun.MobileLogin("1004", "1004"), "tap CANCEL", "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1001",
+                 "wait 800", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 3000"]);
+
+            Assert.Contains("TEXT from 1004 to radio:1001:Radio 1001:  (passed on to 1001)", runs[0].Server);
+            Assert.Matches("ATTACHMENT \\S+ from 1004 \\(5 bytes\\)", runs[0].Server);
+            Assert.Contains("#text_Filename \"note.txt\"", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> tap Radio 1004")));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -39,7 +40,12 @@ namespace AppTests
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands)
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, commands))[0];
+
+        /// <summary>Two devices with the app on the same server at the same time, each fed its own commands; each run has the server's whole output.</summary>
+        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, first), (null, second));
+
+        static AppRun[] Run(string appDll, params (string root, string[] commands)[] devices)
         {
             // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
@@ -51,61 +57,71 @@ namespace AppTests
             server.BeginOutputReadLine();
             try
             {
-                root ??= Directory.CreateTempSubdirectory("device-").FullName;
-                var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
-                var errors = new StringBuilder();
-                device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
-                device.BeginErrorReadLine();
-                var screens = new StringBuilder();
-                int screensSeen = 0, screensSent = 0;
-                device.OutputDataReceived += (s, e) =>
-                {
-                    lock (screens)
-                    {
-                        screens.AppendLine(e.Data);
-                        if (e.Data == "> screen")
-                            screensSeen++;
-                        Monitor.PulseAll(screens);
-                    }
-                };
-                device.BeginOutputReadLine();
-                bool early = false;
-                foreach (var raw in commands)
-                {
-                    if (early = device.HasExited)
-                        break;
-                    var command = raw.Replace("PORT", port.ToString());
-                    if (command.StartsWith("server "))
-                    {
-                        device.StandardInput.WriteLine("screen");
-                        screensSent++;
-                        lock (screens)
-                            while (screensSeen < screensSent && !device.HasExited)
-                                Monitor.Wait(screens, 1000);
-                        server.StandardInput.WriteLine(command.Substring(7));
-                        continue;
-                    }
-                    if (command == "screen")
-                        screensSent++;
-                    try { device.StandardInput.WriteLine(command); }
-                    catch (IOException) { early = true; break; }
-                }
-                try { device.StandardInput.Close(); }
-                catch (IOException) { }
-                if (!device.WaitForExit(120000))
-                    device.Kill(true);
-                device.WaitForExit();
-                if (early || device.ExitCode != 0)
-                    lock (errors)
-                        screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, port, d.root, appDll, d.commands))).ToArray();
+                var screens = runs.Select(r => r.Result).ToArray();
                 lock (serverOut)
-                    lock (screens)
-                        return new AppRun { Screens = screens.ToString(), Server = serverOut.ToString() };
+                    return screens.Select(s => new AppRun { Screens = s, Server = serverOut.ToString() }).ToArray();
             }
             finally
             {
                 server.Kill(true);
             }
+        }
+
+        /// <summary>One device with the app, fed its commands; what it printed.</summary>
+        static string Device(Process server, int port, string root, string appDll, string[] commands)
+        {
+            var dir = AppContext.BaseDirectory;
+            root ??= Directory.CreateTempSubdirectory("device-").FullName;
+            var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
+            var errors = new StringBuilder();
+            device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+            device.BeginErrorReadLine();
+            var screens = new StringBuilder();
+            int screensSeen = 0, screensSent = 0;
+            device.OutputDataReceived += (s, e) =>
+            {
+                lock (screens)
+                {
+                    screens.AppendLine(e.Data);
+                    if (e.Data == "> screen")
+                        screensSeen++;
+                    Monitor.PulseAll(screens);
+                }
+            };
+            device.BeginOutputReadLine();
+            bool early = false;
+            foreach (var raw in commands)
+            {
+                if (early = device.HasExited)
+                    break;
+                var command = raw.Replace("PORT", port.ToString());
+                if (command.StartsWith("server "))
+                {
+                    device.StandardInput.WriteLine("screen");
+                    screensSent++;
+                    lock (screens)
+                        while (screensSeen < screensSent && !device.HasExited)
+                            Monitor.Wait(screens, 1000);
+                    lock (server)
+                        server.StandardInput.WriteLine(command.Substring(7));
+                    continue;
+                }
+                if (command == "screen")
+                    screensSent++;
+                try { device.StandardInput.WriteLine(command); }
+                catch (IOException) { early = true; break; }
+            }
+            try { device.StandardInput.Close(); }
+            catch (IOException) { }
+            if (!device.WaitForExit(120000))
+                device.Kill(true);
+            device.WaitForExit();
+            if (early || device.ExitCode != 0)
+                lock (errors)
+                    screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+            lock (screens)
+                return screens.ToString();
         }
 
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves: what a restart sends there is read with Received.</summary>
