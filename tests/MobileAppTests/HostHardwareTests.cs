@@ -43,7 +43,7 @@ namespace AppTests
         public void VoiceNoteHeldOnTheSendButtonIsRecordedAndSent()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
-            var run = AppRun.StartIn(root, "GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
 
             // The microphone is recorded while the button is held, and the note goes out whole.
             var note = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Audio"), "VoiceMessage*.aac").Single());
