@@ -87,6 +87,18 @@ namespace AppTests
             Assert.Contains("#alarm_button_green", ringing);
             Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
         }
+
+        [Fact]
+        public void AnsweredIncomingDuplexCallIsListedInRecentCalls()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "press button_image_left", "release button_image_left", "wait 1500",
+                 "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
+
+            var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
+            Assert.Contains("#typeText \"Operator\"", recent);
+            Assert.Contains("#textmessage \"Private duplex call\"", recent);
+        }
     }
 
     /// <summary>A login's registration: one REGISTER, kept by its refresh.</summary>

@@ -40,12 +40,15 @@ namespace AppTests
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, commands))[0];
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, null, commands))[0];
+
+        /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(appDll, (null, model, commands))[0];
 
         /// <summary>Two devices with the app on the same server at the same time, each fed its own commands; each run has the server's whole output.</summary>
-        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, first), (null, second));
+        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, null, first), (null, null, second));
 
-        static AppRun[] Run(string appDll, params (string root, string[] commands)[] devices)
+        static AppRun[] Run(string appDll, params (string root, string model, string[] commands)[] devices)
         {
             // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
@@ -57,7 +60,7 @@ namespace AppTests
             server.BeginOutputReadLine();
             try
             {
-                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, port, d.root, appDll, d.commands))).ToArray();
+                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, port, d.root, d.model, appDll, d.commands))).ToArray();
                 var screens = runs.Select(r => r.Result).ToArray();
                 lock (serverOut)
                     return screens.Select(s => new AppRun { Screens = s, Server = serverOut.ToString() }).ToArray();
@@ -69,11 +72,11 @@ namespace AppTests
         }
 
         /// <summary>One device with the app, fed its commands; what it printed.</summary>
-        static string Device(Process server, int port, string root, string appDll, string[] commands)
+        static string Device(Process server, int port, string root, string model, string appDll, string[] commands)
         {
             var dir = AppContext.BaseDirectory;
             root ??= Directory.CreateTempSubdirectory("device-").FullName;
-            var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
+            var device = Process.Start(Info([Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root, .. model != null ? new[] { "--model", model } : []]));
             var errors = new StringBuilder();
             device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
             device.BeginErrorReadLine();
