@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using Android.App;
 using Android.Content;
+using Android.OS;
 using AndroidBase;
 using PortSIP;
 
@@ -509,6 +511,65 @@ namespace GartaRo
             StopRefreshRegister();
             CheckServerTimerStop();
             TimerReconnectServerStop();
+        }
+        #endregion
+    
+
+        #region Logs
+        protected override string GetTextLog
+        {
+            get
+            {
+                var text = base.GetTextLog;
+                text += "Model: " + Build.Manufacturer + " " + Build.Model + "\n";
+                text += "Android: " + Build.VERSION.Release + " (API " + ((int)Build.VERSION.SdkInt).ToString() + ")\n";
+                text += "SIP ID: " + RedundancyConnection.SipValue + "\n";
+                text += "Server: " + RedundancyConnection.IpAdressValue + ":" + RedundancyConnection.PortValue.ToString() + "\n";
+                text += "____________\n\n";
+                return text;
+            }
+        }
+
+        string AllLogText
+        {
+            get
+            {
+                var text = new StringBuilder(GetTextLog);
+                foreach (var log in AppData.LogsInfo.ToArray())
+                {
+                    text.Append(log.Date + " " + log.Message + "\n\n");
+                }
+                return text.ToString();
+            }
+        }
+
+        public override void SendLogs()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var intent = new Intent(Intent.ActionSend);
+                intent.SetType("text/plain");
+                intent.PutExtra(Intent.ExtraSubject, TextSubject);
+                intent.PutExtra(Intent.ExtraText, AllLogText);
+                NavigationUi.Instance.CurrentContext.StartActivity(Intent.CreateChooser(intent, TextSubject));
+            });
+        }
+
+        public override bool SaveLogsToDownload()
+        {
+            var result = false;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var folder = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+                File.WriteAllText(Path.Combine(folder, LogName), AllLogText);
+                result = true;
+            });
+            return result;
+        }
+
+        public override void ShowDeviceInfo()
+        {
+            ShowDialogOk(GetTextLog, null, Localize.CurrentLanguage.DeviceInfo);
         }
         #endregion
     }

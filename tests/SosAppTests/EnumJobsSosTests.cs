@@ -41,7 +41,7 @@ namespace AppTests
         }
 
         /// <summary>
-        /// Settings: the pre-alarm time (a radio row) and the pre-alarm flash and log (check box rows)
+        /// Settings: the client info row shows the device's info, the pre-alarm time (a radio row) and the pre-alarm flash and log (check box rows)
         /// act, the shake pre-alarm then blinks the torch, and the log choice comes back after a restart
         /// (the safety rows need the server's grant, which the restart has not got).
         /// </summary>
@@ -49,12 +49,13 @@ namespace AppTests
         public void SettingsRowsActAndAreKeptAfterARestart()
         {
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
-            var first = AppRun.StartIn(root, "GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnSettings", "tap Incoming messages",
+            var first = AppRun.StartIn(root, "GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnSettings", "tap CLIENT INFO", "tap OK", "tap Incoming messages",
                 "tap PRE-ALARM EFFECTS", "tap Flash Blinking", "tap PRE-ALARM TIME INTERVAL", "tap 10 Seconds", "tap OK",
                 "tap BtnShake", "wait 2500", "shake", "wait 3000"]);
 
             var restart = AppRun.StartIn(root, "GartaRoSOS.dll", "wait 4000", "tap Ok", "tap BtnSettings", "wait 300");
 
+            Assert.Contains("* Dialog: Client info | App version:", first.Screens);
             Assert.Contains("Alarm will be triggered after 10 sec.", first.Screens);
             Assert.Contains("* torch on", first.Screens.Substring(first.Screens.LastIndexOf("> shake")));
             Assert.Matches("\"Incoming messages\"(\\n.*){2}\\n\\s*CheckBox #checkBoxItem \"\" \\[checked\\]", restart.Screens.Substring(restart.Screens.LastIndexOf("\n=== ")));
