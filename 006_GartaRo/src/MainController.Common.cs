@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using Android.App;
 using Android.Content;
+using Android.OS;
 using AndroidBase;
 using PortSIP;
 
@@ -27,6 +29,16 @@ namespace GartaRo
                 return _instance;
             }
         }
+
+        public MainController()
+        {
+            AppCreated();
+            // The texts are served by Localize.CurrentLanguage, which stays empty until a language
+            // is set: the stored one, or the device language on the first start.
+            Localize.SetCurrentLanguage(Localize.CurrentLanguageEnums(CurrentLanguageString));
+        }
+
+        partial void AppCreated();
 
         #region Controllers
         // Each controller is made on first use and then kept.
@@ -92,6 +104,45 @@ namespace GartaRo
         static Context CurrentContext => NavigationUi.Instance.CurrentContext ?? Application.Context;
 
         public bool NightMode => Settings.ValueSetting(SwitchElemetnName.NightMode);
+
+        const string LanguageKey = "LanguageKey";
+        /// <summary>
+        /// The language code ("en", "ru", ...), kept in DataValues: the stored one, or the device
+        /// language on the first start. What else setting it does is each app's LanguageSet.
+        /// </summary>
+        public override string CurrentLanguageString
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_currentLanguage))
+                {
+                    TryCatchMethod.ActionTryCatch(() =>
+                    {
+                        _currentLanguage = DataValues.Instance.StringForKey(LanguageKey);
+                    });
+                    if (string.IsNullOrEmpty(_currentLanguage))
+                    {
+                        _currentLanguage = GetLocalize(System.Globalization.CultureInfo.CurrentUICulture.Name);
+                    }
+                }
+                return _currentLanguage;
+            }
+            set
+            {
+                _currentLanguage = value;
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    DataValues.Instance.SetString(value, LanguageKey);
+                    DataValues.Instance.Synchronize();
+                });
+                LanguageSet(value);
+            }
+        }
+
+        partial void LanguageSet(string value);
+
+        protected override bool NOGPSMode => Settings.GetSetLocationModeType == LocationModeType.OffMode;
+        public override bool LocationPermitDenie => !NavigationUi.Instance.LocationPermissionBeacons;
 
         public override string BundleVersion
         {
@@ -160,6 +211,21 @@ namespace GartaRo
         public override void InternetProblemShow(bool show)
         {
             NotificationController.Instance.InternetProblemShow(show);
+        }
+
+        public override void ShowAlarmNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowAlarmNotification(userKey, name);
+        }
+
+        public override void ShowCallAlertNotification(MessageKeyType userKey, string name)
+        {
+            NotificationController.Instance.ShowCallAlertNotification(userKey, name);
+        }
+
+        public override void ShowMessageNotification(MessageKeyType userKey, string messageId, MessageType message, string userName)
+        {
+            NotificationController.Instance.ShowMessageNotification(userKey, messageId, message, userName);
         }
         #endregion
 
@@ -314,6 +380,60 @@ namespace GartaRo
             });
         }
 
+        protected override bool SetUser(string domain, out string serverIp, Action action)
+        {
+            if (!base.SetUser(domain, out serverIp, action)) return false;
+            if (AppData.SIPRegistered || UserSetting) return true;
+            int result = -1;
+            string ip = serverIp;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var sip = SipValue;
+                result = SDK.setUser(sip, sip, sip, RedundancyConnection.PasswordValue, ip, ip, RedundancyConnection.PortValue, "", 0, "", 0);
+            });
+            if (result != 0)
+            {
+                AddLog("setUser failure:" + result.ToString(), LogsState.Diagnostic);
+                ConnectionFailure(408);
+                return false;
+            }
+            UserSetting = true;
+            return true;
+        }
+
+        /// <summary>
+        /// A register refresh starts the connection check of the reconnection controller.
+        /// </summary>
+        protected override void RefreshRegisterEvent()
+        {
+            Connector.RefreshRegister();
+        }
+
+        /// <summary>
+        /// The SIP register answer. The first one of a connection is followed by the register
+        /// message (extention=register); refreshes only confirm the link. OnRegisterSuccessApp is
+        /// what an app adds.
+        /// </summary>
+        public override void OnRegisterSuccess(string statusText, int statusCode, string sipMessage)
+        {
+            OnMainThread(() =>
+            {
+                TryCatchMethod.ActionTryCatch(() =>
+                {
+                    AppData.SIPRegistered = true;
+                    AppData.InternetConnection = true;
+                    base.OnRegisterSuccess(statusText, statusCode, sipMessage);
+                    OnRegisterSuccessApp();
+                    if (!AppData.SIPRegisterData)
+                    {
+                        MessageRegister();
+                    }
+                });
+            });
+        }
+
+        partial void OnRegisterSuccessApp();
+
         public override void RefreshRegisterServer()
         {
             TryCatchMethod.ActionTryCatch(() =>
@@ -391,6 +511,65 @@ namespace GartaRo
             StopRefreshRegister();
             CheckServerTimerStop();
             TimerReconnectServerStop();
+        }
+        #endregion
+    
+
+        #region Logs
+        protected override string GetTextLog
+        {
+            get
+            {
+                var text = base.GetTextLog;
+                text += "Model: " + Build.Manufacturer + " " + Build.Model + "\n";
+                text += "Android: " + Build.VERSION.Release + " (API " + ((int)Build.VERSION.SdkInt).ToString() + ")\n";
+                text += "SIP ID: " + RedundancyConnection.SipValue + "\n";
+                text += "Server: " + RedundancyConnection.IpAdressValue + ":" + RedundancyConnection.PortValue.ToString() + "\n";
+                text += "____________\n\n";
+                return text;
+            }
+        }
+
+        string AllLogText
+        {
+            get
+            {
+                var text = new StringBuilder(GetTextLog);
+                foreach (var log in AppData.LogsInfo.ToArray())
+                {
+                    text.Append(log.Date + " " + log.Message + "\n\n");
+                }
+                return text.ToString();
+            }
+        }
+
+        public override void SendLogs()
+        {
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var intent = new Intent(Intent.ActionSend);
+                intent.SetType("text/plain");
+                intent.PutExtra(Intent.ExtraSubject, TextSubject);
+                intent.PutExtra(Intent.ExtraText, AllLogText);
+                NavigationUi.Instance.CurrentContext.StartActivity(Intent.CreateChooser(intent, TextSubject));
+            });
+        }
+
+        public override bool SaveLogsToDownload()
+        {
+            var result = false;
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                var folder = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
+                File.WriteAllText(Path.Combine(folder, LogName), AllLogText);
+                result = true;
+            });
+            return result;
+        }
+
+        public override void ShowDeviceInfo()
+        {
+            ShowDialogOk(GetTextLog, null, Localize.CurrentLanguage.DeviceInfo);
         }
         #endregion
     }

@@ -9,17 +9,10 @@ namespace AppTests
     /// the camera that reads a QR code off another device's screen, a Telo's sub-display.</summary>
     public class HostHardwareTests
     {
-        static readonly string[] LoggedIn =
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
-        ];
-
         [Fact]
         public void OnScreenButtonReleasedInsideHangsUpTheDuplexCall()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
 
             Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
@@ -46,7 +39,7 @@ namespace AppTests
         [Fact]
         public void SearchFiltersTheTalkGroups()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
 
             var last = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
             Assert.Contains("\"Talk Group 2\"", last);
@@ -59,7 +52,7 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
@@ -70,7 +63,7 @@ namespace AppTests
         public void VoiceNoteHeldOnTheSendButtonIsRecordedAndSent()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
-            var run = AppRun.StartIn(root, "GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
 
             // The microphone is recorded while the button is held, and the note goes out whole.
             var note = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Audio"), "VoiceMessage*.aac").Single());
