@@ -1,23 +1,18 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser, the microphone.</summary>
+    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser, the microphone,
+    /// the camera that reads a QR code off another device's screen, a Telo's sub-display.</summary>
     public class HostHardwareTests
     {
-        static readonly string[] LoggedIn =
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput 1001", "type passwordInput 1001", "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK",
-        ];
-
         [Fact]
         public void OnScreenButtonReleasedInsideHangsUpTheDuplexCall()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Duplex[0]", "wait 500", "press PttButton", "release PttButton", "wait 1500"]);
 
             Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
@@ -44,7 +39,7 @@ namespace AppTests
         [Fact]
         public void SearchFiltersTheTalkGroups()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);
 
             var last = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
             Assert.Contains("\"Talk Group 2\"", last);
@@ -57,7 +52,7 @@ namespace AppTests
             var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
 
-            var run = AppRun.Start("GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 5000"]);
 
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
@@ -68,13 +63,32 @@ namespace AppTests
         public void VoiceNoteHeldOnTheSendButtonIsRecordedAndSent()
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
-            var run = AppRun.StartIn(root, "GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
 
             // The microphone is recorded while the button is held, and the note goes out whole.
             var note = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Audio"), "VoiceMessage*.aac").Single());
             Assert.True(note.Length > 0);
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=" + note.Length + ";", run.Server);
             Assert.Contains("DATASESSION from 1001 mode=finish", run.Server);
+        }
+
+        [Fact]
+        public void AProfileSharedAsAQrIsScannedOnAnotherDevice()
+        {
+            var shown = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin()[..10], "tap icoShare"]);
+            var code = Regex.Match(shown.Screens, "#imageViewQr \\[image 600x600\\] \\[qr \"(.+)\"\\]").Groups[1].Value;
+            Assert.NotEmpty(code);
+
+            var scanned = AppRun.Start("GartaRo.dll", "wait 2000", "tap ServerName_", "tap Scan QR code", "wait 300", "qr " + code, "wait 1000");
+            Assert.Contains("#lblProfileName \"Local\"", scanned.Screens.Substring(scanned.Screens.LastIndexOf("> wait 1000")));
+        }
+
+        [Fact]
+        public void ATeloShowsTheAppOnItsSubDisplay()
+        {
+            var run = AppRun.StartOn("TELO_TE300K", "GartaRo.dll", AppRun.MobileLogin());
+
+            Assert.Matches("\\[sub-display\\] \".+\" \"Welcome!\"", run.Screens);
         }
     }
 }

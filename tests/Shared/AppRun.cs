@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -17,13 +18,16 @@ namespace AppTests
     {
         public string Screens = "", Server = "";
 
-        /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
-        public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
+        /// <summary>The mobile app's server profile the README's way (the first part of its login), for a server at address and port.</summary>
+        public static string[] MobileProfile(string address = "127.0.0.1", string port = "PORT", string user = "1001", string password = "1001") =>
         [
             "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput " + user, "type passwordInput " + password, "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : [],
+            "type server_ip " + address, "type server_port " + port, "type userInput " + user, "type passwordInput " + password, "tap OK",
         ];
+
+        /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
+        public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
+            [.. MobileProfile(user: user, password: password), "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : []];
 
         /// <summary>The SOS app's login the README's way: sign up as a registered user, a server profile for the stand-in, connect.</summary>
         public static readonly string[] SosLogin =
@@ -36,14 +40,17 @@ namespace AppTests
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(root, null, appDll, commands);
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, null, commands))[0];
 
         /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
-        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(appDll, (null, model, commands))[0];
 
-        static AppRun Run(string root, string model, string appDll, string[] commands)
+        /// <summary>Two devices with the app on the same server at the same time, each fed its own commands; each run has the server's whole output.</summary>
+        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, null, first), (null, null, second));
+
+        static AppRun[] Run(string appDll, params (string root, string model, string[] commands)[] devices)
         {
-            // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
+            // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
@@ -53,61 +60,71 @@ namespace AppTests
             server.BeginOutputReadLine();
             try
             {
-                root ??= Directory.CreateTempSubdirectory("device-").FullName;
-                var device = Process.Start(Info([Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root, .. model != null ? new[] { "--model", model } : []]));
-                var errors = new StringBuilder();
-                device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
-                device.BeginErrorReadLine();
-                var screens = new StringBuilder();
-                int screensSeen = 0, screensSent = 0;
-                device.OutputDataReceived += (s, e) =>
-                {
-                    lock (screens)
-                    {
-                        screens.AppendLine(e.Data);
-                        if (e.Data == "> screen")
-                            screensSeen++;
-                        Monitor.PulseAll(screens);
-                    }
-                };
-                device.BeginOutputReadLine();
-                bool early = false;
-                foreach (var raw in commands)
-                {
-                    if (early = device.HasExited)
-                        break;
-                    var command = raw.Replace("PORT", port.ToString());
-                    if (command.StartsWith("server "))
-                    {
-                        device.StandardInput.WriteLine("screen");
-                        screensSent++;
-                        lock (screens)
-                            while (screensSeen < screensSent && !device.HasExited)
-                                Monitor.Wait(screens, 1000);
-                        server.StandardInput.WriteLine(command.Substring(7));
-                        continue;
-                    }
-                    if (command == "screen")
-                        screensSent++;
-                    try { device.StandardInput.WriteLine(command); }
-                    catch (IOException) { early = true; break; }
-                }
-                try { device.StandardInput.Close(); }
-                catch (IOException) { }
-                if (!device.WaitForExit(120000))
-                    device.Kill(true);
-                device.WaitForExit();
-                if (early || device.ExitCode != 0)
-                    lock (errors)
-                        screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, port, d.root, d.model, appDll, d.commands))).ToArray();
+                var screens = runs.Select(r => r.Result).ToArray();
                 lock (serverOut)
-                    lock (screens)
-                        return new AppRun { Screens = screens.ToString(), Server = serverOut.ToString() };
+                    return screens.Select(s => new AppRun { Screens = s, Server = serverOut.ToString() }).ToArray();
             }
             finally
             {
                 server.Kill(true);
             }
+        }
+
+        /// <summary>One device with the app, fed its commands; what it printed.</summary>
+        static string Device(Process server, int port, string root, string model, string appDll, string[] commands)
+        {
+            var dir = AppContext.BaseDirectory;
+            root ??= Directory.CreateTempSubdirectory("device-").FullName;
+            var device = Process.Start(Info([Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root, .. model != null ? new[] { "--model", model } : []]));
+            var errors = new StringBuilder();
+            device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+            device.BeginErrorReadLine();
+            var screens = new StringBuilder();
+            int screensSeen = 0, screensSent = 0;
+            device.OutputDataReceived += (s, e) =>
+            {
+                lock (screens)
+                {
+                    screens.AppendLine(e.Data);
+                    if (e.Data == "> screen")
+                        screensSeen++;
+                    Monitor.PulseAll(screens);
+                }
+            };
+            device.BeginOutputReadLine();
+            bool early = false;
+            foreach (var raw in commands)
+            {
+                if (early = device.HasExited)
+                    break;
+                var command = raw.Replace("PORT", port.ToString());
+                if (command.StartsWith("server "))
+                {
+                    device.StandardInput.WriteLine("screen");
+                    screensSent++;
+                    lock (screens)
+                        while (screensSeen < screensSent && !device.HasExited)
+                            Monitor.Wait(screens, 1000);
+                    lock (server)
+                        server.StandardInput.WriteLine(command.Substring(7));
+                    continue;
+                }
+                if (command == "screen")
+                    screensSent++;
+                try { device.StandardInput.WriteLine(command); }
+                catch (IOException) { early = true; break; }
+            }
+            try { device.StandardInput.Close(); }
+            catch (IOException) { }
+            if (!device.WaitForExit(120000))
+                device.Kill(true);
+            device.WaitForExit();
+            if (early || device.ExitCode != 0)
+                lock (errors)
+                    screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+            lock (screens)
+                return screens.ToString();
         }
 
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves: what a restart sends there is read with Received.</summary>
