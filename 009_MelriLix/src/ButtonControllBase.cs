@@ -83,11 +83,12 @@ public class ButtonControllBase
 	}
 
 	/// <summary>
-	/// Sends a text message with the attach lines after it; true when the send went out.
+	/// Sends a text message to the default target (the register reply's, as the PTT key talks to) with the
+	/// attach lines after it; true when the send went out.
 	/// </summary>
 	protected virtual bool SendMessage(string text, string subject = "", long requestId = -1, string attach = "")
 	{
-		string message = "extention=textMessage" + "\r\n";
+		string message = AppData.GetAddressMessage(AppData.AllUserKey);
 		message += "requestId=" + requestId.ToString() + "\r\n";
 		message += "subject=" + subject + "\r\n";
 		message += "text=" + text + "\r\n";

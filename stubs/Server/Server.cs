@@ -163,6 +163,11 @@ namespace DispatchServer
                     lock (_gate)
                     {
                         _channels[ssrc] = from;
+                        if ((p[1] & 0x7F) == 127 && _opened.Count > 0)
+                        {
+                            _userChannels[_opened[0]] = from;
+                            _opened.RemoveAt(0);
+                        }
                         var upload = _uploads.Values.FirstOrDefault(u => u.Ssrc == ssrc);
                         if ((p[1] & 0x7F) == 126 && upload != null)
                             upload.Parts[(p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7]] = p.Skip(12).ToArray();
@@ -186,8 +191,17 @@ namespace DispatchServer
         }
 
         readonly Dictionary<uint, IPEndPoint> _channels = new Dictionary<uint, IPEndPoint>();
+        /// <summary>Each user's end of the data channel (one socket for all its sessions): the echo that follows its open.
+        /// A download goes there when its SSRC (new for each request) has sent nothing yet.</summary>
+        readonly Dictionary<string, IPEndPoint> _userChannels = new Dictionary<string, IPEndPoint>();
+        readonly List<string> _opened = new List<string>();
         readonly Dictionary<string, Upload> _uploads = new Dictionary<string, Upload>();
         readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
+        /// <summary>The attachments of texts passed on whose upload has not begun: the sender and the id they go by.</summary>
+        readonly List<(string user, string fileId)> _unbound = new List<(string user, string fileId)>();
+        /// <summary>The texts passed on, by message id: to whom, with the fields of its body (the query of a message reads them).</summary>
+        readonly Dictionary<int, (string to, string source, string text, string subject, string target, string attach)> _texts =
+            new Dictionary<int, (string to, string source, string text, string subject, string target, string attach)>();
         readonly Dictionary<string, (string fileId, uint ssrc)> _downloads = new Dictionary<string, (string fileId, uint ssrc)>();
 
         /// <summary>The ranges of an upload not received yet, as the client's lostData lines ("offset:length").</summary>
@@ -221,9 +235,9 @@ namespace DispatchServer
 
         /// <summary>Sends a file's ranges (all of it without lostData lines) to the client's data
         /// channel as data packets (126) with its SSRC, the offset as timestamp, the marker on the last.</summary>
-        void SendParts(byte[] file, uint ssrc, List<string> ranges)
+        void SendParts(byte[] file, uint ssrc, string user, List<string> ranges)
         {
-            if (!_channels.TryGetValue(ssrc, out var to))
+            if (!_channels.TryGetValue(ssrc, out var to) && !_userChannels.TryGetValue(user, out to))
                 return;
             if (ranges.Count == 0)
                 ranges.Add("0:*");
@@ -339,6 +353,12 @@ namespace DispatchServer
                     _calls.Remove(call);
                     Print("BYE from " + user + (call != null ? " call " + call.Number : ""));
                     break;
+                case "MESSAGE" when !_users.ContainsKey(user):
+                    // As a registrar does for a user it has no binding of (after a restart, or expired):
+                    // a 403 to an out-of-dialog request, on which the client connects and registers again.
+                    Print("MESSAGE " + m.Body.Split('\r')[0] + " from " + user + " refused: not registered");
+                    response = m.Response("403 Forbidden", Tag());
+                    break;
                 case "MESSAGE":
                     break;
                 default:
@@ -350,7 +370,7 @@ namespace DispatchServer
             _answered[key] = response.ToString();
             Send(response, from);
             // The MESSAGE is acted on after its 200, so a reply it causes comes after the 200.
-            if (method == "MESSAGE")
+            if (method == "MESSAGE" && response.Status.StartsWith("200"))
                 OnMessage(m, from, user);
         }
 
@@ -611,14 +631,17 @@ namespace DispatchServer
             var lostData = fields.Where(f => f.Key == "lostData").Select(f => f.Value).ToList();
             Print("DATASESSION from " + user + " " + (rest.Length > 300 ? rest.Substring(0, 300) : rest));
             string reply = "extention=dataSession\r\n";
+            if (mode != "open")
+                _opened.Remove(user); // its echo, if any, came before this request
             switch (mode)
             {
                 case "open":
+                    _opened.Add(user);
                     reply += "mode=open\r\nsessionId=" + (_dataSession++) + "\r\npath=udp://127.0.0.1:" + ((IPEndPoint)_dataChannel.Client.LocalEndPoint).Port +
                              "\r\noptions=" + Value(fields, "options") + "\r\n";
                     break;
                 case "download" when fileType == "registration" || fileType == "query":
-                    string text = fileType == "registration" && _users.TryGetValue(user, out var u) ? "registration\r\n" + RegisterList(u.Protocol) : "";
+                    string text = fileType == "registration" && _users.TryGetValue(user, out var u) ? "registration\r\n" + RegisterList(u.Protocol) : Query(user, Value(fields, "query"));
                     byte[] bytes = Encoding.UTF8.GetBytes(text);
                     if (Value(fields, "options").Contains("compression"))
                     {
@@ -632,15 +655,19 @@ namespace DispatchServer
                 case "download" when _files.TryGetValue(fileId, out var file):
                     reply += "mode=download\r\nsessionId=" + session + "\r\nlength=" + file.Length + "\r\n";
                     SendBody(user, reply + "\r\n");
-                    SendParts(file, ssrc, lostData);
+                    SendParts(file, ssrc, user, lostData);
                     reply = "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=" + file.Length + "\r\ncrc=" + Crc(file) + "\r\n";
                     _downloads[session] = (fileId, ssrc);
                     break;
                 case "repeat" when _downloads.TryGetValue(session, out var sent) && _files.TryGetValue(sent.fileId, out var again):
-                    SendParts(again, sent.ssrc, lostData);
+                    SendParts(again, sent.ssrc, user, lostData);
                     reply += "mode=finish\r\nsessionId=" + session + "\r\nlength=" + again.Length + "\r\ncrc=" + Crc(again) + "\r\n";
                     break;
                 case "upload":
+                    // The upload of a text's attachment (the text comes first) is kept under the id the recipient got.
+                    var unbound = _unbound.FirstOrDefault(a => a.user == user);
+                    if (_unbound.Remove(unbound))
+                        fileId = unbound.fileId;
                     _uploads[session] = new Upload { FileId = fileId, Ssrc = ssrc, Length = long.TryParse(Value(fields, "length"), out long l) ? l : 0 };
                     reply += "mode=upload\r\nsessionId=" + session + "\r\n";
                     break;
@@ -700,6 +727,15 @@ namespace DispatchServer
             string target = Value(fields, "target");
             string text = Value(fields, "text"), subject = Value(fields, "subject"), attach = Value(fields, "attach");
             var (type, id) = Address(target);
+            // An attachment the sender names by name and size only ("n:...;s:...") gets the id its upload will be kept
+            // under: a new one with the name's extension, as the client keeps the downloaded file by its id.
+            if (attach != "" && !attach.Split(';').Any(f => f.StartsWith("i:")))
+            {
+                string name = attach.Split(';').FirstOrDefault(f => f.StartsWith("n:"))?.Substring(2).Trim('"') ?? "";
+                string fileId = Guid.NewGuid().ToString("D") + System.IO.Path.GetExtension(name);
+                _unbound.Add((user, fileId));
+                attach = "i:" + fileId + ";" + attach;
+            }
             string line = "TEXT from " + user + " to " + target + (subject != "" ? " subject " + subject : "") + ": " + text;
             string reason = "";
             int messageId = _messageId;
@@ -771,19 +807,40 @@ namespace DispatchServer
             lock (_gate)
             {
                 int id = _messageId++;
-                string body = "extention=textMessage\r\n" +
-                              "source=" + source + "\r\n" +
-                              "messageId=" + id + "\r\n";
-                if (target != "")
-                    body += "target=" + target + "\r\n";
-                if (subject != "")
-                    body += "subject=" + subject + "\r\n";
-                if (attach != "")
-                    body += "attach=" + attach + "\r\n";
-                body += "text=" + text + "\r\n\r\n";
-                SendBody(to, body);
+                _texts[id] = (to, source, text, subject, target, attach);
+                SendBody(to, TextBody(id));
                 return id;
             }
+        }
+
+        /// <summary>
+        /// A text passed on as its body: an attachment with its id carries its state, "exists" once its upload
+        /// is kept (the recipient may download it), "uploading" before.
+        /// </summary>
+        string TextBody(int id)
+        {
+            var t = _texts[id];
+            string body = "extention=textMessage\r\n" +
+                          "source=" + t.source + "\r\n" +
+                          "messageId=" + id + "\r\n";
+            if (t.target != "")
+                body += "target=" + t.target + "\r\n";
+            if (t.subject != "")
+                body += "subject=" + t.subject + "\r\n";
+            string fileId = t.attach.Split(';').FirstOrDefault(f => f.StartsWith("i:"))?.Substring(2);
+            if (t.attach != "")
+                body += "attach=" + t.attach + (fileId != null ? ";st:" + (_files.ContainsKey(fileId) ? "exists" : "uploading") : "") + "\r\n";
+            return body + "text=" + t.text + "\r\n\r\n";
+        }
+
+        /// <summary>
+        /// The answer to a data session's query: "textMessage?chatId=..&amp;messageId=N" is that message as the
+        /// user got it (with its attachment's state now); other queries have nothing.
+        /// </summary>
+        string Query(string user, string query)
+        {
+            var message = System.Text.RegularExpressions.Regex.Match(query, "^textMessage\\?.*messageId=(\\d+)");
+            return message.Success && _texts.TryGetValue(int.Parse(message.Groups[1].Value), out var t) && t.to == user ? TextBody(int.Parse(message.Groups[1].Value)) : "";
         }
 
         /// <summary>

@@ -73,6 +73,35 @@ namespace AppTests
             Assert.Contains("#TextMessage \"Fix the pump \"", run.Screens);
         }
 
+        /// <summary>A file that one radio sends another in a chat: the recipient downloads it (the query of its state, then the file with its CRC) and opens it.</summary>
+        [Fact]
+        public void AnAttachmentReachesTheOtherAppAndOpens()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("attach-").FullName, "note.txt");
+            File.WriteAllText(file, "hello");
+
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), .. AppRun.MobileLogin("1002", "1002").Select(c => "2 " + c),
+                "2 tap Radio 1001", "2 tap Message[2]", "2 tap action_attach", "2 tap FileLayout", "2 file " + file, "2 tap button_chatbox_send", "2 wait 4000",
+                "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "tap image_message", "wait 3000", "tap image_message", "wait 3000", "tap image_message", "wait 1500"]);
+
+            var id = System.Text.RegularExpressions.Regex.Match(run.Server, "ATTACHMENT (\\S+\\.txt) from 1002 \\(5 bytes\\)").Groups[1].Value;
+            Assert.NotEqual("", id);
+            Assert.Contains("DATASESSION from 1001 mode=download; fileType=attachment; sessionId=", run.Server);
+            Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", run.Screens);
+        }
+
+        /// <summary>After a server restart the app's next request is refused as from an unregistered user, and the app registers again.</summary>
+        [Fact]
+        public void AfterAServerRestartTheAppRegistersAgain()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server restart", "wait 1000",
+                "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 8000"]);
+
+            var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
+            Assert.Contains("MESSAGE extention=textMessage from 1001 refused: not registered", restarted);
+            Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
+        }
+
         // ---- The server's rules, with plain SIP clients ----
 
         sealed class Client : IDisposable

@@ -15,7 +15,7 @@ namespace AppTests
     /// </summary>
     public sealed class AppRun
     {
-        public string Screens = "", Server = "";
+        public string Screens = "", Screens2 = "", Server = "";
 
         /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
         public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
@@ -35,73 +35,131 @@ namespace AppTests
 
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
-        /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
+        /// <summary>
+        /// As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).
+        /// A command "2 X" goes to a second device with the same app (started at its first command, with its own storage),
+        /// once the other device has done every command before it; its screens are in Screens2. "server restart" ends the
+        /// server and starts it again on its port.
+        /// </summary>
         public static AppRun StartIn(string root, string appDll, params string[] commands)
         {
             // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
-            var server = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
             var serverOut = new StringBuilder();
-            server.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
-            server.BeginOutputReadLine();
+            Process StartServer()
+            {
+                var started = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
+                started.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
+                started.BeginOutputReadLine();
+                return started;
+            }
+            var server = StartServer();
+            Device first = null, second = null;
             try
             {
-                root ??= Directory.CreateTempSubdirectory("device-").FullName;
-                var device = Process.Start(Info(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root));
-                var errors = new StringBuilder();
-                device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
-                device.BeginErrorReadLine();
-                var screens = new StringBuilder();
-                int screensSeen = 0, screensSent = 0;
-                device.OutputDataReceived += (s, e) =>
-                {
-                    lock (screens)
-                    {
-                        screens.AppendLine(e.Data);
-                        if (e.Data == "> screen")
-                            screensSeen++;
-                        Monitor.PulseAll(screens);
-                    }
-                };
-                device.BeginOutputReadLine();
+                first = new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), root ?? Directory.CreateTempSubdirectory("device-").FullName);
+                var last = first;
                 bool early = false;
                 foreach (var raw in commands)
                 {
-                    if (early = device.HasExited)
-                        break;
                     var command = raw.Replace("PORT", port.ToString());
+                    var device = command.StartsWith("2 ") ? second ??= new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), Directory.CreateTempSubdirectory("device-").FullName) : first;
+                    if (device == second)
+                        command = command.Substring(2);
+                    if (command.StartsWith("server ") || device != last)
+                        last.Sync();
+                    if (command == "server restart")
+                    {
+                        server.Kill(true);
+                        server.WaitForExit();
+                        server = StartServer();
+                        continue;
+                    }
                     if (command.StartsWith("server "))
                     {
-                        device.StandardInput.WriteLine("screen");
-                        screensSent++;
-                        lock (screens)
-                            while (screensSeen < screensSent && !device.HasExited)
-                                Monitor.Wait(screens, 1000);
                         server.StandardInput.WriteLine(command.Substring(7));
                         continue;
                     }
-                    if (command == "screen")
-                        screensSent++;
-                    try { device.StandardInput.WriteLine(command); }
-                    catch (IOException) { early = true; break; }
+                    last = device;
+                    if (early = !device.Type(command))
+                        break;
                 }
-                try { device.StandardInput.Close(); }
-                catch (IOException) { }
-                if (!device.WaitForExit(120000))
-                    device.Kill(true);
-                device.WaitForExit();
-                if (early || device.ExitCode != 0)
-                    lock (errors)
-                        screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+                var screens = first.End(early);
+                var screens2 = second?.End(false) ?? "";
                 lock (serverOut)
-                    lock (screens)
-                        return new AppRun { Screens = screens.ToString(), Server = serverOut.ToString() };
+                    return new AppRun { Screens = screens, Screens2 = screens2, Server = serverOut.ToString() };
             }
             finally
             {
                 server.Kill(true);
+                second?.Process.Kill(true);
+            }
+        }
+
+        /// <summary>An app on the device stand-in: the commands typed, the screens it printed.</summary>
+        sealed class Device
+        {
+            public readonly Process Process;
+            readonly StringBuilder _screens = new StringBuilder(), _errors = new StringBuilder();
+            int _screensSeen, _screensSent;
+
+            public Device(string deviceDll, string appDll, string root)
+            {
+                Process = Process.Start(Info(deviceDll, appDll, "--root", root));
+                Process.ErrorDataReceived += (s, e) => { lock (_errors) _errors.AppendLine(e.Data); };
+                Process.BeginErrorReadLine();
+                Process.OutputDataReceived += (s, e) =>
+                {
+                    lock (_screens)
+                    {
+                        _screens.AppendLine(e.Data);
+                        if (e.Data == "> screen")
+                            _screensSeen++;
+                        Monitor.PulseAll(_screens);
+                    }
+                };
+                Process.BeginOutputReadLine();
+            }
+
+            /// <summary>Types a command; false when the device has ended.</summary>
+            public bool Type(string command)
+            {
+                if (Process.HasExited)
+                    return false;
+                if (command == "screen")
+                    _screensSent++;
+                try { Process.StandardInput.WriteLine(command); }
+                catch (IOException) { return false; }
+                return true;
+            }
+
+            /// <summary>Waits until the device has done every command typed so far.</summary>
+            public void Sync()
+            {
+                if (!Type("screen"))
+                    return;
+                lock (_screens)
+                    while (_screensSeen < _screensSent && !Process.HasExited)
+                        Monitor.Wait(_screens, 1000);
+            }
+
+            /// <summary>Closes its input, waits for its end and gives what it printed (with its last errors when it ended early or failed).</summary>
+            public string End(bool early)
+            {
+                try { Process.StandardInput.Close(); }
+                catch (IOException) { }
+                if (!Process.WaitForExit(120000))
+                    Process.Kill(true);
+                Process.WaitForExit();
+                lock (_screens)
+                {
+                    if (early || Process.ExitCode != 0)
+                        lock (_errors)
+                            _screens.AppendLine("! the device ended with " + Process.ExitCode + ":").Append(_errors.ToString(Math.Max(0, _errors.Length - 4000), Math.Min(4000, _errors.Length)));
+                    return _screens.ToString();
+                }
             }
         }
 
