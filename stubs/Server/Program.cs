@@ -21,7 +21,7 @@ namespace DispatchServer
             "  lw <user> start|stop|reset <n>  lone worker event with its interval\n" +
             "  loc <radioId> <lat> <lon>  a radio's position to every other registered user\n" +
             "  call <user> [duplex]       incoming private call (PTT, or full duplex) from the first dispatcher\n" +
-            "  groupcall <group> [user]   incoming group call to the group's registered members (or one)\n" +
+            "  groupcall <group> [user]   incoming group call to the group's registered members (or one), the dispatcher talking\n" +
             "  callalert <user>           call alert to a user (from the first dispatcher)\n" +
             "  alarm <user> [radioId]     alarm of a radio (the first other radio by default) to a user\n" +
             "  locreq <user>              location request to a user\n" +

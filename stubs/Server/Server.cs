@@ -46,6 +46,7 @@ namespace DispatchServer
             public bool Outgoing;     // our INVITE to the client
             public uint Sent;         // RTP packets sent
             public int LastDtmf = -1;
+            public string Talker;     // a group call's talker (its source)
         }
 
         readonly UdpClient _udp;
@@ -524,6 +525,14 @@ namespace DispatchServer
             // A full-duplex call is open for talking both ways once answered.
             if (mode == "duplex")
                 response.Add("mobile-extention.pttState", "ON");
+            // In a group call it answered, the client's INVITE is followed by who talks in the group (a voiceCall in the call).
+            if (call.Talker != null)
+            {
+                var talking = Request("MESSAGE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " MESSAGE");
+                talking.Add("Content-Type", "application/mobile-extention");
+                talking.Body = "extention=voiceCall\r\npttState=ON\r\nsource=" + call.Talker + "\r\n\r\n";
+                Send(talking, call.Target);
+            }
             response.Add("Content-Type", "application/sdp");
             response.Body = Sdp();
         }
@@ -880,8 +889,8 @@ namespace DispatchServer
 
         /// <summary>
         /// An incoming call for a registered user: a private PTT call (or, mode "duplex", a full-duplex
-        /// call) from the first dispatcher, or (group given) a group call; the INVITE carries the mobile-extention headers the client's
-        /// ParseInvite reads. Returns the call number.
+        /// call) from the first dispatcher, or (group given) a group call from the group, in which source talks; the INVITE carries
+        /// the mobile-extention headers the client's ParseInvite reads. Returns the call number.
         /// </summary>
         public int Invite(string to, string source, string group = "", string mode = "")
         {
@@ -897,9 +906,11 @@ namespace DispatchServer
                 var m = Request("INVITE", user.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " INVITE");
                 m.Add("Contact", "<sip:dispatch@" + Local + ">");
                 m.Add("mobile-extention.extention", "voiceCall");
-                m.Add("mobile-extention.source", source);
+                // A group call comes from the group (the client books the call by its source); who talks in it
+                // (source) is told in the answer to the client's INVITE of the call.
+                m.Add("mobile-extention.source", group != "" ? group : source);
                 if (group != "")
-                    m.Add("mobile-extention.target", group);
+                    call.Talker = source;
                 if (mode != "")
                     m.Add("mobile-extention.callMode", mode);
                 m.Add("Content-Type", "application/sdp");

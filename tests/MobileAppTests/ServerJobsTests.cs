@@ -90,6 +90,20 @@ namespace AppTests
             Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", run.Screens);
         }
 
+        /// <summary>A group call from the console shows as the group's call with its talker; the app's INVITE in it stays that call, which the console's bye ends.</summary>
+        [Fact]
+        public void AGroupCallShowsTheGroupAndItsTalker()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500"]);
+
+            var call = run.Screens.Substring(run.Screens.IndexOf("> wait 4000"));
+            Assert.Contains("#UserNameCenterLabel \"Talk Group 1\"", call);
+            Assert.Contains("#SenderLabel \"Operator\"", call);
+            Assert.Contains("INVITE from 1001 to  call 1", run.Server);
+            Assert.DoesNotContain("call 2", run.Server);
+            Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
+        }
+
         /// <summary>After a server restart the app's next request is refused as from an unregistered user, and the app registers again.</summary>
         [Fact]
         public void AfterAServerRestartTheAppRegistersAgain()
