@@ -1,9 +1,10 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser.</summary>
+    /// <summary>The mobile app's jobs that rest on the device's hardware: the touch screen, the search box, the file chooser, the microphone.</summary>
     public class HostHardwareTests
     {
         static readonly string[] LoggedIn =
@@ -20,6 +21,24 @@ namespace AppTests
 
             Assert.Contains("INVITE from 1001 to radio:1002", run.Server);
             Assert.Contains("BYE from 1001", run.Server);
+        }
+
+        [Fact]
+        public void TeloHomePanelNamesTheHomeGroupAndTheChannelKeyChangesIt()
+        {
+            var run = AppRun.StartOn("TELO_TE300K", "GartaRo.dll", [.. AppRun.MobileLogin(), "tap CheckHomeItem[0]", "wait 3000", "broadcast android.intent.action.CHANNELUP.down", "wait 3000"]);
+
+            Assert.Contains("#Telo_TextCenter \"Talk Group 1\"", run.Screens.Substring(run.Screens.IndexOf("> tap CheckHomeItem[0]")));
+            Assert.Contains("#Telo_TextCenter \"Talk Group 2\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 3000")));
+            Assert.Matches("(?s)INVITE from 1001 to group:1:.*BYE from 1001.*INVITE from 1001 to group:2:", run.Server);
+        }
+
+        [Fact]
+        public void ContactRowsVideoIconOpensTheVideoCall()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap ImgVideoCall[0]", "wait 1000"]);
+
+            Assert.Contains("#PttButton [image ptt_button_video_green]", run.Screens.Substring(run.Screens.LastIndexOf("> tap ImgVideoCall[0]")));
         }
 
         [Fact]
@@ -43,6 +62,19 @@ namespace AppTests
             Assert.Contains("StartActivity: Intent { act=android.intent.action.CHOOSER }", run.Screens);
             Assert.Contains("TextView \"note.txt\"", run.Screens.Substring(run.Screens.IndexOf("> file")));
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=5;", run.Server);
+        }
+
+        [Fact]
+        public void VoiceNoteHeldOnTheSendButtonIsRecordedAndSent()
+        {
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. LoggedIn, "tap Radio 1002", "tap Message[0]", "wait 1000", "press button_chatbox_send", "wait 3000", "release button_chatbox_send", "wait 5000"]);
+
+            // The microphone is recorded while the button is held, and the note goes out whole.
+            var note = new FileInfo(Directory.GetFiles(Path.Combine(root, "data", "files", "Audio"), "VoiceMessage*.aac").Single());
+            Assert.True(note.Length > 0);
+            Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment; .*length=" + note.Length + ";", run.Server);
+            Assert.Contains("DATASESSION from 1001 mode=finish", run.Server);
         }
     }
 }

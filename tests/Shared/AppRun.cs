@@ -41,7 +41,12 @@ namespace AppTests
         /// once the other device has done every command before it; its screens are in Screens2. "server restart" ends the
         /// server and starts it again on its port.
         /// </summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands)
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(root, null, appDll, commands);
+
+        /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
+
+        static AppRun Run(string root, string model, string appDll, string[] commands)
         {
             // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
             using var turn = Turn();
@@ -59,13 +64,13 @@ namespace AppTests
             Device first = null, second = null;
             try
             {
-                first = new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), root ?? Directory.CreateTempSubdirectory("device-").FullName);
+                first = new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), root ?? Directory.CreateTempSubdirectory("device-").FullName, model);
                 var last = first;
                 bool early = false;
                 foreach (var raw in commands)
                 {
                     var command = raw.Replace("PORT", port.ToString());
-                    var device = command.StartsWith("2 ") ? second ??= new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), Directory.CreateTempSubdirectory("device-").FullName) : first;
+                    var device = command.StartsWith("2 ") ? second ??= new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), Directory.CreateTempSubdirectory("device-").FullName, model) : first;
                     if (device == second)
                         command = command.Substring(2);
                     if (command.StartsWith("server ") || device != last)
@@ -105,9 +110,9 @@ namespace AppTests
             readonly StringBuilder _screens = new StringBuilder(), _errors = new StringBuilder();
             int _screensSeen, _screensSent;
 
-            public Device(string deviceDll, string appDll, string root)
+            public Device(string deviceDll, string appDll, string root, string model)
             {
-                Process = Process.Start(Info(deviceDll, appDll, "--root", root));
+                Process = Process.Start(Info([deviceDll, appDll, "--root", root, .. model != null ? new[] { "--model", model } : []]));
                 Process.ErrorDataReceived += (s, e) => { lock (_errors) _errors.AppendLine(e.Data); };
                 Process.BeginErrorReadLine();
                 Process.OutputDataReceived += (s, e) =>
