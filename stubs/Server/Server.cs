@@ -370,6 +370,9 @@ namespace DispatchServer
                 _answered.Clear();
             _answered[key] = response.ToString();
             Send(response, from);
+            if (_afterAnswer != null)
+                Send(_afterAnswer, _afterAnswerTo);
+            _afterAnswer = null;
             // The MESSAGE is acted on after its 200, so a reply it causes comes after the 200.
             if (method == "MESSAGE" && response.Status.StartsWith("200"))
                 OnMessage(m, from, user);
@@ -525,17 +528,22 @@ namespace DispatchServer
             // A full-duplex call is open for talking both ways once answered.
             if (mode == "duplex")
                 response.Add("mobile-extention.pttState", "ON");
-            // In a group call it answered, the client's INVITE is followed by who talks in the group (a voiceCall in the call).
-            if (call.Talker != null)
+            // After the answer, a voiceCall in the call: in a group call the client answered, who talks in the group; in a
+            // video call (duplex with video), that the far end's video runs (pttState VIDEO), which connects it.
+            string far = call.Talker ?? (mode == "duplex" && m.Body.Contains("m=video") ? _data.Source(Address(m.Get("mobile-extention.target")).id) : null);
+            if (far != null)
             {
-                var talking = Request("MESSAGE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " MESSAGE");
-                talking.Add("Content-Type", "application/mobile-extention");
-                talking.Body = "extention=voiceCall\r\npttState=ON\r\nsource=" + call.Talker + "\r\n\r\n";
-                Send(talking, call.Target);
+                _afterAnswer = Request("MESSAGE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " MESSAGE");
+                _afterAnswer.Add("Content-Type", "application/mobile-extention");
+                _afterAnswer.Body = "extention=voiceCall\r\npttState=" + (call.Talker != null ? "ON" : "VIDEO") + "\r\nsource=" + far + "\r\n\r\n";
+                _afterAnswerTo = call.Target;
             }
             response.Add("Content-Type", "application/sdp");
             response.Body = Sdp();
         }
+
+        SipMessage _afterAnswer;
+        IPEndPoint _afterAnswerTo;
 
         /// <summary>Our SDP: audio on the RTP port that sends the calls' packets.</summary>
         string Sdp()

@@ -104,6 +104,17 @@ namespace AppTests
             Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
         }
 
+        /// <summary>A video call to a radio connects once the server answers: its time runs instead of WAITING.</summary>
+        [Fact]
+        public void AVideoCallConnects()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap ImgVideoCall[0]", "wait 1000", "press PttButton", "wait 300",
+                "release PttButton", "wait 2500"]);
+
+            Assert.Contains("INVITE from 1001 to radio:1002:Radio 1002 callMode=duplex", run.Server);
+            Assert.Matches("#SenderLabel \"00:0\\d\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 2500")));
+        }
+
         /// <summary>After a server restart the app's next request is refused as from an unregistered user, and the app registers again.</summary>
         [Fact]
         public void AfterAServerRestartTheAppRegistersAgain()
