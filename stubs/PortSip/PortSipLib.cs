@@ -3,9 +3,10 @@
 // from the local port that initialize binds to the server that setUser names (OPTIONS go to the
 // address they name); a REGISTER challenged for digest credentials is sent again with the
 // password. Media: RTP that a call's far end sends to the call's audio port raises
-// onReceivedRTPPacket, and sendDtmf sends RFC 2833 events there; audio, video, codecs, devices,
-// QoS and recording are a device: those calls are accepted and do nothing. TLS/TCP are not
-// spoken: every transport is UDP.
+// onReceivedRTPPacket, and sendDtmf sends RFC 2833 events there; startRecord records the far end's
+// audio (G.711 RTP decoded) into the file the app names, as 16-bit PCM WAV data whatever format is
+// asked (the stand-in has no MP3/AMR encoder); audio, video, codecs, devices and QoS are a device:
+// those calls are accepted and do nothing. TLS/TCP are not spoken: every transport is UDP.
 // Conventions as the SDK: 0 = success, negative = error; session and message ids are positive.
 // Callbacks come on the stand-in's receive thread (the callers marshal to their main thread).
 // Of SipBase's overloaded callbacks the stand-in raises onInviteRinging(id, text, code) and the
@@ -300,9 +301,11 @@ namespace PortSIP
         public int enableRtpCallback(long sessionId, int mediaType, DIRECTION_MODE mode) => 0;
         public int enableAudioStreamCallback(long sessionId, bool enable, DIRECTION_MODE direction) => 0;
         public int enableVideoStreamCallback(long sessionId, DIRECTION_MODE direction) => 0;
+        /// <summary>Records the call's audio into the folder's file (name, the time when asked, the format's extension).</summary>
         public int startRecord(long sessionId, string recordFilePath, string recordFileName, bool appendTimeStamp, int audioChannels,
-            RECORDING_FILEFORMAT fileFormat, RECORD_MODE audioRecordMode, RECORD_MODE videoRecordMode) => 0;
-        public int stopRecord(long sessionId) => 0;
+            RECORDING_FILEFORMAT fileFormat, RECORD_MODE audioRecordMode, RECORD_MODE videoRecordMode) =>
+            StartRecord(sessionId, recordFilePath, recordFileName + (appendTimeStamp ? DateTime.Now.ToString("yyyyMMddHHmmss") : ""), fileFormat, audioRecordMode);
+        public int stopRecord(long sessionId) => StopRecord(sessionId);
 
         #endregion
 

@@ -384,7 +384,90 @@ namespace PortSIP
             return _rtp != null ? ((IPEndPoint)_rtp.LocalEndPoint).Port : _rtpPort;
         }
 
-        /// <summary>RTP from a call's far end raises onReceivedRTPPacket for that call.</summary>
+        /// <summary>The calls being recorded: the file and whether the far end's audio goes in.</summary>
+        readonly Dictionary<long, (System.IO.FileStream file, bool incoming)> _records = new Dictionary<long, (System.IO.FileStream file, bool incoming)>();
+
+        /// <summary>A recording of a call: a WAV file (PCM, 16 bit, 8 kHz, mono) whose sizes stopRecord writes. Only the far
+        /// end's audio is there to record (this device's microphone sends nothing), so an outgoing-only one holds no samples.</summary>
+        int StartRecord(long sessionId, string folder, string name, RECORDING_FILEFORMAT format, RECORD_MODE mode)
+        {
+            lock (_lock)
+            {
+                if (!_sessions.ContainsKey(sessionId) || _records.ContainsKey(sessionId) || string.IsNullOrEmpty(folder) || string.IsNullOrEmpty(name))
+                    return Failed;
+                string ext = format == RECORDING_FILEFORMAT.RECORDING_FILEFORMAT_MP3 ? ".mp3" : format == RECORDING_FILEFORMAT.RECORDING_FILEFORMAT_AMR ? ".amr" :
+                    format == RECORDING_FILEFORMAT.FILEFORMAT_WMV ? ".wmv" : ".wav";
+                try
+                {
+                    System.IO.Directory.CreateDirectory(folder);
+                    var file = new System.IO.FileStream(System.IO.Path.Combine(folder, name + ext), System.IO.FileMode.Create);
+                    var header = new byte[44];
+                    Encoding.ASCII.GetBytes("RIFF").CopyTo(header, 0);
+                    Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(header, 8);
+                    BitConverter.GetBytes(16).CopyTo(header, 16);
+                    BitConverter.GetBytes((short)1).CopyTo(header, 20);
+                    BitConverter.GetBytes((short)1).CopyTo(header, 22);
+                    BitConverter.GetBytes(8000).CopyTo(header, 24);
+                    BitConverter.GetBytes(16000).CopyTo(header, 28);
+                    BitConverter.GetBytes((short)2).CopyTo(header, 32);
+                    BitConverter.GetBytes((short)16).CopyTo(header, 34);
+                    Encoding.ASCII.GetBytes("data").CopyTo(header, 36);
+                    file.Write(header, 0, header.Length);
+                    _records[sessionId] = (file, mode == RECORD_MODE.RECORD_MODE_IN_ONLY || mode == RECORD_MODE.RECORD_MODE_MIXED);
+                    return 0;
+                }
+                catch (Exception)
+                {
+                    return Failed;
+                }
+            }
+        }
+
+        int StopRecord(long sessionId)
+        {
+            lock (_lock)
+            {
+                if (!_records.Remove(sessionId, out var record))
+                    return Failed;
+                long length = record.file.Length;
+                record.file.Seek(4, System.IO.SeekOrigin.Begin);
+                record.file.Write(BitConverter.GetBytes((int)(length - 8)), 0, 4);
+                record.file.Seek(40, System.IO.SeekOrigin.Begin);
+                record.file.Write(BitConverter.GetBytes((int)(length - 44)), 0, 4);
+                record.file.Dispose();
+                return 0;
+            }
+        }
+
+        /// <summary>A G.711 RTP packet's samples (PCMU payload type 0, PCMA 8) as 16-bit PCM; null for other payloads.</summary>
+        static byte[] Pcm(byte[] packet, int length)
+        {
+            int type = packet[1] & 0x7F, start = 12 + 4 * (packet[0] & 0x0F);
+            if ((type != 0 && type != 8) || length <= start)
+                return null;
+            var pcm = new byte[(length - start) * 2];
+            for (int i = start; i < length; i++)
+            {
+                int sample;
+                if (type == 0)
+                {
+                    int u = ~packet[i] & 0xFF, t = ((u & 0x0F) << 3) + 0x84;
+                    t <<= (u & 0x70) >> 4;
+                    sample = (u & 0x80) != 0 ? 0x84 - t : t - 0x84;
+                }
+                else
+                {
+                    int a = packet[i] ^ 0x55, seg = (a & 0x70) >> 4, t = (a & 0x0F) << 4;
+                    t = seg == 0 ? t + 8 : seg == 1 ? t + 0x108 : (t + 0x108) << (seg - 1);
+                    sample = (a & 0x80) != 0 ? t : -t;
+                }
+                pcm[(i - start) * 2] = (byte)sample;
+                pcm[(i - start) * 2 + 1] = (byte)(sample >> 8);
+            }
+            return pcm;
+        }
+
+        /// <summary>RTP from a call's far end raises onReceivedRTPPacket for that call (and goes into its recording).</summary>
         void RtpLoop(Socket socket)
         {
             var buffer = new byte[2048];
@@ -397,7 +480,12 @@ namespace PortSIP
                     var packet = buffer.Take(length).ToArray();
                     List<long> ids;
                     lock (_lock)
+                    {
                         ids = _sessions.Values.Where(x => x.Established && from.Equals(x.RemoteMedia)).Select(x => x.Id).ToList();
+                        foreach (var id in ids)
+                            if (_records.TryGetValue(id, out var record) && record.incoming && Pcm(packet, length) is byte[] pcm)
+                                record.file.Write(pcm, 0, pcm.Length);
+                    }
                     foreach (var id in ids)
                         Run(new List<Action> { () => _events.onReceivedRTPPacket(id, true, packet, length) });
                 }

@@ -104,6 +104,19 @@ namespace AppTests
             Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
         }
 
+        /// <summary>A group call heard is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
+        [Fact]
+        public void AHeardCallIsRecordedAndPlayedBack()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
+                "tap OK", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
+
+            var played = System.Text.RegularExpressions.Regex.Match(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
+            Assert.True(played.Success);
+            // After the 44-byte header, the 16-bit samples of the server's RTP (160 each 200 ms): more than a second's packets.
+            Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 1600);
+        }
+
         /// <summary>A video call to a radio connects once the server answers: its time runs instead of WAITING.</summary>
         [Fact]
         public void AVideoCallConnects()
