@@ -30,6 +30,19 @@ namespace AppTests
             Assert.Contains("ALARM from 1001 eventType=key; key=i:1;t:ALARM_AID", run.Server);
         }
     
+        /// <summary>An incident report's text and photo go to the default target that the register reply names (the system dispatcher).</summary>
+        [Fact]
+        public void AReportGoesToTheDefaultTarget()
+        {
+            var photo = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("photo-").FullName, "photo.png");
+            System.IO.File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 2, 128, 0, 0, 1, 224]);
+
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnReport", "file " + photo, "wait 1000", "type editText1 Gas leak", "tap Send", "wait 2500"]);
+
+            Assert.Matches("TEXT from 1001 to user:9:\\w+: Gas leak \\(to the console\\)", run.Server);
+            Assert.Matches("ATTACHMENT \\S+ from 1001 \\(24 bytes\\)", run.Server);
+        }
+
         [Fact]
         public void ASignUpGetsTheActivationScreenAndAWrongCodeIsRefused()
         {
