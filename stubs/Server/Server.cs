@@ -4,7 +4,8 @@
 // application/mobile-extention. Every form here is the one the client's ParseInfo reads or its
 // MainControllersBase writes. Accounts are checked with a digest challenge (RFC 2617); registrations
 // expire; calls get RTP on the client's media port while they last; the contact list goes out
-// through a data session (SendFileBase) whose UDP data channel echoes the client's packets.
+// through a data session (SendFileBase) whose UDP data channel echoes the client's packets, and so do attachments
+// (kept under the id the recipient gets) and the answer to a query of a message.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -636,7 +637,7 @@ namespace DispatchServer
         /// <summary>
         /// The data sessions (SendFileBase): an open gets a session id and the UDP data channel's
         /// address; the contact list ("registration") is answered as short data (autoShortData) on
-        /// the close, gzip-compressed when asked, a query with empty data; an attachment upload is
+        /// the close, gzip-compressed when asked, and so is a query (a message's, see Query; others empty); an attachment upload is
         /// taken from the data channel and confirmed on its finish (or the missing ranges asked
         /// again), and a download of an uploaded attachment is sent there, then finished with its
         /// length and CRC; a close is confirmed.
