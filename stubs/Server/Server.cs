@@ -916,7 +916,7 @@ namespace DispatchServer
                 m.Add("Contact", "<sip:dispatch@" + Local + ">");
                 m.Add("mobile-extention.extention", "voiceCall");
                 // A group call comes from the group (the client books the call by its source); who talks in it
-                // (source) is told in the answer to the client's INVITE of the call.
+                // (source) is told after the answer to the client's INVITE in the call.
                 m.Add("mobile-extention.source", group != "" ? group : source);
                 if (group != "")
                     call.Talker = source;
