@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -11,19 +12,23 @@ namespace AppTests
     /// <summary>
     /// One run as a person does it: the dispatch server stand-in on 127.0.0.1 and an app on the device
     /// stand-in, fed the typed commands; what both printed comes back. A command "server X" is typed on the
-    /// server's console once the device has done every command before it.
+    /// server's console once the device has done every command before it ("server restart" ends the server and
+    /// starts it again on its port).
     /// </summary>
     public sealed class AppRun
     {
-        public string Screens = "", Screens2 = "", Server = "";
+        public string Screens = "", Server = "";
+
+        /// <summary>The mobile app's server profile the README's way (the first part of its login), for a server at address and port.</summary>
+        public static string[] MobileProfile(string address = "127.0.0.1", string port = "PORT", string user = "1001", string password = "1001") =>
+        [
+            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
+            "type server_ip " + address, "type server_port " + port, "type userInput " + user, "type passwordInput " + password, "tap OK",
+        ];
 
         /// <summary>The mobile app's login the README's way: a server profile for the stand-in, connect (the login's wait), and "tap OK" on the licence warning unless closeWarning is false.</summary>
         public static string[] MobileLogin(string user = "1001", string password = "1001", int wait = 8000, bool closeWarning = true) =>
-        [
-            "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]", "type input_profile_name Local", "type server_name Local",
-            "type server_ip 127.0.0.1", "type server_port PORT", "type userInput " + user, "type passwordInput " + password, "tap OK",
-            "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : [],
-        ];
+            [.. MobileProfile(user: user, password: password), "tap lblServerName", "tap ConnectButButton", "wait " + wait, .. closeWarning ? new[] { "tap OK" } : []];
 
         /// <summary>The SOS app's login the README's way: sign up as a registered user, a server profile for the stand-in, connect.</summary>
         public static readonly string[] SosLogin =
@@ -35,20 +40,18 @@ namespace AppTests
 
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
-        /// <summary>
-        /// As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).
-        /// A command "2 X" goes to a second device with the same app (started at its first command, with its own storage),
-        /// once the other device has done every command before it; its screens are in Screens2. "server restart" ends the
-        /// server and starts it again on its port.
-        /// </summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(root, null, appDll, commands);
+        /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, null, commands))[0];
 
         /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
-        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(null, model, appDll, commands);
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(appDll, (null, model, commands))[0];
 
-        static AppRun Run(string root, string model, string appDll, string[] commands)
+        /// <summary>Two devices with the app on the same server at the same time, each fed its own commands; each run has the server's whole output.</summary>
+        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, null, first), (null, null, second));
+
+        static AppRun[] Run(string appDll, params (string root, string model, string[] commands)[] devices)
         {
-            // A few runs at a time on the machine: many apps started side by side take the same UDP ports.
+            // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
@@ -60,112 +63,83 @@ namespace AppTests
                 started.BeginOutputReadLine();
                 return started;
             }
-            var server = StartServer();
-            Device first = null, second = null;
+            var server = new[] { StartServer() };
             try
             {
-                first = new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), root ?? Directory.CreateTempSubdirectory("device-").FullName, model);
-                var last = first;
-                bool early = false;
-                foreach (var raw in commands)
-                {
-                    var command = raw.Replace("PORT", port.ToString());
-                    var device = command.StartsWith("2 ") ? second ??= new Device(Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), Directory.CreateTempSubdirectory("device-").FullName, model) : first;
-                    if (device == second)
-                        command = command.Substring(2);
-                    if (command.StartsWith("server ") || device != last)
-                        last.Sync();
-                    if (command == "server restart")
-                    {
-                        server.Kill(true);
-                        server.WaitForExit();
-                        server = StartServer();
-                        continue;
-                    }
-                    if (command.StartsWith("server "))
-                    {
-                        server.StandardInput.WriteLine(command.Substring(7));
-                        continue;
-                    }
-                    last = device;
-                    if (early = !device.Type(command))
-                        break;
-                }
-                var screens = first.End(early);
-                var screens2 = second?.End(false) ?? "";
+                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, StartServer, port, d.root, d.model, appDll, d.commands))).ToArray();
+                var screens = runs.Select(r => r.Result).ToArray();
                 lock (serverOut)
-                    return new AppRun { Screens = screens, Screens2 = screens2, Server = serverOut.ToString() };
+                    return screens.Select(s => new AppRun { Screens = s, Server = serverOut.ToString() }).ToArray();
             }
             finally
             {
-                server.Kill(true);
-                second?.Process.Kill(true);
+                server[0].Kill(true);
             }
         }
 
-        /// <summary>An app on the device stand-in: the commands typed, the screens it printed.</summary>
-        sealed class Device
+        /// <summary>One device with the app, fed its commands; what it printed.</summary>
+        static string Device(Process[] server, Func<Process> startServer, int port, string root, string model, string appDll, string[] commands)
         {
-            public readonly Process Process;
-            readonly StringBuilder _screens = new StringBuilder(), _errors = new StringBuilder();
-            int _screensSeen, _screensSent;
-
-            public Device(string deviceDll, string appDll, string root, string model)
+            var dir = AppContext.BaseDirectory;
+            root ??= Directory.CreateTempSubdirectory("device-").FullName;
+            var device = Process.Start(Info([Path.Combine(dir, "Device.dll"), Path.Combine(dir, appDll), "--root", root, .. model != null ? new[] { "--model", model } : []]));
+            var errors = new StringBuilder();
+            device.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+            device.BeginErrorReadLine();
+            var screens = new StringBuilder();
+            int screensSeen = 0, screensSent = 0;
+            device.OutputDataReceived += (s, e) =>
             {
-                Process = Process.Start(Info([deviceDll, appDll, "--root", root, .. model != null ? new[] { "--model", model } : []]));
-                Process.ErrorDataReceived += (s, e) => { lock (_errors) _errors.AppendLine(e.Data); };
-                Process.BeginErrorReadLine();
-                Process.OutputDataReceived += (s, e) =>
+                lock (screens)
                 {
-                    lock (_screens)
-                    {
-                        _screens.AppendLine(e.Data);
-                        if (e.Data == "> screen")
-                            _screensSeen++;
-                        Monitor.PulseAll(_screens);
-                    }
-                };
-                Process.BeginOutputReadLine();
-            }
-
-            /// <summary>Types a command; false when the device has ended.</summary>
-            public bool Type(string command)
-            {
-                if (Process.HasExited)
-                    return false;
-                if (command == "screen")
-                    _screensSent++;
-                try { Process.StandardInput.WriteLine(command); }
-                catch (IOException) { return false; }
-                return true;
-            }
-
-            /// <summary>Waits until the device has done every command typed so far.</summary>
-            public void Sync()
-            {
-                if (!Type("screen"))
-                    return;
-                lock (_screens)
-                    while (_screensSeen < _screensSent && !Process.HasExited)
-                        Monitor.Wait(_screens, 1000);
-            }
-
-            /// <summary>Closes its input, waits for its end and gives what it printed (with its last errors when it ended early or failed).</summary>
-            public string End(bool early)
-            {
-                try { Process.StandardInput.Close(); }
-                catch (IOException) { }
-                if (!Process.WaitForExit(120000))
-                    Process.Kill(true);
-                Process.WaitForExit();
-                lock (_screens)
-                {
-                    if (early || Process.ExitCode != 0)
-                        lock (_errors)
-                            _screens.AppendLine("! the device ended with " + Process.ExitCode + ":").Append(_errors.ToString(Math.Max(0, _errors.Length - 4000), Math.Min(4000, _errors.Length)));
-                    return _screens.ToString();
+                    screens.AppendLine(e.Data);
+                    if (e.Data == "> screen")
+                        screensSeen++;
+                    Monitor.PulseAll(screens);
                 }
+            };
+            device.BeginOutputReadLine();
+            bool early = false;
+            foreach (var raw in commands)
+            {
+                if (early = device.HasExited)
+                    break;
+                var command = raw.Replace("PORT", port.ToString());
+                if (command.StartsWith("server "))
+                {
+                    device.StandardInput.WriteLine("screen");
+                    screensSent++;
+                    lock (screens)
+                        while (screensSeen < screensSent && !device.HasExited)
+                            Monitor.Wait(screens, 1000);
+                    lock (server)
+                    {
+                        if (command == "server restart")
+                        {
+                            server[0].Kill(true);
+                            server[0].WaitForExit();
+                            server[0] = startServer();
+                        }
+                        else
+                            server[0].StandardInput.WriteLine(command.Substring(7));
+                    }
+                    continue;
+                }
+                if (command == "screen")
+                    screensSent++;
+                try { device.StandardInput.WriteLine(command); }
+                catch (IOException) { early = true; break; }
             }
+            try { device.StandardInput.Close(); }
+            catch (IOException) { }
+            if (!device.WaitForExit(120000))
+                device.Kill(true);
+            device.WaitForExit();
+            if (early || device.ExitCode != 0)
+                lock (errors)
+                    screens.AppendLine("! the device ended with " + device.ExitCode + ":").Append(errors.ToString(Math.Max(0, errors.Length - 4000), Math.Min(4000, errors.Length)));
+            lock (screens)
+                return screens.ToString();
         }
 
         /// <summary>A UDP socket on the port that the first run's server (killed as that run ended) leaves: what a restart sends there is read with Received.</summary>
