@@ -57,6 +57,7 @@ namespace Device
             "  beacon UUID MAJOR MINOR RSSI  a beacon in range (iBeacon ids, signal in dBm)\n" +
             "  tile                tap the app's quick-settings tile\n" +
             "  widget [ID]         update the app's home-screen widget (placed the first time); with ID: tap that view of it\n" +
+            "  store CODE          Google Play publishes that version code of the app (installed: 1); the app asks as it starts\n" +
             "  quit                exit\n" +
             "lines starting with # are skipped";
 
@@ -246,6 +247,9 @@ namespace Device
                 case "tile":
                     if (!Widgets.ClickTile())
                         Out.WriteLine("! the app has no quick-settings tile");
+                    return true;
+                case "store" when int.TryParse(arg, out var published):
+                    Store.VersionCode = published;
                     return true;
                 case "widget":
                     if (arg == null ? !Widgets.UpdateWidget() : !Widgets.ClickWidget(arg))
@@ -459,6 +463,9 @@ namespace Device
             var root = ContentView(activity);
             if (root != null)
                 Tree(sb, root, 1);
+            // A Telo's sub-display, once the app draws on it: its texts, top to bottom.
+            if (SubDisplay.Texts is { Count: > 0 } sub)
+                sb.AppendLine("  [sub-display] \"" + string.Join("\" \"", sub.Select(Flat)) + "\"");
             foreach (var dialog in Dialogs())
             {
                 var title = dialog.HostTitle;
@@ -503,11 +510,16 @@ namespace Device
                 sb.Append(" \"").Append(Flat(tv.Text)).Append('"');
             if (view is CompoundButton cb)
                 sb.Append(cb.Checked ? " [checked]" : " [unchecked]");
-            // What an image shows: its drawable resource, else the size of the bitmap it was given; a shape that the code coloured: its colour.
+            // What an image shows: its drawable resource, else the size of the bitmap it was given and the text a QR reader
+            // reads from it; a shape that the code coloured: its colour.
             if (view is ImageView image && image.ImageResource != 0)
                 sb.Append(" [image ").Append(_drawableNames.TryGetValue(image.ImageResource, out var art) ? art : "#" + image.ImageResource.ToString("x")).Append(']');
             else if (view is ImageView { Drawable: Android.Graphics.Drawables.BitmapDrawable { Bitmap: { } bitmap } })
+            {
                 sb.Append(" [image ").Append(bitmap.Width).Append('x').Append(bitmap.Height).Append(']');
+                if (Barcodes.Read(bitmap) is { } qr)
+                    sb.Append(" [qr \"").Append(Flat(qr)).Append("\"]");
+            }
             var colour = view.Background switch
             {
                 Android.Graphics.Drawables.GradientDrawable g => g.Color.ToArgb(),

@@ -90,6 +90,40 @@ namespace AppTests
         }
 
         [Fact]
+        public void PowerSavingChosenWithLocationOffAsksToTurnLocationOn()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "gps off", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY", "tap elementText[2]"]);
+
+            Assert.Contains("[dialog] \"Turn on device location\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap elementText[2]")));
+        }
+
+        [Fact]
+        public void ANewerVersionInTheStoreIsOfferedUpdateOpensTheStoreAndSkipHoldsItBack()
+        {
+            // Google Play publishes version code 2; the app asks the store as it starts again.
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            AppRun.StartIn(root, "GartaRo.dll", "store 2");
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap Update", "home", "assist", "tap Skip", "home", "assist"]);
+
+            var updated = run.Screens.Substring(run.Screens.IndexOf("> tap Update"));
+            Assert.Contains("StartActivity: Intent { act=android.intent.action.VIEW dat=market://details?id=", updated);
+            var offeredAgain = updated.Substring(updated.IndexOf("> assist"));
+            Assert.Contains("[dialog] \"Update Available\"", offeredAgain.Substring(0, offeredAgain.IndexOf("> tap Skip")));
+            Assert.DoesNotContain("[dialog] \"Update Available\"", offeredAgain.Substring(offeredAgain.LastIndexOf("> assist")));
+        }
+
+        [Fact]
+        public void AProfileSavedAfterAMissingAddressIsFixedKeepsItsPassword()
+        {
+            // The README's login as 1002, with the address typed only after OK has asked for it.
+            var login = AppRun.MobileLogin("1002", "1002");
+            var run = AppRun.Start("GartaRo.dll", [.. login[..5], .. login[6..10], "tap OK", login[5], .. login[9..]]);
+
+            Assert.Contains("Please enter a Server Address!", run.Screens);
+            Assert.Contains("MESSAGE extention=register from 1002", run.Server);
+        }
+
+        [Fact]
         public void ASmallDisplayModelOpensTheSmallLoadingScreen()
         {
             Assert.Contains("=== LoadingActivityL", StartAs("e120"));
