@@ -74,5 +74,74 @@ namespace AppTests
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
         }
+
+        /// <summary>A file received in a chat is downloaded (a tap asks its state, the next fetches it with its CRC) and opens.</summary>
+        [Fact]
+        public void AReceivedFileIsDownloadedAndOpens()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory("attach-").FullName, "note.txt");
+            File.WriteAllText(file, "hello");
+
+            var runs = AppRun.StartTwo("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "tap CANCEL", "wait 20000", "tap Messages", "wait 1000", "tap Radio 1004", "wait 1500",
+                 "tap image_message", "wait 3000", "tap image_message", "wait 3000", "tap image_message", "wait 1500"],
+                ["wait 4000", .. AppRun.MobileLogin("1004", "1004"), "tap CANCEL", "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1001",
+                 "wait 800", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 3000"]);
+
+            var id = System.Text.RegularExpressions.Regex.Match(runs[0].Server, "ATTACHMENT (\\S+\\.txt) from 1004 \\(5 bytes\\)").Groups[1].Value;
+            Assert.NotEqual("", id);
+            Assert.Contains("DATASESSION from 1001 mode=download; fileType=attachment; sessionId=", runs[0].Server);
+            Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", runs[0].Screens);
+        }
+
+        /// <summary>A group call from the console shows as the group's call with its talker; the app's INVITE in it stays that call, which the console's bye ends.</summary>
+        [Fact]
+        public void AGroupCallShowsTheGroupAndItsTalker()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500"]);
+
+            var call = run.Screens.Substring(run.Screens.IndexOf("> wait 4000"));
+            Assert.Contains("#UserNameCenterLabel \"Talk Group 1\"", call);
+            Assert.Contains("#SenderLabel \"Operator\"", call);
+            Assert.Contains("INVITE from 1001 to  call 1", run.Server);
+            Assert.DoesNotContain("call 2", run.Server);
+            Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
+        }
+
+        /// <summary>A group call heard is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
+        [Fact]
+        public void AHeardCallIsRecordedAndPlayedBack()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
+                "tap OK", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
+
+            var played = System.Text.RegularExpressions.Regex.Match(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
+            Assert.True(played.Success);
+            // After the 44-byte header, the 16-bit samples of the server's RTP (160 each 200 ms): more than a second's packets.
+            Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 1600);
+        }
+
+        /// <summary>A video call to a radio connects once the server answers: its time runs instead of WAITING.</summary>
+        [Fact]
+        public void AVideoCallConnects()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap ImgVideoCall[0]", "wait 1000", "press PttButton", "wait 300",
+                "release PttButton", "wait 2500"]);
+
+            Assert.Contains("INVITE from 1001 to radio:1002:Radio 1002 callMode=duplex", run.Server);
+            Assert.Matches("#SenderLabel \"00:0\\d\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 2500")));
+        }
+
+        /// <summary>After a server restart the app's next request is refused as from an unregistered user, and the app registers again.</summary>
+        [Fact]
+        public void AfterAServerRestartTheAppRegistersAgain()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server restart", "wait 1000",
+                "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 8000"]);
+
+            var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
+            Assert.Contains("MESSAGE extention=textMessage from 1001 refused: not registered", restarted);
+            Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
+        }
     }
 }

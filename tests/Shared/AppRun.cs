@@ -12,7 +12,8 @@ namespace AppTests
     /// <summary>
     /// One run as a person does it: the dispatch server stand-in on 127.0.0.1 and an app on the device
     /// stand-in, fed the typed commands; what both printed comes back. A command "server X" is typed on the
-    /// server's console once the device has done every command before it.
+    /// server's console once the device has done every command before it ("server restart" ends the server and
+    /// starts it again on its port).
     /// </summary>
     public sealed class AppRun
     {
@@ -54,25 +55,30 @@ namespace AppTests
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
             var port = FreePort();
-            var server = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
             var serverOut = new StringBuilder();
-            server.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
-            server.BeginOutputReadLine();
+            Process StartServer()
+            {
+                var started = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
+                started.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
+                started.BeginOutputReadLine();
+                return started;
+            }
+            var server = new[] { StartServer() };
             try
             {
-                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, port, d.root, d.model, appDll, d.commands))).ToArray();
+                var runs = devices.Select(d => System.Threading.Tasks.Task.Run(() => Device(server, StartServer, port, d.root, d.model, appDll, d.commands))).ToArray();
                 var screens = runs.Select(r => r.Result).ToArray();
                 lock (serverOut)
                     return screens.Select(s => new AppRun { Screens = s, Server = serverOut.ToString() }).ToArray();
             }
             finally
             {
-                server.Kill(true);
+                server[0].Kill(true);
             }
         }
 
         /// <summary>One device with the app, fed its commands; what it printed.</summary>
-        static string Device(Process server, int port, string root, string model, string appDll, string[] commands)
+        static string Device(Process[] server, Func<Process> startServer, int port, string root, string model, string appDll, string[] commands)
         {
             var dir = AppContext.BaseDirectory;
             root ??= Directory.CreateTempSubdirectory("device-").FullName;
@@ -107,7 +113,16 @@ namespace AppTests
                         while (screensSeen < screensSent && !device.HasExited)
                             Monitor.Wait(screens, 1000);
                     lock (server)
-                        server.StandardInput.WriteLine(command.Substring(7));
+                    {
+                        if (command == "server restart")
+                        {
+                            server[0].Kill(true);
+                            server[0].WaitForExit();
+                            server[0] = startServer();
+                        }
+                        else
+                            server[0].StandardInput.WriteLine(command.Substring(7));
+                    }
                     continue;
                 }
                 if (command == "screen")
