@@ -46,23 +46,6 @@ namespace AppTests
             Assert.Contains("DTMF from 1001 call 1: 5", run.Server);
         }
 
-        /// <summary>A file sent from one app's chat reaches the chat of the app it was sent to.</summary>
-        [Fact]
-        public void AFileSentFromOneAppShowsInTheRecipientsChat()
-        {
-            var file = Path.Combine(Directory.CreateTempSubdirectory("pick-").FullName, "note.txt");
-            File.WriteAllText(file, "hello");
-
-            var runs = AppRun.StartTwo("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "tap CANCEL", "wait 20000", "tap Messages", "wait 1000", "tap Radio 1004", "wait 1500"],
-                ["wait 4000", .. AppRun.MobileLogin("1004", "1004"), "tap CANCEL", "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1001",
-                 "wait 800", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 3000"]);
-
-            Assert.Contains("TEXT from 1004 to radio:1001:Radio 1001:  (passed on to 1001)", runs[0].Server);
-            Assert.Matches("ATTACHMENT \\S+ from 1004 \\(5 bytes\\)", runs[0].Server);
-            Assert.Contains("#text_Filename \"note.txt\"", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> tap Radio 1004")));
-        }
-
         [Fact]
         public void AConsoleTextReachesTheChatAndTheReplyReachesTheServer()
         {
@@ -75,7 +58,7 @@ namespace AppTests
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
         }
 
-        /// <summary>A file received in a chat is downloaded (a tap asks its state, the next fetches it with its CRC) and opens.</summary>
+        /// <summary>A file sent from one app's chat shows in the recipient's chat, is downloaded there (a tap asks its state, the next fetches it with its CRC) and opens.</summary>
         [Fact]
         public void AReceivedFileIsDownloadedAndOpens()
         {
@@ -90,6 +73,8 @@ namespace AppTests
 
             var id = System.Text.RegularExpressions.Regex.Match(runs[0].Server, "ATTACHMENT (\\S+\\.txt) from 1004 \\(5 bytes\\)").Groups[1].Value;
             Assert.NotEqual("", id);
+            Assert.Contains("TEXT from 1004 to radio:1001:Radio 1001:  (passed on to 1001)", runs[0].Server);
+            Assert.Contains("#text_Filename \"note.txt\"", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> tap Radio 1004")));
             Assert.Contains("DATASESSION from 1001 mode=download; fileType=attachment; sessionId=", runs[0].Server);
             Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", runs[0].Screens);
         }
