@@ -1541,6 +1541,7 @@ namespace GartaRo
                         showResend = ViewStates.Visible;
                         imgState = nightMode ? Resource.Drawable.adb_state_nodelivered_dark : Resource.Drawable.adb_state_nodelivered;
                         break;
+                    case MessageState.NotSent:
                     case MessageState.Failure:
                         showResend = ViewStates.Visible;
                         imgState = nightMode ? Resource.Drawable.adb_state_nodelivered_dark : Resource.Drawable.adb_state_nodelivered;

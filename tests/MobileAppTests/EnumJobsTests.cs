@@ -69,6 +69,19 @@ namespace AppTests
             Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
         }
 
+        /// <summary>A text the server refuses (403: the app is not registered after a server restart) shows the not-delivered mark and the resend button.</summary>
+        [Fact]
+        public void TextTheServerRefusesShowsNotSentWithResend()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "server restart", "wait 1000", "tap Radio 1002", "tap Message[0]",
+                "type edittext_chatbox hello", "tap button_chatbox_send", "wait 2000"]);
+
+            var sent = run.Screens.Substring(run.Screens.LastIndexOf("> wait 2000"));
+            Assert.Contains("refused: not registered", run.Server);
+            Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", sent);
+            Assert.Contains("ImageView #resendButton [image file_resend]", sent);
+        }
+
         /// <summary>Selecting the System dispatcher row shows its buttons.</summary>
         [Fact]
         public void SystemDispatcherRowShowsItsButtons()
