@@ -13,11 +13,12 @@ namespace AppTests
             Assert.Contains("=== LoginActivity", run.Screens);
         }
 
+        /// <summary>Login shows the server's lists; the menu's Disconnect unregisters and goes back to the login screen.</summary>
         [Fact]
         public void LoginShowsTheServersRadiosGroupsAndDispatchers()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000"]);
+                [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 1000", "tap DISPATCHERS", "wait 1000", "tap menu_btn", "tap Disconnect", "wait 1500"]);
 
             Assert.Contains("REGISTER 1001", run.Server);
             Assert.Contains("MESSAGE extention=register from 1001", run.Server);
@@ -25,6 +26,8 @@ namespace AppTests
             Assert.Contains("\"Radio 1003\"", main);
             Assert.Contains("\"Talk Group 2\"", main);
             Assert.Contains("\"Operator\"", main);
+            Assert.Contains("UNREGISTER 1001", run.Server);
+            Assert.StartsWith("=== LoginActivity", run.Screens.Substring(run.Screens.LastIndexOf("\n=== ") + 1));
         }
 
         [Fact]
