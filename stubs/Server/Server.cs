@@ -858,7 +858,7 @@ namespace DispatchServer
         string Query(string user, string query)
         {
             var message = System.Text.RegularExpressions.Regex.Match(query, "^textMessage\\?.*messageId=(\\d+)");
-            return message.Success && _texts.TryGetValue(int.Parse(message.Groups[1].Value), out var t) && t.to == user ? TextBody(int.Parse(message.Groups[1].Value)) : "";
+            return message.Success && int.TryParse(message.Groups[1].Value, out int id) && _texts.TryGetValue(id, out var t) && t.to == user ? TextBody(id) : "";
         }
 
         /// <summary>
