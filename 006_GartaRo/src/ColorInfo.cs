@@ -492,60 +492,367 @@ namespace GartaRo
 
         // Colours of the mobile app's screens (chat, login, tasks, recent calls), read and kept like the ones above.
         static Color? _appMainBlue;
-        public static Color AppMainBlue => _appMainBlue ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_main_blue));
+        public static Color AppMainBlue
+        {
+            get
+            {
+                if (_appMainBlue == null)
+                {
+                    _appMainBlue = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.app_main_blue));
+                }
+                return (Color)_appMainBlue;
+            }
+        }
+
         static Color? _auPlayer;
-        public static Color AuPlayer => _auPlayer ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.au_player));
+        public static Color AuPlayer
+        {
+            get
+            {
+                if (_auPlayer == null)
+                {
+                    _auPlayer = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.au_player));
+                }
+                return (Color)_auPlayer;
+            }
+        }
+
         static Color? _barSelected;
-        public static Color BarSelected => _barSelected ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.bar_selected));
+        public static Color BarSelected
+        {
+            get
+            {
+                if (_barSelected == null)
+                {
+                    _barSelected = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.bar_selected));
+                }
+                return (Color)_barSelected;
+            }
+        }
+
         static Color? _chatAttachIco;
-        public static Color ChatAttachIco => _chatAttachIco ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_attach_ico));
+        public static Color ChatAttachIco
+        {
+            get
+            {
+                if (_chatAttachIco == null)
+                {
+                    _chatAttachIco = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_attach_ico));
+                }
+                return (Color)_chatAttachIco;
+            }
+        }
+
         static Color? _chatDate;
-        public static Color ChatDate => _chatDate ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date));
+        public static Color ChatDate
+        {
+            get
+            {
+                if (_chatDate == null)
+                {
+                    _chatDate = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date));
+                }
+                return (Color)_chatDate;
+            }
+        }
+
         static Color? _chatDateNight;
-        public static Color ChatDateNight => _chatDateNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date_night));
+        public static Color ChatDateNight
+        {
+            get
+            {
+                if (_chatDateNight == null)
+                {
+                    _chatDateNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_date_night));
+                }
+                return (Color)_chatDateNight;
+            }
+        }
+
         static Color? _chatErrorMessageLight;
-        public static Color ChatErrorMessageLight => _chatErrorMessageLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_light));
+        public static Color ChatErrorMessageLight
+        {
+            get
+            {
+                if (_chatErrorMessageLight == null)
+                {
+                    _chatErrorMessageLight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_light));
+                }
+                return (Color)_chatErrorMessageLight;
+            }
+        }
+
         static Color? _chatErrorMessageNight;
-        public static Color ChatErrorMessageNight => _chatErrorMessageNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_night));
+        public static Color ChatErrorMessageNight
+        {
+            get
+            {
+                if (_chatErrorMessageNight == null)
+                {
+                    _chatErrorMessageNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_error_message_night));
+                }
+                return (Color)_chatErrorMessageNight;
+            }
+        }
+
         static Color? _chatSenderLight;
-        public static Color ChatSenderLight => _chatSenderLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_light));
+        public static Color ChatSenderLight
+        {
+            get
+            {
+                if (_chatSenderLight == null)
+                {
+                    _chatSenderLight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_light));
+                }
+                return (Color)_chatSenderLight;
+            }
+        }
+
         static Color? _chatSenderNight;
-        public static Color ChatSenderNight => _chatSenderNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_night));
+        public static Color ChatSenderNight
+        {
+            get
+            {
+                if (_chatSenderNight == null)
+                {
+                    _chatSenderNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_sender_night));
+                }
+                return (Color)_chatSenderNight;
+            }
+        }
+
         static Color? _chatText;
-        public static Color ChatText => _chatText ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text));
+        public static Color ChatText
+        {
+            get
+            {
+                if (_chatText == null)
+                {
+                    _chatText = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text));
+                }
+                return (Color)_chatText;
+            }
+        }
+
         static Color? _chatTextNight;
-        public static Color ChatTextNight => _chatTextNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text_night));
+        public static Color ChatTextNight
+        {
+            get
+            {
+                if (_chatTextNight == null)
+                {
+                    _chatTextNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_text_night));
+                }
+                return (Color)_chatTextNight;
+            }
+        }
+
         static Color? _chatTime;
-        public static Color ChatTime => _chatTime ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time));
+        public static Color ChatTime
+        {
+            get
+            {
+                if (_chatTime == null)
+                {
+                    _chatTime = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time));
+                }
+                return (Color)_chatTime;
+            }
+        }
+
         static Color? _chatTimeNight;
-        public static Color ChatTimeNight => _chatTimeNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time_night));
+        public static Color ChatTimeNight
+        {
+            get
+            {
+                if (_chatTimeNight == null)
+                {
+                    _chatTimeNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.chat_time_night));
+                }
+                return (Color)_chatTimeNight;
+            }
+        }
+
         static Color? _colorAlarm;
-        public static Color ColorAlarm => _colorAlarm ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_alarm));
+        public static Color ColorAlarm
+        {
+            get
+            {
+                if (_colorAlarm == null)
+                {
+                    _colorAlarm = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_alarm));
+                }
+                return (Color)_colorAlarm;
+            }
+        }
+
         static Color? _colorCancelInactiveNight;
-        public static Color ColorCancelInactiveNight => _colorCancelInactiveNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_cancel_inactive_night));
+        public static Color ColorCancelInactiveNight
+        {
+            get
+            {
+                if (_colorCancelInactiveNight == null)
+                {
+                    _colorCancelInactiveNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.color_cancel_inactive_night));
+                }
+                return (Color)_colorCancelInactiveNight;
+            }
+        }
+
         static Color? _connectionManagerButtonsDark;
-        public static Color ConnectionManagerButtonsDark => _connectionManagerButtonsDark ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.connection_manager_buttons_dark));
+        public static Color ConnectionManagerButtonsDark
+        {
+            get
+            {
+                if (_connectionManagerButtonsDark == null)
+                {
+                    _connectionManagerButtonsDark = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.connection_manager_buttons_dark));
+                }
+                return (Color)_connectionManagerButtonsDark;
+            }
+        }
+
         static Color? _focusColor;
-        public static Color FocusColor => _focusColor ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color));
+        public static Color FocusColor
+        {
+            get
+            {
+                if (_focusColor == null)
+                {
+                    _focusColor = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color));
+                }
+                return (Color)_focusColor;
+            }
+        }
+
         static Color? _focusColorNight;
-        public static Color FocusColorNight => _focusColorNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color_night));
+        public static Color FocusColorNight
+        {
+            get
+            {
+                if (_focusColorNight == null)
+                {
+                    _focusColorNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.focus_color_night));
+                }
+                return (Color)_focusColorNight;
+            }
+        }
+
         static Color? _newMessageBubble;
-        public static Color NewMessageBubble => _newMessageBubble ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.new_message_bubble));
+        public static Color NewMessageBubble
+        {
+            get
+            {
+                if (_newMessageBubble == null)
+                {
+                    _newMessageBubble = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.new_message_bubble));
+                }
+                return (Color)_newMessageBubble;
+            }
+        }
+
         static Color? _orangeChat;
-        public static Color OrangeChat => _orangeChat ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.orange_chat));
+        public static Color OrangeChat
+        {
+            get
+            {
+                if (_orangeChat == null)
+                {
+                    _orangeChat = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.orange_chat));
+                }
+                return (Color)_orangeChat;
+            }
+        }
+
         static Color? _searchChat;
-        public static Color SearchChat => _searchChat ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat));
+        public static Color SearchChat
+        {
+            get
+            {
+                if (_searchChat == null)
+                {
+                    _searchChat = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat));
+                }
+                return (Color)_searchChat;
+            }
+        }
+
         static Color? _searchChatNight;
-        public static Color SearchChatNight => _searchChatNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat_night));
+        public static Color SearchChatNight
+        {
+            get
+            {
+                if (_searchChatNight == null)
+                {
+                    _searchChatNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.search_chat_night));
+                }
+                return (Color)_searchChatNight;
+            }
+        }
+
         static Color? _selectedChatLight;
-        public static Color SelectedChatLight => _selectedChatLight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light));
+        public static Color SelectedChatLight
+        {
+            get
+            {
+                if (_selectedChatLight == null)
+                {
+                    _selectedChatLight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light));
+                }
+                return (Color)_selectedChatLight;
+            }
+        }
+
         static Color? _selectedChatLightTrans;
-        public static Color SelectedChatLightTrans => _selectedChatLightTrans ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light_trans));
+        public static Color SelectedChatLightTrans
+        {
+            get
+            {
+                if (_selectedChatLightTrans == null)
+                {
+                    _selectedChatLightTrans = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_light_trans));
+                }
+                return (Color)_selectedChatLightTrans;
+            }
+        }
+
         static Color? _selectedChatNight;
-        public static Color SelectedChatNight => _selectedChatNight ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night));
+        public static Color SelectedChatNight
+        {
+            get
+            {
+                if (_selectedChatNight == null)
+                {
+                    _selectedChatNight = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night));
+                }
+                return (Color)_selectedChatNight;
+            }
+        }
+
         static Color? _selectedChatNightTrans;
-        public static Color SelectedChatNightTrans => _selectedChatNightTrans ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night_trans));
+        public static Color SelectedChatNightTrans
+        {
+            get
+            {
+                if (_selectedChatNightTrans == null)
+                {
+                    _selectedChatNightTrans = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.selected_chat_night_trans));
+                }
+                return (Color)_selectedChatNightTrans;
+            }
+        }
+
         static Color? _textGreen;
-        public static Color TextGreen => _textGreen ??= new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_green));
+        public static Color TextGreen
+        {
+            get
+            {
+                if (_textGreen == null)
+                {
+                    _textGreen = new Color(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, Resource.Color.text_green));
+                }
+                return (Color)_textGreen;
+            }
+        }
     }
 }

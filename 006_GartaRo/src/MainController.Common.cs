@@ -513,7 +513,6 @@ namespace GartaRo
             TimerReconnectServerStop();
         }
         #endregion
-    
 
         #region Logs
         protected override string GetTextLog

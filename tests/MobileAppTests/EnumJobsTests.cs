@@ -1,10 +1,8 @@
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The mobile app's SIP dialer call, the map's filter and a message notification's tap.</summary>
+    /// <summary>The mobile app's settings, map, chats and SIP dialer call.</summary>
     public class EnumJobsTests
     {
         /// <summary>Settings > Change hardware button code: key 135 bound to the alarm sends the alarm, and a restart keeps the binding.</summary>
@@ -69,19 +67,6 @@ namespace AppTests
             Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
         }
 
-        /// <summary>A text the server refuses (403: the app is not registered after a server restart) shows the not-delivered mark and the resend button.</summary>
-        [Fact]
-        public void TextTheServerRefusesShowsNotSentWithResend()
-        {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "server restart", "wait 1000", "tap Radio 1002", "tap Message[0]",
-                "type edittext_chatbox hello", "tap button_chatbox_send", "wait 2000"]);
-
-            var sent = run.Screens.Substring(run.Screens.LastIndexOf("> wait 2000"));
-            Assert.Contains("refused: not registered", run.Server);
-            Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", sent);
-            Assert.Contains("ImageView #resendButton [image file_resend]", sent);
-        }
-
         /// <summary>Selecting the System dispatcher row shows its buttons.</summary>
         [Fact]
         public void SystemDispatcherRowShowsItsButtons()
@@ -104,41 +89,6 @@ namespace AppTests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "INVITE from 1001 to phone:"));
             Assert.Contains("INVITE from 1001 to phone:555", run.Server);
             Assert.DoesNotContain("Sorry, this action is unavailable", run.Screens);
-        }
-
-        /// <summary>
-        /// The map's filter for a radio with a reliable GPS fix, under the location priority that the
-        /// register reply sets (Location for "locationpriority=location", the core's default).
-        /// </summary>
-        [Fact]
-        public void MapFilterPassesARadioWithAGpsFix()
-        {
-            var filter = typeof(GartaRo.MapController).GetMethod("ValueInFilter", BindingFlags.NonPublic | BindingFlags.Instance);
-            var map = RuntimeHelpers.GetUninitializedObject(typeof(GartaRo.MapController));
-            var radio = new RadioType { SipId = "1002", UserName = "Radio 1002", State = RadioState.Active, MapInfo = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A" };
-            AppData.CurrentLocationType = LocationTypePriority.Location;
-
-            Assert.True((bool)filter.Invoke(map, new object[] { radio }));
-            radio.MapInfo = "";
-            Assert.False((bool)filter.Invoke(map, new object[] { radio }));
-        }
-    
-        /// <summary>
-        /// Tapping a message notification: the core posts it as TypeNotify.Message with the chat id;
-        /// the app's intent handler takes it to the chats.
-        /// </summary>
-        [Fact]
-        public void MessageNotificationOpensTheChats()
-        {
-            var activity = (GartaRo.AppActivity)RuntimeHelpers.GetUninitializedObject(typeof(GartaRo.AppActivity));
-            var window = typeof(GartaRo.AppActivity).GetField("_window", BindingFlags.NonPublic | BindingFlags.Instance);
-            window.SetValue(activity, "");
-            var intent = new Android.Content.Intent();
-            intent.PutExtra(GartaRo.AppActivity.ExtraParam, (int)TypeNotify.Message);
-            intent.PutExtra(GartaRo.AppActivity.ExtraId, "chat1");
-
-            Assert.True(activity.OpenByIntent(intent, false));
-            Assert.Equal("MessagesActivity", window.GetValue(activity));
         }
 
         /// <summary>

@@ -29,14 +29,6 @@ namespace AppTests
         }
 
         [Fact]
-        public void ContactRowsVideoIconOpensTheVideoCall()
-        {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap Radio 1002", "tap ImgVideoCall[0]", "wait 1000"]);
-
-            Assert.Contains("#PttButton [image ptt_button_video_green]", run.Screens.Substring(run.Screens.LastIndexOf("> tap ImgVideoCall[0]")));
-        }
-
-        [Fact]
         public void SearchFiltersTheTalkGroups()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "wait 500", "tap btn_navigate_dial", "type search 2", "wait 1000", "screen"]);

@@ -1,5 +1,3 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -126,25 +124,8 @@ namespace AppTests
         [Fact]
         public void ASmallDisplayModelOpensTheSmallLoadingScreen()
         {
-            Assert.Contains("=== LoadingActivityL", StartAs("e120"));
-            Assert.DoesNotContain("=== LoadingActivityL", StartAs("Pixel 7"));
-        }
-
-        /// <summary>The app's first screens on a device of that model (no server: it stays before the login).</summary>
-        static string StartAs(string model)
-        {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), Path.Combine(AppContext.BaseDirectory, "GartaRo.dll"),
-                "--root", Directory.CreateTempSubdirectory("device-").FullName, "--model", model })
-                info.ArgumentList.Add(arg);
-            using var device = Process.Start(info);
-            device.ErrorDataReceived += (s, e) => { };
-            device.BeginErrorReadLine();
-            device.StandardInput.WriteLine("wait 1000");
-            device.StandardInput.Close();
-            var screens = device.StandardOutput.ReadToEnd();
-            device.WaitForExit();
-            return screens;
+            Assert.Contains("=== LoadingActivityL", AppRun.StartOn("e120", "GartaRo.dll", "wait 1000").Screens);
+            Assert.DoesNotContain("=== LoadingActivityL", AppRun.StartOn("Pixel 7", "GartaRo.dll", "wait 1000").Screens);
         }
     }
 }

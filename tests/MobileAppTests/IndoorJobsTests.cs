@@ -32,6 +32,8 @@ namespace AppTests
             Assert.Contains("#TextPermission \"Press to Enable Bluetooth\"", _run.Screens);
             Assert.DoesNotContain("* Dialog: Turn Bluetooth on", _run.Screens);
             Assert.Matches(@"LOCATION from 1001 reason=periodic; [^\n]*indoor=\$BEACON," + Filter + @",1,1,", _run.Server);
+            // The nearer beacon of another UUID than the filter's is not reported.
+            Assert.DoesNotContain(Other, _run.Server);
         }
 
         [Fact]
@@ -49,12 +51,6 @@ namespace AppTests
             Assert.Contains("#CallDetail_fromName \"Entrance\"", screen);
             Assert.Contains("#CallDetail_desk_atributes \" -60\"", screen);
             Assert.DoesNotContain("\"    7\"", screen);
-        }
-
-        [Fact]
-        public void BeaconOfAnotherUuidThanTheFilterIsNotReported()
-        {
-            Assert.DoesNotContain(Other, _run.Server);
         }
 
         [Fact]

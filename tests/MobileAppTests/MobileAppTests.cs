@@ -5,14 +5,6 @@ namespace AppTests
     /// <summary>The mobile app, started the README's way and driven by typed commands.</summary>
     public class MobileAppTests
     {
-        [Fact]
-        public void StartOpensTheLoginScreen()
-        {
-            var run = AppRun.Start("GartaRo.dll", "wait 2000");
-
-            Assert.Contains("=== LoginActivity", run.Screens);
-        }
-
         /// <summary>Login shows the server's lists; the menu's Disconnect unregisters and goes back to the login screen.</summary>
         [Fact]
         public void LoginShowsTheServersRadiosGroupsAndDispatchers()

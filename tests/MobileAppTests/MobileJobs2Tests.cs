@@ -10,7 +10,7 @@ namespace AppTests
 
         /// <summary>
         /// The menu's lone worker starts the timer at the server with its interval and opens its window, whose
-        /// buttons reset and stop it; the console's start reaches the app's window with its own interval.
+        /// buttons reset and stop it (the stop hides the status bar's time); the console's start reaches the app's window with its own interval.
         /// </summary>
         [Fact]
         public void LoneWorkerStartFromTheMenuReachesTheServerWithItsInterval()
@@ -21,20 +21,11 @@ namespace AppTests
 
             Assert.Contains("EVENT from 1001 eventType=loneworker; interval=60; action=start", run.Server);
             Assert.Contains("#label_ico_text \"00:59\"", After(run, "wait 1200"));
+            Assert.Contains("#textLW \"00:59\"", After(run, "wait 1200"));
+            Assert.DoesNotContain("#textLW", After(run, "wait 500").Split("> screen")[0]);
             Assert.Contains("EVENT from 1001 eventType=loneworker; action=reset", run.Server);
             Assert.Contains("EVENT from 1001 eventType=loneworker; action=stop", run.Server);
             Assert.Matches("#label_ico_text \"(02:00|01:59)\"", After(run, "screen"));
-        }
-
-        /// <summary>The status bar's lone-worker time goes away when the timer is stopped.</summary>
-        [Fact]
-        public void LoneWorkerStopHidesTheStatusBarTime()
-        {
-            var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "tap lw_ico", "wait 1200", "press button_image_right", "release button_image_right", "wait 1500"]);
-
-            Assert.Contains("#textLW \"00:59\"", After(run, "wait 1200"));
-            Assert.DoesNotContain("#textLW", After(run, "wait 1500"));
         }
 
         /// <summary>The Messages tab's add button opens the recipient chooser; a radio's and a group's chat send to them.</summary>

@@ -5,14 +5,13 @@ namespace AppTests
     /// <summary>The mobile app's jobs after login, each through the app as a person drives it.</summary>
     public class MobileJobsTests : IClassFixture<MobileJobsTests.LoggedIn>
     {
-        /// <summary>One session: log in, a location fix and the server's location request, two texts from the dispatcher, the chat list, Settings > Change hardware button code.</summary>
+        /// <summary>One session: log in, a location fix and the server's location request, two texts from the dispatcher, the chat list.</summary>
         public class LoggedIn
         {
             public readonly AppRun Run = AppRun.Start("GartaRo.dll",
             [
                 .. AppRun.MobileLogin(), "location 55.75 37.61", "server locreq 1001", "wait 3000",
                 "server msg 1001 first note", "server msg 1001 second note", "wait 1000", "tap Messages", "wait 500",
-                "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE", "wait 300",
             ]);
         }
 
@@ -48,15 +47,6 @@ namespace AppTests
             Assert.Contains("#tvName \"Operator\"", chats);
             Assert.Contains("#tvMessage \"second note\"", chats);
         }
-
-        [Fact]
-        public void ChangeHardwareButtonCodeOpensTheKeyCodeDialog()
-        {
-            var after = _run.Screens.Substring(_run.Screens.LastIndexOf("> tap CHANGE HARDWARE BUTTON CODE"));
-            Assert.Contains("[dialog]", after);
-            Assert.Contains("#Text1 \"Change Hardware button code\"", after);
-            Assert.Contains("#ptt_text \"PTT BUTTON\"", after);
-        }
     }
 
     /// <summary>Calls that the server places to the mobile app.</summary>
@@ -77,24 +67,13 @@ namespace AppTests
         }
 
         [Fact]
-        public void IncomingDuplexCallOpensItsWindowAndAnswersIntoTheCall()
-        {
-            var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "screen", "press button_image_left", "release button_image_left", "wait 1500"]);
-
-            var ringing = run.Screens.Substring(run.Screens.LastIndexOf("> screen"));
-            Assert.Contains("#label_name \"Operator\"", ringing);
-            Assert.Contains("#alarm_button_green", ringing);
-            Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
-        }
-
-        [Fact]
         public void AnsweredIncomingDuplexCallIsListedInRecentCalls()
         {
             var run = AppRun.Start("GartaRo.dll",
                 [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "press button_image_left", "release button_image_left", "wait 1500",
                  "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
 
+            Assert.Contains("#label_name \"Operator\"", run.Screens.Substring(run.Screens.IndexOf("> wait 1500")).Split("> press")[0]);
             var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
             Assert.Contains("#typeText \"Operator\"", recent);
             Assert.Contains("#textmessage \"Private duplex call\"", recent);

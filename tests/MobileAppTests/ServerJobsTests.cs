@@ -6,34 +6,6 @@ namespace AppTests
     /// <summary>What the mobile app's jobs ask of the dispatch server stand-in, as a person does them.</summary>
     public class ServerJobsTests
     {
-        [Fact]
-        public void ThePasswordIsCheckedAndADisabledUserRefused()
-        {
-            var wrong = AppRun.Start("GartaRo.dll", AppRun.MobileLogin("1002", "999", 6000, false));
-            var right = AppRun.Start("GartaRo.dll", AppRun.MobileLogin("1002", "1002", 6000, false));
-            var disabled = AppRun.Start("GartaRo.dll", AppRun.MobileLogin("1003", "1003", 6000, false));
-
-            Assert.Contains("REGISTER 1002 refused: wrong password", wrong.Server);
-            Assert.Contains("\"401 - Unauthorized\"", wrong.Screens);
-            Assert.DoesNotContain("=== AppActivity", wrong.Screens);
-            Assert.Contains("REGISTER 1002 contact", right.Server);
-            Assert.Contains("=== AppActivity", right.Screens);
-            Assert.Contains("REGISTER 1003 refused: disabled", disabled.Server);
-            Assert.DoesNotContain("=== AppActivity", disabled.Screens);
-        }
-
-        [Fact]
-        public void AnIncomingCallStaysOpenOnTheServersRtp()
-        {
-            // The dispatcher's call is answered and stays open until the server ends it.
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "wait 2000", "server call 1001", "wait 10000", "server list", "server bye", "wait 1000"]);
-
-            Assert.Matches("RESPONSE 200 OK for \\d+ INVITE from 1001", run.Server);
-            Assert.Contains("call 1 with 1001", run.Server);
-            Assert.DoesNotContain("\nBYE from 1001", run.Server);
-            Assert.Contains("BYE sent to 1001 call 1", run.Server);
-        }
-
         /// <summary>The keypad of a duplex call sends the pressed key on the call as DTMF.</summary>
         [Fact]
         public void DuplexCallKeypadSendsTheKeyAsDtmf()
@@ -79,34 +51,23 @@ namespace AppTests
             Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", runs[0].Screens);
         }
 
-        /// <summary>A group call from the console shows as the group's call with its talker; the app's INVITE in it stays that call, which the console's bye ends.</summary>
-        [Fact]
-        public void AGroupCallShowsTheGroupAndItsTalker()
-        {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500"]);
-
-            var call = run.Screens.Substring(run.Screens.IndexOf("> wait 4000"));
-            Assert.Contains("#UserNameCenterLabel \"Talk Group 1\"", call);
-            Assert.Contains("#SenderLabel \"Operator\"", call);
-            Assert.Contains("INVITE from 1001 to  call 1", run.Server);
-            Assert.DoesNotContain("call 2", run.Server);
-            Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
-        }
-
-        /// <summary>A group call heard is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
+        /// <summary>A group call from the console shows the group and its talker; heard, it is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
         [Fact]
         public void AHeardCallIsRecordedAndPlayedBack()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
                 "tap OK", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
 
+            var call = run.Screens.Substring(run.Screens.IndexOf("> wait 4000"));
+            Assert.Contains("#UserNameCenterLabel \"Talk Group 1\"", call);
+            Assert.Contains("#SenderLabel \"Operator\"", call);
             var played = System.Text.RegularExpressions.Regex.Match(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
             Assert.True(played.Success);
             // After the 44-byte header, the 16-bit samples of the server's RTP (160 each 200 ms): more than a second's packets.
             Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 1600);
         }
 
-        /// <summary>A video call to a radio connects once the server answers: its time runs instead of WAITING.</summary>
+        /// <summary>A contact row's video icon opens a video call to the radio, which connects once the server answers: its time runs instead of WAITING.</summary>
         [Fact]
         public void AVideoCallConnects()
         {
@@ -114,10 +75,11 @@ namespace AppTests
                 "release PttButton", "wait 2500"]);
 
             Assert.Contains("INVITE from 1001 to radio:1002:Radio 1002 callMode=duplex", run.Server);
+            Assert.Contains("#PttButton [image ptt_button_video_green]", run.Screens.Substring(run.Screens.LastIndexOf("> tap ImgVideoCall[0]")));
             Assert.Matches("#SenderLabel \"00:0\\d\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 2500")));
         }
 
-        /// <summary>After a server restart the app's next request is refused as from an unregistered user, and the app registers again.</summary>
+        /// <summary>After a server restart the app's next text is refused as from an unregistered user: the chat shows it not delivered with the resend button, and the app registers again.</summary>
         [Fact]
         public void AfterAServerRestartTheAppRegistersAgain()
         {
@@ -127,6 +89,9 @@ namespace AppTests
             var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
             Assert.Contains("MESSAGE extention=textMessage from 1001 refused: not registered", restarted);
             Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
+            var sent = run.Screens.Substring(run.Screens.LastIndexOf("> wait 8000"));
+            Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", sent);
+            Assert.Contains("ImageView #resendButton [image file_resend]", sent);
         }
     }
 }

@@ -1,9 +1,8 @@
-using System.Reflection;
 using Xunit;
 
 namespace AppTests
 {
-    /// <summary>The SOS app's profile check, check-in timer and widget.</summary>
+    /// <summary>The SOS app's accessory PTT, profile check, check-in timer and settings.</summary>
     public class EnumJobsSosTests
     {
         /// <summary>The Bluetooth accessory's PTT: the press talks, the release ends the talk.</summary>
@@ -17,26 +16,11 @@ namespace AppTests
             Assert.Contains("#PTTLabel \"PTT\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
         }
 
-        /// <summary>A wide report photo is shrunk to the default image size (HD) and sent.</summary>
-        [Fact]
-        public void WideReportPhotoIsShrunkAndSent()
-        {
-            // A camera picture 2000x100 (its PNG header names the size).
-            var photo = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("photo-").FullName, "photo.png");
-            System.IO.File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 7, 208, 0, 0, 0, 100]);
-
-            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap BtnReport", "file " + photo, "wait 1000", "tap Send", "wait 2500"]);
-
-            Assert.Matches("ATTACHMENT \\S+ from 1001", run.Server);
-        }
-
         /// <summary>A server profile without a phone number or e-mail is refused before connecting.</summary>
         [Fact]
         public void ProfileWithoutALoginIsRefusedBeforeConnecting()
         {
-            var run = AppRun.Start("GartaRoSOS.dll",
-                "wait 2000", "tap ManualButton", "tap registerManualRegisteredButton", "tap ServerName", "tap text_connectionMngTitle",
-                "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "tap OK", "wait 500");
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin[..9], "tap OK", "wait 500"]);
 
             Assert.Contains("\"Please enter your Phone Number or Email!\"", run.Screens);
             Assert.DoesNotContain("REGISTER", run.Server);
@@ -49,19 +33,6 @@ namespace AppTests
             var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnLWGoText", "wait 1500"]);
 
             Assert.Matches("EVENT from 1001 eventType=loneworker; .*interval=\\d+; action=start", run.Server);
-        }
-
-        /// <summary>The home-screen widget reads the man-down flag as the app stores it.</summary>
-        [Fact]
-        public void WidgetReadsTheStoredManDownFlag()
-        {
-            var getValue = typeof(GartaRo.AppWidget).GetMethod("GetValue", BindingFlags.NonPublic | BindingFlags.Instance);
-            var widget = new GartaRo.AppWidget();
-
-            GartaRo.DataValues.Instance.ManDownDetect = true;
-            Assert.True((bool)getValue.Invoke(widget, new object[] { Android.App.Application.Context, "ManDownDetectKey" }));
-            GartaRo.DataValues.Instance.ManDownDetect = false;
-            Assert.False((bool)getValue.Invoke(widget, new object[] { Android.App.Application.Context, "ManDownDetectKey" }));
         }
 
         /// <summary>

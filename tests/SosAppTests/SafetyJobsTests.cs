@@ -13,13 +13,13 @@ namespace AppTests
         [Fact]
         public void ReportPhotoIsUploadedToTheServer()
         {
-            // A picture file as the camera gives it: the PNG header names its size (640x480).
+            // A picture file as the camera gives it, wider than the default image size (HD) that the report shrinks it to: the PNG header names its size (2000x100).
             var photo = Path.Combine(Directory.CreateTempSubdirectory("photo-").FullName, "photo.png");
-            File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 2, 128, 0, 0, 1, 224]);
+            File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 7, 208, 0, 0, 0, 100]);
 
             var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnReport", "file " + photo, "wait 1000", "type editText1 Gas leak", "tap Send", "wait 2500"]);
 
-            Assert.Contains("ImageView #photoView [image 640x480]", run.Screens);
+            Assert.Contains("ImageView #photoView [image 2000x100]", run.Screens);
             // The report's text goes to the default target of the register reply (the system dispatcher).
             Assert.Matches("TEXT from 1001 to user:9:\\w+: Gas leak \\(to the console\\)", run.Server);
             Assert.Matches("DATASESSION from 1001 mode=upload; .*fileType=attachment;", run.Server);

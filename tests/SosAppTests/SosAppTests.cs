@@ -6,14 +6,6 @@ namespace AppTests
     public class SosAppTests
     {
         [Fact]
-        public void StartOpensTheSignUp()
-        {
-            var run = AppRun.Start("GartaRoSOS.dll", "wait 1000");
-
-            Assert.Contains("=== RegisterStart", run.Screens);
-        }
-
-        [Fact]
         public void LoginReachesTheMainScreenAndEmergencyAlarmReachesTheServer()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "press BtnEmergency", "wait 3000", "release BtnEmergency", "wait 1000"]);

@@ -5,14 +5,10 @@ namespace AppTests
     /// <summary>The SOS app's sign-up, incoming events, push token, widget and tile, from its start.</summary>
     public class SosJobsTests
     {
-        // A server profile for the stand-in, added from the sign-up screen (its user field takes the address
+        // A server profile for the stand-in as AppRun.SosLogin adds it, but from the sign-up screen (its user field takes the address
         // to sign up); the device is then on RegisterManual.
         static string[] SignUpServer(string user) =>
-        [
-            "wait 2000", "tap ManualButton", "tap registerManualServerName", "tap text_connectionMngTitle",
-            "type nameProfile Local", "type name Local", "type server 127.0.0.1", "type port PORT", "type user " + user, "tap OK",
-            "tap text_connectionMngName",
-        ];
+            [.. AppRun.SosLogin[..2], "tap registerManualServerName", .. AppRun.SosLogin[4..9], "type user " + user, .. AppRun.SosLogin[10..12]];
 
         static string After(string screens, string command) => screens.Substring(screens.LastIndexOf("> " + command));
 
