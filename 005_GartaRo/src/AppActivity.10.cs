@@ -62,7 +62,7 @@ namespace GartaRo
 		private Dictionary<BotBarItems, BotBarType> ActiveElement = new Dictionary<BotBarItems, BotBarType>();
 
 		private string _curentFragmentName = string.Empty;
-		static List<string> QueueNavigations = new List<string>();
+		internal static List<string> QueueNavigations = new List<string>();
 
 		#endregion
 

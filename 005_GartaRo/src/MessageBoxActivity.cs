@@ -166,6 +166,9 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 MainController.Instance.MessageBox.ViewWillDisappear();
+                // A chat left for good (no longer in the history that Back returns to) is not the
+                // open chat any more: its texts then notify and count as unread until it is opened.
+                if (!AppActivity.QueueNavigations.Contains(Class.SimpleName)) AppData.ChatControllerData.ChatId = string.Empty;
                 HideAttach();
                 base.HideFragment();
             });

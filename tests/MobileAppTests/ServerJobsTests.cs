@@ -50,12 +50,16 @@ namespace AppTests
         public void AConsoleTextReachesTheChatAndTheReplyReachesTheServer()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "wait 3000", "server msg 1002 1001 subject=Hi hello from a radio", "wait 3000",
-                "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000"]);
+                "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000",
+                "back", "server msg 1002 1001 after you left", "wait 2000"]);
 
             Assert.Contains("DATASESSION from 1001 mode=download; fileType=registration", run.Server);
             Assert.Contains("TEXT sent to 1001 from radio:1002@Radio 1002", run.Server);
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
+            // The chat left, its next text notifies and stays unread: only the first text was read.
+            Assert.Matches("\\* Notification: Messages: [^\\n]*: after you left", run.Screens.Substring(run.Screens.LastIndexOf("> back")));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "state=Readed"));
         }
 
         /// <summary>A file sent from one app's chat shows in the recipient's chat, is downloaded there (a tap asks its state, the next fetches it with its CRC) and opens.</summary>
