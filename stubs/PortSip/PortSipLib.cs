@@ -86,7 +86,8 @@ namespace PortSIP
         /// <summary>
         /// Adds a header to the outgoing messages of sessionId (-1 = all, out-of-dialog included) and
         /// methodName ("ALL" = every method); msgType 1 = requests, 2 = responses, other = both.
-        /// A header of the same name already in the message (CSeq, Call-ID ...) gets this value.
+        /// A header of the same name already in the message (CSeq, Call-ID ...) gets this value, except
+        /// the Call-ID of a call's messages (INVITE, re-INVITE, ACK, BYE, CANCEL ...), which stays the call's.
         /// Adding the same header again changes its value. Returns the header id.
         /// </summary>
         public long addSipMessageHeader(long sessionId, string methodName, int msgType, string headerName, string headerValue)

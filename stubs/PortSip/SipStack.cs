@@ -303,7 +303,7 @@ namespace PortSIP
         }
 
         /// <summary>The message text: the headers added by the app (a header of the same name gets the
-        /// added value), then Content-Length and the body.</summary>
+        /// added value, but a call's Call-ID stays), then Content-Length and the body.</summary>
         string Text(string startLine, List<string[]> headers, string body, long sessionId, string method, bool request, bool applyAdded)
         {
             if (applyAdded)
@@ -313,10 +313,10 @@ namespace PortSIP
                     && (request ? h.MsgType != 2 : h.MsgType != 1)))
                 {
                     var same = headers.FirstOrDefault(h => string.Equals(h[0], added.Name, StringComparison.OrdinalIgnoreCase));
-                    if (same != null)
-                        same[1] = added.Value;
-                    else
+                    if (same == null)
                         headers.Add(new[] { added.Name, added.Value });
+                    else if (sessionId == 0 || !string.Equals(same[0], "Call-ID", StringComparison.OrdinalIgnoreCase))
+                        same[1] = added.Value;
                 }
             }
             var text = new StringBuilder(startLine + "\r\n");
@@ -696,7 +696,7 @@ namespace PortSIP
             tx.Session = s;
             tx.Initial = true;
             s.InviteTx = tx;
-            s.CallId = tx.Sent["Call-ID"]; // as sent: the app may set the Call-ID header
+            s.CallId = tx.Sent["Call-ID"];
             s.LocalSeq = tx.Sent.CSeqNumber;
             _sessions[s.Id] = s;
             return s.Id;
