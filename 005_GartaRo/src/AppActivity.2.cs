@@ -829,6 +829,7 @@ namespace GartaRo
                 }
                 MainController.Instance.SessionVoice.OnResume();
                 MainController.Instance.Beacons.OnResume();
+                MainController.Instance.Settings.OnResume();
             });
         }
 

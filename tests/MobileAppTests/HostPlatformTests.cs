@@ -17,7 +17,7 @@ namespace AppTests
             // The stored profile names the first run's server port: what the restart sends there is read here.
             using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
 
-            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 4000");
+            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY");
 
             Assert.DoesNotContain("=== LoginActivity", restart.Screens);
             Assert.Contains("=== AppActivity", restart.Screens);
@@ -53,8 +53,13 @@ namespace AppTests
         [Fact]
         public void AMessageWhileAtHomeIsNotifiedAndItsNotificationOpensTheChat()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "wait 2000", "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
+            // In front, a message shows the top banner, and a tap on it puts it away.
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "wait 2000", "server msg 1002 1001 hi", "wait 1000", "press snackbar_text", "release snackbar_text",
+                "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
 
+            var inFront = run.Screens.Substring(0, run.Screens.IndexOf("> release snackbar_text"));
+            Assert.Contains("TextView #snackbar_text \"You have a new message\\n", inFront.Substring(inFront.LastIndexOf("> wait 1000")));
+            Assert.DoesNotContain("#snackbar_text", run.Screens.Substring(run.Screens.IndexOf("> release snackbar_text")).Split("> home")[0]);
             Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
             Assert.Contains("* Notification: Messages: ", run.Screens);
             Assert.Contains("! no notification 9", run.Screens);
@@ -92,9 +97,19 @@ namespace AppTests
         [Fact]
         public void PowerSavingChosenWithLocationOffAsksToTurnLocationOn()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "gps off", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY", "tap elementText[2]"]);
+            // No thanks keeps High accuracy and a second try asks again; OK carries out Power saving, and a restart keeps it.
+            var root = Directory.CreateTempSubdirectory("device-").FullName;
+            var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "gps off", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY",
+                "tap elementText[2]", "tap No thanks", "tap elementText[2]", "tap OK"]);
+            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY");
 
-            Assert.Contains("[dialog] \"Turn on device location\"", run.Screens.Substring(run.Screens.LastIndexOf("> tap elementText[2]")));
+            var tries = run.Screens.Split("> tap elementText[2]");
+            Assert.Contains("[dialog] \"Turn on device location\"", tries[1]);
+            Assert.Matches("\"High accuracy\"[^\\[]*\\[checked\\]", tries[1].Substring(tries[1].IndexOf("> tap No thanks")));
+            Assert.Contains("[dialog] \"Turn on device location\"", tries[2]);
+            Assert.Matches("\"Power saving\"[^\\[]*\\[checked\\]", tries[2].Substring(tries[2].IndexOf("> tap OK")));
+            Assert.Contains("fused location updates, priority 102 every", tries[2]);
+            Assert.Matches("\"Power saving\"[^\\[]*\\[checked\\]", restart.Screens.Substring(restart.Screens.LastIndexOf("> tap POSITION ACCURACY")));
         }
 
         [Fact]

@@ -112,8 +112,11 @@ namespace Android.App
 
         public virtual bool DispatchTouchEvent(MotionEvent ev) => false;
 
-        /// <summary>The views shown by this activity (null before SetContentView).</summary>
-        public Android.Views.View ContentView { get; private set; }
+        /// <summary>The views shown by this activity (null before SetContentView): the content frame, with the content view and
+        /// what is shown over it there (a Snackbar).</summary>
+        public Android.Views.View ContentView => _contentView == null ? null : Content;
+
+        Android.Views.View _contentView;
 
         public Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
 
@@ -166,9 +169,9 @@ namespace Android.App
 
         public virtual void SetContentView(Android.Views.View view)
         {
-            if (ContentView != null)
-                Content.RemoveView(ContentView);
-            ContentView = view;
+            if (_contentView != null)
+                Content.RemoveView(_contentView);
+            _contentView = view;
             if (view != null)
                 Content.AddView(view);
         }

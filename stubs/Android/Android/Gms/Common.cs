@@ -103,7 +103,8 @@ namespace Android.Gms.Common.Apis
         public Statuses Status => this;
 
         /// <summary>A location settings check's resolution (ResolutionRequired) is Play services' prompt to turn on the device's
-        /// location, over the activity: OK turns it on and gives OnActivityResult(requestCode, Ok), No thanks gives Canceled.
+        /// location, an activity of its own over the activity: that one pauses while it shows; OK turns location on and gives
+        /// OnActivityResult(requestCode, Ok), No thanks gives Canceled, and the activity resumes after its result.
         /// No other resolution screen exists here: the activity gets OnActivityResult(requestCode, Canceled).</summary>
         public void StartResolutionForResult(Activity activity, int requestCode)
         {
@@ -112,9 +113,19 @@ namespace Android.Gms.Common.Apis
                 Looper.MainLooper.Enqueue(() => activity.PerformActivityResult(requestCode, Result.Canceled, null), 0, null);
                 return;
             }
-            Looper.MainLooper.Enqueue(() => new AlertDialog.Builder(activity).SetTitle("Turn on device location").SetMessage("For a better experience, turn on device location.").SetCancelable(false)
-                .SetPositiveButton("OK", (s, e) => { AndroidHost.Locations.Switch(true); activity.PerformActivityResult(requestCode, Result.Ok, null); })
-                .SetNegativeButton("No thanks", (s, e) => activity.PerformActivityResult(requestCode, Result.Canceled, null)).Show(), 0, null);
+            Looper.MainLooper.Enqueue(() =>
+            {
+                activity.PerformPause();
+                new AlertDialog.Builder(activity).SetTitle("Turn on device location").SetMessage("For a better experience, turn on device location.").SetCancelable(false)
+                    .SetPositiveButton("OK", (s, e) => { AndroidHost.Locations.Switch(true); Answered(activity, requestCode, Result.Ok); })
+                    .SetNegativeButton("No thanks", (s, e) => Answered(activity, requestCode, Result.Canceled)).Show();
+            }, 0, null);
+        }
+
+        static void Answered(Activity activity, int requestCode, Result result)
+        {
+            activity.PerformActivityResult(requestCode, result, null);
+            activity.PerformResume();
         }
     }
 

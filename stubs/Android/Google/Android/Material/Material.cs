@@ -58,6 +58,10 @@ namespace Google.Android.Material.Snackbar
             _action = new Button(context) { Visibility = ViewStates.Gone, Id = context.Resources.GetIdentifier("snackbar_action", "id", context.PackageName) };
             _view.AddView(_text);
             _view.AddView(_action);
+            // As Android inflates the bar into its parent (the content frame): that parent's layout parameters, at its bottom.
+            _view.LayoutParameters = _root?.OwnParams(new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
+            if (_view.LayoutParameters is FrameLayout.LayoutParams frame)
+                frame.Gravity = GravityFlags.Bottom;
             Duration = duration;
         }
 
