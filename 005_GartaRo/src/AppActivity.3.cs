@@ -677,6 +677,7 @@ namespace GartaRo
                         value = PlayBackRecords();
                         break;
                     case ButtonType.PTT:
+                    case ButtonType.PTTUp:
                         EventManager.AddLog?.Invoke("OnKeyUp PTT keyCode=" + stringValue, LogsState.LogDebug);
                         value = PTTUP();
                         break;
@@ -977,9 +978,10 @@ namespace GartaRo
                 ButtonType eventType = AppData.GetButton(stringValue, EventClickType.Down);
                 switch (eventType)
                 {
-                    // A key that is not mapped tries to start talk. It stays unhandled if there is
-                    // no open channel and no group is set.
+                    // A key that is not mapped, or one bound to PTT, tries to start talk. It stays
+                    // unhandled if there is no open channel and no group is set.
                     case ButtonType.None:
+                    case ButtonType.PTT:
                         EventManager.AddLog?.Invoke("OnKeyDown PTT keyCode=" + ((int)keyCode).ToString(), LogsState.LogDebug);
                         value = PTTDown();
                         break;

@@ -47,6 +47,9 @@ namespace GartaRo
 
         public override void ClosseSession(bool forcibly = false)
         {
+            // The duplex or video call's row is closed while the session id is still the call's;
+            // the base sets it to -1 before PTTState, whose cancel the open row would ignore.
+            AddRecentDuplexCall(AppData.GetPttMKT, CallsEventType.cancell, AppData.PTTData.DuplexCall, (AppData.PTTData.CurrentMode == CallMode.videoCall));
             base.ClosseSession(forcibly);
 
             TryCatchMethod.ActionTryCatch(() =>

@@ -772,11 +772,8 @@ public class RecentCallsControllerBase
                             CloseOld(id);
                         }
                     }
-                    else
-                    {
-                        AddDataHistory(RecentCallInfo);
-                        _waite.Add(id, new RecentVoiceType { SessionId = sessionId, Position = History.Count - 1 });
-                    }
+                    AddDataHistory(RecentCallInfo);
+                    _waite.Add(id, new RecentVoiceType { SessionId = sessionId, Position = History.Count - 1 });
                     if (callsEnum == RecentCallsEnum.duplex || callsEnum == RecentCallsEnum.video)
                     {
                         AddVoiceSpeaker(item, new MessageKeyType { TypeUser = TypeSwich.Me }, callsEnum == RecentCallsEnum.duplex

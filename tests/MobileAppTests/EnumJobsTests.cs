@@ -7,16 +7,20 @@ namespace AppTests
     /// <summary>The mobile app's SIP dialer call, the map's filter and a message notification's tap.</summary>
     public class EnumJobsTests
     {
-        /// <summary>Settings > Change hardware button code: key 135 bound to the alarm sends the alarm, and a restart keeps the binding.</summary>
+        /// <summary>Settings > Change hardware button code: key 135 bound to the alarm sends the alarm, and a restart keeps the binding;
+        /// key 131 bound to PTT talks in the home group while held (its first press opens the group's call, the second talks).</summary>
         [Fact]
         public void HardwareKeyBoundToTheAlarmSendsItAndIsKept()
         {
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "tap btn_settings", "tap PRESS BUTTON ACTION",
-                "tap CHANGE HARDWARE BUTTON CODE", "tap alarm", "key 135 down", "key 135 up", "back", "back", "key 135 down", "key 135 up", "wait 1500"]);
+                "tap CHANGE HARDWARE BUTTON CODE", "tap alarm", "key 135 down", "key 135 up", "tap ptt", "key 131 down", "key 131 up", "back", "back",
+                "tap TALK GROUPS", "tap CheckHomeItem[0]", "key 131 down", "wait 2500", "key 131 up", "wait 1500", "key 131 down", "wait 1500", "key 131 up",
+                "wait 1000", "key 135 down", "key 135 up", "wait 1500"]);
             var again = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE");
 
             Assert.Contains("ALARM from 1001 alarmType=alarm", first.Server);
+            Assert.Matches("(?s)INVITE from 1001 to group:1:.*PTT from 1001 pttState=ON.*PTT from 1001 pttState=OFF", first.Server);
             Assert.Contains("#alarm_key \"135\"", again.Screens.Substring(again.Screens.LastIndexOf("> tap CHANGE")));
         }
 

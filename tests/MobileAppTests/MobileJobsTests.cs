@@ -88,16 +88,21 @@ namespace AppTests
             Assert.Contains("#UserNameCenterLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> release button_image_left")));
         }
 
+        /// <summary>An answered incoming duplex call that the far end ends, then a duplex call from its window that the app hangs up:
+        /// each has its row in Recent Calls with its duration.</summary>
         [Fact]
         public void AnsweredIncomingDuplexCallIsListedInRecentCalls()
         {
             var run = AppRun.Start("GartaRo.dll",
                 [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "press button_image_left", "release button_image_left", "wait 1500",
-                 "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
+                 "server bye", "wait 1000", "press PttButton", "release PttButton", "wait 2500", "press PttButton", "release PttButton", "wait 1000",
+                 "tap Recent Calls", "wait 500", "tap typeText[0]", "tap info[0]"]);
 
             var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
             Assert.Contains("#typeText \"Operator\"", recent);
             Assert.Contains("#textmessage \"Private duplex call\"", recent);
+            Assert.Contains("BYE from 1001 call 2", run.Server);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap info[0]")), "#textmessage \"Duration: ").Count);
         }
     }
 
