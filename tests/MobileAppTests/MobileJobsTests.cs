@@ -66,7 +66,6 @@ namespace AppTests
             Assert.DoesNotContain("No answered Private Call", run.Screens);
         }
 
-        [Fact]
         /// <summary>An answered incoming duplex call that the far end ends, then a duplex call from its window that the app hangs up:
         /// each has its row in Recent Calls with its duration.</summary>
         [Fact]
