@@ -134,23 +134,6 @@ namespace GartaRo
             return date.ToString("d", AppData.Culture);
         }
 
-        public override bool LogEnable(LogsState state)
-        {
-            switch (state)
-            {
-                case LogsState.Error:
-                    return Settings.ValueSetting(SwitchElemetnName.LogError);
-                case LogsState.Send:
-                    return Settings.ValueSetting(SwitchElemetnName.LogSendSignaling);
-                case LogsState.Receive:
-                    return Settings.ValueSetting(SwitchElemetnName.LogRecvSignaling);
-                case LogsState.RTPStatistics:
-                    return Settings.ValueSetting(SwitchElemetnName.LogSessionStatistics);
-                default:
-                    return Settings.ValueSetting(SwitchElemetnName.LogDiagnostic);
-            }
-        }
-
         /// <summary>
         /// The one-argument form is used for caught stack traces, so they go in as errors.
         /// </summary>

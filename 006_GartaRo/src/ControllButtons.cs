@@ -33,11 +33,13 @@ namespace GartaRo
                         break;
 
                     case ShakeIntent:
-
+                        var shake = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake);
+                        MainController.Instance.Settings.ValueSetting(SwitchElemetnName.Shake, shake);
                         break;
 
                     case NoMovementsIntent:
-
+                        var noMovements = !MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements);
+                        MainController.Instance.Settings.ValueSetting(SwitchElemetnName.NoMovements, noMovements);
                         break;
                 }
 

@@ -516,6 +516,23 @@ namespace GartaRo
     
 
         #region Logs
+        public override bool LogEnable(LogsState state)
+        {
+            switch (state)
+            {
+                case LogsState.Error:
+                    return Settings.ValueSetting(SwitchElemetnName.LogError);
+                case LogsState.Send:
+                    return Settings.ValueSetting(SwitchElemetnName.LogSendSignaling);
+                case LogsState.Receive:
+                    return Settings.ValueSetting(SwitchElemetnName.LogRecvSignaling);
+                case LogsState.RTPStatistics:
+                    return Settings.ValueSetting(SwitchElemetnName.LogSessionStatistics);
+                default:
+                    return Settings.ValueSetting(SwitchElemetnName.LogDiagnostic);
+            }
+        }
+
         protected override string GetTextLog
         {
             get

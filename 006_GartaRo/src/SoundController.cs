@@ -1347,16 +1347,17 @@ namespace GartaRo
             }
         }
 
+        SwitchElemetnName _repeatElemetnName;
         /// <summary>
         /// Gives one pulse right away, then every 1.4 s a vibration and a 50 ms torch flash. The
-        /// timer is created only once, so the setting name captured by the first call is used for
-        /// every later call.
+        /// timer is created only once; each call sets the setting name that its ticks follow.
         /// </summary>
         private void VibrateFlashRepeat(SwitchElemetnName elemetnName = SwitchElemetnName.VibrateSounds)
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
                 StopVibrate();
+                _repeatElemetnName = elemetnName;
                 Vibrate(100, elemetnName);
                 if (_timerVibrate == null)
                 {
@@ -1365,8 +1366,8 @@ namespace GartaRo
                     {
                         MainThread.Work(() =>
                         {
-                            Vibrate(100, elemetnName);
-                            FlashingOn(elemetnName == SwitchElemetnName.FailDetectVibrate ? SwitchElemetnName.FailDetectFlashing : SwitchElemetnName.VibrateFlashing);
+                            Vibrate(100, _repeatElemetnName);
+                            FlashingOn(_repeatElemetnName == SwitchElemetnName.FailDetectVibrate ? SwitchElemetnName.FailDetectFlashing : SwitchElemetnName.VibrateFlashing);
                         });
                     };
                     _timerVibrate.AutoReset = true;

@@ -66,8 +66,8 @@ namespace AppTests
 
         /// <summary>
         /// Settings: the client info row shows the device's info, the pre-alarm time (a radio row) and the pre-alarm flash and log (check box rows)
-        /// act, the shake pre-alarm then blinks the torch, and the log choice comes back after a restart
-        /// (the safety rows need the server's grant, which the restart has not got).
+        /// act, the shake pre-alarm then blinks the torch, the saved log holds the incoming text but no system info (off), and the
+        /// log choice comes back after a restart (the safety rows need the server's grant, which the restart has not got).
         /// </summary>
         [Fact]
         public void SettingsRowsActAndAreKeptAfterARestart()
@@ -75,6 +75,7 @@ namespace AppTests
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnSettings", "tap CLIENT INFO", "tap OK", "tap Incoming messages",
                 "tap PRE-ALARM EFFECTS", "tap Flash Blinking", "tap PRE-ALARM TIME INTERVAL", "tap 10 Seconds", "tap OK",
+                "server msg 1001 logged text", "wait 1000", "tap BtnSettings", "tap SAVE LOG FILES TO A FOLDER", "tap OK",
                 "tap BtnShake", "wait 2500", "shake", "wait 3000"]);
 
             var restart = AppRun.StartIn(root, "GartaRoSOS.dll", "wait 4000", "tap Ok", "tap BtnSettings", "wait 300");
@@ -82,6 +83,9 @@ namespace AppTests
             Assert.Contains("* Dialog: Client info | App version:", first.Screens);
             Assert.Contains("Alarm will be triggered after 10 sec.", first.Screens);
             Assert.Contains("* torch on", first.Screens.Substring(first.Screens.LastIndexOf("> shake")));
+            var log = System.IO.File.ReadAllText(System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "sdcard", "Download"))[0]);
+            Assert.Contains("text=logged text", log);
+            Assert.DoesNotContain("Server ip address", log);
             Assert.Matches("\"Incoming messages\"(\\n.*){2}\\n\\s*CheckBox #checkBoxItem \"\" \\[checked\\]", restart.Screens.Substring(restart.Screens.LastIndexOf("\n=== ")));
         }
     }

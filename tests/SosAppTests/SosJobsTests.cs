@@ -46,11 +46,15 @@ namespace AppTests
         [Fact]
         public void AlarmFromTheServerShowsTheAlarmPushAndSoundsIt()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server alarm 1001", "wait 1500"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server alarm 1001", "wait 1500", "tap Ok", "tap BtnSettings",
+                "tap PRE-ALARM EFFECTS", "tap Vibrate", "tap PRE-ALARM TIME INTERVAL", "tap 10 Seconds", "tap OK", "tap BtnShake", "wait 2500", "shake", "wait 3000"]);
 
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
             // The alarm tone is the app's asset (Sounds/alarm.mp3); without it nothing plays.
             Assert.Contains("* sound:", After(run.Screens, "screen"));
+            // The pre-alarm after it, all its effects off, does not repeat the alarm's flash in its countdown.
+            Assert.Contains("Alarm will be triggered after 10 sec.", After(run.Screens, "shake"));
+            Assert.DoesNotContain("* torch on", After(run.Screens, "wait 3000"));
         }
 
         [Fact]
@@ -84,10 +88,12 @@ namespace AppTests
         [Fact]
         public void WidgetTapReachesTheAppAndTheTileShowsItsState()
         {
-            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "widget", "widget imageViewManDownOn", "tile"]);
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "widget", "widget imageViewManDownOn", "widget imageViewShake", "wait 2500", "shake", "wait 1500", "tile"]);
 
             // The tap goes through ControllButtons (man down toggled) and back as the widget's update.
             Assert.Contains("Widget: label_status_1 \"Man Down\"; taps: imageViewManDownOn", After(run.Screens, "widget imageViewManDownOn").Split("> tile")[0]);
+            // The Shake button switches shake detection on: a shake sends the shake alarm.
+            Assert.Contains("ALARM from 1001 alarmType=shake", run.Server);
             Assert.Contains("Tile: Active", After(run.Screens, "tile"));
         }
     }
