@@ -119,11 +119,6 @@ namespace GartaRo
             return address;
         }
 
-        public override string GetDataTimeNowStr()
-        {
-            return AppData.DataTimeNowStr;
-        }
-
         public override string GetTime(DateTime date)
         {
             return date.ToString("t", AppData.Culture);

@@ -515,6 +515,11 @@ namespace GartaRo
         #endregion
 
         #region Logs
+        public override string GetDataTimeNowStr()
+        {
+            return AppData.DataTimeNowStr;
+        }
+
         public override bool LogEnable(LogsState state)
         {
             switch (state)
