@@ -1,8 +1,8 @@
 // Stand-in for the dispatch server: the console program. Listens on 127.0.0.1 (UDP port as the
 // first argument, 5060 by default; the data file as the optional second argument, data.txt beside
-// the program by default), prints one line for each request it receives, and reads typed
-// commands from stdin that send the client an event (type "help"). When stdin closes it keeps
-// running until it is killed.
+// the program by default; the last message id is kept beside it, in data.ids), prints one line
+// for each request it receives, and reads typed commands from stdin that send the client an
+// event (type "help"). When stdin closes it keeps running until it is killed.
 using System;
 using System.Globalization;
 using System.IO;
@@ -25,7 +25,7 @@ namespace DispatchServer
             "  callalert <user>           call alert to a user (from the first dispatcher)\n" +
             "  alarm <user> [radioId]     alarm of a radio (the first other radio by default) to a user\n" +
             "  locreq <user>              location request to a user\n" +
-            "  bye [callNumber]           end one call, or all calls\n" +
+            "  bye [callNumber]           end one call, or all calls (a group call: its talker's talk ends)\n" +
             "  list                       registered users and calls\n" +
             "  help                       this list";
 
@@ -34,7 +34,7 @@ namespace DispatchServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 5060;
             string path = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "data.txt");
             var data = Data.Load(path);
-            var server = new Server(port, data);
+            var server = new Server(port, data, Path.ChangeExtension(path, ".ids"));
             new Thread(server.ReceiveLoop) { IsBackground = true }.Start();
             Console.WriteLine("DispatchServer listening on 127.0.0.1:" + port + " (UDP), " + data.Entries.Count + " entries from " + path);
 

@@ -3,7 +3,8 @@
 // "extention=<event>" form: CRLF-separated name=value lines, content type
 // application/mobile-extention. Every form here is the one the client's ParseInfo reads or its
 // MainControllersBase writes. Accounts are checked with a digest challenge (RFC 2617); registrations
-// expire; calls get RTP on the client's media port while they last; the contact list goes out
+// expire; calls get RTP on the client's media port while they last, at the rate of its audio; a group call's talker
+// holds its floor until the talk's end; message ids go on across restarts; the contact list goes out
 // through a data session (SendFileBase) whose UDP data channel echoes the client's packets, and so do attachments
 // (kept under the id the recipient gets) and the answer to a query of a message.
 using System;
@@ -47,7 +48,8 @@ namespace DispatchServer
             public bool Outgoing;     // our INVITE to the client
             public uint Sent;         // RTP packets sent
             public int LastDtmf = -1;
-            public string Talker;     // a group call's talker (its source)
+            public string Group;      // a group call's group (its source)
+            public string Talker;     // a group call's talker (its source), who holds the floor until the talk's end
         }
 
         readonly UdpClient _udp;
@@ -64,29 +66,57 @@ namespace DispatchServer
         readonly Dictionary<string, string> _answered = new Dictionary<string, string>();
         readonly Random _random = new Random();
         int _cseq = 1;
-        int _messageId = 1;
+        readonly string _messageIds;
         int _callNumber = 1;
 
-        public Server(int port, Data data)
+        /// <summary>The server on port, with the data file's entries; the last message id is kept in messageIds.</summary>
+        public Server(int port, Data data, string messageIds)
         {
             _port = port;
             _data = data;
+            _messageIds = messageIds;
             _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
             new Thread(Media) { IsBackground = true }.Start();
             new Thread(RtpLoop) { IsBackground = true }.Start();
             new Thread(DataChannelLoop) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// The next message id. The last one is kept in a file (beside the data file), so the ids go on across the
+        /// server's restarts as a server's message store does; the file is locked while it is read and written, as
+        /// the servers on one data file share it.
+        /// </summary>
+        int NextMessageId()
+        {
+            while (true)
+                try
+                {
+                    using var file = new System.IO.FileStream(_messageIds, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None);
+                    var bytes = new byte[16];
+                    int.TryParse(Encoding.ASCII.GetString(bytes, 0, file.Read(bytes, 0, bytes.Length)), out int last);
+                    var next = Encoding.ASCII.GetBytes((last + 1).ToString());
+                    file.SetLength(0);
+                    file.Write(next, 0, next.Length);
+                    return last + 1;
+                }
+                catch (System.IO.IOException)
+                {
+                    Thread.Sleep(10); // another server has it
+                }
+        }
+
         int RtpPort => ((IPEndPoint)_rtp.Client.LocalEndPoint).Port;
 
-        /// <summary>Every 200 ms: registrations past their expiry go, and each call gets an RTP
-        /// packet (PCMU silence), which keeps the client's call open.</summary>
+        /// <summary>Every 20 ms (kept to the clock, so a call's packets come at the rate their audio stands for):
+        /// registrations past their expiry go, and each call gets an RTP packet of 20 ms (160 samples of PCMU
+        /// silence), which keeps the client's call open.</summary>
         void Media()
         {
             var silence = Enumerable.Repeat((byte)0xFF, 160).ToArray();
-            while (true)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (long tick = 1; ; tick++)
             {
-                Thread.Sleep(200);
+                Thread.Sleep((int)Math.Max(0, tick * 20 - clock.ElapsedMilliseconds));
                 lock (_gate)
                 try
                 {
@@ -355,6 +385,12 @@ namespace DispatchServer
                     _calls.Remove(call);
                     Print("BYE from " + user + (call != null ? " call " + call.Number : ""));
                     break;
+                case "MESSAGE" when Value(Fields(m.Body), "pttState") == "ON" && _calls.FirstOrDefault(c => c.CallId == m.Get("Call-ID"))?.Talker is string talker:
+                    // The floor of a group call is held by its talker until the talk's end: another member's PTT ON
+                    // does not take it (486, on which the client shows the talker it was told).
+                    Print("PTT from " + user + " pttState=ON refused: " + talker + " talks");
+                    response = m.Response("486 Busy Here", Tag());
+                    break;
                 case "MESSAGE" when !_users.ContainsKey(user):
                     // As a registrar does for a user it has no binding of (after a restart, or expired):
                     // a 403 to an out-of-dialog request, on which the client connects and registers again.
@@ -514,6 +550,9 @@ namespace DispatchServer
                     Target = TargetOf(contact, from),
                 };
                 _calls.Add(call);
+                var (type, id) = Address(m.Get("mobile-extention.target"));
+                if (type == "group")
+                    call.Group = _data.Source(id); // the client's own session of a group
             }
             else
             {
@@ -534,9 +573,7 @@ namespace DispatchServer
             string far = call.Talker ?? (mode == "duplex" && m.Body.Contains("m=video") ? _data.Source(Address(m.Get("mobile-extention.target")).id) : null);
             if (far != null)
             {
-                _afterAnswer = Request("MESSAGE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " MESSAGE");
-                _afterAnswer.Add("Content-Type", "application/mobile-extention");
-                _afterAnswer.Body = "extention=voiceCall\r\npttState=" + (call.Talker != null ? "ON" : "VIDEO") + "\r\nsource=" + far + "\r\n\r\n";
+                _afterAnswer = InCall(call, "extention=voiceCall\r\npttState=" + (call.Talker != null ? "ON" : "VIDEO") + "\r\nsource=" + far + "\r\n\r\n");
                 _afterAnswerTo = call.Target;
             }
             response.Add("Content-Type", "application/sdp");
@@ -545,6 +582,15 @@ namespace DispatchServer
 
         SipMessage _afterAnswer;
         IPEndPoint _afterAnswerTo;
+
+        /// <summary>A MESSAGE in the call's dialog with a mobile-extention body.</summary>
+        SipMessage InCall(Call call, string body)
+        {
+            var m = Request("MESSAGE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " MESSAGE");
+            m.Add("Content-Type", "application/mobile-extention");
+            m.Body = body;
+            return m;
+        }
 
         /// <summary>Our SDP: audio on the RTP port that sends the calls' packets.</summary>
         string Sdp()
@@ -640,7 +686,8 @@ namespace DispatchServer
         /// the close, gzip-compressed when asked, and so is a query (a message's, see Query; others empty); an attachment upload is
         /// taken from the data channel and confirmed on its finish (or the missing ranges asked
         /// again), and a download of an uploaded attachment is sent there, then finished with its
-        /// length and CRC; a close is confirmed.
+        /// length and CRC (the client's repeat: its lostData ranges sent again and finished again, or, none missing,
+        /// answered with a repeat); a close is confirmed.
         /// </summary>
         void OnDataSession(List<KeyValuePair<string, string>> fields, string user, string rest)
         {
@@ -676,6 +723,10 @@ namespace DispatchServer
                     SendParts(file, ssrc, user, lostData);
                     reply = "extention=dataSession\r\nmode=finish\r\nsessionId=" + session + "\r\nlength=" + file.Length + "\r\ncrc=" + Crc(file) + "\r\n";
                     _downloads[session] = (fileId, ssrc);
+                    break;
+                case "repeat" when lostData.Count == 0 && _downloads.ContainsKey(session):
+                    // Nothing missing: the answer the client waits for (its RepeatAnswer), nothing sent again.
+                    reply += "mode=repeat\r\nsessionId=" + session + "\r\n";
                     break;
                 case "repeat" when _downloads.TryGetValue(session, out var sent) && _files.TryGetValue(sent.fileId, out var again):
                     SendParts(again, sent.ssrc, user, lostData);
@@ -756,7 +807,7 @@ namespace DispatchServer
             }
             string line = "TEXT from " + user + " to " + target + (subject != "" ? " subject " + subject : "") + ": " + text;
             string reason = "";
-            int messageId = _messageId;
+            int messageId = 0;
             if (type == "group")
             {
                 var group = _data.Find(id, "group");
@@ -778,6 +829,9 @@ namespace DispatchServer
                 line += " (not passed on: " + reason + ")";
             }
             Print(line);
+            // A text not passed on to one radio (to a group, the console, or not passed on) gets an id of its own too.
+            if (messageId == 0)
+                messageId = NextMessageId();
             SendBody(user, "extention=textMessageAck\r\nsource=" + (type == "group" ? "group:" + id + "@" + (_data.Find(id, "group")?.Name ?? id) : _data.Source(id)) +
                 "\r\nmessageId=" + messageId + "\r\nrequestId=" + Value(fields, "requestId") + "\r\nsuccess=" + (reason == "" ? "1" : "0") +
                 (reason != "" ? "\r\nreason=" + reason : "") + "\r\n\r\n");
@@ -824,7 +878,7 @@ namespace DispatchServer
         {
             lock (_gate)
             {
-                int id = _messageId++;
+                int id = NextMessageId();
                 _texts[id] = (to, source, text, subject, target, attach);
                 SendBody(to, TextBody(id));
                 return id;
@@ -899,7 +953,8 @@ namespace DispatchServer
         /// <summary>
         /// An incoming call for a registered user: a private PTT call (or, mode "duplex", a full-duplex
         /// call) from the first dispatcher, or (group given) a group call from the group, in which source talks; the INVITE carries
-        /// the mobile-extention headers the client's ParseInvite reads. Returns the call number.
+        /// the mobile-extention headers the client's ParseInvite reads (a group call to a member in the group's session
+        /// comes in that session). Returns the call number.
         /// </summary>
         public int Invite(string to, string source, string group = "", string mode = "")
         {
@@ -907,6 +962,14 @@ namespace DispatchServer
             {
                 if (!_users.TryGetValue(to, out var user))
                     return 0;
+                // A member already in the group's session (the client keeps it after a talk's end) is told the talker in it.
+                var joined = _calls.FirstOrDefault(c => c.User == to && group != "" && c.Group == group);
+                if (joined != null)
+                {
+                    joined.Talker = source;
+                    Send(InCall(joined, "extention=voiceCall\r\npttState=ON\r\nsource=" + source + "\r\n\r\n"), joined.Target);
+                    return joined.Number;
+                }
                 var call = new Call
                 {
                     Number = _callNumber++, User = to, CallId = Guid.NewGuid().ToString("N") + "@127.0.0.1", Outgoing = true,
@@ -919,7 +982,10 @@ namespace DispatchServer
                 // (source) is told after the answer to the client's INVITE in the call.
                 m.Add("mobile-extention.source", group != "" ? group : source);
                 if (group != "")
+                {
+                    call.Group = group;
                     call.Talker = source;
+                }
                 if (mode != "")
                     m.Add("mobile-extention.callMode", mode);
                 m.Add("Content-Type", "application/sdp");
@@ -931,7 +997,9 @@ namespace DispatchServer
         }
 
         /// <summary>
-        /// Ends one call by number, or all calls when number is 0. Returns how many were ended.
+        /// Ends one call by number, or all calls when number is 0. Returns how many were ended. A group call ends
+        /// as its talker's talk does (pttState=END from the talker in the call): the client leaves the group
+        /// session itself, with its BYE, as after its own talk (a BYE from the group would be a failure to it).
         /// </summary>
         public int Bye(int number)
         {
@@ -940,6 +1008,13 @@ namespace DispatchServer
                 var ended = _calls.Where(c => number == 0 || c.Number == number).ToList();
                 foreach (var call in ended)
                 {
+                    if (call.Group != null)
+                    {
+                        Send(InCall(call, "extention=voiceCall\r\npttState=END\r\nsource=" + (call.Talker ?? call.Group) + "\r\n\r\n"), call.Target);
+                        call.Talker = null;
+                        Print("END sent to " + call.User + " call " + call.Number);
+                        continue;
+                    }
                     var m = Request("BYE", call.Contact, call.Local, call.Remote, call.CallId, (_cseq++) + " BYE");
                     Send(m, call.Target);
                     _calls.Remove(call);

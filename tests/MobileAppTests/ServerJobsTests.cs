@@ -50,12 +50,15 @@ namespace AppTests
         public void AConsoleTextReachesTheChatAndTheReplyReachesTheServer()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 6000), "wait 3000", "server msg 1002 1001 subject=Hi hello from a radio", "wait 3000",
-                "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000"]);
+                "tap Messages", "wait 1500", "tap Radio 1002", "wait 1500", "type edittext_chatbox on my way", "tap button_chatbox_send", "wait 2000",
+                "type edittext_chatbox and back", "tap button_chatbox_send", "wait 2000"]);
 
             Assert.Contains("DATASESSION from 1001 mode=download; fileType=registration", run.Server);
             Assert.Contains("TEXT sent to 1001 from radio:1002@Radio 1002", run.Server);
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
+            // Each text not passed on has an answer of its own: both show the not-delivered mark.
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> wait 2000")), "adb_state_nodelivered").Count);
         }
 
         /// <summary>A file sent from one app's chat shows in the recipient's chat, is downloaded there (a tap asks its state, the next fetches it with its CRC) and opens.</summary>
@@ -76,21 +79,30 @@ namespace AppTests
             Assert.Contains("TEXT from 1004 to radio:1001:Radio 1001:  (passed on to 1001)", runs[0].Server);
             Assert.Contains("#text_Filename \"note.txt\"", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> tap Radio 1004")));
             Assert.Contains("DATASESSION from 1001 mode=download; fileType=attachment; sessionId=", runs[0].Server);
-            Assert.Matches("StartActivity: Intent \\{ act=android.intent.action.VIEW dat=\\S+/Files/" + id.Replace(".", "\\.") + " \\}", runs[0].Screens);
+            var opened = System.Text.RegularExpressions.Regex.Match(runs[0].Screens, "StartActivity: Intent \\{ act=android.intent.action.VIEW dat=content://[^/]+/files(\\S+/Files/" + id.Replace(".", "\\.") + ") \\}");
+            Assert.True(opened.Success);
+            // Downloaded once (its finish answered, nothing asked again), equal to the bytes sent.
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(runs[0].Server, "DATASESSION from 1001 mode=download; fileType=attachment"));
+            Assert.DoesNotContain("lostData", runs[0].Server);
+            Assert.Equal("hello", File.ReadAllText(opened.Groups[1].Value));
         }
 
-        /// <summary>A group call from the console shows as the group's call with its talker; the app's INVITE in it stays that call, which the console's bye ends.</summary>
+        /// <summary>A group call from the console shows as the group's call with its talker, who keeps the floor against the app's PTT; the app's
+        /// INVITE in it stays that call, which the console's bye ends as the talk's end (no failure, no redial); a second group call comes in it.</summary>
         [Fact]
         public void AGroupCallShowsTheGroupAndItsTalker()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "press PttButton", "wait 1000",
+                "release PttButton", "server bye", "wait 1500", "server groupcall 1 1001", "wait 1500"]);
 
             var call = run.Screens.Substring(run.Screens.IndexOf("> wait 4000"));
             Assert.Contains("#UserNameCenterLabel \"Talk Group 1\"", call);
-            Assert.Contains("#SenderLabel \"Operator\"", call);
+            Assert.Contains("#SenderLabel \"Operator\"", call.Substring(0, call.IndexOf("> press PttButton")));
+            Assert.Contains("#SenderLabel \"Operator\"", call.Substring(call.IndexOf("> wait 1000"), call.IndexOf("> release PttButton") - call.IndexOf("> wait 1000")));
             Assert.Contains("INVITE from 1001 to  call 1", run.Server);
             Assert.DoesNotContain("call 2", run.Server);
-            Assert.Matches("RESPONSE 200 OK for \\d+ BYE from 1001", run.Server);
+            Assert.DoesNotContain("Request Timeout", call);
+            Assert.Contains("#SenderLabel \"Operator\"", call.Substring(call.LastIndexOf("> wait 1500")));
         }
 
         /// <summary>A group call heard is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
@@ -98,12 +110,12 @@ namespace AppTests
         public void AHeardCallIsRecordedAndPlayedBack()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
-                "tap OK", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
+                "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
 
             var played = System.Text.RegularExpressions.Regex.Match(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
             Assert.True(played.Success);
-            // After the 44-byte header, the 16-bit samples of the server's RTP (160 each 200 ms): more than a second's packets.
-            Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 1600);
+            // After the 44-byte header, the 16-bit samples (8000 a second) of the 4 s heard: more than 3 s of them.
+            Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 2 * 8000 * 3);
         }
 
         /// <summary>A video call to a radio connects once the server answers: its time runs instead of WAITING.</summary>
@@ -121,12 +133,16 @@ namespace AppTests
         [Fact]
         public void AfterAServerRestartTheAppRegistersAgain()
         {
-            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server restart", "wait 1000",
-                "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 8000"]);
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server msg 1002 1001 before it", "wait 1000", "server restart", "wait 1000",
+                "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 8000", "server msg 1002 1001 after it", "wait 1500"]);
 
             var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
             Assert.Contains("MESSAGE extention=textMessage from 1001 refused: not registered", restarted);
             Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
+            // The restarted server's ids go on: the chat keeps the text from before it with the one after.
+            var chat = run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500"));
+            Assert.Contains("#text_message_body \"before it\"", chat);
+            Assert.Contains("#text_message_body \"after it\"", chat);
         }
     }
 }
