@@ -31,7 +31,8 @@ namespace AppTests
             Assert.Contains("#text_message_body \"hello from a radio\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: on my way (not passed on: 1002 is not registered)", run.Server);
             // Each text not passed on has an answer of its own: both show the not-delivered mark.
-            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap button_chatbox_send")).Split("> back")[0], "adb_state_nodelivered").Count);
+            var chat = run.Screens.Substring(0, run.Screens.LastIndexOf("> back"));
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(chat.Substring(chat.LastIndexOf("> wait 2000")), "adb_state_nodelivered").Count);
             // The chat left, its next text notifies and stays unread: only the first text was read.
             Assert.Matches("\\* Notification: Messages: [^\\n]*: after you left", run.Screens.Substring(run.Screens.LastIndexOf("> back")));
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "state=Readed"));
