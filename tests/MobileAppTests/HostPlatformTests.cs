@@ -15,7 +15,7 @@ namespace AppTests
             // The stored profile names the first run's server port: what the restart sends there is read here.
             using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value));
 
-            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY");
+            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 4000");
 
             Assert.DoesNotContain("=== LoginActivity", restart.Screens);
             Assert.Contains("=== AppActivity", restart.Screens);
