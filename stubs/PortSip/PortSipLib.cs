@@ -4,7 +4,8 @@
 // address they name); a REGISTER challenged for digest credentials is sent again with the
 // password. Media: RTP that a call's far end sends to the call's audio port raises
 // onReceivedRTPPacket, and sendDtmf sends RFC 2833 events there; startRecord records the far end's
-// audio (G.711 RTP decoded) into the file the app names, as 16-bit PCM WAV data whatever format is
+// audio (G.711 RTP decoded), or for an outgoing-only recording the device's silent microphone for its
+// time, into the file the app names, as 16-bit PCM WAV data whatever format is
 // asked (the stand-in has no MP3/AMR encoder); audio, video, codecs, devices and QoS are a device:
 // those calls are accepted and do nothing. TLS/TCP are not spoken: every transport is UDP.
 // Conventions as the SDK: 0 = success, negative = error; session and message ids are positive.

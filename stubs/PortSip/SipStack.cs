@@ -384,11 +384,11 @@ namespace PortSIP
             return _rtp != null ? ((IPEndPoint)_rtp.LocalEndPoint).Port : _rtpPort;
         }
 
-        /// <summary>The calls being recorded: the file and whether the far end's audio goes in.</summary>
-        readonly Dictionary<long, (System.IO.FileStream file, bool incoming)> _records = new Dictionary<long, (System.IO.FileStream file, bool incoming)>();
+        /// <summary>The calls being recorded: the file, whether the far end's audio goes in, and since when the microphone's (outgoing only).</summary>
+        readonly Dictionary<long, (System.IO.FileStream file, bool incoming, DateTime? outgoingSince)> _records = new Dictionary<long, (System.IO.FileStream file, bool incoming, DateTime? outgoingSince)>();
 
-        /// <summary>A recording of a call: a WAV file (PCM, 16 bit, 8 kHz, mono) whose sizes stopRecord writes. Only the far
-        /// end's audio is there to record (this device's microphone sends nothing), so an outgoing-only one holds no samples.</summary>
+        /// <summary>A recording of a call: a WAV file (PCM, 16 bit, 8 kHz, mono) whose sizes stopRecord writes. The far end's
+        /// audio goes in as it comes; this device's microphone is silent, so an outgoing-only one holds silence for the time it records.</summary>
         int StartRecord(long sessionId, string folder, string name, RECORDING_FILEFORMAT format, RECORD_MODE mode)
         {
             lock (_lock)
@@ -413,7 +413,8 @@ namespace PortSIP
                     BitConverter.GetBytes((short)16).CopyTo(header, 34);
                     Encoding.ASCII.GetBytes("data").CopyTo(header, 36);
                     file.Write(header, 0, header.Length);
-                    _records[sessionId] = (file, mode == RECORD_MODE.RECORD_MODE_IN_ONLY || mode == RECORD_MODE.RECORD_MODE_MIXED);
+                    _records[sessionId] = (file, mode == RECORD_MODE.RECORD_MODE_IN_ONLY || mode == RECORD_MODE.RECORD_MODE_MIXED,
+                        mode == RECORD_MODE.RECORD_MODE_OUT_ONLY ? DateTime.UtcNow : null);
                     return 0;
                 }
                 catch (Exception)
@@ -429,6 +430,12 @@ namespace PortSIP
             {
                 if (!_records.Remove(sessionId, out var record))
                     return Failed;
+                if (record.outgoingSince is DateTime since)
+                {
+                    // The microphone's silence: 16-bit samples, 8000 a second, for the time it was recorded.
+                    var silence = new byte[16 * (int)(DateTime.UtcNow - since).TotalMilliseconds];
+                    record.file.Write(silence, 0, silence.Length);
+                }
                 long length = record.file.Length;
                 record.file.Seek(4, System.IO.SeekOrigin.Begin);
                 record.file.Write(BitConverter.GetBytes((int)(length - 8)), 0, 4);

@@ -82,17 +82,20 @@ namespace AppTests
             Assert.Contains("#SenderLabel \"Operator\"", call.Substring(call.LastIndexOf("> wait 1500")));
         }
 
-        /// <summary>A group call heard is recorded (the far end's audio), and Recent Calls' Playback plays the recording.</summary>
+        /// <summary>A group call heard is recorded (the far end's audio), and so is an own PTT talk in its window after it (the microphone's
+        /// silence, for the time talked); Recent Calls' Playback plays the recordings.</summary>
         [Fact]
         public void AHeardCallIsRecordedAndPlayedBack()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
-                "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
+                "press PttButton", "wait 2000", "release PttButton", "wait 500", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
 
-            var played = System.Text.RegularExpressions.Regex.Match(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
-            Assert.True(played.Success);
+            var played = System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
+            Assert.Equal(2, played.Count);
             // After the 44-byte header, the 16-bit samples (8000 a second) of the 4 s heard: more than 3 s of them.
-            Assert.True(new FileInfo(played.Groups[1].Value).Length > 44 + 2 * 8000 * 3);
+            Assert.True(new FileInfo(played[0].Groups[1].Value).Length > 44 + 2 * 8000 * 3);
+            // The 2 s talked: more than 1.5 s of samples.
+            Assert.True(new FileInfo(played[1].Groups[1].Value).Length > 44 + 2 * 8000 * 1.5);
         }
 
         /// <summary>A contact row's video icon opens a video call to the radio, which connects once the server answers: its time runs instead of WAITING.</summary>
