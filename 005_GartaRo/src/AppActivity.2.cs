@@ -468,6 +468,7 @@ namespace GartaRo
                 if (intent == null) return false;
 
                 string id = string.Empty;
+                bool updateInfo = false;
                 // Only intents built for notifications carry these extras; any other intent
                 // returns false so the caller can handle it some other way.
                 if (!intent.HasExtra(ExtraParam) && !intent.HasExtra(ExtraId)) return false;
@@ -525,6 +526,8 @@ namespace GartaRo
                                     if (chat != null)
                                     {
                                         _window = "MessageBoxActivity";
+                                        // Another chat than the open one is loaded anew in the open chat window.
+                                        updateInfo = AppData.ChatControllerData.ChatId != id;
                                         AppData.ChatControllerData.ChatId = id;
                                     }//Если диалога не существует открываем единый диалог
                                     else _window = "MessagesActivity";
@@ -552,7 +555,7 @@ namespace GartaRo
                         // target is not opened twice.
                         if (open)
                         {
-                            OpenWindow(_window);
+                            OpenWindow(_window, true, updateInfo);
                             _window = string.Empty;
                         }
                         return true;

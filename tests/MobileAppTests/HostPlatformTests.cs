@@ -53,7 +53,8 @@ namespace AppTests
         {
             // In front, a message shows the top banner, and a tap on it puts it away.
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "wait 2000", "server msg 1002 1001 hi", "wait 1000", "press snackbar_text", "release snackbar_text",
-                "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification"]);
+                "home", "server msg 1002 1001 subject=Hi hello from a radio", "wait 2000", "notification 9", "notification",
+                "server msg 1003 1001 hello from three", "wait 1000", "notification"]);
 
             var inFront = run.Screens.Substring(0, run.Screens.IndexOf("> release snackbar_text"));
             Assert.Contains("TextView #snackbar_text \"You have a new message\\n", inFront.Substring(inFront.LastIndexOf("> wait 1000")));
@@ -61,9 +62,13 @@ namespace AppTests
             Assert.Matches("> home\\r?\\n=== \\(home screen\\)", run.Screens);
             Assert.Contains("* Notification: Messages: ", run.Screens);
             Assert.Contains("! no notification 9", run.Screens);
-            var opened = run.Screens.Substring(run.Screens.LastIndexOf("> notification"));
-            Assert.Contains("=== AppActivity", opened);
-            Assert.Contains("#text_message_body \"hello from a radio\"", opened);
+            var opened = run.Screens.Split("> notification");
+            Assert.Contains("=== AppActivity", opened[2]);
+            Assert.Contains("#text_message_body \"hello from a radio\"", opened[2]);
+            // Another chat's notification, tapped while this chat is open, shows that chat.
+            Assert.Contains("#text_navigation \"Radio 1003 (#1003)\"", opened[3]);
+            Assert.Contains("#text_message_body \"hello from three\"", opened[3]);
+            Assert.DoesNotContain("hello from a radio\"", opened[3]);
         }
 
         [Fact]
