@@ -313,7 +313,8 @@ namespace Device
                 Click(v);
         }
 
-        /// <summary>As a touch: the view, else the nearest view around it that takes the click (a list row gives its list's item click).</summary>
+        /// <summary>As a touch: the view, else the nearest view around it that takes the click (a list row gives its list's item click).
+        /// A view that is not clickable (android:clickable="false") passes the touch on, as in Android's touch dispatch.</summary>
         static void Click(View view)
         {
             if (!view.Enabled)
@@ -322,7 +323,7 @@ namespace Device
                 return;
             }
             for (View v = view; v != null; v = v.Parent)
-                if (v.PerformClick())
+                if ((v.Clickable || v.Parent is AdapterView) && v.PerformClick())
                     return;
             Out.WriteLine("! " + Describe(view) + " has no click listener");
         }

@@ -95,13 +95,13 @@ namespace AppTests
         [Fact]
         public void PowerSavingChosenWithLocationOffAsksToTurnLocationOn()
         {
-            // No thanks keeps High accuracy and a second try asks again; OK carries out Power saving, and a restart keeps it.
+            // No thanks keeps High accuracy and a second try (a tap on the row's radio button itself) asks again; OK carries out Power saving, and a restart keeps it.
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var run = AppRun.StartIn(root, "GartaRo.dll", [.. AppRun.MobileLogin(), "gps off", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY",
-                "tap elementText[2]", "tap No thanks", "tap elementText[2]", "tap OK"]);
+                "tap elementText[2]", "tap No thanks", "tap radioItem[1]", "tap OK"]);
             var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap POWER SAVING", "tap POSITION ACCURACY");
 
-            var tries = run.Screens.Split("> tap elementText[2]");
+            var tries = run.Screens.Split(["> tap elementText[2]", "> tap radioItem[1]"], System.StringSplitOptions.None);
             Assert.Contains("[dialog] \"Turn on device location\"", tries[1]);
             Assert.Matches("\"High accuracy\"[^\\[]*\\[checked\\]", tries[1].Substring(tries[1].IndexOf("> tap No thanks")));
             Assert.Contains("[dialog] \"Turn on device location\"", tries[2]);

@@ -37,7 +37,7 @@ namespace AppTests
 
         /// <summary>
         /// Settings: the client info row shows the device's info, the pre-alarm time (a radio row) and the pre-alarm flash and log (check box rows)
-        /// act, the shake pre-alarm then blinks the torch, the saved log holds the incoming text but no system info (off), and the
+        /// act (the outgoing one by a tap on its box), the shake pre-alarm then blinks the torch, the saved log holds the incoming text but no system info (off), and the
         /// log choice comes back after a restart (the safety rows need the server's grant, which the restart has not got).
         /// </summary>
         [Fact]
@@ -45,7 +45,7 @@ namespace AppTests
         {
             var root = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "tap BtnSettings", "tap CLIENT INFO", "tap OK", "tap Incoming messages",
-                "tap PRE-ALARM EFFECTS", "tap Flash Blinking", "tap PRE-ALARM TIME INTERVAL", "tap 10 Seconds", "tap OK",
+                "tap checkBoxItem[2]", "tap PRE-ALARM EFFECTS", "tap Flash Blinking", "tap PRE-ALARM TIME INTERVAL", "tap 10 Seconds", "tap OK",
                 "server msg 1001 logged text", "wait 1000", "tap BtnSettings", "tap SAVE LOG FILES TO A FOLDER", "tap OK",
                 "tap BtnShake", "wait 2500", "shake", "wait 3000"]);
 
@@ -58,6 +58,7 @@ namespace AppTests
             Assert.Contains("text=logged text", log);
             Assert.DoesNotContain("Server ip address", log);
             Assert.Matches("\"Incoming messages\"(\\n.*){2}\\n\\s*CheckBox #checkBoxItem \"\" \\[checked\\]", restart.Screens.Substring(restart.Screens.LastIndexOf("\n=== ")));
+            Assert.Matches("\"Outgoing messages\"(\\n.*){2}\\n\\s*CheckBox #checkBoxItem \"\" \\[checked\\]", restart.Screens.Substring(restart.Screens.LastIndexOf("\n=== ")));
         }
     }
 }

@@ -3,8 +3,8 @@
 // A tag names a view class: a stand-in widget ("TextView", "android.widget.TextView"), an AndroidX/Material
 // class by its Java name, or the app's own view class; an unknown tag becomes a plain View or ViewGroup. When the
 // inflater's context is an activity, the activity's OnCreateView factory is asked first, as on Android.
-// android:id gives the view the app's Resource.Id value of that name; android:text, android:visibility and
-// android:background (a drawable or a colour) are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
+// android:id gives the view the app's Resource.Id value of that name; android:text, android:visibility,
+// android:clickable and android:background (a drawable or a colour) are read; "@string/NAME" comes from values/strings.xml. A view inside a group (or inflated for a root) gets
 // layout parameters of that group's kind from android:layout_width/height (match_parent -1, wrap_content -2,
 // a dp/sp/px size or @dimen/NAME in pixels), layout_weight and the layout_margin* attributes.
 using System;
@@ -82,6 +82,8 @@ namespace Android.Views
                 case "gone": view.Visibility = ViewStates.Gone; break;
                 case "invisible": view.Visibility = ViewStates.Invisible; break;
             }
+            if (e.Attribute(AndroidNs + "clickable") != null)
+                view.Clickable = (bool)e.Attribute(AndroidNs + "clickable");
             if (e.Attribute(AndroidNs + "background") != null)
                 view.Background = AndroidHost.Layouts.Drawable((string)e.Attribute(AndroidNs + "background"));
             if (view is Android.Widget.TextView tv && e.Attribute(AndroidNs + "text") != null)

@@ -1,7 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): android.view.View and ViewGroup. Views keep their id,
-// visibility, enabled state, tag, background, layout parameters and listeners; PerformClick fires the click
-// listeners (a row of a list with no listener of its own reports an item click to its list). A view that takes
-// the focus takes it from the one that had it in its window.
+// visibility, enabled state, tag, background, layout parameters and listeners; a click listener (or Click handler)
+// makes a view clickable; PerformClick fires the click listeners (a row of a list with no listener of its own
+// reports an item click to its list). A view that takes the focus takes it from the one that had it in its window.
 // Nothing is drawn or measured: a host prints the visible views instead. Animations end at once
 // (their listeners get start and end on the main thread).
 using System;
@@ -121,6 +121,7 @@ namespace Android.Views
         }
 
         IOnClickListener _clickListener;
+        EventHandler _click;
         IOnLongClickListener _longClickListener;
         IOnTouchListener _touchListener;
         IOnFocusChangeListener _focusListener;
@@ -277,7 +278,12 @@ namespace Android.Views
         /// <summary>The layout name and id name this view came from (for a host's printout).</summary>
         public string IdName { get; set; }
 
-        public event EventHandler Click;
+        /// <summary>As Xamarin's Click (it sets the click listener), a handler makes the view clickable.</summary>
+        public event EventHandler Click
+        {
+            add { _click += value; Clickable = true; }
+            remove => _click -= value;
+        }
 
         public event EventHandler<LongClickEventArgs> LongClick;
 
@@ -529,9 +535,9 @@ namespace Android.Views
                 _clickListener.OnClick(this);
                 handled = true;
             }
-            if (Click != null)
+            if (_click != null)
             {
-                Click(this, EventArgs.Empty);
+                _click(this, EventArgs.Empty);
                 handled = true;
             }
             if (!handled && Parent is Android.Widget.IItemClickHost host)
