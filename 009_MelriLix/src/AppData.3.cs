@@ -1026,6 +1026,7 @@ public class AppData
                     }
 
                     ServerHomeGroup = idTarget;
+                    EventManager.ServerHomeGroupChanged?.Invoke(ServerHomeGroup);
                     UpdateGroupHome(idTarget);
                     MessageKeyType messageKeyType = new MessageKeyType
                     {

@@ -462,9 +462,9 @@ public class GroupControllerBase
                 QueuePTTOn.AddLast(sessionId);
 
                 // A new talk burst is played straight away only when no private PTT call is set up
-                // or open and a window other than None or AlertCall is showing. Otherwise the
+                // or open and no window (None) is showing. Otherwise the
                 // other groups are muted so they cannot talk over the current call.
-                if (AppData.PTTData.PTTSessionId == -1 && !AppData.PTTData.PttOpened && AppData.AlarmSourse.CurrentWindow != TypeWindow.None && 
+                if (AppData.PTTData.PTTSessionId == -1 && !AppData.PTTData.PttOpened && AppData.AlarmSourse.CurrentWindow == TypeWindow.None && 
                     AppData.AlarmSourse.CurrentWindow != TypeWindow.AlertCall && (AppData.AlarmSourse.CurrentWindow != TypeWindow.DuplexCall || AppData.AlarmSourse.CurrentWindow != TypeWindow.VideoCall || IOS))
                 {
                     ActivateGroup();

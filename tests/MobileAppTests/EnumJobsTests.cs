@@ -6,7 +6,8 @@ namespace AppTests
     public class EnumJobsTests
     {
         /// <summary>Settings > Change hardware button code: key 135 bound to the alarm sends the alarm, and a restart keeps the binding;
-        /// key 131 bound to PTT talks in the home group while held (its first press opens the group's call, the second talks).</summary>
+        /// key 131 bound to PTT talks in the home group while held (its first press opens the group's call, the second talks);
+        /// the home group ticked stays so after the restart's register (a profile for this run's server, the first one's being gone).</summary>
         [Fact]
         public void HardwareKeyBoundToTheAlarmSendsItAndIsKept()
         {
@@ -15,11 +16,14 @@ namespace AppTests
                 "tap CHANGE HARDWARE BUTTON CODE", "tap alarm", "key 135 down", "key 135 up", "tap ptt", "key 131 down", "key 131 up", "back", "back",
                 "tap TALK GROUPS", "tap CheckHomeItem[0]", "key 131 down", "wait 2500", "key 131 up", "wait 1500", "key 131 down", "wait 1500", "key 131 up",
                 "wait 1000", "key 135 down", "key 135 up", "wait 1500"]);
-            var again = AppRun.StartIn(root, "GartaRo.dll", "wait 3000", "tap OK", "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE");
+            var again = AppRun.StartIn(root, "GartaRo.dll", ["wait 3000", "tap OK", "tap menu_btn", "tap exit_text", "tap ServerName_", "longtap lblServerName", "tap OK",
+                .. AppRun.MobileLogin()[2..], "tap TALK GROUPS", "tap btn_settings", "tap PRESS BUTTON ACTION", "tap CHANGE HARDWARE BUTTON CODE"]);
 
             Assert.Contains("ALARM from 1001 alarmType=alarm", first.Server);
             Assert.Matches("(?s)INVITE from 1001 to group:1:.*PTT from 1001 pttState=ON.*PTT from 1001 pttState=OFF", first.Server);
             Assert.Contains("#alarm_key \"135\"", again.Screens.Substring(again.Screens.LastIndexOf("> tap CHANGE")));
+            // Only Talk Group 1 was ticked: the server's default target (the system dispatcher) is no group.
+            Assert.Contains("CheckBox #CheckHomeItem \"\" [checked]", again.Screens.Substring(again.Screens.LastIndexOf("> tap TALK GROUPS")));
         }
 
         /// <summary>Settings > Position accuracy: High accuracy asks for GPS at high priority, Power saving (the third row of the section) at balanced priority.</summary>
