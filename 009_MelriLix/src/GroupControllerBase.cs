@@ -623,6 +623,7 @@ public class GroupControllerBase
                         TimerAnswerStop();
 
                         EventManager.WriteUserInfo?.Invoke(nameuser, server, nameTalk);                        
+                        EventManager.GroupInfoEvent?.Invoke(nameuser, nameTalk);
                         ShowPushPttOnn(Localize.CurrentLanguage.GroupIncomingCall, text1);
                         EventManager.UpdateListener?.Invoke(UniqueKey);
 
@@ -697,6 +698,7 @@ public class GroupControllerBase
                     ShowPushPttOnn(Localize.CurrentLanguage.GroupIncomingCall, text1);
 
                     EventManager.WriteUserInfo?.Invoke(nameuser, server, nameTalk);
+                    EventManager.GroupInfoEvent?.Invoke(nameuser, nameTalk);
                     EventManager.UpdateListener?.Invoke(uniqueKey);
 
                     int volume = 100;

@@ -26,8 +26,9 @@ namespace AppTests
                 "ptt down", "wait 1000", "ptt up", "wait 1500", "broadcast android.intent.action.CHANNELDOWN.down", "wait 2000"]);
 
             Assert.Contains("#Telo_TextCenter \"Talk Group 1\"", run.Screens.Substring(run.Screens.IndexOf("> tap CheckHomeItem[0]")));
-            // The home group's talk, with no window open, is heard: the panel names its talker.
+            // The home group's talk, with no window open, is heard: the panel and the sub-display name its talker.
             Assert.Contains("#Telo_TextBot \"(Operator)\"", run.Screens.Substring(run.Screens.IndexOf("> wait 2500")));
+            Assert.Contains("[sub-display] \"Talk Group 1\" \"Operator\"", run.Screens.Substring(run.Screens.IndexOf("> wait 2500")));
             Assert.Contains("#Telo_TextCenter \"Talk Group 2\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 3000")));
             Assert.Matches("(?s)INVITE from 1001 to group:1:.*BYE from 1001.*INVITE from 1001 to group:2:", run.Server);
             // After a talk in group 2's PTT window (whose call stays), group 1 is called in a call of its own.
