@@ -48,6 +48,10 @@ namespace AppTests
             Assert.Contains("Notification: ALARM: Radio 1002", After(run.Screens, "screen"));
             // The alarm tone is the app's asset (Sounds/alarm.mp3); without it nothing plays.
             Assert.Contains("* sound:", After(run.Screens, "screen"));
+            // Each play lasts the tone's length (about a second, 11 plays): while they go on, the alarm vibrates and flashes every 1.4 s.
+            var playing = After(run.Screens, "wait 1500").Split("> tap BtnShake")[0];
+            Assert.Contains("* sound:", playing);
+            Assert.Contains("* torch on", playing);
             // The pre-alarm after it, all its effects off, does not repeat the alarm's flash in its countdown.
             Assert.Contains("Alarm will be triggered after 10 sec.", After(run.Screens, "shake"));
             Assert.DoesNotContain("* torch on", After(run.Screens, "wait 3000"));

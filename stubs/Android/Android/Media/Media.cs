@@ -1,5 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): android.media playback and recording. There is no sound
-// hardware: a started player plays nothing and completes at once (unless it loops); a sound pool loads and
+// hardware: a started player plays nothing and completes after its source's length (unless it loops; a WAV
+// header's or MP3 frames' length, at once for a source of no known length); a sound pool loads and
 // "plays" its sounds; the microphone (AudioRecord) hears silence at the real pace; the recorder records it from
 // start to stop into the file it was given (AAC in MPEG-4 or 3GPP, with the codec and muxer of Codec.cs);
 // ringtones play nothing.
@@ -63,7 +64,7 @@ namespace Android.Media
 
         public bool Looping { get; set; }
 
-        public int Duration => 0;
+        public int Duration => (int)_length;
 
         public int CurrentPosition => 0;
 
@@ -72,6 +73,47 @@ namespace Android.Media
         public PlaybackParams PlaybackParams { get; set; } = new PlaybackParams();
 
         string _source;
+        long _length, _position, _started;
+        float _speed = 1;
+
+        /// <summary>The position (ms) reached: where it was started, paused or sought, and while it plays the time since at its speed.</summary>
+        long Position => IsPlaying ? Math.Min(_length, _position + (long)((System.Environment.TickCount64 - _started) * _speed)) : _position;
+
+        /// <summary>The length (ms) of the WAV or MP3 (MPEG audio layer III) data of the file from offset on: the WAV header's
+        /// data size at its byte rate, or the sum of the MP3 frames (after an ID3v2 tag); 0 for no file or other data.</summary>
+        static long LengthOf(string path, long offset = 0, long length = -1)
+        {
+            if (path == null || !File.Exists(path))
+                return 0;
+            var b = File.ReadAllBytes(path);
+            int i = (int)Math.Min(offset, b.Length), end = length < 0 ? b.Length : (int)Math.Min(b.Length, i + length);
+            bool Is(int at, string id) => at + id.Length <= end && System.Text.Encoding.ASCII.GetString(b, at, id.Length) == id;
+            if (Is(i, "RIFF") && Is(i + 8, "WAVE"))
+            {
+                long byteRate = 0;
+                for (i += 12; i + 8 <= end; i += 8 + (int)(BitConverter.ToUInt32(b, i + 4) + 1 & ~1u))
+                    if (Is(i, "fmt ") && i + 20 <= end)
+                        byteRate = BitConverter.ToUInt32(b, i + 16);
+                    else if (Is(i, "data") && byteRate > 0)
+                        return Math.Min(BitConverter.ToUInt32(b, i + 4), end - i - 8) * 1000L / byteRate;
+                return 0;
+            }
+            if (Is(i, "ID3") && i + 10 <= end)
+                i += 10 + (b[i + 6] << 21 | b[i + 7] << 14 | b[i + 8] << 7 | b[i + 9]);
+            double ms = 0;
+            for (int frame; i + 4 <= end && b[i] == 0xFF && (b[i + 1] & 0xE0) == 0xE0; i += frame)
+            {
+                int version = b[i + 1] >> 3 & 3, layer = b[i + 1] >> 1 & 3, bitrate = b[i + 2] >> 4, rate = b[i + 2] >> 2 & 3;
+                // version 3 is MPEG 1, 2 MPEG 2, 0 MPEG 2.5; layer 1 is layer III.
+                if (version == 1 || layer != 1 || bitrate == 0 || bitrate == 15 || rate == 3)
+                    break;
+                int hz = new[] { 44100, 48000, 32000 }[rate] >> (version == 3 ? 0 : version == 2 ? 1 : 2), samples = version == 3 ? 1152 : 576;
+                int kbps = (version == 3 ? new[] { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 } : new[] { 0, 8, 16, 24, 32, 40, 48, 56, 64, 80, 96, 112, 128, 144, 160 })[bitrate];
+                frame = samples / 8 * kbps * 1000 / hz + (b[i + 2] >> 1 & 1);
+                ms += samples * 1000.0 / hz;
+            }
+            return (long)ms;
+        }
 
         public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { _source = AndroidHost.Layouts.NameOf("Raw", resid) };
 
@@ -83,17 +125,22 @@ namespace Android.Media
 
         public void SetOnPreparedListener(IOnPreparedListener listener) => _prepared = listener;
 
-        public void SetDataSource(string path) => _source = path;
+        public void SetDataSource(string path) => _length = LengthOf(_source = path);
 
         public void SetSurface(Android.Views.Surface surface) { }
 
-        public void SetDataSource(Context context, Android.Net.Uri uri) => _source = uri?.ToString();
+        /// <summary>A file: URI or a plain path is the file; a content: URI has no provider here (no length).</summary>
+        public void SetDataSource(Context context, Android.Net.Uri uri)
+        {
+            _source = uri?.ToString();
+            _length = LengthOf(uri?.Scheme == "content" ? null : uri?.Path);
+        }
 
-        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { }
+        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) => _length = LengthOf(fd?.Path, offset, length);
 
-        public void SetDataSource(Java.IO.FileDescriptor fd) { }
+        public void SetDataSource(Java.IO.FileDescriptor fd) => _length = LengthOf(fd?.Path);
 
-        public void SetDataSource(Android.Content.Res.AssetFileDescriptor afd) { }
+        public void SetDataSource(Android.Content.Res.AssetFileDescriptor afd) => _length = LengthOf(afd?.FileDescriptor.Path, afd?.StartOffset ?? 0, afd?.Length ?? -1);
 
         public void SetAudioStreamType([GeneratedEnum] Stream streamtype) { }
 
@@ -112,34 +159,53 @@ namespace Android.Media
             Prepared?.Invoke(this, EventArgs.Empty);
         }, 0, null);
 
-        /// <summary>Plays nothing (prints one line): a player that does not loop completes at once (on the main thread).</summary>
+        /// <summary>Plays nothing (prints one line as it starts): a player that does not loop completes (on the main thread) when
+        /// the rest of its source from its position has played at its speed; a completed one starts again from the beginning.</summary>
         public void Start()
         {
             if (!IsPlaying)
                 AndroidHost.Device.Show("sound: " + (_source ?? "media") + (Looping ? " (looping)" : ""));
+            _position = Position;
+            _started = System.Environment.TickCount64;
+            _speed = PlaybackParams.Speed;
             IsPlaying = true;
+            var token = _run = new object();
             if (Looping)
                 return;
-            var token = _run = new object();
             Looper.MainLooper.Enqueue(() =>
             {
                 if (_run != token)
                     return;
                 IsPlaying = false;
+                _position = 0;
                 _completion?.OnCompletion(this);
                 Completion?.Invoke(this, EventArgs.Empty);
-            }, 0, token);
+            }, (long)((_length - _position) / _speed), token);
         }
 
-        public void Pause() => IsPlaying = false;
+        public void Pause()
+        {
+            _position = Position;
+            IsPlaying = false;
+            _run = null;
+        }
 
         public void Stop()
         {
             IsPlaying = false;
             _run = null;
+            _position = 0;
         }
 
-        public void SeekTo(int msec) { }
+        /// <summary>Moves the position; a player that plays goes on from there, heard again (one more line).</summary>
+        public void SeekTo(int msec)
+        {
+            bool playing = IsPlaying;
+            Pause();
+            _position = msec;
+            if (playing)
+                Start();
+        }
 
         public void Reset() => Stop();
 
