@@ -1,6 +1,8 @@
-// Stand-in for the Android platform: AndroidX RecyclerView. The view makes a holder (OnCreateViewHolder) and
-// binds it (OnBindViewHolder) for every item of its adapter when the adapter is set and whenever the adapter
-// reports a change, and shows their item views in order, so a screen print lists the rows. When the screen is
+// Stand-in for the Android platform: AndroidX RecyclerView. The view shows every item of its adapter, in order, so a
+// screen print lists the rows: each row has a holder of its view type, bound (OnBindViewHolder) when the adapter is set
+// and again when the adapter reports a change (an item change binds just those rows). The holders are kept: a row
+// keeps its own, a holder that no row needs waits in the pool (OnViewRecycled) for a row of its type, and only a row
+// that finds no free holder of its type gets a new one (OnCreateViewHolder). When the screen is
 // next drawn (AndroidHost.Screen.Draw) a list whose adapter holds another number of items than it shows is laid
 // out again, as Android's layout pass does for rows added without a notify. Scrolling only
 // records the position. ItemTouchHelper attaches its callback; no swipe happens unless a host drives it.
@@ -85,19 +87,19 @@ namespace AndroidX.RecyclerView.Widget
 
             public virtual void OnViewRecycled(Java.Lang.Object holder) { }
 
-            void Changed()
+            void Changed(int positionStart = NoPosition, int itemCount = 0)
             {
                 foreach (var v in Views.ToArray())
-                    v.Refill();
+                    v.Refill(positionStart, itemCount);
             }
 
             public void NotifyDataSetChanged() => Changed();
-            public void NotifyItemChanged(int position) => Changed();
-            public void NotifyItemChanged(int position, Java.Lang.Object payload) => Changed();
+            public void NotifyItemChanged(int position) => Changed(position, 1);
+            public void NotifyItemChanged(int position, Java.Lang.Object payload) => Changed(position, 1);
             public void NotifyItemInserted(int position) => Changed();
             public void NotifyItemRemoved(int position) => Changed();
             public void NotifyItemMoved(int fromPosition, int toPosition) => Changed();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed();
+            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed(positionStart, itemCount);
             public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed();
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed();
         }
@@ -158,6 +160,7 @@ namespace AndroidX.RecyclerView.Widget
         LayoutManager _layout;
         readonly List<OnScrollListener> _scroll = new List<OnScrollListener>();
         readonly List<ViewHolder> _holders = new List<ViewHolder>();
+        readonly List<ViewHolder> _pool = new List<ViewHolder>();
         internal int ScrolledTo;
 
         public RecyclerView(Context context) : base(context) { }
@@ -190,6 +193,12 @@ namespace AndroidX.RecyclerView.Widget
             {
                 _adapter.Views.Remove(this);
                 _adapter.OnDetachedFromRecyclerView(this);
+            }
+            if (_adapter != adapter)
+            {
+                // Another adapter's holders are no use to this one.
+                _holders.Clear();
+                _pool.Clear();
             }
             _adapter = adapter;
             if (adapter != null)
@@ -255,10 +264,25 @@ namespace AndroidX.RecyclerView.Widget
                 Refill();
         }
 
-        /// <summary>A holder per item, bound in order; the item views are this view's children.</summary>
-        internal void Refill()
+        /// <summary>A holder per item, bound in order; the item views are this view's children. Changed items of
+        /// unchanged types (positionStart, itemCount) only bind their rows' holders again.</summary>
+        internal void Refill(int positionStart = NoPosition, int itemCount = 0)
         {
+            if (_adapter != null && positionStart >= 0 && _adapter.ItemCount == _holders.Count)
+            {
+                int end = Math.Min(positionStart + itemCount, _holders.Count);
+                int changed = positionStart;
+                while (changed < end && _holders[changed].Type == _adapter.GetItemViewType(changed))
+                    changed++;
+                if (changed >= end)
+                {
+                    for (int i = positionStart; i < end; i++)
+                        _adapter.OnBindViewHolder(_holders[i], i, new List<Java.Lang.Object>());
+                    return;
+                }
+            }
             RemoveAllViews();
+            _pool.AddRange(_holders);
             _holders.Clear();
             if (_adapter == null)
                 return;
@@ -266,13 +290,26 @@ namespace AndroidX.RecyclerView.Widget
             for (int i = 0; i < count; i++)
             {
                 int type = _adapter.GetItemViewType(i);
-                var holder = _adapter.OnCreateViewHolder(this, type);
-                holder.Type = type;
+                // The row's own holder first, then a free one of its type, else a new one.
+                var holder = _pool.Find(h => h.Type == type && h.Position == i) ?? _pool.Find(h => h.Type == type);
+                if (holder != null)
+                    _pool.Remove(holder);
+                else
+                {
+                    holder = _adapter.OnCreateViewHolder(this, type);
+                    holder.Type = type;
+                }
                 holder.Position = i;
                 _adapter.OnBindViewHolder(holder, i, new List<Java.Lang.Object>());
                 _holders.Add(holder);
                 AddView(holder.ItemView);
             }
+            foreach (var holder in _pool)
+                if (holder.Position != NoPosition)
+                {
+                    holder.Position = NoPosition;
+                    _adapter.OnViewRecycled(holder);
+                }
         }
     }
 
