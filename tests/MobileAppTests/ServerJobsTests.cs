@@ -90,12 +90,12 @@ namespace AppTests
         }
 
         /// <summary>A group call heard is recorded (the far end's audio), and so is an own PTT talk in its window after it (the microphone's
-        /// silence, for the time talked); Recent Calls' Playback plays the recordings.</summary>
+        /// silence, for the time talked); Recent Calls' Playback plays the recordings one after the other.</summary>
         [Fact]
         public void AHeardCallIsRecordedAndPlayedBack()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
-                "press PttButton", "wait 2000", "release PttButton", "wait 500", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 1500"]);
+                "press PttButton", "wait 2000", "release PttButton", "wait 500", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 5500"]);
 
             var played = System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
             Assert.Equal(2, played.Count);
