@@ -2228,7 +2228,7 @@ namespace GartaRo
                 bitmap = await ThumbnailUtils.CreateVideoThumbnailAsync(file.PathFile, ThumbnailKind.MiniKind);
             }
             string oldPrew = file.PathPreviewFile;
-            string pathPrev = AndroidFileManager.GetFilePath(file.UUIDNameWithoutExt, file.Ext, OpenFileType.Preview, false, true);
+            string pathPrev = AndroidFileManager.GetFilePath(file.UUIDNameWithoutExt, file.Ext, OpenFileType.PreviewBig, false, true);
             file.PathPreviewFile = pathPrev;
             byte[] bufferPrev = await DataImages.ImageCompressor(file.PathFile, NavigationUi.Instance.SizePrev, 50,
                   Bitmap.CompressFormat.Jpeg, bitmap, 1024);

@@ -38,20 +38,21 @@ namespace AppTests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(run.Server, "state=Readed"));
         }
 
-        /// <summary>A file sent from one app's chat shows in the recipient's chat, is downloaded there (a tap asks its state, the next fetches it with its CRC) and opens; a picture after it too, in the open chat's waits.</summary>
+        /// <summary>A file sent from one app's chat shows in the recipient's chat, is downloaded there (a tap on its state icon asks its state, the next fetches it with its CRC)
+        /// and opens; a picture after it too, in the open chat's waits: once fetched it shows in its row, and a tap on it opens it.</summary>
         [Fact]
         public void AReceivedFileIsDownloadedAndOpens()
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("attach-").FullName, "note.txt");
             File.WriteAllText(file, "hello");
-            // A picture (its PNG header).
+            // A picture (an 8x8 PNG).
             var photo = Path.Combine(Path.GetDirectoryName(file), "photo.png");
-            File.WriteAllBytes(photo, [0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 64, 0, 0, 0, 64]);
+            File.WriteAllBytes(photo, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mNocFDAihiGlgQA+gM4AbcBROQAAAAASUVORK5CYII="));
 
             var runs = AppRun.StartTwo("GartaRo.dll",
                 [.. AppRun.MobileLogin(), "tap CANCEL", "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1004", "wait 20000",
-                 "tap image_message[0]", "wait 3000", "tap image_message[0]", "wait 3000", "tap image_message[0]", "wait 1500",
-                 "tap image_message[1]", "wait 3000", "tap image_message[1]", "wait 3000"],
+                 "tap imageFile[0]", "wait 3000", "tap imageFile[0]", "wait 3000", "tap imageFile[0]", "wait 1500",
+                 "tap imageFile[1]", "wait 3000", "tap image_message", "wait 3000"],
                 ["wait 4000", .. AppRun.MobileLogin("1004", "1004"), "tap CANCEL", "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1001",
                  "wait 800", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1000",
                  "tap action_attach", "tap FileLayout", "file " + photo, "tap button_chatbox_send", "wait 3000"]);
@@ -66,6 +67,7 @@ namespace AppTests
             // Each downloaded once (its finish answered, nothing asked again), the text equal to the bytes sent; the app did not stall.
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(runs[0].Server, "DATASESSION from 1001 mode=download; fileType=attachment").Count);
             Assert.Matches("act=android.intent.action.VIEW dat=\\S+/Image/\\S+\\.png", runs[0].Screens);
+            Assert.Contains("#image_message [image 8x8]", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> wait 3000")));
             Assert.DoesNotContain("did not answer", runs[0].Screens);
             Assert.DoesNotContain("lostData", runs[0].Server);
             Assert.Equal("hello", File.ReadAllText(opened.Groups[1].Value));
