@@ -159,7 +159,7 @@ namespace GartaRo
                     {
                         switch (fileType)
                         {
-                            case OpenFileType.Image:
+                            case OpenFileType.Picture:
                                 data = await AndroidBase.DataImages.ImageCompressor(pathOrigin, NavigationUi.Instance.SizePrev, 50, Android.Graphics.Bitmap.CompressFormat.Jpeg);
                                 break;
                             case OpenFileType.Video:

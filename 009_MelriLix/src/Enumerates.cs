@@ -620,7 +620,7 @@ public enum OpenFileType
     Music = 50,
     PUBLIC_DOWNLOAD = 51,
     Photo = 52,
-    Picture = 53,
+    Picture = Image,
     SendFile = 54,
     Undefined = 55,
     Videos = 56,
