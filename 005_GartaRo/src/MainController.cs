@@ -471,6 +471,8 @@ namespace GartaRo
         protected override void SaveHomeGroup()
         {
             MessageParser.Instance.SaveHomeGroup();
+            // The server's home group is kept with it, so a restart with the same server default keeps the user's choice.
+            DataValues.Instance.ServerHomeGroup = AppData.ServerHomeGroup;
         }
 
         public override void SaveProfileType(bool tls, string profile = "", int index = -1)

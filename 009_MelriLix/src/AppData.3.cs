@@ -1026,7 +1026,6 @@ public class AppData
                     }
 
                     ServerHomeGroup = idTarget;
-                    EventManager.ServerHomeGroupChanged?.Invoke(ServerHomeGroup);
                     UpdateGroupHome(idTarget);
                     MessageKeyType messageKeyType = new MessageKeyType
                     {

@@ -68,15 +68,6 @@ public class DataValuesBase
 
 
 	/// <summary>
-	/// The server home group is stored as soon as AppData.SetServerHomeGoup sets it: the register
-	/// event's SaveServerData runs before that.
-	/// </summary>
-	public DataValuesBase()
-	{
-		EventManager.ServerHomeGroupChanged = value => ServerHomeGroup = value;
-	}
-
-	/// <summary>
 	/// Loads the button mappings into AppData first, then the server service flags and
 	/// subscriptions.
 	/// </summary>

@@ -220,7 +220,6 @@ public class EventManager
     public static Action<bool> LocationPermissionAction;
     public static Action<string, string, long,string,int> DownloadSession;
     public static Action UpdateHomeGroup;
-    public static Action<string> ServerHomeGroupChanged;
     public static Action<string> UpdateListener;
     public static Action<string,string> FileAsk;
     public static Action<string,string> MessageAsk;
