@@ -158,7 +158,7 @@ namespace GartaRo
 						}
 						break;
 						
-					case TypeWindow.RecentRecords:
+					case TypeWindow.RecentDetails:
 						
 						historyPos = _adapter.GetItem(position);
 						// Only entries with at least one recording open the recordings view.

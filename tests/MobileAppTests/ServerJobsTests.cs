@@ -92,12 +92,14 @@ namespace AppTests
         }
 
         /// <summary>A group call heard is recorded (the far end's audio), and so is an own PTT talk in its window after it (the microphone's
-        /// silence, for the time talked); Recent Calls' Playback plays the recordings one after the other.</summary>
+        /// silence, for the time talked); Recent Calls' Playback plays the recordings one after the other, and the call's records (its details' row)
+        /// list each record with its own length.</summary>
         [Fact]
         public void AHeardCallIsRecordedAndPlayedBack()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "wait 2000", "server groupcall 1 1001", "wait 4000", "server bye", "wait 1500",
-                "press PttButton", "wait 2000", "release PttButton", "wait 500", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 5500"]);
+                "press PttButton", "wait 2000", "release PttButton", "wait 500", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 5500",
+                "tap typeText[0]", "wait 500", "tap info[0]", "wait 1000", "tap typeText[0]", "wait 1000"]);
 
             var played = System.Text.RegularExpressions.Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
             Assert.Equal(2, played.Count);
@@ -105,6 +107,11 @@ namespace AppTests
             Assert.True(new FileInfo(played[0].Groups[1].Value).Length > 44 + 2 * 8000 * 3);
             // The 2 s talked: more than 1.5 s of samples.
             Assert.True(new FileInfo(played[1].Groups[1].Value).Length > 44 + 2 * 8000 * 1.5);
+            // Each record's row shows its length, the whole seconds of its samples: the heard one the operator's, the talked one the user's.
+            var records = run.Screens.Substring(run.Screens.LastIndexOf("> tap typeText[0]")).Split("(row ");
+            Assert.Contains("TextView \"CONVERSATION DETAILS\"", records[0]);
+            Assert.Contains("#textday \"" + (new FileInfo(played[0].Groups[1].Value).Length - 44) / 16000 + " sec.\"", System.Array.Find(records, r => r.Contains("#typeText \"Operator\"")));
+            Assert.Contains("#textday \"" + (new FileInfo(played[1].Groups[1].Value).Length - 44) / 16000 + " sec.\"", System.Array.Find(records, r => r.Contains("#typeText \"Me:\"")));
         }
 
         /// <summary>A contact row's video icon opens a video call to the radio, which connects once the server answers: its time runs instead of WAITING.</summary>

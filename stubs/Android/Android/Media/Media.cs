@@ -81,7 +81,7 @@ namespace Android.Media
 
         /// <summary>The length (ms) of the WAV or MP3 (MPEG audio layer III) data of the file from offset on: the WAV header's
         /// data size at its byte rate, or the sum of the MP3 frames (after an ID3v2 tag); 0 for no file or other data.</summary>
-        static long LengthOf(string path, long offset = 0, long length = -1)
+        internal static long LengthOf(string path, long offset = 0, long length = -1)
         {
             if (path == null || !File.Exists(path))
                 return 0;
@@ -593,12 +593,14 @@ namespace Android.Media
         VideoRotation = 24,
     }
 
-    /// <summary>Reads no media: every key is unknown (null).</summary>
+    /// <summary>Reads a file's length: Duration is the ms of its WAV or MP3 data, as the media player reads it (null for
+    /// other data); other keys are unknown (null). A file provider's content://AUTHORITY/files/PATH is that file.</summary>
     public class MediaMetadataRetriever : Java.Lang.Object
     {
-        public void SetDataSource(string path) { }
-        public void SetDataSource(Context context, Android.Net.Uri uri) { }
-        public string ExtractMetadata([GeneratedEnum] MetadataKey keyCode) => null;
+        string _path;
+        public void SetDataSource(string path) => _path = path;
+        public void SetDataSource(Context context, Android.Net.Uri uri) => _path = uri?.Scheme == "content" && uri.Path.StartsWith("/files/") ? uri.Path.Substring(6) : uri?.Path;
+        public string ExtractMetadata([GeneratedEnum] MetadataKey keyCode) => keyCode == MetadataKey.Duration && MediaPlayer.LengthOf(_path) is long ms && ms > 0 ? ms.ToString() : null;
         public Android.Graphics.Bitmap GetFrameAtTime(long timeUs) => null;
         public Android.Graphics.Bitmap FrameAtTime => null;
         public void Release() { }
