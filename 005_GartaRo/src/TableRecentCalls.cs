@@ -56,7 +56,7 @@ namespace GartaRo
 			{
 				switch(MainController.Instance.RecentCalls.CurrentType)
 				{
-					case TypeWindow.RecentRecords:
+					case TypeWindow.RecordsCalls:
 						// Any open confirmation is cancelled first, so only one delete dialog
 						// exists at a time.
 						CloseAlerts();
@@ -158,7 +158,7 @@ namespace GartaRo
 						}
 						break;
 						
-					case TypeWindow.RecentDetails:
+					case TypeWindow.RecordsCalls:
 						
 						historyPos = _adapter.GetItem(position);
 						// Only entries with at least one recording open the recordings view.

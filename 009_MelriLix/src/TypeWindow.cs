@@ -16,6 +16,7 @@ public enum TypeWindow
     RecentRoot = 10,
     RecentDetails = 11,
     RecentRecords = 12,
+    RecordsCalls = RecentDetails,
     DuplexCall = 13,
     VideoCall = 14,
     LW = 15,
