@@ -180,10 +180,23 @@ namespace DispatchServer
 
         /// <summary>The data channel of the data sessions: the client's echo packet (payload type 127)
         /// comes back as it is, which tells the client the channel is open; a data packet (126) of an
-        /// upload is kept at its offset (the RTP timestamp). Each SSRC's address is where a download goes.</summary>
+        /// upload is kept at its offset (the RTP timestamp). Each SSRC's address is where a download goes.
+        /// A packet is taken from the socket only under the gate (TakeDataPackets), so none is held
+        /// half-taken while an upload's finish looks at what has come.</summary>
         void DataChannelLoop()
         {
             while (true)
+            {
+                _dataChannel.Client.Poll(-1, SelectMode.SelectRead);
+                lock (_gate)
+                    TakeDataPackets();
+            }
+        }
+
+        /// <summary>Takes the packets waiting on the data channel (the caller holds the gate).</summary>
+        void TakeDataPackets()
+        {
+            while (_dataChannel.Client.Poll(0, SelectMode.SelectRead))
             {
                 var from = new IPEndPoint(IPAddress.Any, 0);
                 try
@@ -192,18 +205,15 @@ namespace DispatchServer
                     if (p.Length < 12)
                         continue;
                     uint ssrc = (uint)((p[8] << 24) | (p[9] << 16) | (p[10] << 8) | p[11]);
-                    lock (_gate)
+                    _channels[ssrc] = from;
+                    if ((p[1] & 0x7F) == 127 && _opened.Count > 0)
                     {
-                        _channels[ssrc] = from;
-                        if ((p[1] & 0x7F) == 127 && _opened.Count > 0)
-                        {
-                            _userChannels[_opened[0]] = from;
-                            _opened.RemoveAt(0);
-                        }
-                        var upload = _uploads.Values.FirstOrDefault(u => u.Ssrc == ssrc);
-                        if ((p[1] & 0x7F) == 126 && upload != null)
-                            upload.Parts[(p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7]] = p.Skip(12).ToArray();
+                        _userChannels[_opened[0]] = from;
+                        _opened.RemoveAt(0);
                     }
+                    var upload = _uploads.Values.FirstOrDefault(u => u.Ssrc == ssrc);
+                    if ((p[1] & 0x7F) == 126 && upload != null)
+                        upload.Parts[(p[4] << 24) | (p[5] << 16) | (p[6] << 8) | p[7]] = p.Skip(12).ToArray();
                     if ((p[1] & 0x7F) == 127)
                         _dataChannel.Send(p, p.Length, from);
                 }
@@ -741,6 +751,7 @@ namespace DispatchServer
                     reply += "mode=upload\r\nsessionId=" + session + "\r\n";
                     break;
                 case "finish" when _uploads.TryGetValue(session, out var upload):
+                    TakeDataPackets(); // the packets the client sent before its finish
                     var lost = Lost(upload);
                     reply += "mode=finish\r\nsessionId=" + session + "\r\n" + string.Join("", lost.Select(x => "lostData=" + x + "\r\n"));
                     if (lost.Count == 0)

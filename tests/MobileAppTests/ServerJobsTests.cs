@@ -44,7 +44,11 @@ namespace AppTests
         public void AReceivedFileIsDownloadedAndOpens()
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("attach-").FullName, "note.txt");
-            File.WriteAllText(file, "hello");
+            // 2,800 bytes: two 1024-byte chunks and a short last one.
+            var note = "";
+            for (int i = 0; i < 100; i++)
+                note += "hello, line " + i.ToString("D3") + " of the note\n";
+            File.WriteAllText(file, note);
             // A picture (an 8x8 PNG).
             var photo = Path.Combine(Path.GetDirectoryName(file), "photo.png");
             File.WriteAllBytes(photo, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mNocFDAihiGlgQA+gM4AbcBROQAAAAASUVORK5CYII="));
@@ -57,20 +61,21 @@ namespace AppTests
                  "wait 800", "tap action_attach", "tap FileLayout", "file " + file, "tap button_chatbox_send", "wait 1000",
                  "tap action_attach", "tap FileLayout", "file " + photo, "tap button_chatbox_send", "wait 3000"]);
 
-            var id = System.Text.RegularExpressions.Regex.Match(runs[0].Server, "ATTACHMENT (\\S+\\.txt) from 1004 \\(5 bytes\\)").Groups[1].Value;
+            var id = System.Text.RegularExpressions.Regex.Match(runs[0].Server, "ATTACHMENT (\\S+\\.txt) from 1004 \\(" + new FileInfo(file).Length + " bytes\\)").Groups[1].Value;
             Assert.NotEqual("", id);
             Assert.Contains("TEXT from 1004 to radio:1001:Radio 1001:  (passed on to 1001)", runs[0].Server);
             Assert.Contains("#text_Filename \"note.txt\"", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> tap Radio 1004")));
             Assert.Contains("DATASESSION from 1001 mode=download; fileType=attachment; sessionId=", runs[0].Server);
             var opened = System.Text.RegularExpressions.Regex.Match(runs[0].Screens, "StartActivity: Intent \\{ act=android.intent.action.VIEW dat=content://[^/]+/files(\\S+/Files/" + id.Replace(".", "\\.") + ") \\}");
             Assert.True(opened.Success);
-            // Each downloaded once (its finish answered, nothing asked again), the text equal to the bytes sent; the app did not stall.
+            // Each uploaded and downloaded once (its finish answered, nothing asked again), the text equal to the bytes sent; the app did not stall.
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(runs[0].Server, "DATASESSION from 1001 mode=download; fileType=attachment").Count);
             Assert.Matches("act=android.intent.action.VIEW dat=\\S+/Image/\\S+\\.png", runs[0].Screens);
             Assert.Contains("#image_message [image 8x8]", runs[0].Screens.Substring(runs[0].Screens.LastIndexOf("> wait 3000")));
             Assert.DoesNotContain("did not answer", runs[0].Screens);
             Assert.DoesNotContain("lostData", runs[0].Server);
-            Assert.Equal("hello", File.ReadAllText(opened.Groups[1].Value));
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(runs[0].Server, "DATASESSION from 1004 mode=finish").Count);
+            Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(opened.Groups[1].Value));
         }
 
         /// <summary>A group call from the console shows as the group's call with its talker, who keeps the floor against the app's PTT; the app's
