@@ -28,19 +28,36 @@ namespace AppTests
             Assert.Matches("#label_ico_text \"(02:00|01:59)\"", After(run, "screen"));
         }
 
-        /// <summary>The Messages tab's add button opens the recipient chooser; a radio's and a group's chat send to them.</summary>
+        /// <summary>
+        /// The Messages tab's add button opens the recipient chooser; after a section is folded and opened again (its rows'
+        /// holders now bound to other rows), a radio's and a group's chat send to them.
+        /// </summary>
         [Fact]
         public void ChooserChatSendsToTheChosenRadioAndGroup()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Radio 1002", "wait 800",
+                [.. AppRun.MobileLogin(), "tap Messages", "tap btn_navigate_messages", "wait 500", "tap DISPATCHERS", "tap DISPATCHERS", "tap Radio 1002", "wait 800",
                  "type edittext_chatbox hi radio", "tap button_chatbox_send", "wait 1000",
-                 "tap Messages", "tap btn_navigate_messages", "wait 500", "tap Talk Group 2", "wait 800",
+                 "tap Messages", "tap btn_navigate_messages", "wait 500", "tap DISPATCHERS", "tap DISPATCHERS", "tap Talk Group 2", "wait 800",
                  "type edittext_chatbox hi group", "tap button_chatbox_send", "wait 1000"]);
 
             Assert.Contains("TextView \"CHOOSE A RECIPIENT\"", run.Screens);
             Assert.Contains("TEXT from 1001 to radio:1002:Radio 1002: hi radio", run.Server);
             Assert.Contains("TEXT from 1001 to group:2:Talk Group 2: hi group", run.Server);
+        }
+
+        /// <summary>A received row names its sender in a group's chat only: a radio's chat opened after it shows no name.</summary>
+        [Fact]
+        public void ReceivedRowsNameTheSenderInAGroupChatOnly()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "server msg 1 1001 group hello", "server msg 1002 1001 radio hello", "wait 1000", "tap Messages", "wait 800",
+                 "tap Talk Group 1", "wait 1500", "back", "wait 800", "tap Radio 1002", "wait 1501"]);
+
+            Assert.Contains("#text_message_name \"Talk Group 1\"", After(run, "wait 1500").Split("> back")[0]);
+            var radio = After(run, "wait 1501");
+            Assert.Contains("#text_message_body \"radio hello\"", radio);
+            Assert.DoesNotContain("#text_message_name", radio);
         }
 
         /// <summary>A send with nothing typed and nothing attached sends nothing; the typed text then goes once.</summary>
