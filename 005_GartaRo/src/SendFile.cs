@@ -665,6 +665,12 @@ namespace GartaRo
                                 size = (int)SourceStream.Length;
                                 markerValue = 1;
                             }
+                            // A range that starts in the file's last, shorter chunk is read into
+                            // just the bytes left, as the first send does, so it carries no zeros
+                            // and is stamped with its own offset.
+                            long sizeLeft = SourceStream.Length - time;
+                            if (sizeLeft <= size && sizeLeft > 0)
+                                size = (int)sizeLeft;
                             byte[] packet = new byte[size];
                             try
                             {

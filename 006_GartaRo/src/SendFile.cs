@@ -649,6 +649,15 @@ namespace GartaRo
                             markerValue = 1;
                         }
 
+                        // A range that starts in the file's last, shorter chunk is read into just
+                        // the bytes left, as the first send does, so it carries no zeros and is
+                        // stamped with its own offset.
+                        var dataLeft = fs.Length - startPosition;
+                        if (dataLeft <= size && dataLeft > 0)
+                        {
+                            size = (int)dataLeft;
+                        }
+
                         var packet = new byte[size];
                         try
                         {
