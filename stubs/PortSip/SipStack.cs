@@ -1,8 +1,8 @@
 // Stand-in for the SIP SDK (PortSIP VoIP SDK), which no package registry serves: the SIP engine
 // behind PortSipLib. One UDP socket; one thread receives, answers and raises the callbacks, and
 // between packets resends unanswered requests (RFC 3261 timers, 32 s limit = local 408) and
-// refreshes the registration (answering a digest challenge, RFC 2617). A second UDP socket, the
-// calls' audio port, takes the far end's RTP. State changes under one lock; sends and callbacks run after it.
+// refreshes the registration (answering a digest challenge, RFC 2617). Each call has a UDP socket of its
+// own, its audio port, which takes its far end's RTP. State changes under one lock; sends and callbacks run after it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +34,6 @@ namespace PortSIP
 
         string _user, _displayName, _domain, _authName, _password;
         string _challenge; // the server's last WWW-Authenticate to a REGISTER
-        Socket _rtp;       // the media port: RTP from the far end raises onReceivedRTPPacket
         IPEndPoint _server;
 
         string _regCallId, _regTag;
@@ -73,6 +72,7 @@ namespace PortSIP
             public bool Incoming, Answered, Established, Video;
             public string CallId, LocalTag, RemoteTag, LocalUri, LocalName, RemoteUri, RemoteName, RemoteTarget, LastAck;
             public IPEndPoint Peer, RemoteMedia;
+            public Socket Rtp; // the call's media port: RTP from its far end raises onReceivedRTPPacket
             public int LocalSeq;
             public SipMessage Invite;
             public ClientTx InviteTx;
@@ -161,8 +161,8 @@ namespace PortSIP
                 _running = false;
                 _socket?.Close();
                 _socket = null;
-                _rtp?.Close();
-                _rtp = null;
+                foreach (var s in _sessions.Values)
+                    s.Rtp?.Close();
                 receiver = _receiver;
                 _receiver = null;
                 _clientTxs.Clear();
@@ -341,14 +341,14 @@ namespace PortSIP
             return tx;
         }
 
-        string Sdp(bool audio, bool video, string direction)
+        string Sdp(bool audio, bool video, string direction, Session s)
         {
             var sdp = new StringBuilder("v=0\r\no=- " + _localPort + " " + NextId() + " IN IP4 " + _localIP + "\r\ns=-\r\nc=IN IP4 " + _localIP + "\r\nt=0 0\r\n");
             if (audio)
             {
                 var codecs = _audioCodecs.Count > 0 ? _audioCodecs : new List<AUDIOCODEC_TYPE> { AUDIOCODEC_TYPE.AUDIOCODEC_PCMU };
                 var types = codecs.Select(c => _payloadTypes.TryGetValue(c, out var pt) ? pt : (int)c).ToList();
-                sdp.Append("m=audio " + OpenRtp() + " RTP/AVP " + string.Join(" ", types) + "\r\n");
+                sdp.Append("m=audio " + OpenRtp(s) + " RTP/AVP " + string.Join(" ", types) + "\r\n");
                 for (int i = 0; i < codecs.Count; i++)
                     sdp.Append("a=rtpmap:" + types[i] + " " + CodecName(codecs[i]) + "\r\n");
                 sdp.Append("a=" + direction + "\r\n");
@@ -356,7 +356,7 @@ namespace PortSIP
             if (video)
             {
                 var codecs = _videoCodecs.Count > 0 ? _videoCodecs : new List<VIDEOCODEC_TYPE> { VIDEOCODEC_TYPE.VIDEOCODEC_H264 };
-                sdp.Append("m=video " + (_rtpPort + 2) + " RTP/AVP " + string.Join(" ", codecs.Select(c => (int)c)) + "\r\n");
+                sdp.Append("m=video " + (OpenRtp(s) + 2) + " RTP/AVP " + string.Join(" ", codecs.Select(c => (int)c)) + "\r\n");
                 foreach (var c in codecs)
                     sdp.Append("a=rtpmap:" + (int)c + (c == VIDEOCODEC_TYPE.VIDEOCODEC_VP8 ? " VP8/90000" : " H264/90000") + "\r\n");
                 sdp.Append("a=" + direction + "\r\n");
@@ -364,24 +364,25 @@ namespace PortSIP
             return sdp.ToString();
         }
 
-        /// <summary>Binds the media port (the first free one from the RTP range) and starts its receive thread.</summary>
-        int OpenRtp()
+        /// <summary>Binds the call's media port (the first free one from the RTP range; its video's is the next but one) and starts its receive thread.</summary>
+        int OpenRtp(Session s)
         {
-            for (int port = _rtpPort; _rtp == null && port < _rtpPort + 200; port += 2)
+            for (int port = _rtpPort; s.Rtp == null && port < _rtpPort + 200; port += 4)
             {
                 var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 try
                 {
                     socket.Bind(new IPEndPoint(IPAddress.Any, port));
-                    _rtp = socket;
-                    new Thread(() => RtpLoop(socket)) { IsBackground = true, Name = "PortSipLib RTP " + port }.Start();
+                    socket.ReceiveTimeout = 200;
+                    s.Rtp = socket;
+                    new Thread(() => RtpLoop(socket, s)) { IsBackground = true, Name = "PortSipLib RTP " + port }.Start();
                 }
                 catch (SocketException)
                 {
                     socket.Dispose();
                 }
             }
-            return _rtp != null ? ((IPEndPoint)_rtp.LocalEndPoint).Port : _rtpPort;
+            return s.Rtp != null ? ((IPEndPoint)s.Rtp.LocalEndPoint).Port : _rtpPort;
         }
 
         /// <summary>The calls being recorded: the file, whether the far end's audio goes in, and since when the microphone's (outgoing only).</summary>
@@ -474,32 +475,39 @@ namespace PortSIP
             return pcm;
         }
 
-        /// <summary>RTP from a call's far end raises onReceivedRTPPacket for that call (and goes into its recording).</summary>
-        void RtpLoop(Socket socket)
+        /// <summary>RTP from a call's far end to the call's media port raises onReceivedRTPPacket for that call (and goes into its
+        /// recording); the port closes when the call is gone.</summary>
+        void RtpLoop(Socket socket, Session s)
         {
             var buffer = new byte[2048];
-            while (_running && socket == _rtp)
+            while (true)
             {
+                lock (_lock)
+                {
+                    if (!_running || !_sessions.ContainsKey(s.Id))
+                    {
+                        socket.Close();
+                        return;
+                    }
+                }
                 try
                 {
                     EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                     int length = socket.ReceiveFrom(buffer, ref from);
                     var packet = buffer.Take(length).ToArray();
-                    List<long> ids;
+                    bool heard;
                     lock (_lock)
                     {
-                        ids = _sessions.Values.Where(x => x.Established && from.Equals(x.RemoteMedia)).Select(x => x.Id).ToList();
-                        foreach (var id in ids)
-                            if (_records.TryGetValue(id, out var record) && record.incoming && Pcm(packet, length) is byte[] pcm)
-                                record.file.Write(pcm, 0, pcm.Length);
+                        heard = s.Established && from.Equals(s.RemoteMedia);
+                        if (heard && _records.TryGetValue(s.Id, out var record) && record.incoming && Pcm(packet, length) is byte[] pcm)
+                            record.file.Write(pcm, 0, pcm.Length);
                     }
-                    foreach (var id in ids)
-                        Run(new List<Action> { () => _events.onReceivedRTPPacket(id, true, packet, length) });
+                    if (heard)
+                        Run(new List<Action> { () => _events.onReceivedRTPPacket(s.Id, true, packet, length) });
                 }
                 catch (Exception)
                 {
-                    if (socket != _rtp)
-                        return;
+                    // No packet within the wait (or the port closed): the loop looks whether the call is still there.
                 }
             }
         }
@@ -513,10 +521,10 @@ namespace PortSIP
                 SendInDialog(s, "INFO", "application/dtmf-relay", "Signal=" + "0123456789*#ABCD"[code] + "\r\nDuration=" + duration + "\r\n", work);
                 return 0;
             }
-            if (s.RemoteMedia == null || _rtp == null)
+            if (s.RemoteMedia == null || s.Rtp == null)
                 return Failed;
             // RFC 2833 telephone-event (payload type 101): the start, then the end sent three times.
-            var rtp = _rtp;
+            var rtp = s.Rtp;
             var to = s.RemoteMedia;
             uint ssrc = (uint)s.Id, stamp = (uint)Environment.TickCount;
             for (int i = 0; i < 4; i++)
@@ -698,7 +706,7 @@ namespace PortSIP
             s.RemoteTarget = s.RemoteUri;
             string text = Request("INVITE", s.RemoteUri, NameAddr(s.LocalName, s.LocalUri, s.LocalTag), NameAddr(null, s.RemoteUri, null),
                 NewToken() + "@" + _localIP, s.LocalSeq, "z9hG4bK" + NewToken(), s.Id,
-                sendSdp ? "application/sdp" : null, sendSdp ? Sdp(true, videoCall, "sendrecv") : "", true);
+                sendSdp ? "application/sdp" : null, sendSdp ? Sdp(true, videoCall, "sendrecv", s) : "", true);
             var tx = Start(text, _server, s.Id, work);
             tx.Session = s;
             tx.Initial = true;
@@ -733,7 +741,7 @@ namespace PortSIP
             if (!InDialog(sessionId, out var s))
                 return Failed;
             s.Video = video ?? s.Video;
-            SendInDialog(s, "INVITE", "application/sdp", Sdp(audio, s.Video, direction), work);
+            SendInDialog(s, "INVITE", "application/sdp", Sdp(audio, s.Video, direction, s), work);
             return 0;
         }
 
@@ -743,7 +751,7 @@ namespace PortSIP
                 return Failed;
             s.Answered = true;
             s.Video = videoCall && s.Video;
-            Respond(s.Invite, 200, s, work, "application/sdp", Sdp(true, s.Video, "sendrecv"));
+            Respond(s.Invite, 200, s, work, "application/sdp", Sdp(true, s.Video, "sendrecv", s));
             return 0;
         }
 
@@ -1000,7 +1008,7 @@ namespace PortSIP
                 case "INVITE": // re-INVITE: hold, unhold, media change
                     bool held = msg.Body.Contains("a=sendonly") || msg.Body.Contains("a=inactive");
                     s.RemoteTarget = SipMessage.UriOf(msg["Contact"]) ?? s.RemoteTarget;
-                    Respond(msg, 200, s, work, "application/sdp", Sdp(true, msg.Body.Contains("m=video"), held ? "recvonly" : "sendrecv"));
+                    Respond(msg, 200, s, work, "application/sdp", Sdp(true, msg.Body.Contains("m=video"), held ? "recvonly" : "sendrecv", s));
                     if (held)
                         Raise(work, () => _events.onRemoteHold(id));
                     else

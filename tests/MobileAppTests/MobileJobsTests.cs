@@ -52,18 +52,23 @@ namespace AppTests
     /// <summary>Calls that the server places to the mobile app.</summary>
     public class MobileIncomingCallTests
     {
+        /// <summary>With the home group's call open beside it, the call's recordings (the far end's 4 s, then the user's talk) hold
+        /// only its own audio: their playback from the call's details ends within its time, not twice that.</summary>
         [Fact]
         public void AnsweredIncomingPrivateCallIsRecordedAsAPrivateCall()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001", "wait 1500", "press PttButton", "wait 800", "release PttButton", "wait 500",
-                 "server bye", "wait 1000", "tap Recent Calls", "wait 500"]);
+                [.. AppRun.MobileLogin(), "tap TALK GROUPS", "tap CheckHomeItem[0]", "wait 3000", "server call 1001", "wait 4000", "press PttButton", "wait 800", "release PttButton", "wait 500",
+                 "server bye", "wait 1000", "tap Recent Calls", "wait 500", "tap typeText[0]", "tap info[0]", "tap recordview_layout[0]", "wait 7000"]);
 
+            Assert.Contains("INVITE from 1001 to group:1:Talk Group 1", run.Server);
             Assert.Contains("PTT from 1001 pttState=ON", run.Server);
             var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
             Assert.Contains("#typeText \"Operator\"", recent);
             Assert.Contains("#textmessage \"Private call\"", recent);
             Assert.DoesNotContain("No answered Private Call", run.Screens);
+            Assert.Contains("#play [image pause]", run.Screens.Substring(run.Screens.LastIndexOf("> tap recordview_layout[0]")).Split("> wait")[0]);
+            Assert.Contains("#play [image play]", run.Screens.Substring(run.Screens.LastIndexOf("> wait 7000")));
         }
 
         /// <summary>An answered incoming duplex call that the far end ends, then a duplex call from its window that the app hangs up:
