@@ -670,7 +670,7 @@ namespace GartaRo
             {
                 TryCatchMethod.ActionTryCatch(() =>
                 {
-                    NotificationController.Instance.InternetProblemHide(true);
+                    NotificationController.Instance.InternetProblemHide();
                     NotificationController.Instance.UpdateConnectionState();
                     TRBOnetMobileService.Instance?.SetTimerLocation();
                     GoogleLocationService.Instance.InitLocation();
