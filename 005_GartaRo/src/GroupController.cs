@@ -138,9 +138,20 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() => MainController.Instance.RecentCalls.AddVoice(item, callsType, sessionId));
         }
 
+        /// <summary>
+        /// A group's OFF or END ends its heard talker's recording. The OFF that the app's own talk
+        /// raises in its PTT session leaves the own recording running: the release ends it
+        /// (PTTController.StopRecord).
+        /// </summary>
         protected override void StopPTT(MessageKeyType source)
         {
-            TryCatchMethod.ActionTryCatch(() => MainController.Instance.RecentCalls.StopPTT(source));
+            TryCatchMethod.ActionTryCatch(() =>
+            {
+                if (AppData.TalkState != true || !PTTSource(source))
+                {
+                    MainController.Instance.RecentCalls.StopPTT(source);
+                }
+            });
         }
 
         protected override void AddRecentUser(MessageKeyType source, MessageKeyType speaker)

@@ -35,6 +35,22 @@ namespace AppTests
             Assert.Matches("(?s)PTT from 1001 pttState=OFF.*INVITE from 1001 to group:1:Talk Group 1 call 3", run.Server);
         }
 
+        /// <summary>A talk on the hardware PTT key in the home group is recorded (the microphone's silence) for the time the key is held, and a
+        /// talker heard in that group after it until the talk's END; Recent Calls' Playback plays the two one after the other.</summary>
+        [Fact]
+        public void OwnTalkInTheHomeGroupIsRecordedForTheTimeHeld()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "tap CheckHomeItem[0]", "wait 3000", "ptt down", "wait 3000", "ptt up", "wait 1000",
+                "server groupcall 1 1001", "wait 2000", "server bye", "wait 3000", "tap Recent Calls", "wait 1500", "tap btn_navigate_dial", "wait 7000"]);
+
+            var played = Regex.Matches(run.Screens.Substring(run.Screens.LastIndexOf("> tap btn_navigate_dial")), "\\* sound: (\\S+\\.mp3)");
+            Assert.Equal(2, played.Count);
+            // After the 44-byte header, the 16-bit samples (8000 a second): more than 2.5 s of the 3 s held, and no more than the hold.
+            Assert.InRange(new FileInfo(played[0].Groups[1].Value).Length, 44 + 2 * 8000 * 2.5, 44 + 2 * 8000 * 3.5);
+            // The 2 s heard: it ends at the talk's END, not 3 s later.
+            Assert.InRange(new FileInfo(played[1].Groups[1].Value).Length, 44 + 2 * 8000 * 1.5, 44 + 2 * 8000 * 3.5);
+        }
+
         [Fact]
         public void SearchFiltersTheTalkGroups()
         {
