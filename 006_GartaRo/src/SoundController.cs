@@ -1051,6 +1051,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 StopVibrate();
+                // A replay still pending from an earlier alarm is stopped, so AlarmStop holds the only one.
+                _timerNext?.Stop();
                 _timerNext = new Timer(30000);
                 _timerNext.Elapsed += (sender, e) =>
                 {

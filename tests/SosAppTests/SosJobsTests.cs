@@ -58,6 +58,19 @@ namespace AppTests
         }
 
         [Fact]
+        public void PoliceHoldAfterTwoAlarmsStopsEveryReplay()
+        {
+            // The second alarm comes in the first one's 30 s pause (its 11 plays last about 11 s) and is stopped after its own plays.
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server alarm 1001 1003", "wait 12000", "server alarm 1001 5", "wait 12000",
+                "press BtnPolice", "wait 3000", "release BtnPolice", "wait 29000"]);
+
+            Assert.Contains("Notification: ALARM: Operator", run.Screens);
+            Assert.Contains("ALARM from 1001 eventType=key; key=i:4;t:ALARM_POLICE", run.Server);
+            // The police alarm's answer stops the alarm: neither alarm's 30 s replay sounds again.
+            Assert.DoesNotContain("* sound:", After(run.Screens, "release BtnPolice"));
+        }
+
+        [Fact]
         public void TextMessageFromTheServerShowsANotification()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "server msg 1001 hello from dispatch", "wait 1500"]);
