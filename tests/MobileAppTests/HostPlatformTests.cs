@@ -1,9 +1,5 @@
-using System;
-using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Xunit;
 
 namespace AppTests
@@ -16,34 +12,18 @@ namespace AppTests
         {
             var root = Directory.CreateTempSubdirectory("device-").FullName;
             var first = AppRun.StartIn(root, "GartaRo.dll", AppRun.MobileLogin(wait: 5000));
-            // The stored profile names the first run's server port: a server started there again (once the first
-            // run's has left it) answers the restart, and 2 s after the app's register message it sends a text.
-            var port = Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value;
-            AppRun.Listen(int.Parse(port)).Dispose();
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
-            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "DispatchServer.dll"));
-            info.ArgumentList.Add(port);
-            using var server = Process.Start(info);
-            var said = new StringBuilder();
-            server.OutputDataReceived += (s, e) =>
-            {
-                lock (said) said.AppendLine(e.Data);
-                if (e.Data?.StartsWith("MESSAGE extention=register from 1001") == true)
-                    Task.Delay(2000).ContinueWith(_ => server.StandardInput.WriteLine("msg 1001 hello again"));
-            };
-            server.BeginOutputReadLine();
-
-            var restart = AppRun.StartIn(root, "GartaRo.dll", "wait 4000", "wait 8000");
-            server.Kill(true);
-            server.WaitForExit();
+            // The stored profile names the first run's server port: the restart's server is started there, and
+            // sends a text once the app has registered.
+            var port = int.Parse(Regex.Match(first.Screens, "> type server_port (\\d+)").Groups[1].Value);
+            var restart = AppRun.StartIn(root, port, "GartaRo.dll", "wait 4000", "wait 4000", "server msg 1001 hello again", "wait 4000");
 
             Assert.DoesNotContain("=== LoginActivity", restart.Screens);
             Assert.Contains("=== AppActivity", restart.Screens);
-            Assert.Contains("REGISTER 1001 contact", said.ToString());
+            Assert.Contains("REGISTER 1001 contact", restart.Server);
             // The accepted register ends the wait for the connection as after a login: the contact list is fetched
             // in the data session, and the server's text is shown.
-            Assert.Contains("fileType=registration", said.ToString());
-            Assert.Contains("TEXT sent to 1001", said.ToString());
+            Assert.Contains("fileType=registration", restart.Server);
+            Assert.Contains("TEXT sent to 1001", restart.Server);
             Assert.Matches("\\* Notification: Messages: .*hello again", restart.Screens);
         }
 

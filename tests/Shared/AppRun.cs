@@ -41,20 +41,23 @@ namespace AppTests
         public static AppRun Start(string appDll, params string[] commands) => StartIn(null, appDll, commands);
 
         /// <summary>As <see cref="Start(string, string[])"/> with the device's storage in root (a second start on the same root is a restart).</summary>
-        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, (root, null, commands))[0];
+        public static AppRun StartIn(string root, string appDll, params string[] commands) => Run(appDll, null, (root, null, commands))[0];
+
+        /// <summary>As <see cref="StartIn(string, string, string[])"/> with the server on that port (the one a restart's stored profile names).</summary>
+        public static AppRun StartIn(string root, int port, string appDll, params string[] commands) => Run(appDll, port, (root, null, commands))[0];
 
         /// <summary>As <see cref="Start(string, string[])"/> on a device of that model (Build.Model: e120 a small display, TELO_TE300K a Telo).</summary>
-        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(appDll, (null, model, commands))[0];
+        public static AppRun StartOn(string model, string appDll, params string[] commands) => Run(appDll, null, (null, model, commands))[0];
 
         /// <summary>Two devices with the app on the same server at the same time, each fed its own commands; each run has the server's whole output.</summary>
-        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, (null, null, first), (null, null, second));
+        public static AppRun[] StartTwo(string appDll, string[] first, string[] second) => Run(appDll, null, (null, null, first), (null, null, second));
 
-        static AppRun[] Run(string appDll, params (string root, string model, string[] commands)[] devices)
+        static AppRun[] Run(string appDll, int? serverPort, params (string root, string model, string[] commands)[] devices)
         {
             // Slots runs at a time on the machine, each with its own server port.
             using var turn = Turn();
             var dir = AppContext.BaseDirectory;
-            var port = FreePort();
+            var port = serverPort ?? FreePort();
             var serverOut = new StringBuilder();
             Process StartServer()
             {
@@ -74,6 +77,7 @@ namespace AppTests
             finally
             {
                 server[0].Kill(true);
+                server[0].WaitForExit();
             }
         }
 
