@@ -28,6 +28,18 @@ namespace AppTests
         }
 
         [Fact]
+        public void ShowConnectionParametersPutsTheAddressInTheServiceNotification()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(wait: 5000), "tap btn_settings", "tap NOTIFICATIONS",
+                "tap APP SYSTEM PUSH", "tap checkItem[0]", "wait 500", "tap checkItem[0]", "wait 500"]);
+
+            var on = run.Screens.Substring(run.Screens.IndexOf("> tap checkItem[0]"));
+            Assert.Matches("\\* Notification: [^\\n]*\\| 1001@127\\.0\\.0\\.1:\\d+\\)", on.Substring(0, on.IndexOf("> wait 500")));
+            var off = run.Screens.Substring(run.Screens.LastIndexOf("> tap checkItem[0]"));
+            Assert.Matches("\\* Notification: [^\\n|]*\\)", off);
+        }
+
+        [Fact]
         public void LongPressDeletesAServerProfile()
         {
             var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileProfile(port: "5060"), "longtap lblServerName", "tap OK"]);

@@ -1,5 +1,6 @@
 // Stand-in for the Android platform (Mono.Android): notifications (Notification, its Builder and styles,
-// NotificationManager, channels), PendingIntent and AlarmManager. A posted notification prints one line and
+// NotificationManager, channels), PendingIntent and AlarmManager. A posted notification prints one line (its title,
+// text and an inbox style's lines, as the expanded notification shows them) and
 // is kept in AndroidHost.Notifications (Last is the newest); PendingIntent.Send does what the intent was made
 // for (start the activity, send the broadcast, start the service); an alarm sends its PendingIntent when due.
 using System;
@@ -97,7 +98,8 @@ namespace Android.App
         public Action[] Actions { get; internal set; } = new Action[0];
         internal Style NotificationStyle;
 
-        public override string ToString() => "Notification: " + ContentTitle + (string.IsNullOrEmpty(ContentText) ? "" : ": " + ContentText);
+        public override string ToString() => "Notification: " + ContentTitle + (string.IsNullOrEmpty(ContentText) ? "" : ": " + ContentText)
+            + (NotificationStyle is InboxStyle inbox ? " (expanded: " + string.Join(" | ", inbox.Lines) + ")" : "");
 
         public class Action : Java.Lang.Object
         {
