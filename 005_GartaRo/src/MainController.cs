@@ -322,7 +322,9 @@ namespace GartaRo
         #region Windows
         public override void OpenRadio()
         {
-            AppActivity.OpenWindow(nameof(RadioActivity));
+            // While the login screen is active (a new user's login) the main screen is opened by the
+            // login once the register is answered, not through the one a logout left behind.
+            if (!AppData.LoginActive) AppActivity.OpenWindow(nameof(RadioActivity));
         }
 
         public override void OpenUserList()

@@ -104,5 +104,23 @@ namespace AppTests
             Assert.Matches("TEXT from 1001 to user:[^\n]* subject <JTS>7: In progress", run.Server);
             Assert.Contains("#LabelStateElement \"In progress\"", After(run, "wait 1200"));
         }
+
+        /// <summary>
+        /// After a logout a login with another user's profile shows the main screen with that user's name and
+        /// contact list, as a first login does.
+        /// </summary>
+        [Fact]
+        public void LoginAsAnotherUserAfterALogoutShowsTheMainScreen()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "tap menu_btn", "tap btn_exit", "wait 2000", "tap ServerName_", "tap lblServerHeaderName[0]",
+                 "type input_profile_name Other", "type server_name Other", "type server_ip 127.0.0.1", "type server_port PORT",
+                 "type userInput 1002", "type passwordInput 1002", "tap OK", "tap lblServerName[1]", "tap ConnectButButton", "wait 8000", "tap OK", "screen"]);
+
+            Assert.Contains("REGISTER 1002 contact", run.Server);
+            var main = After(run, "screen");
+            Assert.Contains("#textUserName \"1002\"", main);
+            Assert.Contains("#TextTitle \"Radio 1003\"", main);
+        }
     }
 }
