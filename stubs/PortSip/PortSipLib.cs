@@ -9,7 +9,8 @@
 // asked (the stand-in has no MP3/AMR encoder); audio, video, codecs, devices and QoS are a device:
 // those calls are accepted and do nothing. TLS/TCP are not spoken: every transport is UDP.
 // Conventions as the SDK: 0 = success, negative = error; session and message ids are positive.
-// Callbacks come on the stand-in's receive thread (the callers marshal to their main thread).
+// Callbacks come on the stand-in's event thread, in the order raised, once the calls that caused them have
+// returned (the callers marshal to their main thread); onReceivedRTPPacket on the call's RTP thread.
 // Of SipBase's overloaded callbacks the stand-in raises onInviteRinging(id, text, code) and the
 // fullest form (with sipMessage) of onInviteFailure / onSendMessage* / onSendOutOfDialogMessage*.
 using System;

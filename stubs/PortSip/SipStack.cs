@@ -1,8 +1,9 @@
 // Stand-in for the SIP SDK (PortSIP VoIP SDK), which no package registry serves: the SIP engine
-// behind PortSipLib. One UDP socket; one thread receives, answers and raises the callbacks, and
+// behind PortSipLib. One UDP socket; one thread receives and answers, and
 // between packets resends unanswered requests (RFC 3261 timers, 32 s limit = local 408) and
 // refreshes the registration (answering a digest challenge, RFC 2617). Each call has a UDP socket of its
-// own, its audio port, which takes its far end's RTP. State changes under one lock; sends and callbacks run after it.
+// own, its audio port, which takes its far end's RTP. State changes under one lock; sends run after it on the
+// same thread, and the callbacks, queued in the order raised, on the engine's event thread (as the SDK's).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,13 +19,17 @@ namespace PortSIP
         const int Failed = -1;
         const int T1 = 500, T2 = 4000, TransactionTimeout = 32000;
         /// <summary>A real network never answers within the instant: the callers store the id a send
-        /// returns right after it returns, so an answer's callbacks wait this long after the send.</summary>
+        /// returns right after it returns, so an answer's callbacks wait this long after the send and after
+        /// the app's last call returned.</summary>
         const int MinAnswerMs = 50;
 
         readonly IPortSIPEvents _events;
         readonly object _lock = new object();
         Socket _socket;
         Thread _receiver;
+        Queue<Action> _queue; // the callbacks raised and not yet run, for the event thread of the open engine
+        int _sending; // calls (and received packets, ticks) whose sends are still going out
+        DateTime _returned; // when a call of the app (not of the receive thread) last returned
         volatile bool _running;
         volatile bool _signalingSending, _signalingReceived;
         string _localIP = "127.0.0.1", _agent = "PortSIP stand-in";
@@ -78,16 +83,45 @@ namespace PortSIP
             public ClientTx InviteTx;
         }
 
-        #region Runs under the lock, sends and callbacks after it
+        #region Runs under the lock, sends after it, callbacks on the event thread
 
         long Do(Func<List<Action>, long> action)
         {
             var work = new List<Action>();
             long result;
             lock (_lock)
+            {
                 result = _socket == null ? Failed : action(work);
+                _sending++;
+            }
             Run(work);
+            lock (_lock)
+            {
+                _sending--;
+                if (Thread.CurrentThread != _receiver)
+                    _returned = DateTime.UtcNow;
+                Monitor.PulseAll(_lock);
+            }
             return result;
+        }
+
+        /// <summary>Runs the queued callbacks one at a time, in order, each once no call is sending: a call has
+        /// returned its id before an event about what it sent comes. Ends when the engine is closed.</summary>
+        void EventLoop(Queue<Action> queue)
+        {
+            while (true)
+            {
+                Action callback;
+                lock (_lock)
+                {
+                    while (queue == _queue && (queue.Count == 0 || _sending > 0))
+                        Monitor.Wait(_lock);
+                    if (queue != _queue)
+                        return;
+                    callback = queue.Dequeue();
+                }
+                Run(new List<Action> { callback });
+            }
         }
 
         static void Run(List<Action> work)
@@ -110,12 +144,12 @@ namespace PortSIP
             var socket = _socket;
             work.Add(() => socket.SendTo(Encoding.UTF8.GetBytes(text), to));
             if (report)
-                work.Add(() => { if (_signalingSending) _events.onSendingSignaling(sessionId, text); });
+                Raise(() => { if (_signalingSending) _events.onSendingSignaling(sessionId, text); });
         }
 
-        void Raise(List<Action> work, Action callback)
+        void Raise(Action callback)
         {
-            work.Add(callback);
+            _queue?.Enqueue(callback);
         }
 
         long NextId() => Interlocked.Increment(ref _lastId);
@@ -150,6 +184,8 @@ namespace PortSIP
             _running = true;
             _receiver = new Thread(ReceiveLoop) { IsBackground = true, Name = "PortSipLib " + _localPort };
             _receiver.Start();
+            var queue = _queue = new Queue<Action>();
+            new Thread(() => EventLoop(queue)) { IsBackground = true, Name = "PortSipLib events " + _localPort }.Start();
             return 0;
         }
 
@@ -161,6 +197,8 @@ namespace PortSIP
                 _running = false;
                 _socket?.Close();
                 _socket = null;
+                _queue = null; // what is queued is dropped
+                Monitor.PulseAll(_lock);
                 foreach (var s in _sessions.Values)
                     s.Rtp?.Close();
                 receiver = _receiver;
@@ -207,11 +245,8 @@ namespace PortSIP
         /// <summary>Resends and times out our requests, forgets old answers, refreshes the registration.</summary>
         void Tick()
         {
-            var work = new List<Action>();
-            lock (_lock)
+            Do(work =>
             {
-                if (_socket == null)
-                    return;
                 var now = DateTime.UtcNow;
                 foreach (var pair in _clientTxs.ToList())
                 {
@@ -237,8 +272,8 @@ namespace PortSIP
                     _regRefreshAt = null;
                     SendRegister(_regExpires, work);
                 }
-            }
-            Run(work);
+                return 0;
+            });
         }
 
         #endregion
@@ -789,16 +824,19 @@ namespace PortSIP
         void HandleResponse(SipMessage msg, IPEndPoint from)
         {
             ClientTx tx;
+            DateTime returned;
             lock (_lock)
+            {
                 _clientTxs.TryGetValue(msg.Branch + " " + msg.CSeqMethod, out tx);
+                returned = _returned;
+            }
             if (tx != null)
             {
-                int wait = MinAnswerMs - (int)(DateTime.UtcNow - tx.SentAt).TotalMilliseconds;
+                int wait = MinAnswerMs - (int)(DateTime.UtcNow - (tx.SentAt > returned ? tx.SentAt : returned)).TotalMilliseconds;
                 if (wait > 0)
                     Thread.Sleep(wait);
             }
-            var work = new List<Action>();
-            lock (_lock)
+            Do(work =>
             {
                 if (tx == null || !_clientTxs.ContainsKey(msg.Branch + " " + msg.CSeqMethod))
                 {
@@ -810,20 +848,20 @@ namespace PortSIP
                 else
                 {
                     long sessionId = tx.SessionId;
-                    Raise(work, () => { if (_signalingReceived) _events.onReceivedSignaling(sessionId, msg.Text); });
+                    Raise(() => { if (_signalingReceived) _events.onReceivedSignaling(sessionId, msg.Text); });
                     if (msg.Code < 200)
-                        OnProvisional(tx, msg, work);
+                        OnProvisional(tx, msg);
                     else
                     {
                         _clientTxs.Remove(msg.Branch + " " + msg.CSeqMethod);
                         OnFinal(tx, msg.Code, msg.Reason, msg, from, work);
                     }
                 }
-            }
-            Run(work);
+                return 0;
+            });
         }
 
-        void OnProvisional(ClientTx tx, SipMessage msg, List<Action> work)
+        void OnProvisional(ClientTx tx, SipMessage msg)
         {
             if (tx.Sent.Method != "INVITE")
                 return;
@@ -833,12 +871,12 @@ namespace PortSIP
                 return;
             long id = s.Id;
             if (msg.Code == 100)
-                Raise(work, () => _events.onInviteTrying(id));
+                Raise(() => _events.onInviteTrying(id));
             else if (msg.Code == 183)
-                Raise(work, () => _events.onInviteSessionProgress(id, SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"),
+                Raise(() => _events.onInviteSessionProgress(id, SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"),
                     msg.Body.Contains("m="), msg.Body.Contains("m=audio"), msg.Body.Contains("m=video"), msg.Text));
             else
-                Raise(work, () => _events.onInviteRinging(id, msg.Reason, msg.Code));
+                Raise(() => _events.onInviteRinging(id, msg.Reason, msg.Code));
         }
 
         /// <summary>The final answer to one of our requests (msg null: no answer in 32 s).</summary>
@@ -866,26 +904,26 @@ namespace PortSIP
                         int expires = int.TryParse(msg["Expires"] ?? SipMessage.Param(msg["Contact"], "expires"), out var e) ? e : _regExpires;
                         _regRefreshAt = expires > 0 ? DateTime.UtcNow.AddSeconds(Math.Max(1, expires * 0.9)) : (DateTime?)null;
                         _regRetriesLeft = _regRetries;
-                        Raise(work, () => _events.onRegisterSuccess(reason, code, text));
+                        Raise(() => _events.onRegisterSuccess(reason, code, text));
                     }
                     else if (_regRetriesLeft-- > 0 && _regCallId != null)
                         SendRegister(_regExpires, work);
                     else
-                        Raise(work, () => _events.onRegisterFailure(reason, code, text));
+                        Raise(() => _events.onRegisterFailure(reason, code, text));
                     break;
 
                 case "MESSAGE" when sessionId == 0:
                     if (ok)
-                        Raise(work, () => _events.onSendOutOfDialogMessageSuccess(id, ourName, ourUri, "", toUri, text));
+                        Raise(() => _events.onSendOutOfDialogMessageSuccess(id, ourName, ourUri, "", toUri, text));
                     else
-                        Raise(work, () => _events.onSendOutOfDialogMessageFailure(id, ourName, ourUri, "", toUri, reason, code, text));
+                        Raise(() => _events.onSendOutOfDialogMessageFailure(id, ourName, ourUri, "", toUri, reason, code, text));
                     break;
 
                 case "MESSAGE":
                     if (ok)
-                        Raise(work, () => _events.onSendMessageSuccess(sessionId, id, text));
+                        Raise(() => _events.onSendMessageSuccess(sessionId, id, text));
                     else
-                        Raise(work, () => _events.onSendMessageFailure(sessionId, id, reason, code, text));
+                        Raise(() => _events.onSendMessageFailure(sessionId, id, reason, code, text));
                     break;
 
                 case "INVITE":
@@ -911,7 +949,7 @@ namespace PortSIP
                 if (tx.Initial && open)
                 {
                     _sessions.Remove(s.Id);
-                    Raise(work, () => _events.onInviteFailure(s.Id, s.LocalName, s.LocalUri, "", s.RemoteUri, reason, code, text));
+                    Raise(() => _events.onInviteFailure(s.Id, s.LocalName, s.LocalUri, "", s.RemoteUri, reason, code, text));
                 }
                 return;
             }
@@ -935,9 +973,9 @@ namespace PortSIP
                 return;
             }
             s.Established = true;
-            Raise(work, () => _events.onInviteAnswered(s.Id, s.LocalName, s.LocalUri, s.RemoteName, s.RemoteUri,
+            Raise(() => _events.onInviteAnswered(s.Id, s.LocalName, s.LocalUri, s.RemoteName, s.RemoteUri,
                 SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"), msg.Body.Contains("m=audio"), msg.Body.Contains("m=video"), text));
-            Raise(work, () => _events.onInviteConnected(s.Id));
+            Raise(() => _events.onInviteConnected(s.Id));
         }
 
         #endregion
@@ -958,8 +996,7 @@ namespace PortSIP
         void HandleRequest(SipMessage msg, IPEndPoint from)
         {
             msg.Source = from;
-            var work = new List<Action>();
-            lock (_lock)
+            Do(work =>
             {
                 if (_serverTxs.TryGetValue(ServerKey(msg), out var answered) && msg.Method != "ACK")
                 {
@@ -971,11 +1008,11 @@ namespace PortSIP
                     if (msg.Method == "INVITE" && s == null)
                         s = NewIncoming(msg, from);
                     long sessionId = s?.Id ?? 0;
-                    Raise(work, () => { if (_signalingReceived) _events.onReceivedSignaling(sessionId, msg.Text); });
+                    Raise(() => { if (_signalingReceived) _events.onReceivedSignaling(sessionId, msg.Text); });
                     OnRequest(msg, s, work);
                 }
-            }
-            Run(work);
+                return 0;
+            });
         }
 
         Session NewIncoming(SipMessage msg, IPEndPoint from)
@@ -1001,7 +1038,7 @@ namespace PortSIP
                 case "INVITE" when s.Invite == msg:
                     Respond(msg, 100, s, work);
                     Respond(msg, 180, s, work);
-                    Raise(work, () => _events.onInviteIncoming(id, s.RemoteName, s.RemoteUri, s.LocalName, s.LocalUri,
+                    Raise(() => _events.onInviteIncoming(id, s.RemoteName, s.RemoteUri, s.LocalName, s.LocalUri,
                         SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"), msg.Body.Contains("m=audio"), s.Video, text));
                     break;
 
@@ -1010,9 +1047,9 @@ namespace PortSIP
                     s.RemoteTarget = SipMessage.UriOf(msg["Contact"]) ?? s.RemoteTarget;
                     Respond(msg, 200, s, work, "application/sdp", Sdp(true, msg.Body.Contains("m=video"), held ? "recvonly" : "sendrecv", s));
                     if (held)
-                        Raise(work, () => _events.onRemoteHold(id));
+                        Raise(() => _events.onRemoteHold(id));
                     else
-                        Raise(work, () => _events.onRemoteUnHold(id, SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"),
+                        Raise(() => _events.onRemoteUnHold(id, SipMessage.Codecs(msg.Body, "audio"), SipMessage.Codecs(msg.Body, "video"),
                             msg.Body.Contains("m=audio"), msg.Body.Contains("m=video")));
                     break;
 
@@ -1020,14 +1057,14 @@ namespace PortSIP
                     if (s != null && s.Answered && !s.Established)
                     {
                         s.Established = true;
-                        Raise(work, () => _events.onInviteConnected(id));
+                        Raise(() => _events.onInviteConnected(id));
                     }
                     break;
 
                 case "BYE":
                     Respond(msg, s == null ? 481 : 200, s, work);
                     if (s != null && _sessions.Remove(id))
-                        Raise(work, () => _events.onInviteClosed(id, text));
+                        Raise(() => _events.onInviteClosed(id, text));
                     break;
 
                 case "CANCEL":
@@ -1037,7 +1074,7 @@ namespace PortSIP
                     {
                         _sessions.Remove(ringing.Id);
                         Respond(ringing.Invite, 487, ringing, work);
-                        Raise(work, () => _events.onInviteClosed(ringing.Id, text));
+                        Raise(() => _events.onInviteClosed(ringing.Id, text));
                     }
                     break;
 
@@ -1046,20 +1083,20 @@ namespace PortSIP
                     string mime = SipMessage.MimeType(msg["Content-Type"], out string subMime);
                     byte[] data = Encoding.UTF8.GetBytes(msg.Body);
                     if (s != null && SipMessage.Param(msg["To"], "tag") != null)
-                        Raise(work, () => _events.onRecvMessage(id, mime, subMime, data, data.Length));
+                        Raise(() => _events.onRecvMessage(id, mime, subMime, data, data.Length));
                     else
-                        Raise(work, () => _events.onRecvOutOfDialogMessage(SipMessage.NameOf(msg["From"]), SipMessage.UriOf(msg["From"]),
+                        Raise(() => _events.onRecvOutOfDialogMessage(SipMessage.NameOf(msg["From"]), SipMessage.UriOf(msg["From"]),
                             SipMessage.NameOf(msg["To"]), SipMessage.UriOf(msg["To"]), mime, subMime, data, data.Length, text));
                     break;
 
                 case "OPTIONS":
                     Respond(msg, 200, s, work);
-                    Raise(work, () => _events.onRecvOptions(text));
+                    Raise(() => _events.onRecvOptions(text));
                     break;
 
                 case "INFO":
                     Respond(msg, 200, s, work);
-                    Raise(work, () => _events.onRecvInfo(text));
+                    Raise(() => _events.onRecvInfo(text));
                     break;
 
                 case "NOTIFY":
