@@ -395,10 +395,12 @@ namespace DispatchServer
                     _calls.Remove(call);
                     Print("BYE from " + user + (call != null ? " call " + call.Number : ""));
                     break;
-                case "MESSAGE" when Value(Fields(m.Body), "pttState") == "ON" && _calls.FirstOrDefault(c => c.CallId == m.Get("Call-ID"))?.Talker is string talker:
+                case "MESSAGE" when Value(Fields(m.Body), "pttState") == "ON" && _calls.FirstOrDefault(c => c.CallId == m.Get("Call-ID")) is { Talker: string talker } floor:
                     // The floor of a group call is held by its talker until the talk's end: another member's PTT ON
-                    // does not take it (486, on which the client shows the talker it was told).
+                    // does not take it (486). The talker is told in the call before it, while the ON is pending, and the
+                    // client shows the talker on the 486 (a window the PTT key opened after the talk began knows none).
                     Print("PTT from " + user + " pttState=ON refused: " + talker + " talks");
+                    Send(InCall(floor, "extention=voiceCall\r\npttState=ON\r\nsource=" + talker + "\r\n\r\n"), floor.Target);
                     response = m.Response("486 Busy Here", Tag());
                     break;
                 case "MESSAGE" when !_users.ContainsKey(user):

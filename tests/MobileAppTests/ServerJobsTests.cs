@@ -96,6 +96,19 @@ namespace AppTests
             Assert.Contains("#SenderLabel \"Operator\"", call.Substring(call.LastIndexOf("> wait 1500")));
         }
 
+        /// <summary>The PTT key pressed while the console talks in the home group (its session open before the talk, so the window the key opens
+        /// knows no talker): the refused press shows the talker, and its release opens no second session to the group.</summary>
+        [Fact]
+        public void APttPressWhileTheConsoleTalksShowsTheTalker()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "tap CheckHomeItem[0]", "wait 3000", "server groupcall 1 1001", "wait 1500",
+                "ptt down", "wait 1500", "ptt up", "wait 1500"]);
+
+            Assert.Contains("PTT from 1001 pttState=ON refused: user:5@Operator talks", run.Server);
+            Assert.Contains("#SenderLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> ptt up")));
+            Assert.DoesNotContain("call 2", run.Server);
+        }
+
         /// <summary>A group call heard is recorded (the far end's audio), and so is an own PTT talk in its window after it (the microphone's
         /// silence, for the time talked); Recent Calls' Playback plays the recordings one after the other, and the call's records (its details' row)
         /// list each record with its own length.</summary>
