@@ -172,7 +172,7 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// New buttons from the server are shown at once.
+        /// New buttons from the server are shown at once, with the PTT state their PTT mode gives.
         /// </summary>
         protected override void SetButtons()
         {
@@ -183,6 +183,7 @@ namespace GartaRo
                     if (NavigationUi.Instance.AppActivityMain == null) return;
                     NavigationUi.Instance.AppActivityMain.SetButtons();
                     MainViewController.SetText();
+                    MainViewController.UpdateTextState();
                 });
             });
         }
