@@ -337,9 +337,11 @@ using System.Text;
                     else if (signaling.IndexOf("SIP/2.0 403", StringComparison.Ordinal) != -1)
                     {
                         // A 403 starts a reconnect only when no login is in progress, so an
-                        // interactive login is not restarted.
+                        // interactive login is not restarted. The server holds no registration of
+                        // the client, so what is sent meanwhile waits for the register.
                         if (!AppData.LoginActive)
                         {
+                            AppData.SIPRegistered = false;
                             StartReconnect();
                         }
                     }

@@ -70,6 +70,18 @@ namespace AppTests
             Assert.DoesNotContain("* sound:", After(run.Screens, "release BtnPolice"));
         }
 
+        /// <summary>After a server restart the app did not notice, the refused alarm waits for the register again and then goes out once.</summary>
+        [Fact]
+        public void AnAlarmAfterAServerRestartGoesOutOnceAfterTheRegister()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "server restart", "press BtnPolice", "wait 2600", "release BtnPolice", "wait 8000"]);
+
+            var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
+            Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact[\\s\\S]*ALARM from 1001 eventType=key; key=i:4;t:ALARM_POLICE", restarted);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(restarted, "ALARM_POLICE"));
+            Assert.True(System.Text.RegularExpressions.Regex.Matches(restarted, "refused: not registered").Count < 3, restarted);
+        }
+
         [Fact]
         public void TextMessageFromTheServerShowsANotification()
         {
