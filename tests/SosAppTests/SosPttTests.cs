@@ -21,5 +21,16 @@ namespace AppTests
             Assert.Contains("PTT from 1001 pttState=OFF", run.Server);
             Assert.Contains("BYE from 1001 call 1", run.Server);
         }
+
+        /// <summary>After a server restart the app did not notice, the talk's messages inside the call it opens are the call's, not refused.</summary>
+        [Fact]
+        public void PttHoldAfterAServerRestartTalks()
+        {
+            var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "tap Ok", "server restart", "press BtnLWCloseText", "wait 2500", "release BtnLWCloseText", "wait 1500"]);
+
+            var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
+            Assert.Contains("INVITE from 1001 to user:9:system call 1", restarted);
+            Assert.Contains("PTT from 1001 pttState=OFF", restarted);
+        }
     }
 }
