@@ -59,11 +59,19 @@ namespace AppTests
             var dir = AppContext.BaseDirectory;
             var port = serverPort ?? FreePort();
             var serverOut = new StringBuilder();
+            // A started server takes requests once it says it listens (a restart's are not sent before).
             Process StartServer()
             {
                 var started = Process.Start(Info(Path.Combine(dir, "DispatchServer.dll"), port.ToString()));
-                started.OutputDataReceived += (s, e) => { lock (serverOut) serverOut.AppendLine(e.Data); };
+                var listening = new ManualResetEventSlim();
+                started.OutputDataReceived += (s, e) =>
+                {
+                    lock (serverOut) serverOut.AppendLine(e.Data);
+                    if (e.Data?.StartsWith("DispatchServer listening") == true)
+                        listening.Set();
+                };
                 started.BeginOutputReadLine();
+                listening.Wait(20000);
                 return started;
             }
             var server = new[] { StartServer() };

@@ -15,7 +15,7 @@ namespace AppTests
             // The stored profile names the first run's server port: what the later start sends there is read here.
             using var server = AppRun.Listen(int.Parse(Regex.Match(first.Screens, "> type port (\\d+)").Groups[1].Value));
 
-            var later = AppRun.StartIn(root, "GartaRoSOS.dll", "wait 4000");
+            var later = AppRun.StartIn(root, "GartaRoSOS.dll", "wait 6000");
 
             Assert.DoesNotContain("=== RegisterStart", later.Screens);
             Assert.Contains("=== MainActivity", later.Screens);
