@@ -157,8 +157,9 @@ namespace DispatchServer
                     Console.WriteLine("ALARM sent to " + user + " from " + source);
                     break;
                 case "locreq":
-                    server.SendBody(user, "extention=locationRequest\r\n\r\n");
+                    // Printed before the request goes out, so the answer (printed by the receiving thread) comes after it.
                     Console.WriteLine("LOCATIONREQUEST sent to " + user);
+                    server.SendBody(user, "extention=locationRequest\r\n\r\n");
                     break;
                 default:
                     Console.WriteLine("unknown command; type help");

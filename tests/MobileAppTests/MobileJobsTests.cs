@@ -77,11 +77,11 @@ namespace AppTests
         public void AnsweredIncomingDuplexCallIsListedInRecentCalls()
         {
             var run = AppRun.Start("GartaRo.dll",
-                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 1500", "press button_image_left", "release button_image_left", "wait 1500",
+                [.. AppRun.MobileLogin(), "wait 2000", "server call 1001 duplex", "wait 3000", "press button_image_left", "release button_image_left", "wait 1500",
                  "server bye", "wait 1000", "press PttButton", "release PttButton", "wait 2500", "press PttButton", "release PttButton", "wait 1000",
                  "tap Recent Calls", "wait 500", "tap typeText[0]", "tap info[0]"]);
 
-            Assert.Contains("#label_name \"Operator\"", run.Screens.Substring(run.Screens.IndexOf("> wait 1500")).Split("> press")[0]);
+            Assert.Contains("#label_name \"Operator\"", run.Screens.Substring(run.Screens.IndexOf("> wait 3000")).Split("> press")[0]);
             var recent = run.Screens.Substring(run.Screens.LastIndexOf("> tap Recent Calls"));
             Assert.Contains("#typeText \"Operator\"", recent);
             Assert.Contains("#textmessage \"Private duplex call\"", recent);

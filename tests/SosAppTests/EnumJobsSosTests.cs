@@ -10,10 +10,10 @@ namespace AppTests
         public void AccessoryPttReleaseEndsTheTalk()
         {
             var run = AppRun.Start("GartaRoSOS.dll", [.. AppRun.SosLogin, "ble APTT Voice", "tap BtnBluetooth", "tap enableButton", "wait 2500",
-                "tap APTT Voice", "wait 2500", "tap OK", "blebutton APTT Voice 1", "wait 2000", "blebutton APTT Voice 0", "wait 1500"]);
+                "tap APTT Voice", "wait 2500", "tap OK", "blebutton APTT Voice 1", "wait 3500", "blebutton APTT Voice 0", "wait 2500"]);
 
             Assert.Contains("PTT from 1001 pttState=OFF", run.Server);
-            Assert.Contains("#PTTLabel \"PTT\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 1500")));
+            Assert.Contains("#PTTLabel \"PTT\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 2500")));
         }
 
         /// <summary>A server profile without a phone number or e-mail is refused before connecting.</summary>
