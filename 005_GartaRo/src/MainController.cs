@@ -711,8 +711,8 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// A full reconnect also restarts the SIP engine; a plain one registers again with the
-        /// running engine.
+        /// A full reconnect also restarts the SIP engine, and the group calls go with it; a plain one
+        /// registers again with the running engine.
         /// </summary>
         public override void Reconnect(bool full)
         {
@@ -735,6 +735,7 @@ namespace GartaRo
                     if (full)
                     {
                         Sip?.UnregisterSIP();
+                        Group.ClearAll();
                     }
                     ConnectToServer(RedundancyConnection.IpAdressValue);
                 });

@@ -162,5 +162,18 @@ namespace AppTests
             Assert.Contains("#text_message_body \"before it\"", chat);
             Assert.Contains("#text_message_body \"after it\"", chat);
         }
+
+        /// <summary>After a server restart the app did not notice, its register again joins the home group again: the PTT talks in it.</summary>
+        [Fact]
+        public void AfterAServerRestartTheHomeGroupTalksAgain()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "tap CheckHomeItem[0]", "wait 3000", "server restart", "wait 1000",
+                "tap RADIOS", "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 12000",
+                "ptt down", "wait 2500", "ptt up", "wait 1500"]);
+
+            var registered = run.Server.Substring(run.Server.LastIndexOf("REGISTER 1001 contact"));
+            Assert.Contains("INVITE from 1001 to group:1:Talk Group 1", registered);
+            Assert.Contains("PTT from 1001 pttState=ON", registered);
+        }
     }
 }
