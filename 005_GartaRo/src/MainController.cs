@@ -750,6 +750,7 @@ namespace GartaRo
                 StopTimers();
                 AppData.SIPRegisterData = false;
                 Sip?.UnregisterSIP();
+                Group.ClearAll();
                 Radio.Disconnect();
             });
         }

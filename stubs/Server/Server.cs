@@ -565,7 +565,11 @@ namespace DispatchServer
                 _calls.Add(call);
                 var (type, id) = Address(m.Get("mobile-extention.target"));
                 if (type == "group")
+                {
                     call.Group = _data.Source(id); // the client's own session of a group
+                    // It replaces the client's older session of the group, one it dropped without a BYE (a logout, a full reconnect).
+                    _calls.RemoveAll(c => c != call && c.User == user && c.Group == call.Group);
+                }
             }
             else
             {

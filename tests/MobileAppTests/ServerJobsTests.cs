@@ -175,5 +175,19 @@ namespace AppTests
             Assert.Contains("INVITE from 1001 to group:1:Talk Group 1", registered);
             Assert.Contains("PTT from 1001 pttState=ON", registered);
         }
+
+        /// <summary>After a logout and a new login the home group is joined again and its PTT talks; a group call to the user comes in the new session.</summary>
+        [Fact]
+        public void AfterALogoutAndLoginTheHomeGroupTalks()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "tap TALK GROUPS", "tap CheckHomeItem[1]", "wait 3000", "tap menu_btn", "tap btn_exit", "wait 2000",
+                "tap ServerName_", "tap lblServerName", "tap ConnectButButton", "wait 8000", "tap OK", "wait 6000", "ptt down", "wait 2500", "ptt up", "wait 1500",
+                "server groupcall 2 1001", "wait 2500"]);
+
+            var registered = run.Server.Substring(run.Server.LastIndexOf("REGISTER 1001 contact"));
+            Assert.Contains("INVITE from 1001 to group:2:Talk Group 2", registered);
+            Assert.Contains("PTT from 1001 pttState=ON", registered);
+            Assert.Contains("#SenderLabel \"Operator\"", run.Screens.Substring(run.Screens.LastIndexOf("> ptt up")));
+        }
     }
 }
