@@ -403,10 +403,11 @@ namespace DispatchServer
                     Send(InCall(floor, "extention=voiceCall\r\npttState=ON\r\nsource=" + talker + "\r\n\r\n"), floor.Target);
                     response = m.Response("486 Busy Here", Tag());
                     break;
-                case "MESSAGE" when !_users.ContainsKey(user) && !_calls.Any(c => c.CallId == m.Get("Call-ID")):
+                case "MESSAGE" when !_users.ContainsKey(user) && (Value(Fields(m.Body), "extention") != "voiceCall" || !_calls.Any(c => c.CallId == m.Get("Call-ID"))):
                     // As a registrar does for a user it has no binding of (after a restart, or expired):
                     // a 403 to an out-of-dialog request, on which the client connects and registers again.
-                    // A MESSAGE inside a call the server has is the call's, registered or not.
+                    // Only a call's own MESSAGE (its PTT state) in a call the server has is the call's, registered or not:
+                    // the client keeps the call's Call-ID on its later requests, which are not the call's.
                     Print("MESSAGE " + m.Body.Split('\r')[0] + " from " + user + " refused: not registered");
                     response = m.Response("403 Forbidden", Tag());
                     break;

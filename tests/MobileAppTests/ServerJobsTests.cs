@@ -176,6 +176,20 @@ namespace AppTests
             Assert.Contains("PTT from 1001 pttState=ON", registered);
         }
 
+        /// <summary>After a server restart the app did not notice, a PTT press first still talks (a new call), and the app's next own
+        /// message, which carries that call's Call-ID, is refused: the app registers again and a text reaches it.</summary>
+        [Fact]
+        public void APttFirstAfterAServerRestartStillLeadsToTheRegister()
+        {
+            var run = AppRun.Start("GartaRo.dll", [.. AppRun.MobileLogin(), "server restart", "tap TALK GROUPS", "tap Talk Group 2", "tap PTT", "wait 1500",
+                "press PttButton", "wait 2500", "release PttButton", "wait 40000", "server msg 1002 1001 after it", "wait 1500"]);
+
+            var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
+            Assert.Matches("INVITE from 1001 to group:2:Talk Group 2[\\s\\S]*PTT from 1001 pttState=OFF[\\s\\S]*refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
+            Assert.Contains("TEXT sent to 1001", restarted);
+            Assert.Matches("\\* Notification: Messages: .*after it", run.Screens);
+        }
+
         /// <summary>After a logout and a new login the home group is joined again and its PTT talks; a group call to the user comes in the new session.</summary>
         [Fact]
         public void AfterALogoutAndLoginTheHomeGroupTalks()
