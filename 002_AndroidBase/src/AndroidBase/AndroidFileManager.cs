@@ -158,9 +158,10 @@ namespace AndroidBase
 			int bufferSize = 1024 * 1024;
 			using (FileStream outStream = System.IO.File.Create (outputFilePath)) {
 				Stream regIn = context.ContentResolver.OpenInputStream (uri);
-				// Presizes the output to the source length. The loop then writes every byte and
-				// stops when Read returns 0.
-				outStream.SetLength (regIn.Length);
+				// Presizes the output to the source length when the source is seekable. The loop
+				// then writes every byte and stops when Read returns 0.
+				if (regIn.CanSeek)
+					outStream.SetLength (regIn.Length);
 				int readed = -1;
 				byte [] bufferIn = new byte [bufferSize];
 				while ((readed = regIn.Read (bufferIn, 0, bufferSize)) > 0) {
