@@ -99,9 +99,8 @@ namespace AndroidBase
                 // not stop at the first match, so the last matching service in list order decides
                 // DeviceName.
                 DeviceName = BLEDeviceName.NoDevice;
-                // HasService has no entry for the Minew service or InricoBP01. An accessory
-                // exposing only one of those is disconnected here, and its branches below run only
-                // alongside another listed service.
+                // An accessory exposing none of the services listed in HasService is disconnected
+                // here.
                 if (!hasService)
                 {
                     _service.Disconnect();
@@ -269,6 +268,7 @@ namespace AndroidBase
                 else if (pomstr.Equals(Constants.InriciService.ToString(), StringComparison.InvariantCultureIgnoreCase)) return true;
                 else if (pomstr.Equals("00007777-0000-1000-8000-00805f9b34fb", StringComparison.InvariantCultureIgnoreCase)) return true;
                 else if (pomstr.Equals(Constants.InricoServiceBP01.ToString(), StringComparison.InvariantCultureIgnoreCase)) return true;
+                else if (pomstr.Equals(Constants.UUID_Minew_Service.ToString(), StringComparison.InvariantCultureIgnoreCase)) return true;
             }
 
             return false;
