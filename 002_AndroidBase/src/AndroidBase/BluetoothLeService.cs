@@ -93,15 +93,6 @@ namespace AndroidBase
                 bluetoothGattDescriptor.SetValue(enabled
                     ? Constants.ENABLE_NOTIFICATION_VALUE
                     : Constants.DISABLE_NOTIFICATION_VALUE);
-                try
-                {
-                    mGatt.WriteDescriptor(bluetoothGattDescriptor);
-                }
-                catch (Exception e)
-                {
-                    System.Console.WriteLine("bluetooth exception:" + e.Message);
-                }
-
                 ProcessQueueExecutor.addProcess(new ReadWriteCharacteristic(
                     ProcessQueueExecutor.REQUEST_TYPE_WRITE_DESCRIPTOR, mGatt, bluetoothGattDescriptor));
             });
@@ -121,9 +112,9 @@ namespace AndroidBase
                 BluetoothDevice remoteDevice = _bluetoothAdapter.GetRemoteDevice(address);
                 if (remoteDevice == null)
                     return false;
-                // Only the Disconnected state opens a GATT and returns true. Connecting reports
-                // code 1 and Disconnecting reports code 3, both returning false. Connected reads
-                // the battery and then falls through to false.
+                // The Disconnected and Connected states open a GATT and return true. Connecting reports
+                // code 1 and Disconnecting reports code 3, both returning false. Connected's battery
+                // read finds no service before discovery; OnServicesDiscovered reads it then.
                 switch (_bluetoothManager.GetConnectionState(remoteDevice, ProfileType.Gatt))
                 {
                     case ProfileState.Disconnected:
@@ -136,8 +127,9 @@ namespace AndroidBase
                         EventManager.OnReceiveServiceEvent?.Invoke(address, 3);
                         return false;
                     case ProfileState.Connected:
+                        MBluetoothGatt = remoteDevice.ConnectGatt(_context, false, _callback);
                         ReadBattery();
-                        break;
+                        return true;
                 }
             }
             catch (Exception)
