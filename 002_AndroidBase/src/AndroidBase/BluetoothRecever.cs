@@ -320,8 +320,9 @@ namespace AndroidBase
                             break;
                         case BluetoothHeadset.ActionConnectionStateChanged:
                         case BluetoothAdapter.ActionStateChanged:
-                            // Both actions read the adapter state extra.
-                            var state = (State)intent.GetIntExtra(BluetoothAdapter.ExtraState, 0);
+                            // The headset action reads the profile state extra, the adapter action the adapter state extra.
+                            var stateKey = action == BluetoothHeadset.ActionConnectionStateChanged ? BluetoothProfile.ExtraState : BluetoothAdapter.ExtraState;
+                            var state = (State)intent.GetIntExtra(stateKey, 0);
                             switch (state)
                             {
                                 case State.Disconnected:
