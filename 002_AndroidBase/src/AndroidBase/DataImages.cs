@@ -334,13 +334,15 @@ namespace AndroidBase
                 }
             }
             Bitmap destImage;
-            // This branch runs when decoding failed, and the retry sets InJustDecodeBounds. With
-            // that flag set, BitmapFactory returns no pixel data, only the dimensions in bounds.
+            // This branch runs when decoding failed, and the retry decodes the full pixel data
+            // again. If the retry also returns no bitmap, there is nothing to compress.
             if (bitmap == null)
             {
 
-                bounds.InJustDecodeBounds = true;
+                bounds.InJustDecodeBounds = false;
                 bitmap = await BitmapFactory.DecodeFileAsync(path, bounds);
+                if (bitmap == null)
+                    return null;
                 destImage = ExifUtil.RotateBitmap(path, bitmap);
 
 
