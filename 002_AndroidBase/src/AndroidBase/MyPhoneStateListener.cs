@@ -47,7 +47,7 @@ namespace AndroidBase
         }
 
         /// <summary>
-        /// Reads the first GSM cell's dBm and rates it against the current network type; any
+        /// Reads the first GSM or LTE cell's dBm and rates it against the current network type; any
         /// failure is handled by ActionTryCatch.
         /// </summary>
         public static void GetSignal(Context context)
@@ -57,7 +57,7 @@ namespace AndroidBase
                 var telephionyManage = (TelephonyManager)context.GetSystemService(Context.TelephonyService);
 
                 var celllist = telephionyManage.AllCellInfo;
-                // Default when no GSM cell is found, which lands in the lowest band and rates
+                // Default when no GSM or LTE cell is found, which lands in the lowest band and rates
                 // NONE.
                 int asu = -110;
                 foreach (var item in telephionyManage.AllCellInfo)
@@ -65,12 +65,17 @@ namespace AndroidBase
                     try
                     {
                         // Exact type match, so subclasses of CellInfoGsm are not picked up; only
-                        // the first GSM cell counts.
+                        // the first GSM or LTE cell counts.
                         if (item.GetType() == typeof(CellInfoGsm))
                         {
                             var cg = ((CellInfoGsm)item);
                             // Despite the name, this holds dBm, not ASU.
                             asu = (cg.CellSignalStrength as CellSignalStrengthGsm).Dbm;
+                            break;
+                        }
+                        else if (item.GetType() == typeof(CellInfoLte))
+                        {
+                            asu = ((CellInfoLte)item).CellSignalStrength.Dbm;
                             break;
                         }
                     }

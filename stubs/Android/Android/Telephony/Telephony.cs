@@ -77,12 +77,22 @@ namespace Android.Telephony
         public CellSignalStrengthGsm CellSignalStrength { get; } = new CellSignalStrengthGsm();
     }
 
+    public sealed class CellInfoLte : CellInfo
+    {
+        public CellSignalStrengthLte CellSignalStrength { get; } = new CellSignalStrengthLte();
+    }
+
     public abstract class CellSignalStrength : Java.Lang.Object
     {
         public abstract int Dbm { get; }
     }
 
     public sealed class CellSignalStrengthGsm : CellSignalStrength
+    {
+        public override int Dbm => int.MaxValue;
+    }
+
+    public sealed class CellSignalStrengthLte : CellSignalStrength
     {
         public override int Dbm => int.MaxValue;
     }
