@@ -27,7 +27,8 @@ namespace AndroidBase
 			{
 				List<string> perList = new List<string>();
 				// Background location is a separate runtime permission only from API 29.
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+				// From API 30 it must be requested on its own, after foreground location.
+				if ((int)Android.OS.Build.VERSION.SdkInt == 29)
 					perList.Add(Android.Manifest.Permission.AccessBackgroundLocation);
 				perList.Add(Android.Manifest.Permission.AccessFineLocation);
 				perList.Add(Android.Manifest.Permission.AccessCoarseLocation);
