@@ -17,7 +17,7 @@ namespace AndroidBase
         public static int REQUEST_TYPE_WRITE_CHAR = 2;
         public static int REQUEST_TYPE_WRITE_DESCRIPTOR = 3;
         /// <summary>
-        /// Set while an operation is in progress; only update() clears it, so each GATT callback
+        /// Set while an operation is in progress; update() clears it, so each GATT callback
         /// must call update() or the queue stalls.
         /// </summary>
         public static bool Wait;
@@ -26,19 +26,26 @@ namespace AndroidBase
         /// </summary>
         public static int EXECUTE_DELAY = 1000;
         private static List<ReadWriteCharacteristic> processList = new List<ReadWriteCharacteristic>();
+        private static readonly object processLock = new object();
 
         /// <summary>
         /// Queues the request and starts it at once if nothing is pending.
         /// </summary>
         public static void addProcess(ReadWriteCharacteristic readWriteCharacteristic)
         {
-            processList.Add(readWriteCharacteristic);
-            executeProcess();
+            lock (processLock)
+            {
+                processList.Add(readWriteCharacteristic);
+                executeProcess();
+            }
         }
 
         public static void removeProcess(ReadWriteCharacteristic readWriteCharacteristic)
         {
-            processList.Remove(readWriteCharacteristic);
+            lock (processLock)
+            {
+                processList.Remove(readWriteCharacteristic);
+            }
         }
 
         /// <summary>
@@ -47,12 +54,17 @@ namespace AndroidBase
         /// </summary>
         public static void update()
         {
-            Wait = false;
-            executeProcess();
+            lock (processLock)
+            {
+                Wait = false;
+                executeProcess();
+            }
         }
 
         public static void executeProcess()
         {
+            lock (processLock)
+            {
             if (Wait)
             {
                 return;
@@ -67,6 +79,7 @@ namespace AndroidBase
                 int requestType = readWriteCharacteristic.getRequestType();
                 BluetoothGatt bluetoothGatt = readWriteCharacteristic.getBluetoothGatt();
                 object @object = readWriteCharacteristic.getObject();
+                bool failed = false;
                 // A request type that matches none of the three values still sets Wait and is
                 // removed without running, so the queue waits for an update() that no callback
                 // will send.
@@ -74,14 +87,15 @@ namespace AndroidBase
                 {
                     BluetoothGattCharacteristic bluetoothGattCharacteristic =
                         (BluetoothGattCharacteristic) @object;
-                    // A thrown call is only logged and Wait stays true; the caller must still call
-                    // update().
+                    // A thrown call is logged; a call that throws or returns false clears Wait so
+                    // the next request runs.
                     try
                     {
-                        bluetoothGatt.ReadCharacteristic(bluetoothGattCharacteristic);
+                        failed = !bluetoothGatt.ReadCharacteristic(bluetoothGattCharacteristic);
                     }
                     catch (Exception e)
                     {
+                        failed = true;
                         Console.WriteLine("bluetooth exception:" + e.Message);
                     }
 
@@ -92,10 +106,11 @@ namespace AndroidBase
                         (BluetoothGattCharacteristic) @object;
                     try
                     {
-                        bluetoothGatt.WriteCharacteristic(bluetoothGattCharacteristic);
+                        failed = !bluetoothGatt.WriteCharacteristic(bluetoothGattCharacteristic);
                     }
                     catch (Exception e)
                     {
+                        failed = true;
                         Console.WriteLine("bluetooth exception:" + e.Message);
                     }
 
@@ -106,16 +121,23 @@ namespace AndroidBase
                         (BluetoothGattDescriptor) @object;
                     try
                     {
-                        bluetoothGatt.WriteDescriptor(bluetoothGattDescriptor);
+                        failed = !bluetoothGatt.WriteDescriptor(bluetoothGattDescriptor);
                     }
                     catch (Exception e)
                     {
+                        failed = true;
                         Console.WriteLine("bluetooth exception:" + e.Message);
                     }
                 }
                 // Removes the request after it has been issued, whether or not it succeeded, so a
                 // failed operation is never retried.
                 removeProcess(readWriteCharacteristic);
+                if (failed)
+                {
+                    Wait = false;
+                    executeProcess();
+                }
+            }
             }
         }
 
