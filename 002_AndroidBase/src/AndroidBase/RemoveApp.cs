@@ -29,6 +29,7 @@ namespace AndroidBase
                     res.AddAction(Intent.ActionPackageFullyRemoved);
                     res.AddAction(Intent.ActionPackageRemoved);
                     res.AddAction(Intent.ActionUninstallPackage);
+                    res.AddDataScheme("package");
                 }
                 catch { }
                 return res;

@@ -176,6 +176,7 @@ namespace Android.Content
     {
         readonly List<string> _actions = new List<string>();
         readonly List<string> _categories = new List<string>();
+        readonly List<string> _schemes = new List<string>();
 
         public IntentFilter() { }
         public IntentFilter(string action) { AddAction(action); }
@@ -184,7 +185,9 @@ namespace Android.Content
 
         public void AddAction(string action) { if (!_actions.Contains(action)) _actions.Add(action); }
         public void AddCategory(string category) { if (!_categories.Contains(category)) _categories.Add(category); }
+        public void AddDataScheme(string scheme) { if (!_schemes.Contains(scheme)) _schemes.Add(scheme); }
 
-        internal bool Matches(Intent intent) => intent?.Action != null && _actions.Contains(intent.Action);
+        internal bool Matches(Intent intent) => intent?.Action != null && _actions.Contains(intent.Action)
+            && (_schemes.Count == 0 || _schemes.Contains(intent.Data?.Scheme));
     }
 }
