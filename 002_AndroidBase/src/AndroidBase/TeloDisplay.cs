@@ -120,6 +120,8 @@ namespace AndroidBase
             AlarmInfoEvent = null;
             ReconnectEvent = null;
             ConnectionRestoredAction = null;
+            AlarmClosedAction = null;
+            UpdateHomeGroupAction = null;
         }
 
         /// <summary>
@@ -157,7 +159,7 @@ namespace AndroidBase
         {
             if (!state)
             {
-                HomeNotification();
+                UpdateHomeGroup();
             }
         }
 
