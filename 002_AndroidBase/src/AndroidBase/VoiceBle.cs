@@ -276,7 +276,7 @@ namespace AndroidBase
         }
 
         /// <summary>
-        /// This reads until the socket is missing, is no longer connected, or throws IOException.
+        /// This reads until the socket is missing, is no longer connected, or a read throws.
         /// It then disconnects the address, so a dropped link clears its own entries.
         /// </summary>
         protected async void Listener(BluetoothDevice device)
@@ -311,7 +311,7 @@ namespace AndroidBase
                         ResultAll(stringBytes);
                     }
                 }
-                catch (IOException e)
+                catch (System.Exception e)
                 {
                     break;
                 }
@@ -392,6 +392,7 @@ namespace AndroidBase
             {
                 var socketLib = listenUsingUuid("Gaia SPP", UUID_Default);
                 var bluetoothSocket = await socketLib.AcceptAsync();
+                socketLib.Close();
                 var buffer = new byte[1024];
                 var bytes = await bluetoothSocket.InputStream.ReadAsync(buffer);
                 if (buffer != null && bytes > 0)
@@ -399,6 +400,7 @@ namespace AndroidBase
                     var stringBytes = System.Text.Encoding.ASCII.GetString(buffer, 0, bytes);
                     stringBytes = ParseInfo.ClearSymbols(stringBytes);
                 }
+                bluetoothSocket.Close();
             }
         }
 
