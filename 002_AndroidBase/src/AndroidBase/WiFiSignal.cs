@@ -19,7 +19,7 @@ namespace AndroidBase
             TryCatchMethod.ActionTryCatch(() =>
             {
                 // A missing extra gives null, which means no reading is taken.
-                var info = (NetworkInfo)intent.GetParcelableExtra(WifiManager.ExtraWifiInfo);
+                var info = (NetworkInfo)intent.GetParcelableExtra(WifiManager.ExtraNetworkInfo);
                 if (info != null)
                 {
                     if (info.IsConnected)

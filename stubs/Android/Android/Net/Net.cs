@@ -105,6 +105,7 @@ namespace Android.Net.Wifi
     public class WifiManager : Java.Lang.Object
     {
         public const string ExtraWifiInfo = "wifiInfo";
+        public const string ExtraNetworkInfo = "networkInfo";
 
         public WifiInfo ConnectionInfo => new WifiInfo();
 
