@@ -1721,10 +1721,9 @@ public class AppSettingsBase
                 _G729 = newValue;
                 SetAudioCodecs();
                 break;
-            // Storing PCMA does not call SetAudioCodecs itself. The list reflects the change on
-            // the next SetAudioCodecs call.
             case SwitchElemetnName.codec_pcma:
                 _PCMA = newValue;
+                SetAudioCodecs();
                 break;
             case SwitchElemetnName.codec__pcmu:
                 _PCMU = newValue;
