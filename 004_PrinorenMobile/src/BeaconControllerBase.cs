@@ -178,9 +178,9 @@ public class BeaconControllerBase
 
                     message += "indoor=" + LocationConvertor.CreateBeacon(beacon.Value) + "\r\n";
 
-                    // The recorded key is id#major#minor. SendPrev looks these entries up by plain
+                    // The recorded key is the plain id. SendPrev looks these entries up by plain
                     // id in the beacon map.
-                    var item = beacon.Key + "#" + beacon.Value.Major + "#" + beacon.Value.Minor;
+                    var item = beacon.Key;
 
                     ParseInfo.UpdateBeaconsRadios(0, string.Empty, beacon.Value.Major + "." + beacon.Value.Minor);
 
