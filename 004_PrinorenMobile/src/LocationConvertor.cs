@@ -250,9 +250,10 @@ public class LocationConvertor {
         try {
             var valueList = ParseToList(location);
             if (valueList.Count >= 15) {
-                // The fix-quality field at index 6 is compared to "0" here, so reliable is true
-                // only when that field reads zero.
-                reliable = valueList[6].ToLower() == "0";
+                // The fix-quality field at index 6 must be 1 or higher for reliable to be true;
+                // zero means no fix.
+                int quality;
+                reliable = int.TryParse(valueList[6].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out quality) && quality >= 1;
                 try {
                     var ns = valueList[3].ToUpper().Trim();
                     int coef = 1;
