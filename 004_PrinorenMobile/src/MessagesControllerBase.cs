@@ -193,9 +193,9 @@ public class MessagesControllerBase
                 TypeUser = mkt.TypeUser,
                 UserName = mkt.UserName
                 });
-            // Only the changed conversation is passed, but AddDataMessages clears the whole table
-            // first, so the list ends up holding just that one conversation.
-            AddDataMessages(idPeople); //Добавление месседжа
+            // AddDataMessages clears the whole table first, so every conversation is rebuilt,
+            // including the changed one.
+            AddDataMessages(); //Добавление месседжа
             }
         else
             AddDataContacts(true);
