@@ -371,6 +371,8 @@ public class PTTControllerBase
         ReconnectEvent = null;
         PhoneCallAction = null;
         ConnectionProblem = null;
+        ConnectionRestored = null;
+        AlarmAlertWindowOpend = null;
         MapStop();
     }
 
