@@ -3027,6 +3027,7 @@ public static class ParseInfo
                 AppData.RadioList[key].IndexOverride = itemValue.IndexOverride;
                 return valueRadio;
               }
+              string oldBeaconId = valueRadio.BeaconId;
               valueRadio.UserName = itemValue.UserName;
               valueRadio.IcoPath = itemValue.IcoPath;
               valueRadio.MapInfo = itemValue.MapInfo;
@@ -3037,9 +3038,9 @@ public static class ParseInfo
 
               newInfo = true;
 
-              // The old BeaconId has already been overwritten above, so both arguments are equal
-              // here and no beacon moves.
-              UpdateBeaconsRadios(itemValue.SipId, valueRadio.BeaconId, itemValue.BeaconId);
+              // The old BeaconId is kept from before the overwrite above, so the radio moves
+              // between beacons when the id changed.
+              UpdateBeaconsRadios(itemValue.SipId, oldBeaconId, itemValue.BeaconId);
               return valueRadio;
             }
           );
@@ -3079,7 +3080,7 @@ public static class ParseInfo
         if (AppData.RadioList.ContainsKey(alarmRadio.Key))
         {
           AppData.RadioList[alarmRadio.Key].Alarm = true;
-          break;
+          continue;
         }
       }
     }
