@@ -573,11 +573,13 @@ public class RadioControllerBase
 
 			FindedList (out tableItemsAdd, ref tableRemovedItems, groupValues);
 
-			// If removal fails the group table is rebuilt in full rather than applying a partial
-			// change.
+			// If removal fails for a targeted update the group table is rebuilt in full rather
+			// than applying a partial change.
 			if (!await RemoveRange (TypeSwich.Group, tableRemovedItems)) {
-				AddDataGroup (null);
-				return;
+				if (ids != null) {
+					AddDataGroup (null);
+					return;
+				}
 			}
 			AddRangeTable (TypeSwich.Group, tableItemsAdd, dontReload);
 		}
@@ -702,8 +704,10 @@ public class RadioControllerBase
 			}
 
 			if (!await RemoveRange (TypeSwich.Dispatcher, dispatcherRemovedValues)) {
-				AddDataDispatch (null);
-				return;
+				if (ids != null) {
+					AddDataDispatch (null);
+					return;
+				}
 			}
 			AddRangeTable (TypeSwich.Dispatcher, tableItemsAdd, dontReload);
 		}
