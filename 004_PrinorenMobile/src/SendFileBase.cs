@@ -1248,6 +1248,12 @@ public class SendFileBase
                         dataSizeLost = data.timestamp - value - packSize;
                         if (dataSizeLost > 0)
                         {
+                            if (previousKey != null)
+                            {
+                                dataLost.Add(new LostDataType { Timestamp = (int)previousKey, Length = dataSize });
+                                previousKey = null;
+                                dataSize = 0;
+                            }
                             dataSize += dataSizeLost;
                             if (previousKey == null)
                             {
@@ -1392,7 +1398,13 @@ public class SendFileBase
             // The contact list is loaded first whenever it is missing, so it is queued ahead of
             // anything else.
             if (!AppData.SIPContact)
+            {
+                bool contactQueued = AttachmentsStack.ContainsKey("register");
                 AddDataContact();
+                // A newly queued registration item has already been started by the nested call.
+                if (!contactQueued && !AppData.SIPContact)
+                    return;
+            }
 
             FileCompletedEvent = null;
             StopTimerConnection();
@@ -1585,7 +1597,10 @@ public class SendFileBase
                             return;
                         }
                         else
+                        {
                             AddLog("Data session: Finish Download (registration decompress completed)", LogsState.Diagnostic);
+                            BufferData.Clear();
+                        }
                     }
                     else
                         AddLog("Data session: Finish Download (file receved)", LogsState.Diagnostic);
