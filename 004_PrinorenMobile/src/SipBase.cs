@@ -307,6 +307,7 @@ public class SipBase : IPortSIPEvents
                     }
                     else
                     {
+                        StopLockInvite();
                         ParseInfo.ListInviteInfo.Remove(sessionId);
                         AppData.PTTData.PTTSessionId = -1;
                         AppData.MakeCallPTT = false;
