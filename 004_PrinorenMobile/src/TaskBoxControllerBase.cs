@@ -593,7 +593,7 @@ public class TaskBoxControllerBase
 					}
 					else
 					{
-						AppData.Tasks[AppData.TaskInfo.TaskId].State.CurrentState = JobStateType.Accepted;
+						AppData.Tasks[task.TaskId].State.CurrentState = JobStateType.Accepted;
 					}
 				}
 				break;
