@@ -43,6 +43,7 @@ namespace GartaRo
         private string CustomProfilename;
 
         bool _surfaceCreated;
+        bool _codeHandled;
         #endregion
 
         public void SetNavigationBarColor()
@@ -334,7 +335,7 @@ namespace GartaRo
                 string mandownYes = Localize.CurrentLanguage.Ok.ToUpper();
 
                 // OK restarts the camera so the user can scan again after a bad code.
-                Action actionSendCancel = () => { cameraSource.Start(surfaceView.Holder); };
+                Action actionSendCancel = () => { _codeHandled = false; cameraSource.Start(surfaceView.Holder); };
                 string text = Localize.CurrentLanguage.QRServersError;
 
                 AndroidX.AppCompat.App.AlertDialog.Builder Mandown = new AndroidX.AppCompat.App.AlertDialog.Builder(NavigationUi.Instance.CurrentContext, Resource.Style.MyThemeStart);
@@ -382,6 +383,8 @@ namespace GartaRo
                     AndroidBase.MainThread.Work(() =>
                     {
                         Stop();
+                        if (_codeHandled) return;
+                        _codeHandled = true;
                         RegisterActivatedType registerActivatedType;
                         bool isRedudancy = true;
                         // A custom profile opened from the server list is written to that profile.
