@@ -123,7 +123,7 @@ namespace GartaRo
                 int imageFastId   = (MainController.Instance.NightMode) ? Resource.Drawable.fast_white : Resource.Drawable.fast_black;
                 ImageFast.SetImageResource(imageFastId);
 
-                Color colorLabel = new(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, (MainController.Instance.NightMode) ? Resource.Color.black : Resource.Color.light_grey));
+                Color colorLabel = new(ContextCompat.GetColor(NavigationUi.Instance.CurrentContext, (MainController.Instance.NightMode) ? Resource.Color.light_grey : Resource.Color.black));
                 LabelFast.SetTextColor(colorLabel);
             });
         }
