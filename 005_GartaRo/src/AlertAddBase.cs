@@ -39,9 +39,9 @@ namespace GartaRo
                 }
                 else
                 {
-                    // Reveal mode drops ClassText and keeps only the no-suggestions flag, so the
-                    // text is shown plainly.
-                    inputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+                    // Reveal mode keeps ClassText and the no-suggestions flag but drops the password
+                    // variation, so the text is shown plainly.
+                    inputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagNoSuggestions;
                     _hidePassIco.SetImageResource(Resource.Drawable.ic_eye_off);
                 }
                 if (_passwordInput.InputType != inputType)
