@@ -36,7 +36,7 @@ namespace GartaRo
 
         /// <summary>
         /// The name is trimmed, and a blank name becomes GetProfileName(""). A login is required.
-        /// An empty password is replaced with what PasswordProfile returns for profileName.
+        /// An empty password is replaced with what PasswordProfile returns for the edited profile.
         /// </summary>
         void AddValue(string profileName, string sipId, string password)
         {
@@ -65,7 +65,7 @@ namespace GartaRo
                 else
                 {
                     if (string.IsNullOrEmpty(password))
-    					password = RedundancyConnection.PasswordProfile(profileName);
+    					password = RedundancyConnection.PasswordProfile(_editProfileName);
     
                     RedundancyConnection.RenameProfileName(_editProfileName, profileName, sipId, password);
                     // Saved under the new name, after the rename.
