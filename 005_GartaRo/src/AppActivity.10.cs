@@ -432,9 +432,8 @@ namespace GartaRo
 				return;
 			}
 			// Steps forward in the fixed cycle LW → ManDown → Shake → NoMovements → LW, and
-			// recurses past every feature whose service flag is off. Here the LW step tests only
-			// CurrentRegisterService.LW, while GetSafetyCount also requires LWStart or an active
-			// alarm.
+			// recurses past every feature whose service flag is off. Here the LW step uses the
+			// same test as GetSafetyCount, which requires LWStart or an active alarm.
 			switch (_teloSelectSafety)
 			{
 				case TypeTeloSelectSafety.LW:
@@ -470,7 +469,7 @@ namespace GartaRo
 				case TypeTeloSelectSafety.NoMovements:
 					{
 						_teloSelectSafety = TypeTeloSelectSafety.LW;
-						if (!AppData.CurrentRegisterService.LW)
+						if (!((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.Alarm))
 						{
 							SelectSafety_RightArr();
 							return;
@@ -515,7 +514,7 @@ namespace GartaRo
 				case TypeTeloSelectSafety.Mandown:
 					{
 						_teloSelectSafety = TypeTeloSelectSafety.LW;
-						if (!AppData.CurrentRegisterService.LW)
+						if (!((AppData.CurrentRegisterService.LW && AppData.CurrentRegisterService.LWStart) || LoneWorker.LWState == LWStateType.Alarm))
 						{
 							SelectSafety_LeftArr();
 							return;
