@@ -580,10 +580,9 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                // The condition can never be true for both states at once, so it always holds and
-                // the service is asked to open the app whenever this runs, including before
-                // initialisation.
-                if (!(AppState == AppStateType.NotInit && AppState == AppStateType.OnResume))
+                // The service is asked to open the app only when the activity is neither
+                // uninitialised nor already resumed.
+                if (!(AppState == AppStateType.NotInit || AppState == AppStateType.OnResume))
                     MainController.Instance.ServiceConnect.StartServiceParam(ServiceConnectionParamType.OpenApp);
             });
         }
