@@ -672,6 +672,10 @@ namespace GartaRo
                 ButtonType eventType = AppData.GetButton(stringValue, EventClickType.Up);
                 switch (eventType)
                 {
+                    case ButtonType.None:
+                        EventManager.AddLog?.Invoke("OnKeyUp PTT keyCode=" + stringValue, LogsState.LogDebug);
+                        value = PTTUP();
+                        break;
                     case ButtonType.RecentsPTT:
                         EventManager.AddLog?.Invoke("OnKeyUp PTT keyCode=" + stringValue, LogsState.LogDebug);
                         value = PlayBackRecords();
