@@ -976,8 +976,8 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// This follows the same rebuild and filter rules as CreateDispatcherList. A non-numeric or
-        /// duplicate SipId throws, and the catch wrapper skips the rest.
+        /// This follows the same rebuild and filter rules as CreateDispatcherList. A non-numeric
+        /// SipId throws, and the catch wrapper skips the rest. A repeated SipId keeps the first group.
         /// </summary>
         private void CreateGroupList(string idFind)
         {
@@ -990,7 +990,7 @@ namespace GartaRo
                     foreach (var item in AppData.GroupList)
                     {
                         int id = Convert.ToInt32(item.Value.SipId);
-                        Groups.Add(id, item.Value);
+                        if (!Groups.ContainsKey(id)) Groups.Add(id, item.Value);
                     }
                 }
                 else
@@ -1000,7 +1000,7 @@ namespace GartaRo
                         if (item.Value.SipId.Contains(idFind))
                         {
                             int id = Convert.ToInt32(item.Value.SipId);
-                            Groups.Add(id, item.Value);
+                            if (!Groups.ContainsKey(id)) Groups.Add(id, item.Value);
                         }
                     }
                 }
