@@ -263,14 +263,6 @@ namespace GartaRo
                     break;
                 case TypeTeloSelectSettings.Logs:
                     _teloSelectSettings = TypeTeloSelectSettings.Settings;
-
-                    // With DisplayEnable_160_120 false, stepping back onto Settings also calls
-                    // again, so the selection moves on to TTS.
-                    if (!AppData.DisplayEnable_160_120)
-                    {
-                        SelectSetings_LeftArr();
-                        return;
-                    }
                     break;
                 case TypeTeloSelectSettings.Back:
                     _teloSelectSettings = TypeTeloSelectSettings.Logs;
