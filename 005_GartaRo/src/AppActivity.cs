@@ -509,7 +509,7 @@ namespace GartaRo
                     UpdateLanguageAction = new Action(UpdateLang);
                     SendBroadcast(CheckServiceReceiver.CheckServiceIntent);
                     Console.WriteLine("OnCreate appactivity");
-                    // This handler is removed again in Dispose. Without that, each recreated
+                    // This handler is removed again in OnDestroy. Without that, each recreated
                     // activity would add one more handler.
                     AndroidEnvironment.UnhandledExceptionRaiser += MyApp_UnhandledExceptionHandler;
                     // If the last window was the login screen, this activity only hands over to
@@ -869,6 +869,7 @@ namespace GartaRo
             base.OnDestroy();
             TryCatchMethod.ActionTryCatch(() =>
             {
+                AndroidEnvironment.UnhandledExceptionRaiser -= MyApp_UnhandledExceptionHandler;
                 PowerOnEvent = null;
                 MandownState = null;
                 NoMovementsState = null;
