@@ -75,8 +75,7 @@ namespace GartaRo
             while (!IsReleased)
             {
                 await Task.Delay(TimeSpan.FromMilliseconds(10));
-                if (DateTime.Now - startTime > TimeSpan.FromSeconds(5)) { EventManager.AddLog?.Invoke("TimeOut=StopRecordAudioAsync", LogsState.Error); }
-                break;
+                if (DateTime.Now - startTime > TimeSpan.FromSeconds(5)) { EventManager.AddLog?.Invoke("TimeOut=StopRecordAudioAsync", LogsState.Error); break; }
             }
         }
         private void StartRecord()
@@ -111,8 +110,9 @@ namespace GartaRo
                 }
                 catch { }                
                 _audioRecord?.Stop();                
-                // This frees the native recorder but leaves the field set.
+                // This frees the native recorder and clears the field.
                 _audioRecord?.Release();
+                _audioRecord = null;
             }
             catch { }
         }
@@ -125,7 +125,10 @@ namespace GartaRo
             try
             {
                 if (_isStarted)
+                {
+                    _isStarted = false;
                     _audioRecord?.Stop();
+                }
                 else
                 {
                     _audioRecord?.Release(); _audioRecord = null;
