@@ -485,7 +485,7 @@ namespace GartaRo
                 {
                     // The key joins UUID, major and minor, so beacons that share one UUID still
                     // get their own entries and timers.
-                    string key = beacon.Id1.ToString() + beacon.Id2 + beacon.Id3;
+                    string key = beacon.Id1.ToString() + ":" + beacon.Id2 + ":" + beacon.Id3;
                     // Beacons pass only when their UUID has been added, or when the all-zero GUID
                     // sits in BeaconsAddedID; in the latter case every ranged beacon passes.
                     if (!BeaconsAddedID.Contains(Guid.Empty.ToString()) &&
