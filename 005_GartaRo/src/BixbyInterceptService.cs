@@ -28,10 +28,11 @@ namespace GartaRo
             try
             {
                 Intent intentBixbyService = new Intent(context, typeof(BixbyInterceptService));
-                // From Android O on, a background start has to go through StartForegroundService.
+                // The service never calls StartForeground, so it is started as a plain service on
+                // every version; from Android O on a background start throws and is caught below.
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
-                    context.StartForegroundService(intentBixbyService);
+                    context.StartService(intentBixbyService);
                 }
                 else
                 {
