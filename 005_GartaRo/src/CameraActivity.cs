@@ -84,8 +84,8 @@ namespace GartaRo
                 {
                     // Taken before the await so the whole switch counts as one action.
                     _lock = true;
-                    await _camerasManager?.SwitchRecordAsync(false);
-                    _lock = false;
+                    try { await _camerasManager?.SwitchRecordAsync(false); }
+                    finally { _lock = false; }
                 }
             }
             catch (Exception e) { EventManager.AddLog?.Invoke(e.StackTrace, LogsState.Error); }
