@@ -319,7 +319,7 @@ namespace GartaRo
                     TryCatchMethod.ActionTryCatch(() =>
                     {
                         pos = _list.FindLastIndex(t => t.Item1 == ts && t.Item2.CurrentType == timeItem.CurrentType);
-                        if (VisibleItems(pos)) NotifyItemInserted(pos);
+                        if (pos >= 0) NotifyItemInserted(pos);
                     });
                 }
             }
@@ -615,7 +615,7 @@ namespace GartaRo
             {
                 var item = GetItem(position);
                 var id = item.ReplyUUID;
-                var mes = GetItem(id);
+                var mes = GetPositionByUUID(id, string.Empty) >= 0 ? GetItem(id) : null;
                 var chatId = GetChatId;
                 var chat = AppData.GetChat(chatId);
                 var lastID = chat.FindNextForEmpty(id);
@@ -1235,6 +1235,7 @@ namespace GartaRo
                 var chId = GetChatId;
                 int pos = 0;
                 var item = GetItem(pos);
+                if (item != null && item.CurrentType == MessageItemType.Date && _list.Count > 1) item = GetItem(++pos);
                 int lastID = 0;
                 while (pos < _list.Count &&
                     ((item.CurrentType != MessageItemType.Loading && item.CurrentType != MessageItemType.Date && item.CurrentType != MessageItemType.NewMessage) || lastID < 0))

@@ -144,7 +144,7 @@ namespace AppTests
             Assert.Matches("#SenderLabel \"00:0\\d\"", run.Screens.Substring(run.Screens.LastIndexOf("> wait 2500")));
         }
 
-        /// <summary>After a server restart the app's next text is refused as from an unregistered user: the chat shows it not delivered with the resend button, and the app registers again.</summary>
+        /// <summary>After a server restart the app's next request (the opened chat's history query) is refused as from an unregistered user: the chat shows the text not delivered with the resend button, and the app registers again.</summary>
         [Fact]
         public void AfterAServerRestartTheAppRegistersAgain()
         {
@@ -152,7 +152,7 @@ namespace AppTests
                 "tap Radio 1002", "tap Message[0]", "type edittext_chatbox hello", "tap button_chatbox_send", "wait 8000", "server msg 1002 1001 after it", "wait 1500"]);
 
             var restarted = run.Server.Substring(run.Server.LastIndexOf("DispatchServer listening"));
-            Assert.Contains("MESSAGE extention=textMessage from 1001 refused: not registered", restarted);
+            Assert.Contains("MESSAGE extention=dataSession from 1001 refused: not registered", restarted);
             Assert.Matches("refused: not registered[\\s\\S]*REGISTER 1001 contact", restarted);
             var sent = run.Screens.Substring(run.Screens.LastIndexOf("> wait 8000"));
             Assert.Contains("ImageView #IconState [image adb_state_nodelivered]", sent);
