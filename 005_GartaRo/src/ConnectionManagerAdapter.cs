@@ -33,6 +33,10 @@ namespace GartaRo {
 			_items = items;
 		}
 
+		public override Int32 Count {
+			get { return _items.Count; }
+		}
+
 		private void CheckClick(Boolean state, Int32 position, String profileName) {
 			TryCatchMethod.ActionTryCatch(() => {
 				RedundancyConnection.SetUsed(position, state, profileName);
