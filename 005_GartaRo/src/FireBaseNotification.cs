@@ -404,6 +404,7 @@ namespace GartaRo
                     mediaPlayer.SetAudioAttributes(priority <= 1 ? (currentVolume2 > 0 ? AtAlarm : AtVoice) : AtNotify);
                 }
                 mediaPlayer.Prepare();
+                mediaPlayer.Completion += (s, e) => mediaPlayer.Release();
                 mediaPlayer.Start();
             }
             catch (System.Exception ex)
