@@ -324,8 +324,8 @@ namespace GartaRo
             await CheckLocationSettings(true);
         }
         /// <summary>
-        /// This overload never shows the resolution dialog. When settings are unresolved it stops
-        /// updates instead.
+        /// This overload never shows the resolution dialog itself. When settings are unresolved it
+        /// stops updates instead; with permission and location on, the check that follows may.
         /// </summary>
         public async void CheckLocationSettings()
         {
@@ -470,7 +470,7 @@ namespace GartaRo
                                     // the current call, so it runs only after this HandleResult
                                     // releases it. Awaiting the Task overload here instead would
                                     // deadlock.
-                                    CheckLocationSettings();
+                                    _ = CheckLocationSettings(true);
                                 }
                             }
 
