@@ -243,6 +243,7 @@ namespace GartaRo
                 RenameProfileAction = null;
                 ActivityResultOk = null;
                 ActivityResultCancelAction = null;
+                ConnectionManagerAdapter.EditProfileClick -= EditProfile;
                 TypeConnectionWindow = ConnectionManagerWindow.Select;
             });
         }
