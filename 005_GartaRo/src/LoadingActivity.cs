@@ -179,11 +179,12 @@ namespace GartaRo
                     if (googleApiAvailability.IsUserResolvableError(ResultCode) && fixConnection && installerValid)
                     {
                         var dialog = googleApiAvailability.GetErrorDialog(activity, ResultCode, 9000);
-                        dialog.DismissEvent += (object sender, EventArgs e) => OpenNext();
-                        // KeyPress can fire more than once per dialog, so OpenNext may run
-                        // repeatedly from here.
-                        dialog.KeyPress += (object sender, DialogKeyEventArgs e) => OpenNext();
-                        dialog.CancelEvent += (object sender, EventArgs e) => OpenNext(false);
+                        bool nextOpened = false;
+                        dialog.DismissEvent += (object sender, EventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
+                        // KeyPress can fire more than once per dialog, so the flag lets OpenNext
+                        // run only once for this dialog.
+                        dialog.KeyPress += (object sender, DialogKeyEventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
+                        dialog.CancelEvent += (object sender, EventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(false); } };
                         dialog.Show();
                     }
                     else
