@@ -45,14 +45,16 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// Always returns true, even when the base stop fails or throws; the notification and alarm
+        /// Returns the base stop result, false when it fails or throws; the notification and alarm
         /// window are cleared only after a successful base stop.
         /// </summary>
         public override bool StopLW(bool send)
         {
+            bool flag = false;
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if(base.StopLW(send))
+                flag = base.StopLW(send);
+                if(flag)
                 {
                     NotificationController.Instance.HideCheckInTimerNotification();
                     // The alarm window is closed only when it is currently showing the lone-worker
@@ -61,7 +63,7 @@ namespace GartaRo
                         MainController.Instance.AlarmCallAlert.CloseWindow();
                 }
             });
-            return true;
+            return flag;
         }
 
         protected override int GetSetPreAlarmTime => (int)MainController.Instance.Settings.GetSetPreAlarmTime;
