@@ -31,6 +31,8 @@ namespace GartaRo
 
         public static bool State = false;
 
+        private Action<bool> bleHandler;
+
         [return: GeneratedEnumAttribute]
         public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum]StartCommandFlags flags, int startId)
         {
@@ -76,6 +78,10 @@ namespace GartaRo
             // false even if Release throws.
             base.OnDestroy();
             State = false;
+
+            if (bleHandler != null)
+                BluetoothSCO.BleAction -= bleHandler;
+            bleHandler = null;
 
             TryCatchMethod.ActionTryCatch(() =>
             {
@@ -125,9 +131,9 @@ namespace GartaRo
                 // wrapper leaves State false.
                 State = true;
 
-                // The handler is added on every OnCreate and never removed in OnDestroy, so each
-                // restart adds one more subscriber.
-                BluetoothSCO.BleAction += state =>
+                // The handler is added on every OnCreate and removed in OnDestroy, so only the
+                // live instance stays subscribed.
+                bleHandler = state =>
                 {
                     if (state)
                     {
@@ -158,6 +164,7 @@ namespace GartaRo
                         });
                     }
                 };
+                BluetoothSCO.BleAction += bleHandler;
             });
         }
     }
