@@ -53,6 +53,7 @@ namespace GartaRo
             // call press.
             if (_lastCallClick is null || (AppData.DataTimeNow - (DateTime)_lastCallClick).TotalMilliseconds > MinimumDelayMS)
             {
+                _lastCallClick = AppData.DataTimeNow;
                 _lastChannelClick = null;
                 _lastPlayClick = AppData.DataTimeNow;
 
