@@ -245,16 +245,18 @@ namespace GartaRo
         private async void AddWaiteAttach()
         {
             // Nothing is waiting, for example on an ordinary return to the screen.
-            if (_waiteAttach == null)
+            var waiteAttach = _waiteAttach;
+            if (waiteAttach == null)
                 return;
-            await MessageBoxActivity.Instance.AddAttaches(new List<OpenFileResultType>() { _waiteAttach }, false);
+            await MessageBoxActivity.Instance.AddAttaches(new List<OpenFileResultType>() { waiteAttach }, false);
             MainController.Instance.OnMainThread(() =>
             {
                 // A Fast attachment is sent as soon as it has been added. Others are left in the
                 // draft for the user to send.
-                if (_waiteAttach.Fast)
+                if (waiteAttach.Fast)
                     SendMessage(true);
-                _waiteAttach = null;
+                if (_waiteAttach == waiteAttach)
+                    _waiteAttach = null;
             });
         }
         private void RemoveMessage(string chatid, string messageId)
@@ -983,7 +985,7 @@ namespace GartaRo
                                 Bitmap bitmap = BitmapFactory.DecodeByteArray(fileBytes, 0, fileBytes.Length);
                                 Task<byte[]> task = DataImages.ImageCompressor(string.Empty, 7, 0, Bitmap.CompressFormat.Png, bitmap, sizeThumbnail);
                                 attatchDp =
-Convert.ToBase64String(fileBytes);
+Convert.ToBase64String(task.Result);
                             });
                         }
 
