@@ -150,9 +150,9 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// mainKey is not forwarded, so this reads from the default set.
+        /// Reads the value from the preference set named by mainKey.
         /// </summary>
-        protected override int IntForKey(string key , string mainKey = "") => DataValues.Instance.IntForKey(key);
+        protected override int IntForKey(string key , string mainKey = "") => DataValues.Instance.IntForKey(key, mainKey);
 
         protected override void SynchronizeDataValues()
         {
