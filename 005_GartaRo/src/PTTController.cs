@@ -455,6 +455,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 AppData.PTTSound = false;
+                if (_accelerometerEventListener != null)
+                    SensorsManager?.UnregisterListener(_accelerometerEventListener);
 
                 base.ViewDidDisappear();
                 // Clearing the cached prefix makes InitImage reload all icons the next time the
@@ -2444,7 +2446,7 @@ namespace GartaRo
                 // The file is passed to the SDK as folder plus name without extension. Both
                 // directions are recorded when video is being sent, and only the incoming side
                 // otherwise.
-                var resultRecord = TRBOnetMobileService.Instance.Sip.PortSIPSDK.startRecord(AppData.PTTData.PTTSessionId, folder.AbsolutePath, justname, false, 1, PortSIP.RECORDING_FILEFORMAT.FILEFORMAT_WMV, PortSIP.RECORD_MODE.RECORD_BOTH, sourseConnect.SendVideo ? PortSIP.RECORD_MODE.RECORD_BOTH : PortSIP.RECORD_MODE.RECORD_INCOMING);
+                var resultRecord = TRBOnetMobileService.Instance.Sip.PortSIPSDK.startRecord(AppData.PTTData.PTTSessionId, folder.AbsolutePath, justname, false, 1, PortSIP.RECORDING_FILEFORMAT.FILEFORMAT_MP4, PortSIP.RECORD_MODE.RECORD_BOTH, sourseConnect.SendVideo ? PortSIP.RECORD_MODE.RECORD_BOTH : PortSIP.RECORD_MODE.RECORD_INCOMING);
                 
                 // Any non-zero SDK result counts as failure. The path is cleared so
                 // StopRecordVideo will not try to save a file.
@@ -2519,9 +2521,10 @@ namespace GartaRo
                 }
                 EventManager.AddLog?.Invoke("Save To Gallery name:" + name, LogsState.Warn);
             }
-            catch
+            catch (Exception ex)
             {
-
+                EventManager.AddLog?.Invoke(ex.StackTrace, LogsState.Error);
+                TryCatchMethod.ActionTryCatch(() => NotificationController.Instance.ShowToast(Localize.CurrentLanguage.Text_MessageFailureCreateFile, System.IO.Path.GetFileName(path)));
             }
         }
 

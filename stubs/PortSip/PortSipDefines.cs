@@ -76,6 +76,7 @@ namespace PortSIP
         RECORDING_FILEFORMAT_AMR = 2,
         RECORDING_FILEFORMAT_MP3 = 3,
         FILEFORMAT_WMV = 4,
+        FILEFORMAT_MP4 = 5,
     }
 
     public enum RECORD_MODE

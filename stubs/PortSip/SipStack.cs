@@ -432,7 +432,7 @@ namespace PortSIP
                 if (!_sessions.ContainsKey(sessionId) || _records.ContainsKey(sessionId) || string.IsNullOrEmpty(folder) || string.IsNullOrEmpty(name))
                     return Failed;
                 string ext = format == RECORDING_FILEFORMAT.RECORDING_FILEFORMAT_MP3 ? ".mp3" : format == RECORDING_FILEFORMAT.RECORDING_FILEFORMAT_AMR ? ".amr" :
-                    format == RECORDING_FILEFORMAT.FILEFORMAT_WMV ? ".wmv" : ".wav";
+                    format == RECORDING_FILEFORMAT.FILEFORMAT_WMV ? ".wmv" : format == RECORDING_FILEFORMAT.FILEFORMAT_MP4 ? ".mp4" : ".wav";
                 try
                 {
                     System.IO.Directory.CreateDirectory(folder);
