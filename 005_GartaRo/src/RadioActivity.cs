@@ -1,3 +1,4 @@
+using System.Linq;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -222,9 +223,8 @@ namespace GartaRo
             {
                 if (AppData.SimplifiedMode)
                 {
-                    // The page array is built only once; a later call with the mode changed keeps
-                    // the earlier pages.
-                    if (_adapters == null)
+                    // The page array is rebuilt when it is missing or was built for the other mode.
+                    if (_adapters == null || _adapters.Count() != 1)
                         _adapters = new[]
                         {
                             PageGroupFragment.NewInstance
@@ -232,7 +232,7 @@ namespace GartaRo
                 }
                 else
                 {
-                    if (_adapters == null)
+                    if (_adapters == null || _adapters.Count() != 3)
                         _adapters = new AndroidX.Fragment.App.Fragment[]
                         {
                             PageRadioFragment.NewInstance,
