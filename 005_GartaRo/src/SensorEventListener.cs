@@ -57,7 +57,7 @@ namespace GartaRo
                 {
                     z = 0;
                 }
-                else if(z >= 155 && z < 215)
+                else if(z >= 155 || z < 215 - 360)
                 {
                     z = 90;
                 }
