@@ -92,7 +92,7 @@ namespace GartaRo
                 MainController.Instance?.SendLocation();
                 this.SetLocatinType();
                 var time = AppData.AlarmActivated ? AppData.TimeEmergencyLocation : AppData.TimeLocation;
-                if (time < 1)
+                if (time < 1 || AppData.CurrentRegisterService?.Location == false)
                 {                    
                     return;
                 }
@@ -920,6 +920,7 @@ namespace GartaRo
                 GoogleLocationService.Instance.DisconnectLocation();
             };
             action.ActionTryCatch();
+            StopTimerLocation();
 
             Action action1 = delegate
             {
