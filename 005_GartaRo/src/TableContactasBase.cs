@@ -79,11 +79,10 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                var Key = SortedItems.Values[position];
-                var typeItem = TableItemsDict[Key];
+                var info = _adapter.GetItem(position).InfoItem;
                 // Tapping the selected row again clears the selection; SelectedRT works as the
                 // "nothing selected" marker.
-                if (Selected.UniqueKey == typeItem.UniqueKey && Selected.TypeUser == typeItem.CurrentTypeCell && !(Selected.TypeUser == TypeSwich.SelectedRT))
+                if (Selected.UniqueKey == info.UniqueKey && Selected.TypeUser == info.TypeUser && !(Selected.TypeUser == TypeSwich.SelectedRT))
                 {                    
                     Selected.UniqueKey = string.Empty;
                     Selected.TypeUser = TypeSwich.SelectedRT;
@@ -92,8 +91,8 @@ namespace GartaRo
                 }
                 else
                 {
-                    Selected.UniqueKey = typeItem.UniqueKey;
-                    Selected.TypeUser = typeItem.CurrentTypeCell;                    
+                    Selected.UniqueKey = info.UniqueKey;
+                    Selected.TypeUser = info.TypeUser;                    
                     Update(string.Empty);
                 }                
 
