@@ -139,6 +139,8 @@ namespace GartaRo
                 // The tag is written for every bind, but GetView never reads it back, since a new
                 // holder is created each time.
                 convertView.Tag = holder;
+                var homeCheck = convertView.FindViewById<CheckBox>(Resource.Id.CheckHomeItem);
+                if (homeCheck != null) homeCheck.Tag = holder;
 
                 bool nigth = MainController.Instance.NightMode;
 
@@ -685,7 +687,7 @@ namespace GartaRo
         }
         /// <summary>
         /// Binds a group row: initial ticks, click handlers and event subscriptions. The handlers
-        /// capture this holder, so events update whichever views were last bound for the key.
+        /// capture this holder, so events update its views only while the row still holds it.
         /// </summary>
         private void InitGroup(GroupHolder holder, string uniqueKey, int position, string textTittle)
         {
@@ -803,6 +805,7 @@ namespace GartaRo
                 // UpdateListener is raised for any group; only the one matching this row is
                 // redrawn.
                 if (uniqueKeyAction != uniqueKey) return;
+                if (!myView.Equals(myView.CheckHomeItem?.Tag)) return;
                 SetGroupState(myView, uniqueKeyAction);
             });
         }
@@ -811,6 +814,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(delegate ()
             {
+                if (!myView.Equals(myView.CheckHomeItem?.Tag)) return;
                 myView.CheckHomeItem.Checked = AppData.GetHomeGroupState(uniqueKey);
                 SetGroupState(myView, uniqueKey);
             });
