@@ -52,9 +52,9 @@ namespace GartaRo {
                 else {
                     Action action = () => {
                         MainController.Instance.TaskBoxElement.RemoveTaskFromDisk (jobType.TaskId);
-                        // Runs only after the user confirms, so position is read when the dialog
-                        // closes, not when it opened.
-                        _adapter.Remove (position);
+                        // Runs only after the user confirms, so the row is looked up by id when the
+                        // dialog closes, not when it opened.
+                        RemoveRange (new List<string> { key });
                         _adapter.NotifyDataSetChanged ();
                     };
 
@@ -245,7 +245,7 @@ namespace GartaRo {
 
                     // When the table is over CountMore and the new task would sort oldest, it is
                     // dropped again instead of growing the list.
-                    if (SortedItems.Count > CountMore && index == SortedItems.Count - 1) {
+                    if (SortedItems.Count > CountMore && index == 0) {
                         SortedItems.Remove(sortKey);
                     }
                     else {
