@@ -191,6 +191,7 @@ namespace GartaRo
 					_rangeList.RemoveAt(0);
 					_adapter.Remove(_adapter.GetItem(0));
 				}
+				_rangeList.Add(item);
 				_adapter.Add(item);
 				// The adapter has automatic notification turned off, so each change must be
 				// announced explicitly.
