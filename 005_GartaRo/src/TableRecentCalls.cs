@@ -87,14 +87,16 @@ namespace GartaRo
 					() =>
 				{							
 					// The row just above the removed entry may be its date header; removing it
-					// first keeps the later index valid for the entry itself. Index 0 is never
-					// treated as a header here, so the first row of the list is left in place.
+					// first keeps the later index valid for the entry itself. The header stays
+					// while another entry of the same date still follows.
 					int headerPos = tablePosition - 1;
+					int nextPos = tablePosition + 1;
 						
-					if(headerPos > 0)
+					if(headerPos >= 0)
 					{
 						int posHist2 = _adapter.GetItem(headerPos);
-						if(RecentCallsControllerBase.History[posHist2].DateItem)
+						if(RecentCallsControllerBase.History[posHist2].DateItem &&
+						   (nextPos >= _adapter.Count || RecentCallsControllerBase.History[_adapter.GetItem(nextPos)].DateItem))
 						{
 							RemoveItem(posHist2);
 						}
