@@ -55,7 +55,8 @@ namespace GartaRo
             ActionTryCatch(() =>
             {
                 // InitEvent runs from both OnViewCreated and ViewWillAppear, so the handler is
-                // added again on each call.
+                // removed before it is added again on each call.
+                Adapter.ItemClick -= OpenItem;
                 Adapter.ItemClick += OpenItem;
             });
         }
