@@ -34,13 +34,15 @@ namespace GartaRo
             _items = items;
         }
         /// <summary>
-        /// Only swaps the list that GetView reads; the base ArrayAdapter keeps the list passed to
-        /// its constructor, so its count and GetItem do not follow this call.
+        /// Swaps the list that GetView and Count read; the base ArrayAdapter keeps the list passed to
+        /// its constructor, so its GetItem does not follow this call.
         /// </summary>
         public void UpdateList(IList<ChangeStatusType> items)
         {
             _items = items;
+            NotifyDataSetChanged();
         }
+        public override int Count => _items?.Count ?? 0;
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             if (convertView == null)
