@@ -14,9 +14,15 @@ namespace GartaRo
         /// </summary>
         public static TeloDisplay Instance { get { return _instance; } set
             {
-                if (value == null && _instance != null)
+                if (_instance != null && _instance != value)
                 {
                     _instance.UnRegisterEvent();
+                    if (value != null)
+                    {
+                        PTTBOXOpenedAction = value.PTTBOXOpened;
+                        ReconnectEvent = value.Reconnect;
+                        ConnectionRestoredAction = value.ConnectionRestored;
+                    }
                 }
                 _instance = value;
             }
