@@ -336,6 +336,7 @@ namespace GartaRo
 			TryCatchMethod.ActionTryCatch(() =>
 			{
 				HidenItems.Clear();
+				ListItems = null;
 				NotifyDataSetChanged();
 			});
 		}
@@ -357,6 +358,7 @@ namespace GartaRo
 				_listGroup.Clear();
 				_listDispatcher.Clear();
 				_listFavorites.Clear();
+				ListItems = null;
 				NotifyDataSetChanged();
 			});
 		}
