@@ -29,6 +29,8 @@ namespace GartaRo
         private int _rotation;
 
         private bool _isMuxerStarted = false;
+        private bool _videoFormatChanged = false;
+        private readonly object _muxerLock = new object();
         private bool _isTryStopVideo = false;
         private bool _isStopVideo = false;
         private bool _isBackgroundCamera;
@@ -178,6 +180,7 @@ namespace GartaRo
             {
                 try
                 {
+                    _videoCodec?.Release();
                     _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___5");
                     MediaFormat videoFormat = CreateVideoFormat5(mimeType);
                     _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -186,6 +189,7 @@ namespace GartaRo
                 {
                     try
                     {
+                        _videoCodec?.Release();
                         _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___6");
                         MediaFormat videoFormat = CreateVideoFormat6(mimeType);
                         _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -195,6 +199,7 @@ namespace GartaRo
                     {
                         try
                         {
+                            _videoCodec?.Release();
                             _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___7");
                             MediaFormat videoFormat = CreateVideoFormat7(mimeType);
                             _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -205,6 +210,7 @@ namespace GartaRo
 
                              try
                 {
+                    _videoCodec?.Release();
                     _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___2");
                     MediaFormat videoFormat = CreateVideoFormat2(mimeType);
                     _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -213,6 +219,7 @@ namespace GartaRo
                 {
                     try
                     {
+                        _videoCodec?.Release();
                         _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___3");
                         MediaFormat videoFormat = CreateVideoFormat3(mimeType);
                         _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -221,6 +228,7 @@ namespace GartaRo
                     {
                         try
                         {
+                            _videoCodec?.Release();
                             _videoCodec = CreateVideoEncoder(mimeType, string.Empty, "CreateVideoEncoder 1___4");
                             MediaFormat videoFormat = CreateVideoFormat4(mimeType);
                             _videoCodec.Configure(videoFormat, null, null, MediaCodecConfigFlags.Encode);
@@ -468,7 +476,7 @@ namespace GartaRo
                 // The orientation hint, in degrees, must be set before the muxer starts, and so
                 // must the video track.
                 TryCatchMethod.ActionTryCatch(() => { _mediaMuxer.SetOrientationHint(_rotation); });
-                TryCatchMethod.ActionTryCatch(() => { _videoTrackIndex = _mediaMuxer.AddTrack(_videoFormat); });
+                TryCatchMethod.ActionTryCatch(() => { lock (_muxerLock) { if (_videoFormatChanged && _videoTrackIndex < 0) _videoTrackIndex = _mediaMuxer.AddTrack(_videoFormat); } });
                 TryCatchMethod.ActionTryCatch(() => {
                     if (_audioFormat != null)
                     {
@@ -549,7 +557,7 @@ namespace GartaRo
                 // still reaches the muxer.
                 if (_isTryStopVideo) info.Flags = MediaCodecBufferFlags.EndOfStream;
 
-                // Frames that arrive before the audio path has started the muxer are released
+                // Frames that arrive before the muxer has started are released
                 // without being written, so early video is dropped.
                 if (_isMuxerStarted && !_isStopVideo) _mediaMuxer?.WriteSampleData(_videoTrackIndex, encodedData, info);
 
@@ -571,8 +579,23 @@ namespace GartaRo
                 if (_isMuxerStarted)
                     _videoTrackIndex = _mediaMuxer.AddTrack(format);
                 else
+                {
                     _videoFormat = format;
+                    _videoFormatChanged = true;
+                    TryStartMuxer();
+                }
             });
+        }
+
+        private void TryStartMuxer()
+        {
+            lock (_muxerLock)
+            {
+                if (_isMuxerStarted || !_recordStart || !_videoFormatChanged || _audioTrackIndex < 0) return;
+                if (_videoTrackIndex < 0) _videoTrackIndex = _mediaMuxer.AddTrack(_videoFormat);
+                _mediaMuxer.Start();
+                _isMuxerStarted = true;
+            }
         }
 
         public void OnAudioDataAvailable(byte[] buf, int len, bool run)
@@ -639,12 +662,11 @@ namespace GartaRo
                             if (!_isMuxerStarted)
                             {
                                 _audioFormat = _audioCodec.OutputFormat;// Add the encoder format(new-format)
-                                // The audio track is the last one added, and the muxer is started
-                                // here, so StartRecordCodec must already have added the video
-                                // track; any track added after this point is rejected.
+                                // The muxer is started once both the audio format and the final
+                                // video format are known; any track added after that point is
+                                // rejected.
                                 _audioTrackIndex = _mediaMuxer.AddTrack(_audioFormat);
-                                _mediaMuxer.Start();
-                                _isMuxerStarted = true;
+                                TryStartMuxer();
                             }
                             else
                             {
@@ -654,6 +676,11 @@ namespace GartaRo
                         if (!_isMuxerStarted)
                         {
                             run = false;// The muxer has not been started yet
+                            while (index >= 0)
+                            {
+                                _audioCodec.ReleaseOutputBuffer(index, false);
+                                index = _audioCodec.DequeueOutputBuffer(info, 0);
+                            }
                         }
                         else
                         {
@@ -663,14 +690,14 @@ namespace GartaRo
                             {
                                 Java.Nio.ByteBuffer buffer = _audioCodec.GetOutputBuffer(index);
                                 buffer.Position(info.Offset);
-                                // Every buffer drained in one call gets the same timestamp, the
-                                // time its input was queued.
-                                info.PresentationTimeUs = time;
+                                // Each buffer keeps the timestamp the encoder derived from the
+                                // times its input was queued.
+                                time = info.PresentationTimeUs;
                                 buffer.Limit(info.Offset + info.Size);
                                 // The muxer needs strictly increasing timestamps per track;
                                 // buffers with an equal or earlier time are released unwritten.
-                                // Example: two outputs drained in one pass at time 5000 µs give
-                                // one written sample and one dropped.
+                                // Example: two outputs both at time 5000 µs give one written
+                                // sample and one dropped.
                                 if (_lastAudioTimestampUs < time)
                                 {
                                     _mediaMuxer.WriteSampleData(_audioTrackIndex, buffer, info);
