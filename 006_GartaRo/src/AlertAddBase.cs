@@ -43,7 +43,7 @@ namespace GartaRo
                 }
                 else
                 {
-                    newType = InputTypes.TextFlagNoSuggestions;
+                    newType = InputTypes.TextFlagNoSuggestions | InputTypes.TextVariationVisiblePassword | InputTypes.ClassText;
                     _hidePassIco.SetImageResource(Resource.Drawable.eye);
                 }
 
