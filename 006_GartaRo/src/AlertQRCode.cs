@@ -85,8 +85,8 @@ namespace GartaRo
 
                 dialog.SetView(view);
 
-                // The label colours follow night mode: white text at night, black otherwise.
-                Color textColor = night ? Color.White : Color.Black;
+                // The dialog always uses the light theme, so the labels stay black to remain readable.
+                Color textColor = Color.Black;
 
                 ImageView imageView = view.FindViewById<ImageView>(Resource.Id.iv_barcode);
                 TextView tv_barcode = view.FindViewById<TextView>(Resource.Id.tv_barcode);
