@@ -69,10 +69,10 @@ namespace GartaRo
                     return;
                 }
 
-                // An empty password field keeps the stored password found under the entered name.
+                // An empty password field keeps the stored password found under the old name.
                 if (string.IsNullOrEmpty(password))
                 {
-                    password = RedundancyConnection.PasswordProfile(profileName);
+                    password = RedundancyConnection.PasswordProfile(_editProfileName);
                 }
 
                 // The stored profile is found by its old name, and its addresses are then saved
