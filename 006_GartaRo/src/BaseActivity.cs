@@ -49,6 +49,7 @@ namespace GartaRo
         /// </summary>
         public static bool OverlayClick;
         private Dialog _showOverlayDialog;
+        private PowerManager.WakeLock _wakeLock;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -186,6 +187,11 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
+                if (_wakeLock != null && _wakeLock.IsHeld)
+                {
+                    _wakeLock.Release();
+                }
+                _wakeLock = null;
                 if((MainController.Instance != null) && (MainController.Instance.Settings != null))
                 {
                     // Idle brightness saving is switched off whenever a screen pauses or is
@@ -320,9 +326,15 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 PowerManager power = (PowerManager)ApplicationContext.GetSystemService(Context.PowerService);
-                // The wake lock is acquired with no timeout, and no reference to it is kept here.
+                // The wake lock is acquired with no timeout; it is kept so it can be released when
+                // the screen is destroyed.
                 PowerManager.WakeLock wakeLock = power.NewWakeLock(WakeLockFlags.Full | WakeLockFlags.AcquireCausesWakeup, "TAG");
                 wakeLock.Acquire();
+                if (_wakeLock != null && _wakeLock.IsHeld)
+                {
+                    _wakeLock.Release();
+                }
+                _wakeLock = wakeLock;
             }
             );
         }
