@@ -303,7 +303,7 @@ namespace GartaRo
             // SPP state events are ignored while a GATT connection is the active path. ConnectSPP
             // clears GattConnection and ConnectGatt sets it, so only the transport last started
             // reports state.
-            if (GattConnection || address != CurrentDevice.Address)
+            if (GattConnection || address != CurrentDevice?.Address)
                 return;
 
             TryCatchMethod.ActionTryCatch(() =>
