@@ -21,9 +21,9 @@ namespace GartaRo
                 var action = intent.Action;
                 if (!string.IsNullOrEmpty(action))
                 {
-                    // Status and address come from vendor extras; status defaults to 0 when it is
-                    // missing.
-                    var state = (State)intent.GetIntExtra("com.vsnmobil.vsnconnect.EXTRA_STATUS", 0);
+                    // Status comes from the adapter state extra and address from a vendor extra;
+                    // status defaults to 0 when it is missing.
+                    var state = (State)intent.GetIntExtra(BluetoothAdapter.ExtraState, 0);
                     var address = intent.GetStringExtra("com.vsnmobil.vsnconnect.EXTRA_ADDRESS");
 
                     switch (action)
