@@ -35,12 +35,18 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// Replaces only this field; the base ArrayAdapter keeps the list given to the constructor,
-        /// so Count and NotifyDataSetChanged still follow the old list.
+        /// Replaces this field and the contents of the base ArrayAdapter, so Count and
+        /// NotifyDataSetChanged follow the new list.
         /// </summary>
         public void UpdateList(IList<IpsType> items)
         {
+            var copy = new List<IpsType>(items);
             _items = items;
+            Clear();
+            foreach (var item in copy)
+            {
+                Add(item);
+            }
         }
 
         void CheckClick(bool state, int position, string profileName)
