@@ -100,7 +100,7 @@ namespace GartaRo
                else
                {
                   // Turn off new Flash
-                  Camera_2.SetTorchMode("0", false);
+                  Camera_2.SetTorchMode(Camera_2.GetCameraIdList()[0], false);
                }
             }
          }
