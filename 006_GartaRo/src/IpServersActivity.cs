@@ -129,6 +129,7 @@ namespace GartaRo
                 AddDataGetServer = null;
                 UpdateTable = null;
                 RenameProfileAction = null;
+                ConnectionManagerAdapter.EditProfileClick -= EditProfile;
                 ActivityResultOk = null;
                 ActivityResultCancelAction = null;
                 // The mode is static and outlives the instance, so it is reset to keep the next
