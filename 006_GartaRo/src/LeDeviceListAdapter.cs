@@ -312,13 +312,13 @@ namespace GartaRo
             {
                 case State.Connecting:
                     viewHolder.Ico.SetBackgroundResource(
-                nightMode ? Resource.Drawable.connecting : Resource.Drawable.connecting_night);
+                nightMode ? Resource.Drawable.connecting_night : Resource.Drawable.connecting);
                     viewHolder.DeviceName.SetTextColor(activeColor);
                     name += " (" + Localize.CurrentLanguage.BleConnecting + ")";
                     break;
                 case State.Connected:
                     viewHolder.Ico.SetBackgroundResource(
-                        nightMode ? Resource.Drawable.connected : Resource.Drawable.connected_night);
+                        nightMode ? Resource.Drawable.connected_night : Resource.Drawable.connected);
                     viewHolder.DeviceName.SetTextColor(activeColor);
                     name += " (" + Localize.CurrentLanguage.BleConnected + ")";
                     break;
@@ -332,7 +332,7 @@ namespace GartaRo
                         name += " (" + Localize.CurrentLanguage.BlePaired + ")";
                     }
                     viewHolder.Ico.SetBackgroundResource(
-                nightMode ? Resource.Drawable.disconnected : Resource.Drawable.disconnected_night);
+                nightMode ? Resource.Drawable.disconnected_night : Resource.Drawable.disconnected);
                     viewHolder.DeviceName.SetTextColor(inactiveColor);
                     break;
             }
