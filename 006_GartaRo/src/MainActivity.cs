@@ -366,7 +366,7 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
-                if (AppState != default(AppStateType) || AppState != AppStateType.OnResume)
+                if (AppState != default(AppStateType) && AppState != AppStateType.OnResume)
                 {
                     MainController.Instance.ServiceConnect.StartServiceParam(ServiceConnectionParamType.FullReconnect);
                 }
