@@ -131,9 +131,9 @@ namespace GartaRo
 
         protected override int IntForKey(string key, string mainKey = "")
         {
-            // The mainKey argument is not passed on. An empty key always reads the default "MyApp"
+            // The mainKey argument selects the store. An empty key always reads the default "MyApp"
             // store.
-            return DataValues.Instance.IntForKey(key, string.Empty);
+            return DataValues.Instance.IntForKey(key, mainKey);
         }
 
         protected override void SynchronizeDataValues()
