@@ -487,6 +487,7 @@ namespace GartaRo
                     {
                         ft.Remove(prev);
                         ft.Commit();
+                        ft = AppActivityMain.SupportFragmentManager.BeginTransaction();
                     }
                 }
                 catch { }
@@ -520,6 +521,7 @@ namespace GartaRo
                     {
                         ft.Remove(prev);
                         ft.Commit();
+                        ft = AppActivityMain.SupportFragmentManager.BeginTransaction();
                     }
                 }
                 catch { }
