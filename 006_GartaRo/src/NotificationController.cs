@@ -93,11 +93,11 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 ClearByType(TypeNotify.CallerDisconnch);
-                // These cancels pass no tag, so they match only notices posted without one.
-                GetNotificationManager.Cancel((int)TypeNotify.AlaramError);
-                GetNotificationManager.Cancel((int)TypeNotify.CallAlert);
-                GetNotificationManager.Cancel((int)TypeNotify.AlertCallPop);
-                GetNotificationManager.Cancel((int)TypeNotify.AutoAnswerError);
+                // ClearByType cancels each notice by the tag and id that SendNotify posted it with.
+                ClearByType(TypeNotify.AlaramError);
+                ClearByType(TypeNotify.CallAlert);
+                ClearByType(TypeNotify.AlertCallPop);
+                ClearByType(TypeNotify.AutoAnswerError);
             });
             // Outside the try block, so base cleanup runs even if a Cancel throws.
             base.ClearAlertAlarmCall();
@@ -137,10 +137,10 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 var id = GetNotifyId(notifyType, infoId, true);
-                // Android cancels by tag and id together, so each channel-name tag is tried for
+                // Android cancels by tag and id together, so each channel-key tag is tried for
                 // the same id.
-                GetNotificationManager.Cancel(ChanelName, id);
-                GetNotificationManager.Cancel(ChanelNameSound, id);
+                GetNotificationManager.Cancel(ChannelNoSondKey, id);
+                GetNotificationManager.Cancel(ChannelWithSondKey, id);
             });
 
             // Runs outside the try block, so the base list is cleared even if cancelling throws.
