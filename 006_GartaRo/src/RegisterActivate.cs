@@ -74,9 +74,12 @@ namespace GartaRo
 
 		protected override void OnDestroy()
 		{
-			// Activated is cleared here so no other screen sees the activation state after this
-			// one closes.
-			AppData.RegisterInfo.Activated = false;
+			// Activated is cleared here, unless activation succeeded, so no other screen sees the
+			// activation state after this one closes.
+			if (!_openRadio)
+			{
+				AppData.RegisterInfo.Activated = false;
+			}
             _openRadio = false;
             base.OnDestroy();
 		}
