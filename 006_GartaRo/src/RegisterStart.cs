@@ -50,10 +50,10 @@ namespace GartaRo
         protected override void OnNewIntent(Intent intent)
         {
             base.OnNewIntent(intent);
-            // This checks the activity's current Intent property, not the intent parameter. That
-            // property is not updated here, so for this SingleTask activity the check sees the
-            // extra the activity was started with.
-            if (Intent.HasExtra(ExtraPushType))
+            // This checks the intent parameter, not the activity's current Intent property. That
+            // property is not updated here, so for this SingleTask activity it would still hold
+            // the extra the activity was started with.
+            if (intent.HasExtra(ExtraPushType))
             {
                 RegistereManual();
             }
