@@ -102,7 +102,7 @@ namespace GartaRo
                 {
                 }
 
-                System.Console.WriteLine("Create TLS decoder inline=" + inline);
+                System.Console.WriteLine("Create TLS decoder");
                 Inline = inline;
                 byte[] tmpKeySalt = Convert.FromBase64String(inline);
                 byte[] masterKey = new byte[16];
@@ -188,15 +188,20 @@ namespace GartaRo
         protected override bool FileStreamWrite(long position, byte[] buffer, string fileId)
         {
             if (!base.FileStreamWrite(position, buffer, fileId)) return false;
-            // _fileBlock is set while seeking and writing. If Seek or Write throws, ActionTryCatch
-            // swallows the error, the flag is left true, and the method still returns true.
-            TryCatchMethod.ActionTryCatch(() =>
+            // _fileBlock is set while seeking and writing. If Seek or Write throws, the flag is
+            // cleared and the method returns false.
+            try
             {
                 _fileBlock = true;
                 _fileStream.Seek(position, System.IO.SeekOrigin.Begin);
                 _fileStream.Write(buffer, 0, buffer.Length);
                 _fileBlock = false;
-            });
+            }
+            catch
+            {
+                _fileBlock = false;
+                return false;
+            }
             return true;
         }
 
