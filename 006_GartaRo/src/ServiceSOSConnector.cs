@@ -39,7 +39,7 @@ namespace GartaRo
                 ContextApp = context;
 
                 // Only starts and binds when the service reports it is not running; if it already
-                // runs, nothing here binds to it and ServiceConnected is not raised by this call.
+                // runs, it is only bound so ServiceConnected is still raised.
                 if (IsServiceRunning(ContextApp) == false)
                 {
                     ServiceState = ServiceStateType.Connection;
@@ -59,6 +59,12 @@ namespace GartaRo
                     // AutoCreate keeps the service alive while this connection stays bound, even
                     // if the started state is later cleared.
                     ContextApp.BindService(startIntent, this, Bind.AutoCreate);
+                }
+                else
+                {
+                    ServiceState = ServiceStateType.Connection;
+
+                    ContextApp.BindService(new Intent(ContextApp, typeof(TRBOSOSService)), this, Bind.AutoCreate);
                 }
             }
             catch (Exception ex)
