@@ -198,9 +198,9 @@ namespace GartaRo
                     mediaPlayer.Looping = false;
                     mediaPlayer.Prepare();
                     // The Completion handler is attached only when the player is first created,
-                    // using the useMute value from that moment. Later calls with a different
-                    // useMute do not change it.
-                    if (useMute && !AppData.EnableOptimize)
+                    // and it unmutes the microphone after every later play, whatever useMute
+                    // that play uses.
+                    if (!AppData.EnableOptimize)
                         mediaPlayer.Completion += (c, e) =>
                         {
                             if (AudioSessionReceiver.SystemAudioService.MicrophoneMute)
@@ -741,7 +741,10 @@ namespace GartaRo
             {
                 _currentIndex++;
                 if (_records == null || _records.Count == 0)
+                {
+                    MainController.Instance.SessionVoice.PlayerState = false;
                     return;
+                }
 
                 if (_currentIndex >= _records.Count)
                 {
@@ -1602,10 +1605,10 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// Intended as the reverse of GetVolumeSession, but the two halves use different scales. At
-        /// or below 150 the result runs from 0 up to 500, whatever the slider range is. Above 150
-        /// it runs from middlePoint up to sliderMax. Example with a slider from 0 to 100: 30 gives
-        /// 0, 150 gives 500, 575 gives 75 and 1000 gives 100. Results below 0 are clamped to 0.
+        /// The reverse of GetVolumeSession. At or below 150 the result runs from 0 up to
+        /// middlePoint. Above 150 it runs from middlePoint up to sliderMax. Example with a slider
+        /// from 0 to 100: 30 gives 0, 150 gives 50, 575 gives 75 and 1000 gives 100. Results below
+        /// 0 are clamped to 0.
         /// </summary>
         public float GetVolumeSlider(float volumeValue, float sliderMin, float sliderMax)
         {
@@ -1620,7 +1623,7 @@ namespace GartaRo
 
                 //Linear ramp
                 val = volumeValue <= defaultScale ?
-                    (((volumeValue - minvol) / (defaultScale - minvol)) * min) :
+                    (((volumeValue - minvol) / (defaultScale - minvol)) * middlePoint) :
                     middlePoint + (volumeValue - defaultScale) / (max - defaultScale) * middlePoint;
                 if (val < 0)
                     val = 0;
