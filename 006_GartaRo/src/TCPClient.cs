@@ -146,8 +146,12 @@ namespace GartaRo
                             break;
                         }
                     }
-                    // Re-armed only after a non-empty read; a zero-byte read ends receiving.
+                    // Re-armed only after a non-empty read; a zero-byte read is the server closing.
                     Client.BeginReceive(_bufer, 0, _bufer.Length, SocketFlags.None, ReceiveCallback, null);
+                }
+                else
+                {
+                    ConnectionFailure();
                 }
             }
             catch (ObjectDisposedException ex)
@@ -173,8 +177,9 @@ namespace GartaRo
 
                 Client = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
-                // Start the new connection without a pending length prefix.
+                // Start the new connection without a pending length prefix or buffered bytes.
                 _lastSize = null;
+                _workPacket.Clear();
 
                 Client.BeginConnect(remoteEP, ConnectCallback, Client);
             }
