@@ -1475,15 +1475,14 @@ public class AppData
             var _tempChat = item.Value.ChatId;
             if (!string.IsNullOrEmpty(messageId) && item.Value.UUID == messageId)
             {
-                // Results are cached in MessageIdChatId. The cache is keyed by messageId even on
-                // the requestId path, so a null messageId makes Add throw, and a repeated empty
-                // messageId also makes Add throw.
+                // Results are cached in MessageIdChatId. The cache is keyed by messageId, so on
+                // the requestId path a null or empty messageId is not cached.
                 MessageIdChatId.Add(messageId, _tempChat);
                 return _tempChat;
             }
             if (requesId > 0 && item.Value.RequestId == requesId)
             {
-                MessageIdChatId.Add(messageId, _tempChat);
+                if (!string.IsNullOrEmpty(messageId)) MessageIdChatId[messageId] = _tempChat;
                 return _tempChat;
             }
         }
@@ -1599,9 +1598,9 @@ public class AppData
                 {
                     ChatControllerData.ChatId = key;
                 }
-                if (GetChat(_oldKey) != null)
+                if (MessagesUsers.ContainsKey(_oldKey)
+                    && !OverrideChatId(_oldKey, key, null))
                 {
-                    RemoveChat(_oldKey);
                     MessagesUsers.Remove(_oldKey);
                 }
             }
