@@ -561,7 +561,10 @@ public class MesagesUserType
                         // A changed date forces a re-sort even when the caller passed sorted =
                         // false.
                         if (SortedMessages[uuId].Item1 != index)
+                        {
                             sorted = true;
+                            _sorted = false;
+                        }
                         SortedMessages[uuId] = new Tuple<long, string>(index, messageUUID);
                     }
                 }
@@ -569,8 +572,7 @@ public class MesagesUserType
                 {
                     Messages.Add(messageUUID, message);
                     SortedMessages.Add(index, messageUUID);
-                    // Only a brand-new entry clears _sorted. A date change on an existing entry
-                    // forces sorted = true, but Sort() returns early while _sorted is still true.
+                    // A brand-new entry clears _sorted, as does a date change on an existing entry.
                     _sorted = false;
                 }
                 if (sorted)
@@ -637,7 +639,7 @@ public class MesagesUserType
             else last = first;
         }
         // With exactly two entries the loop stops immediately and 0 is returned.
-        return first;
+        return start;
     }
 
     public MessageType GetMessage(string key)
