@@ -1056,6 +1056,7 @@
                         break;
                     case SwitchElemetnName.codec_pcma:
                         _PCMA = newValue;
+                        SetAudioCodecs();
                         break;
                     case SwitchElemetnName.codec__pcmu:
                         _PCMU = newValue;
@@ -1436,6 +1437,7 @@
                                 // This nested call runs the full write path for false, including
                                 // the save and re-read, before the outer call finishes.
                                 ValueSetting(SwitchElemetnName.ShowDialogCompressionImage, false);
+                                newValue = false;
                             }
                         }
 
