@@ -2266,9 +2266,8 @@ namespace CryptoTRBOApp
 
             if (dictValueMess.ContainsKey("requestid"))
             {
-                // Saved as a long, but read as int, so values beyond int range throw out of this
-                // method.
-                requestId = Convert.ToInt32(dictValueMess["requestid"].str);
+                // Saved as a long and read back as a long.
+                requestId = Convert.ToInt64(dictValueMess["requestid"].str);
             }
 
 
