@@ -48,7 +48,7 @@ public static class CustomizeData
     }
 
     /// <summary>
-    /// Undoes the escaping in CustomizeMessage, replacing each escape pattern in order.
+    /// Undoes the escaping in CustomizeMessage, reading each escape in a single pass.
     /// </summary>
     public static string GetOriginalMessage(string text)
     {
@@ -56,13 +56,23 @@ public static class CustomizeData
         {
             if (!string.IsNullOrEmpty(text))
             {
-                // A doubled backslash is collapsed before the \n pass, so text sent as \\n (a
-                // literal backslash then n) comes back as a line break, not as a backslash
-                // followed by n.
-                text = text.Replace("\\\\", "\\");
-                text = text.Replace("\\n", "\n");
-                text = text.Replace("\\r", "\r");
-                text = text.Replace("\\t", "\t");
+                // Escapes are read left to right in one pass, so text sent as \\n (a literal
+                // backslash then n) comes back as a backslash followed by n, not a line break.
+                var sb = new System.Text.StringBuilder(text.Length);
+                for (int i = 0; i < text.Length; i++)
+                {
+                    char c = text[i];
+                    if (c == '\\' && i + 1 < text.Length)
+                    {
+                        char next = text[i + 1];
+                        if (next == '\\') { sb.Append('\\'); i++; continue; }
+                        if (next == 'n') { sb.Append('\n'); i++; continue; }
+                        if (next == 'r') { sb.Append('\r'); i++; continue; }
+                        if (next == 't') { sb.Append('\t'); i++; continue; }
+                    }
+                    sb.Append(c);
+                }
+                text = sb.ToString();
             }
         });
         return text;
