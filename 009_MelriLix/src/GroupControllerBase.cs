@@ -465,7 +465,7 @@ public class GroupControllerBase
                 // or open and no window (None) is showing. Otherwise the
                 // other groups are muted so they cannot talk over the current call.
                 if (AppData.PTTData.PTTSessionId == -1 && !AppData.PTTData.PttOpened && AppData.AlarmSourse.CurrentWindow == TypeWindow.None && 
-                    AppData.AlarmSourse.CurrentWindow != TypeWindow.AlertCall && (AppData.AlarmSourse.CurrentWindow != TypeWindow.DuplexCall || AppData.AlarmSourse.CurrentWindow != TypeWindow.VideoCall || IOS))
+                    AppData.AlarmSourse.CurrentWindow != TypeWindow.AlertCall && ((AppData.AlarmSourse.CurrentWindow != TypeWindow.DuplexCall && AppData.AlarmSourse.CurrentWindow != TypeWindow.VideoCall) || IOS))
                 {
                     ActivateGroup();
                 }
