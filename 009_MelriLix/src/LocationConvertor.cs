@@ -188,7 +188,7 @@ public class LocationConvertor
             res += ParseToDMs(p.Longitude, true);
             res += ",";
             res += (p.Longitude > 0 ? "E" : "W");
-            res += "," + speed.ToString("0.0") + ",";
+            res += "," + speed.ToString("0.0", CultureInfo.InvariantCulture) + ",";
             res += ",";
             res += p.Timestamp.ToString("ddMMyy");
             res += ",,,";
@@ -425,7 +425,7 @@ public class LocationConvertor
 
             if (parseValues.Count >= 15)
             {
-                reliable = parseValues[6].ToLowerInvariant() == "0";
+                reliable = parseValues[6].ToLowerInvariant() != "0";
 
                 try
                 {
