@@ -92,10 +92,10 @@ public class LoneWorker
     {
         get
 		{
-            // LWTime / 60 may be integer division if LWTime is an integer, so 90 s would give 1
-            // minute.
+            // LWTime is in seconds; dividing by 60.0 keeps the fraction, so 90 s gives 1.5
+            // minutes.
             if (AppData.CurrentRegisterService.LWTime > 0)
-                return AppData.CurrentRegisterService.LWTime / 60;
+                return AppData.CurrentRegisterService.LWTime / 60.0;
 
             return Timers[LWChoosed];
         }
