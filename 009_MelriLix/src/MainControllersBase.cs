@@ -1298,7 +1298,7 @@ public class MainControllersBase
                         }
                         else
                         {
-                            SendWaitAlarm(() => RejectOutgoingCall(AppData.AllUserKey), SendingType.CallAlert);
+                            SendWaitAlarm(() => RejectOutgoingCall(messageKey), SendingType.CallAlert);
                         }
                     }
                     break;
@@ -2837,11 +2837,6 @@ public class MainControllersBase
                 {
                     if (!AppData.SilentMode)
                     {
-                        if (AppData.AlarmSourse.CurrentWindow == TypeWindow.AlertCall)
-                        {
-                            ParseInfo.WriteAlertMessage(AppData.AlarmSourse);
-                            AddRecentAlarm(AppData.AlarmSourse, true);
-                        }
                         switch (AppData.AlarmSourse.CurrentWindow)
                         {
                             case TypeWindow.AlertCall:
@@ -5192,6 +5187,10 @@ public class MainControllersBase
                 {
                     StartTimerNotify();
                 }
+            }
+            else
+            {
+                StopTimerNotify();
             }
         });
     }
