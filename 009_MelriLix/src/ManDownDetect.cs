@@ -219,9 +219,9 @@ public class DataAccelirationBase
             int timer = 400 / listArray.Length;
             foreach (var item in listArray)
             {
-                // Integer division: 400/(400+timer) is 1 when timer is 0 and 0 otherwise, so alfa
-                // is never fractional.
-                var alfa = 400 / (400 + timer);
+                // Smoothing factor 400/(400+timer), fractional between 0 and 1; it is 1 when timer
+                // is 0.
+                var alfa = 400f / (400 + timer);
                 MathValue.LowPass(item, alfa, ref _gravity);
                 if (!AlarmState && AppData.InThePocketState != InThePocketMode.None)
                     inPocket = InThePoccket.AngleRoll(item, timer, AppData.InThePocketState);
