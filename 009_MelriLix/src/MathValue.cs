@@ -16,8 +16,8 @@ public class MathValue
         try
         {
             double value = SQRTScalarSquared(v1, v2);
-            double L1 = LengthSquared(v1);
-            double L2 = LengthSquared(v2);
+            double L1 = SQRTLengthSquared(v1);
+            double L2 = SQRTLengthSquared(v2);
 
             var dd = value / L1 / L2;
             if (dd > 1)
