@@ -128,7 +128,7 @@ namespace MelriLix
 
         /// <summary>
         /// Per-instance handler for EventManager.UpdateChatID, set by
-        /// MessagesControllerBase.ViewWillAppear. The unsubscribe methods shown never clear it.
+        /// MessagesControllerBase.SubscribeEvent and cleared by its UnSubscribeEvent.
         /// </summary>
         protected Action<string, string> _updateChatIDAction;
         protected Action<string, string> UpdateChatIDAction { set {

@@ -36,11 +36,6 @@ namespace MelriLix
                 // reopens on the main list unless SaveArchive runs again.
                 ArchiveMessage = _lastArchiveMessage;
                 _lastArchiveMessage = false;
-                // These per-instance handlers are attached before base subscription.
-                // UnSubscribeEvent does not clear them.
-                UpdateNightModeAction = UpdateNightMode;
-                UpdateChatIDAction = UpdateChatID;
-                RemoveChatAction = RemoveChat;
                 base.ViewWillAppear();
                 // The list is built after subscribing, so an event that arrives during the build
                 // triggers another rebuild rather than being lost.
@@ -64,6 +59,11 @@ namespace MelriLix
             TryCatchMethod.ActionTryCatch(() =>
             {
                 base.SubscribeEvent();
+                // Per-instance handlers, attached after the base's UnSubscribeEvent, which clears
+                // them.
+                UpdateNightModeAction = UpdateNightMode;
+                UpdateChatIDAction = UpdateChatID;
+                RemoveChatAction = RemoveChat;
                 // New messages and the end of address-book loading both rebuild the whole chat
                 // list.
                 NewMessageAction = AddDataMessages;
@@ -80,6 +80,9 @@ namespace MelriLix
             // This repeats the NewMessageAction clear that the base already does and has no
             // further effect.
             NewMessageAction = null;
+            UpdateNightModeAction = null;
+            UpdateChatIDAction = null;
+            RemoveChatAction = null;
         }
 
         /// <summary>
