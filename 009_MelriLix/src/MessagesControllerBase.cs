@@ -200,6 +200,7 @@ public class MessagesControllerBase
                 // Unsubscribing first keeps repeated calls from stacking handlers. It also clears
                 // NewMessageAction, which callers restore afterwards where they need it.
                 UnSubscribeEvent();
+                OpenPttWindowEvent = UnSubscribeEvent;
                 AddRadioAction = AddData;
                 AddGroupAction = AddData;
                 AddDispatcherAction = AddData;
@@ -240,7 +241,7 @@ public class MessagesControllerBase
                             UserName = mkt.UserName
                         }
                     );
-                    AddDataMessages(messageId);
+                    AddDataMessages();
                 }
                 else
                 {
@@ -425,13 +426,12 @@ public class MessagesControllerBase
                                 }
                             );
                             // An expired conversation goes to the removal lists instead of the
-                            // table. The break then stops the loop, so conversations after it in
-                            // dictionary order are not listed in this pass.
+                            // table. The loop then goes on with the next conversation.
                             if ((int)mesageHistory > 0 && days >= (int)mesageHistory)
                             {
                                 list2.Add(item);
                                 list3.Add(messageUser.Key);
-                                break;
+                                continue;
                             }
                             list.Add(item);
                         }
