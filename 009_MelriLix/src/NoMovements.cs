@@ -49,7 +49,7 @@ public class NoMovements
         }
         // A magnitude close to 1 together with a heading change under 20 counts as lying still;
         // anything else restarts the count.
-        if (lengthSquared > 0.95 && lengthSquared < 1.05 && Math.Abs(_compasDetect - compas) < 20)
+        if (lengthSquared > 0.95 && lengthSquared < 1.05 && Math.Abs(Math.IEEERemainder(_compasDetect - compas, 360)) < 20)
         {
             _timeNoMovementsFail += time;
         }
@@ -62,7 +62,7 @@ public class NoMovements
 
         // Firing or running out of the wait window both reset the state. Detect never sets it, so
         // a caller has to set it to true again to re-arm.
-        if (_timeNoMovementsFail > NoMovementsFailAlarmTime)
+        if (_failDetectState && _timeNoMovementsFail > NoMovementsFailAlarmTime)
         {
             FailDetectState = false;
             return true;
