@@ -665,6 +665,15 @@ public class PTTControllerBase
                 ButtonBackClick();
             }
             // Groups have only one mode, so the mode fallback below applies to private calls only.
+            if (AppData.CurrentRegisterService.VoiceRecorder == false)
+            {
+                StopRecord();
+            }
+            if (AppData.CurrentRegisterService.VideoRecorder == false)
+            {
+                StopRecordVideo();
+            }
+            SetVideoIco();
             return;
         }
         else
