@@ -301,7 +301,7 @@ public class PushControllerBase
                         messageText = Localize.CurrentLanguage.Text_Downloading;
                         break;
                     case FileStateType.FailureCreateFile:
-                        messageText = Localize.CurrentLanguage.Text_Downloading;
+                        messageText = Localize.CurrentLanguage.Text_MessageFailureCreateFile;
                         break;
                 }
 
