@@ -793,6 +793,11 @@ public class RedundancyConnection
                     newName = GetProfileName(newName);
                     RemoveProfile(oldName);
                     Ips.Add(newName, temp);
+                    if (oldName.Equals(_activeProfileName))
+                    {
+                        _activeProfileName = newName;
+                        EventManager.ProfileNameChanged?.Invoke(_activeProfileName);
+                    }
                 }
             }
         });
@@ -939,7 +944,7 @@ public class RedundancyConnection
     {
         get
         {
-            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName))
+            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName) || (IndexServer < 0))
             {
                 return string.Empty;
             }
@@ -975,7 +980,7 @@ public class RedundancyConnection
     {
         get
         {
-            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName))
+            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName) || (IndexServer < 0))
             {
                 return string.Empty;
             }
@@ -1168,7 +1173,7 @@ public class RedundancyConnection
     {
         get
         {
-            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName))
+            if ((GetFirstIndex < 0) || string.IsNullOrEmpty(ActiveProfileName) || (IndexServer < 0))
             {
                 return 5060;
             }
