@@ -158,7 +158,7 @@ public class SendFileBase
             switch (CurrentProtocol.StateMessageFile)
             {
                 case StateSendingFile.OpenSession:
-                    if (_timerWaiteFinishAnswer != null)
+                    if (_timerOpenAnswer != null)
                     {
                         StartWaiteOpenAnswer(10000);
                     }
@@ -323,6 +323,7 @@ public class SendFileBase
                         if (prew)
                         {
                             message.Attachment.State = FileStateType.NeedDownload;
+                            state = FileStateType.NeedDownload;
                             message.Attachment.PathPreviewFile = filePath;
                         }
                         else
@@ -1287,7 +1288,7 @@ public class SendFileBase
 
     void OpenAnswerCallBack(object obj)
     {
-        StopCurrent();
+        OnMainThread(StopCurrent);
     }
 
     /// <summary>
