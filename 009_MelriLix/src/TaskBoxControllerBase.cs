@@ -136,8 +136,7 @@ public class TaskBoxControllerBase
     /// </summary>
     private void CurrentTaskEnd(string taskId)
     {
-        // Throws KeyNotFoundException if taskId is missing; callers check ContainsKey first,
-        // except WaiteJobState.
+        // Throws KeyNotFoundException if taskId is missing; callers check ContainsKey first.
         var taskState = AppData.Tasks[taskId].State;
         switch (taskState)
         {
@@ -163,8 +162,9 @@ public class TaskBoxControllerBase
             return;
         }
 
-        // Indexes Tasks directly, so the task must still exist; an exception here would stop the
-        // reply from being applied.
+        // A reply for a task that is no longer stored is ignored.
+        if (!AppData.Tasks.ContainsKey(task.TaskId))
+            return;
         AppData.Tasks[task.TaskId].Name=task.Name;
         AppData.Tasks[task.TaskId].State=task.State;
         CurrentTaskEnd(task.TaskId);
@@ -183,12 +183,12 @@ public class TaskBoxControllerBase
     }
 
     /// <summary>
-    /// Clears the open id while the task still exists, so InitMain finds no task and opens the menu
-    /// instead of redrawing this task.
+    /// Clears the open id when the task no longer exists, so InitMain opens the menu; otherwise
+    /// this task is redrawn.
     /// </summary>
     private void InitValues()
     {
-        if (AppData.Tasks.ContainsKey(AppData.TaskId))
+        if (!AppData.Tasks.ContainsKey(AppData.TaskId))
             AppData.TaskId = string.Empty;
         InitMain();
     }
