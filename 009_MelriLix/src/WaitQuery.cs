@@ -71,7 +71,7 @@ public class WaitSenderBase
             switch (sendingType)
             {
                 case SendingType.Message:
-                    key = sendingType.ToString() + date.ToString();
+                    key = sendingType.ToString() + date.ToString("o") + Guid.NewGuid().ToString("N");
                     break;
                 // Stop supersedes pending start, reset and alarm.
                 case SendingType.ChekInTimerStop:
@@ -110,7 +110,7 @@ public class WaitSenderBase
                     break;
                 default:
                     if (sendingType == SendingType.NFC)
-                        key = sendingType.ToString() + date.ToString();
+                        key = sendingType.ToString() + date.ToString("o") + Guid.NewGuid().ToString("N");
                     else
                         key = sendingType.ToString();
                     break;
