@@ -614,13 +614,15 @@ public class RadioControllerBase : RadioControllerAction
 			FindedList(out tableItemsAdd, ref tableRemovedItems, groupValues);
 			
 			
-            // A failed removal restarts with a full group reload and skips the add; with the base
-            // RemoveRange always false, a subclass must override it or this would recurse until
-            // AddDataGroupInited is false.
+            // A failed partial removal restarts with a full group reload and skips the add; a
+            // failed full reload still goes on to add rows.
             if (!await RemoveRange(TypeSwich.Group, tableRemovedItems))
             {
-                AddDataGroup(null);
-                return;
+                if (ids != null)
+                {
+                    AddDataGroup(null);
+                    return;
+                }
             }
 
             
@@ -805,8 +807,11 @@ public class RadioControllerBase : RadioControllerAction
 
             if (!await RemoveRange(TypeSwich.Dispatcher, dispatcherRemovedValues))
             {
-                AddDataDispatch(null);
-                return;
+                if (ids != null)
+                {
+                    AddDataDispatch(null);
+                    return;
+                }
             }
 			
             AddRangeTable(TypeSwich.Dispatcher, tableItemsAdd, dontReload);
