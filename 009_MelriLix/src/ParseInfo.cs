@@ -2187,6 +2187,7 @@ public class ParseInfo
                             return valueRadio;
                         }
 
+                        string oldBeaconId = valueRadio.BeaconId;
                         valueRadio.UserName = itemValue.UserName;
                         valueRadio.IcoPath = itemValue.IcoPath;
                         valueRadio.MapInfo = itemValue.MapInfo;
@@ -2199,7 +2200,7 @@ public class ParseInfo
                         valueRadio.RegisterServices = itemValue.RegisterServices;
                         valueRadio.VoiceServices = itemValue.VoiceServices;
                         newInfo = true;
-                        UpdateBeaconsRadios(itemValue.SipId, valueRadio.BeaconId, itemValue.BeaconId);
+                        UpdateBeaconsRadios(itemValue.SipId, oldBeaconId, itemValue.BeaconId);
                         return valueRadio;
                     });
 
