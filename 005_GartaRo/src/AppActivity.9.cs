@@ -222,14 +222,6 @@ namespace GartaRo
                     break;
                 case TypeTeloSelectSettings.Exit:
                     _teloSelectSettings = TypeTeloSelectSettings.Language;
-
-                    // With DisplayEnable_160_120 false, wrapping from Exit to Language also calls
-                    // again, so the selection lands on TTS.
-                    if (!AppData.DisplayEnable_160_120)
-                    {
-                        SelectSettings_RightArr();
-                        return;
-                    }
                     break;
             }
 
