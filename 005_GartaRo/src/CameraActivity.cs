@@ -101,8 +101,8 @@ namespace GartaRo
                 if (IsCamerasInited && !_lock)
                 {
                     _lock = true;
-                    _camerasManager?.SwitсhPlayback();
-                    _lock = false;
+                    try { _camerasManager?.SwitсhPlayback(); }
+                    finally { _lock = false; }
                 }
             }
             catch (Exception e) { EventManager.AddLog?.Invoke(e.StackTrace, LogsState.Error); }
@@ -118,8 +118,8 @@ namespace GartaRo
                 if (IsCamerasInited && !_lock)
                 {
                     _lock = true;
-                    await _camerasManager?.SwapCameraAsync();
-                    _lock = false;
+                    try { await _camerasManager?.SwapCameraAsync(); }
+                    finally { _lock = false; }
                 }
             }
             catch (Exception e) { EventManager.AddLog?.Invoke(e.StackTrace, LogsState.Error); }
@@ -134,8 +134,8 @@ namespace GartaRo
                 if (IsCamerasInited && !_lock)
                 {
                     _lock = true;
-                    await _camerasManager?.SetCamerasModeAsync(mode);
-                    _lock = false;
+                    try { await _camerasManager?.SetCamerasModeAsync(mode); }
+                    finally { _lock = false; }
                 }
             }
             catch (Exception e) { EventManager.AddLog?.Invoke(e.StackTrace, LogsState.Error); }
@@ -147,7 +147,7 @@ namespace GartaRo
         /// <summary>
         /// Переключить вспышку
         /// </summary>
-        private void FlashClick() => TryCatchMethod.ActionTryCatch(() => { if (IsCamerasInited && !_lock) { _lock = true; _camerasManager?.SwitchFlash(); _lock = false; } });
+        private void FlashClick() => TryCatchMethod.ActionTryCatch(() => { if (IsCamerasInited && !_lock) { _lock = true; try { _camerasManager?.SwitchFlash(); } finally { _lock = false; } } });
 
         /// <summary>
         /// Отправить медиа файл
