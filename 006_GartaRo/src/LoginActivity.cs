@@ -59,14 +59,14 @@ namespace GartaRo
                 if (PassHide)
                 {
                     // ClassText is needed alongside TextVariationPassword for masking to apply;
-                    // the visible branch uses only NoSuggestions, so the revealed text is never
-                    // offered to the suggestion strip.
+                    // the visible branch keeps ClassText with NoSuggestions, so the revealed text
+                    // is never offered to the suggestion strip.
                     type = InputTypes.TextVariationPassword | InputTypes.TextFlagNoSuggestions | InputTypes.ClassText;
                     ShowPasswordIco.SetImageResource(Resource.Drawable.ico_password_show);
                 }
                 else
                 {
-                    type = InputTypes.TextFlagNoSuggestions;
+                    type = InputTypes.TextFlagNoSuggestions | InputTypes.ClassText;
                     ShowPasswordIco.SetImageResource(Resource.Drawable.ico_password_hide);
                 }
                 // The eye button is shown only while the password field has focus and has been
