@@ -152,15 +152,15 @@ namespace GartaRo
                 if (PassHide)
                 {
                     // Hidden mode needs ClassText together with TextVariationPassword for the
-                    // characters to be masked. Visible mode sets only TextFlagNoSuggestions.
+                    // characters to be masked. Visible mode keeps ClassText with NoSuggestions.
                     state = InputTypes.ClassText | InputTypes.TextVariationPassword | InputTypes.TextFlagNoSuggestions;
                     ShowPasswordIco.SetImageResource(Resource.Drawable.pass_hide);
                     
                 }
                 else
                 {
-                    state = InputTypes.TextFlagNoSuggestions;
-                    PasswordTextField.InputType = InputTypes.TextFlagNoSuggestions;
+                    state = InputTypes.ClassText | InputTypes.TextFlagNoSuggestions;
+                    PasswordTextField.InputType = state;
                     ShowPasswordIco.SetImageResource(Resource.Drawable.pass_show);
                 }
 
