@@ -31,6 +31,7 @@ namespace GartaRo
         /// </summary>
         public static bool OverlayClick;
         private Android.App.Dialog _showOverlayDialog;
+        private PowerManager.WakeLock _wakeLock;
         private void ShowOverlayCancel()
         {
             OverlayClick = true;
@@ -122,6 +123,11 @@ namespace GartaRo
         {
             TryCatchMethod.ActionTryCatch(() =>
             {
+                if (_wakeLock != null && _wakeLock.IsHeld)
+                {
+                    _wakeLock.Release();
+                }
+                _wakeLock = null;
                 if (MainController.Instance is not null && MainController.Instance.Settings is not null)
                 {
                     MainController.Instance.Settings.IdleBrightnessSavingDisable();
@@ -227,10 +233,14 @@ namespace GartaRo
             {
                 var powerManager = (PowerManager)ApplicationContext.GetSystemService(Context.PowerService);
 
-                // The wake lock is never released here, so the screen stays on until the process
-                // ends.
+                // The wake lock is kept so it can be released when the screen is destroyed.
                 var lockInstance = powerManager.NewWakeLock(WakeLockFlags.Full | Android.OS.WakeLockFlags.AcquireCausesWakeup, "TAG");
                 lockInstance.Acquire();
+                if (_wakeLock != null && _wakeLock.IsHeld)
+                {
+                    _wakeLock.Release();
+                }
+                _wakeLock = lockInstance;
             });
         }
 
