@@ -968,6 +968,7 @@ namespace GartaRo
                     {
                         ft.Remove(prev);
                         ft.Commit();
+                        ft = SupportFragmentManager.BeginTransaction();
                     }
                 }
                 catch
@@ -1004,6 +1005,7 @@ namespace GartaRo
                     {
                         ft.Remove(prev);
                         ft.Commit();
+                        ft = SupportFragmentManager.BeginTransaction();
                     }
                 }
                 catch
