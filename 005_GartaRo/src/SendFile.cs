@@ -234,8 +234,8 @@ namespace GartaRo
             if (!base.FileStreamWrite(position, buffer, fileId))
                 return false;
 
-            // The write errors are swallowed, so true is returned even when the seek or write
-            // failed. If an exception is thrown, _fileBlock stays true.
+            // If the seek or write throws, _fileBlock is still cleared and false is returned.
+            bool written = false;
             TryCatchMethod.ActionTryCatch(() =>
             {
                 _fileBlock = true;
@@ -243,9 +243,10 @@ namespace GartaRo
                 // than appended.
                 _fileStream.Seek(position, SeekOrigin.Begin);
                 _fileStream.Write(buffer, 0, buffer.Length);
-                _fileBlock = false;
+                written = true;
             });
-            return true;
+            _fileBlock = false;
+            return written;
         }
 
 
