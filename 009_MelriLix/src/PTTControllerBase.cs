@@ -852,6 +852,8 @@ public class PTTControllerBase
         ReconnectEvent = null;
         PhoneCallAction = null;
         ConnectionProblem = null;
+        ConnectionRestored = null;
+        AlarmAlertWindowOpend = null;
 
         ButtonAcceptClick = null;
         NewStateButtonAction = null;
