@@ -2282,6 +2282,12 @@ public class SendFileBase
                             difference = currTimeStamp - lastTimeStamp - sizeData;
                             if (difference > 0)
                             {
+                                if (lastLostStamp != null)
+                                {
+                                    lostData.Add(new LostDataType { Timestamp = (int)lastLostStamp, Length = lostSize });
+                                    lastLostStamp = null;
+                                    lostSize = 0;
+                                }
                                 lostSize += difference;
                                 if (lastLostStamp == null)
                                 {
