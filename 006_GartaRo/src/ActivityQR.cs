@@ -270,6 +270,7 @@ namespace GartaRo
 
 
         bool _surfaceCreated;
+        bool _codeHandled;
         public void SurfaceCreated(ISurfaceHolder holder)
         { 
             _surfaceCreated = true;
@@ -317,6 +318,7 @@ namespace GartaRo
                 Action action = () =>
                 {
                     // OK restarts the camera directly, without the surface check.
+                    _codeHandled = false;
                     cameraSource.Start(surfaceView.Holder);
                 };
                 string message = Localize.CurrentLanguage.QRServersError;
@@ -369,6 +371,8 @@ namespace GartaRo
                        // Stopping first keeps further detections from starting more handling while
                        // this code is parsed.
                        Stop();
+                       if (_codeHandled) return;
+                       _codeHandled = true;
                        // The active profile is used unless the scan came from the server list with
                        // a named profile.
                        bool saveActive = PrewWindow.Name != typeof(IpServersActivity).Name || String.IsNullOrEmpty(CustomProfilename);
