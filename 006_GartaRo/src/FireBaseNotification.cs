@@ -355,6 +355,7 @@ namespace GartaRo
                     mp.SetAudioAttributes(priority <= 1 ? (notify > 0 ? AtAlarm : AtVoice) : AtNotify);
                 }
                 mp.Prepare();
+                mp.Completion += (o, a) => mp.Release();
                 mp.Start();
             }
             catch (Exception ex)
