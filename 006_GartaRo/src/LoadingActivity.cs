@@ -166,19 +166,20 @@ namespace GartaRo
 					if (googleApiAvailability.IsUserResolvableError(ResultCode) && warningFlag && isPlayStore)
 					{
 						Dialog dialog = googleApiAvailability.GetErrorDialog(activity, ResultCode, 9000);
+						bool nextOpened = false;
 						dialog.DismissEvent += (sender, e) =>
 						{
-							OpenNext();
+							if (!nextOpened) { nextOpened = true; OpenNext(); }
 						};
 
 						dialog.KeyPress += (sender, e) =>
 						{
-							OpenNext();
+							if (!nextOpened) { nextOpened = true; OpenNext(); }
 						};
 
 						dialog.CancelEvent += (sender, e) =>
 						{
-							OpenNext();
+							if (!nextOpened) { nextOpened = true; OpenNext(); }
 						};
 						dialog.Show();
 					}
