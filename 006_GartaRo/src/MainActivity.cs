@@ -74,6 +74,7 @@ namespace GartaRo
             base.OnDestroy();
             TryCatchMethod.ActionTryCatch(() =>
             {
+                Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser -= MyApp_UnhandledExceptionHandler;
                 MainController.Instance.MainViewController.CloseUI();
                 MainController.Instance?.SoundControl?.StopPlayerAlarm();
                 MainController.Instance?.SoundControl?.StopRingtone();
