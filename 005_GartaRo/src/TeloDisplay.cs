@@ -103,7 +103,7 @@ namespace GartaRo
 
         private void PTTBOXOpened(bool state)
         {
-            if (!state)
+            if (!state && !_reconnectState)
                 HomeNotification();
         }
 
