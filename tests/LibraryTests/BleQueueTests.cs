@@ -22,15 +22,15 @@ namespace LibraryTests
         }
 
         [Fact]
-        public void ARequestTheLinkRefusesDoesNotStallTheNextOne()
+        public async Task ARequestTheLinkRefusesDoesNotStallTheNextOne()
         {
             BluetoothAdapter.DefaultAdapter.IsEnabled = true;
             AndroidHost.Ble.InRange("Queue Accessory");
             var scan = new Scan();
             BluetoothAdapter.DefaultAdapter.BluetoothLeScanner.StartScan(scan);
-            Assert.True(scan.Found.Task.Wait(2000));
+            Assert.Same(scan.Found.Task, await Task.WhenAny(scan.Found.Task, Task.Delay(2000)));
             var reads = new Reads();
-            var connected = scan.Found.Task.Result.ConnectGatt(null, false, reads);
+            var connected = (await scan.Found.Task).ConnectGatt(null, false, reads);
             var gone = new BluetoothDevice("00:11:22:33:44:55", "Gone", BluetoothDeviceType.Le).ConnectGatt(null, false, new Reads());
             var level = new BluetoothGattCharacteristic(Java.Util.UUID.FromString("00002A19-0000-1000-8000-00805F9B34FB"), GattProperty.Read, GattPermission.Read);
 
@@ -38,7 +38,7 @@ namespace LibraryTests
             ProcessQueueExecutor.addProcess(new ReadWriteCharacteristic(ProcessQueueExecutor.REQUEST_TYPE_READ_CHAR, gone, level));
             ProcessQueueExecutor.addProcess(new ReadWriteCharacteristic(ProcessQueueExecutor.REQUEST_TYPE_READ_CHAR, connected, level));
 
-            Assert.True(reads.Read.Task.Wait(2000));
+            Assert.Same(reads.Read.Task, await Task.WhenAny(reads.Read.Task, Task.Delay(2000)));
         }
     }
 }
