@@ -10,8 +10,8 @@ unset BUILD_SLOT
 app=${1:-mobile}
 port=${2:-5060}
 case "$app" in
-  mobile) project=005_GartaRo/GartaRo.csproj; dll=005_GartaRo/bin/Debug/net10.0/GartaRo.dll ;;
-  sos) project=006_GartaRo/GartaRoSOS.csproj; dll=006_GartaRo/bin/Debug/net10.0/GartaRoSOS.dll ;;
+  mobile) project=GartaRo/GartaRo.csproj; dll=GartaRo/bin/Debug/net10.0/GartaRo.dll ;;
+  sos) project=GartaRoSOS/GartaRoSOS.csproj; dll=GartaRoSOS/bin/Debug/net10.0/GartaRoSOS.dll ;;
   *) echo "usage: $0 mobile|sos [port]" >&2; exit 2 ;;
 esac
 for p in "$project" stubs/Server/Server.csproj stubs/Device/Device.csproj; do
