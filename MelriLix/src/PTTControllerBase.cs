@@ -665,15 +665,7 @@ public class PTTControllerBase
                 ButtonBackClick();
             }
             // Groups have only one mode, so the mode fallback below applies to private calls only.
-            if (AppData.CurrentRegisterService.VoiceRecorder == false)
-            {
-                StopRecord();
-            }
-            if (AppData.CurrentRegisterService.VideoRecorder == false)
-            {
-                StopRecordVideo();
-            }
-            SetVideoIco();
+            StopRecordsNotAllowed();
             return;
         }
         else
@@ -733,6 +725,14 @@ public class PTTControllerBase
             }
         }
         SetMode(callMode);
+        StopRecordsNotAllowed();
+    }
+
+    /// <summary>
+    /// Stops the recorders that the service profile no longer allows and redraws the video icon.
+    /// </summary>
+    void StopRecordsNotAllowed()
+    {
         if (AppData.CurrentRegisterService.VoiceRecorder == false)
         {
             StopRecord();
