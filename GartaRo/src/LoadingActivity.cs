@@ -179,12 +179,13 @@ namespace GartaRo
                     if (googleApiAvailability.IsUserResolvableError(ResultCode) && fixConnection && installerValid)
                     {
                         var dialog = googleApiAvailability.GetErrorDialog(activity, ResultCode, 9000);
+                        // KeyPress can fire more than once per dialog, and cancel is followed by
+                        // dismiss, so the flag lets OpenNext run only once for this dialog.
                         bool nextOpened = false;
-                        dialog.DismissEvent += (object sender, EventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
-                        // KeyPress can fire more than once per dialog, so the flag lets OpenNext
-                        // run only once for this dialog.
-                        dialog.KeyPress += (object sender, DialogKeyEventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
-                        dialog.CancelEvent += (object sender, EventArgs e) => { if (!nextOpened) { nextOpened = true; OpenNext(false); } };
+                        Action openNextOnce = () => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
+                        dialog.DismissEvent += (object sender, EventArgs e) => openNextOnce();
+                        dialog.KeyPress += (object sender, DialogKeyEventArgs e) => openNextOnce();
+                        dialog.CancelEvent += (object sender, EventArgs e) => openNextOnce();
                         dialog.Show();
                     }
                     else

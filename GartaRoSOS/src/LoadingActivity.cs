@@ -166,20 +166,23 @@ namespace GartaRo
 					if (googleApiAvailability.IsUserResolvableError(ResultCode) && warningFlag && isPlayStore)
 					{
 						Dialog dialog = googleApiAvailability.GetErrorDialog(activity, ResultCode, 9000);
+						// Cancel is followed by dismiss and a key can fire several times, so the
+						// flag lets OpenNext run only once for this dialog.
 						bool nextOpened = false;
+						Action openNextOnce = () => { if (!nextOpened) { nextOpened = true; OpenNext(); } };
 						dialog.DismissEvent += (sender, e) =>
 						{
-							if (!nextOpened) { nextOpened = true; OpenNext(); }
+							openNextOnce();
 						};
 
 						dialog.KeyPress += (sender, e) =>
 						{
-							if (!nextOpened) { nextOpened = true; OpenNext(); }
+							openNextOnce();
 						};
 
 						dialog.CancelEvent += (sender, e) =>
 						{
-							if (!nextOpened) { nextOpened = true; OpenNext(); }
+							openNextOnce();
 						};
 						dialog.Show();
 					}
