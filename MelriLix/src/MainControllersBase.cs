@@ -3003,7 +3003,7 @@ public class MainControllersBase
         });
     }
     /// <summary>
-    /// Before the radio lists are loaded the alarm is only flagged. In silent mode it is logged as
+    /// Before the radio lists are loaded the alarm's source is kept and the alarm is only flagged. In silent mode it is logged as
     /// missed and the window state is cleared, with no sound.
     /// </summary>
     public virtual void ShowAlarmWindow(SourseConnect alertInfo = null)
@@ -3012,6 +3012,8 @@ public class MainControllersBase
         {
             if (!AppData.RadioInited)
             {
+                if (alertInfo != null)
+                    AlarmAlertSource = alertInfo;
                 AppData.ShowAlarm = true;
                 return;
             }

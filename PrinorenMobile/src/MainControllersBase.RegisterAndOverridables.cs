@@ -184,9 +184,12 @@ public partial class MainControllersBase
     {
         try
         {
-            // Before the radio is ready, the alarm is only flagged to be shown later.
+            // Before the radio is ready, the alarm's source is kept and the alarm is only flagged
+            // to be shown later.
             if (!AppData.RadioInited)
             {
+                if (alertInfo != null)
+                    AlarmAlertSource = alertInfo;
                 AppData.ShowAlarm = true;
                 return;
             }
