@@ -268,15 +268,14 @@ public class NotificationControllerBase
                     _dowloadingName = TimeNowStr + " \"" + fileName + "\"";
                     _dowloadingUUID = uuid;
 
-                    // The in-progress notice is sent once per entry in Attachments, and not at all
-                    // when Attachments is empty.
+                    // The in-progress notice is sent once, whatever Attachments holds.
                     foreach (var item in Attachments) {
                         if (item.Key != uuid) {
                             attachments.Insert(0, item.Value);
                         }
-
-                        SendNotify(GetRangeItem(new List<string>() {_dowloadingName}), 1, TypeNotify.Downloading, true, false, true);
                     }
+
+                    SendNotify(GetRangeItem(new List<string>() {_dowloadingName}), 1, TypeNotify.Downloading, true, false, true);
                 } else if (state == MessageState.Waiting) {
                     // Waiting entries are shown in a separate notification from finished or failed
                     // transfers.
