@@ -27,12 +27,11 @@ namespace GartaRo
         {
             try
             {
-                // When this setting is on, every button event is dropped, including the generic
-                // ones. A failure while reading the setting lets events through.
+                // When hardware buttons are turned off, every button event is dropped, including
+                // the generic ones. A failure while reading the setting lets events through.
                 if (MainController.Instance.Settings.ValueSetting
-                    (SwitchElemetnName.UultraSoundAlarm))
+                    (SwitchElemetnName.DisableHardButtonsSwitch))
                 {
-                    //isUltraSoundDisabled
                     return;
                 }
             }
