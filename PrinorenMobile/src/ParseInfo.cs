@@ -172,16 +172,16 @@ public static class ParseInfo
 
   /// <summary>
   /// Builds registration settings from ListMessage. Keys and values are lower-cased. The defaults
-  /// apply when a key is absent: 20 for the indoor interval, 30 for the location interval and
-  /// Location priority.
+  /// apply when a key is absent: 20 s for the indoor interval, 30 s for the location interval (both
+  /// in milliseconds, as the parsed values are) and Location priority.
   /// </summary>
   public static RegisterServerType ParseRegisterInfo()
   {
     var curentRegister = new RegisterServerType();
     curentRegister.currentLocationType = LocationTypePriority.Location;
     curentRegister.beaconCount = 0;
-    curentRegister.indoorInterval = 20;
-    curentRegister.registerlocationInterval = 30;
+    curentRegister.indoorInterval = 20000;
+    curentRegister.registerlocationInterval = 30000;
     curentRegister.ProtocolVersion = MainControllersBase.CurrentProtocolVersion;
 
     try
@@ -239,7 +239,7 @@ public static class ParseInfo
             ActionTryCatch(() =>
               {
                 // The server sends seconds and the value is stored in milliseconds. For example,
-                // "15" becomes 15000. A value that does not parse gives 0, not the default of 30.
+                // "15" becomes 15000. A value that does not parse gives 0, not the default of 30000.
                 registerlocationInterval = Convert.ToInt32(valueStr.Trim()) * 1000;
               }
             );
