@@ -152,10 +152,6 @@ namespace GartaRo
                             _curentBGMode = BGModeType.SmartMode;
                             break;
                     }
-                    // This line overwrites whatever the switch chose, so the first read after
-                    // loading always yields SmartMode regardless of the stored value. Once the
-                    // setter has run, the cached value is returned instead.
-                    _curentBGMode = BGModeType.SmartMode;
                 }
                 return _curentBGMode.Value;
             }
