@@ -5487,9 +5487,9 @@ public class ParseInfo
         StreamVideoQualityType streamVideoQuality = StreamVideoQualityType.none;
         List<string> buttonsList = new List<string>();
         // Defaults: location priority Location, and register and emergency location intervals of
-        // 30. The protocol version starts at the current one, so a config without a version still
-        // counts as valid.
-        RegisterServerType curentRegister = new RegisterServerType() { currentLocationType = LocationTypePriority.Location, beaconCount = 0, indoorInterval = 0, indoorEmergencyInterval = 0, registerlocationInterval = 30, locationEmergencyInterval = 30, ProtocolVersion = AppData.CurrentProtocolVersion};
+        // 30 s (30000 ms). The protocol version starts at the current one, so a config without a
+        // version still counts as valid.
+        RegisterServerType curentRegister = new RegisterServerType() { currentLocationType = LocationTypePriority.Location, beaconCount = 0, indoorInterval = 0, indoorEmergencyInterval = 0, registerlocationInterval = 30000, locationEmergencyInterval = 30000, ProtocolVersion = AppData.CurrentProtocolVersion};
         TryCatchMethod.ActionTryCatch(() =>
         {
             foreach (string message in listMessage)

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace CoreTests
+{
+    /// <summary>Server sections as ParseInfo.InputMessage takes them from the SIP layer.</summary>
+    public class ParseInfoTests
+    {
+        static void Receive(string body)
+        {
+            AppData.CurrentProtocolVersion = AppData.MaxProtocolVersion;
+            ParseInfo.InputMessage(body, 1, new List<string> { "MESSAGE" });
+        }
+
+        [Fact]
+        public void RegisterReplyWithoutLocationIntervalUsesThirtySeconds()
+        {
+            AppData.SIPRegisterData = false;
+            var controller = new CapturingController();
+            controller.MessageRegister();
+            controller.StopWaiteServerAnswer();
+
+            Receive("extention=register\r\nprotocolVersion=30\r\nregisterServices=Voice,Text,Location\r\nlocationEmergencyInterval=10\r\n\r\n");
+
+            Assert.Equal(30000, AppData.TimeLocation);
+        }
+    }
+}
