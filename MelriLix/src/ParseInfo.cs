@@ -933,11 +933,10 @@ public class ParseInfo
                 _currentMessage = message;
                 message = message.Substring(indexValue, message.Length - indexValue);
 
-                string mesVal = message;
                 indexSourse = message.IndexOf("extention=");
-                // listMessage is not cleared between passes, so later sections are appended to the
-                // lines of earlier ones and the dispatcher sees them all.
-                listMessage.AddRange(MessageStrParse(mesVal));
+                // The section ends at the next marker, and each pass dispatches only its own lines.
+                string mesVal = indexSourse == -1 ? message : message.Substring(0, indexSourse);
+                listMessage = MessageStrParse(mesVal);
                 TryCatchMethod.ActionTryCatch(() =>
                 {
                     if (!AppData.SIPRegisterData)

@@ -24,5 +24,23 @@ namespace CoreTests
 
             Assert.Equal(30000, AppData.TimeLocation);
         }
+
+        [Fact]
+        public void TwoSectionsInOneBodyAreEachHandledOnce()
+        {
+            int requests = 0;
+            EventManager.LocationRequest = () => requests++;
+            try
+            {
+                Receive("extention=locationRequest\r\n\r\nextention=registerChanged\r\nregisterRadio=i:7101;n:Radio 7101;s:online\r\n\r\n");
+            }
+            finally
+            {
+                EventManager.LocationRequest = null;
+            }
+
+            Assert.Equal(1, requests);
+            Assert.True(AppData.RadioList.ContainsKey("7101"));
+        }
     }
 }
