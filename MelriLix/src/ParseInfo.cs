@@ -2370,7 +2370,7 @@ public class ParseInfo
                         }
                     }
                 }
-                string messageIndex = "0";
+                string messageIndex = string.Empty;
                 string messageIndex2 = "0";
                 if (messageId.Count > 0)
                 {
@@ -2575,6 +2575,7 @@ public class ParseInfo
                         messageIndex = GetMessageUUID(messageKeyId, requestId, messageIndex);
                         if (string.IsNullOrEmpty(messageIndex))
                             break;
+                        getMessage = userChat.GetMessage(messageIndex);
                         getMessage.MessageState = MessageState.Delivered;
 
                         getMessage.Reason = reason;
@@ -2593,6 +2594,7 @@ public class ParseInfo
                         messageIndex = GetMessageUUID(messageKeyId, requestId, messageIndex);
                         if (string.IsNullOrEmpty(messageIndex))
                             break;
+                        getMessage = userChat.GetMessage(messageIndex);
                         getMessage.MessageState = MessageState.NotDelivered;
                         getMessage.Reason = reason;
                         userChat.AddMessage(messageIndex, getMessage);

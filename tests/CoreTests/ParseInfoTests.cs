@@ -42,5 +42,17 @@ namespace CoreTests
             Assert.Equal(1, requests);
             Assert.True(AppData.RadioList.ContainsKey("7101"));
         }
+
+        [Fact]
+        public void DeliveryNoticeByRequestIdMarksTheMessageDelivered()
+        {
+            var mkt = new MessageKeyType { TypeUser = TypeSwich.Radio, UniqueKey = "7201", UserName = "Radio 7201" };
+            var chat = AppData.GetChat(AppData.FindChatId(mkt, true));
+            chat.AddMessage("local-1", new MessageType { UUID = "local-1", RequestId = 71, MessageText = "hi", Date = AppData.DataTimeNow.ToString(AppData.Culture) });
+
+            Receive("extention=textMessageNotify\r\nsource=radio:7201@Radio 7201\r\nrequestId=71\r\nnotify=messageDelivered\r\n\r\n");
+
+            Assert.Equal(MessageState.Delivered, chat.GetMessage("local-1").MessageState);
+        }
     }
 }
