@@ -297,8 +297,10 @@ public class ParseInfo
             switch (type)
             {
                 // The do/while runs at least once, so listMessage must hold at least two lines;
-                // with fewer, the index throws and the exception wrapper ends the call.
+                // with fewer, the index throws and the exception wrapper ends the call. A job
+                // status section holds registerJobStatus lines and is parsed the same way.
                 case ChangedType.Register:
+                case ChangedType.RegisterJobStatus:
                     {
                         do
                         {

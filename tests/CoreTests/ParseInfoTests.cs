@@ -54,5 +54,13 @@ namespace CoreTests
 
             Assert.Equal(MessageState.Delivered, chat.GetMessage("local-1").MessageState);
         }
+
+        [Fact]
+        public void JobStatusSectionAddsTheStatus()
+        {
+            Receive("extention=registerJobStatus\r\nregisterJobStatus=i:71;n:Parked;s:accepted\r\n\r\n");
+
+            Assert.Contains(AppData.TaskStatusList.Values, names => names.Contains("Parked"));
+        }
     }
 }
