@@ -3576,6 +3576,8 @@ public class ParseInfo
             for (int indexMess = 1; indexMess < listMessage.Count; indexMess++)
             {
                 string message = listMessage[indexMess];
+                map = null;
+                beaconId = null;
 
                 if (message.IndexOf("nmea") != -1)
                 {

@@ -62,5 +62,17 @@ namespace CoreTests
 
             Assert.Contains(AppData.TaskStatusList.Values, names => names.Contains("Parked"));
         }
+
+        [Fact]
+        public void IndoorLineDoesNotGiveItsBeaconToTheNextRadio()
+        {
+            Receive("extention=registerChanged\r\nregisterRadio=i:7301;n:Radio 7301;s:online\r\nregisterRadio=i:7302;n:Radio 7302;s:online\r\n\r\n");
+
+            Receive("extention=locationChanged\r\nindoor=7301 \"$BEACON,f7826da6-4fa2-4e98-8024-bc5b71e0893e,1,1,140326,120000.00,0,134,134\"\r\n" +
+                    "nmea=7302 \"$GPRMC,120000.00,A,4722.6140,N,00832.5020,E,0.0,0.0,140326,,,A*51\"\r\n\r\n");
+
+            Assert.Equal("1.1", AppData.RadioList["7301"].BeaconId);
+            Assert.True(string.IsNullOrEmpty(AppData.RadioList["7302"].BeaconId));
+        }
     }
 }
