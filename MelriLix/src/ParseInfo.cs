@@ -391,8 +391,7 @@ public class ParseInfo
     }
     /// <summary>
     /// Strips one leading and one trailing double quote, then restores the original text through
-    /// CustomizeData. An empty string would fail on the last-quote check, so callers pass text that
-    /// is not empty.
+    /// CustomizeData. An empty text stays empty.
     /// </summary>
     static string ClearChatMessVal(string info)
     {
@@ -406,7 +405,7 @@ public class ParseInfo
         {
             info = info.Substring(1, info.Length - 1);
         }
-        if (info.LastIndexOf('"') == info.Length - 1)
+        if (info.EndsWith('"'))
         {
             info = info.Substring(0, info.Length - 1);
         }

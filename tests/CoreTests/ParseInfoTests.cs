@@ -74,5 +74,13 @@ namespace CoreTests
             Assert.Equal("1.1", AppData.RadioList["7301"].BeaconId);
             Assert.True(string.IsNullOrEmpty(AppData.RadioList["7302"].BeaconId));
         }
+
+        [Fact]
+        public void ChatWithAnEmptyLastMessageTextIsRegistered()
+        {
+            Receive("extention=registerChanged\r\nregisterChat=i:7401;n:Crew;t:radio:7401@Radio 7401;lmt:\r\n\r\n");
+
+            Assert.NotNull(AppData.GetChat("7401"));
+        }
     }
 }
