@@ -467,24 +467,27 @@ public class RecentCallsControllerBase
 
     /// <summary>
     /// Physically removes rows marked Removed, walking backwards so that RemoveAt does not shift
-    /// rows still to be visited.
+    /// rows still to be visited. Each open call's position after a removed row shifts down by one;
+    /// positions before it stay.
     /// </summary>
     protected void ClearRemoved()
     {
         TryCatchMethod.ActionTryCatch(() =>
         {
-            int countRemoved = 0;
             for (int i = History.Count - 1; i >= 0; i--)
             {
                 if (History[i].Removed == true)
                 {
                     History.RemoveAt(i);
-                    countRemoved++;
+                    foreach (var waite in _waite.Values)
+                    {
+                        if (waite.Position > i)
+                        {
+                            waite.Position--;
+                        }
+                    }
                 }
             }
-            // FixesWaite subtracts the total removed count from every open position, even from
-            // positions that come before a removed row.
-            FixesWaite(countRemoved);
         });
     }
 
