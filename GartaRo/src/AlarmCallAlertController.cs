@@ -625,7 +625,7 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// When a phone call ends, both alert sounds stop. When one starts, the sound for the
+        /// When a phone call starts, both alert sounds stop. When it ends, the sound for the
         /// current window plays again; lone-worker and confirm windows stay silent.
         /// </summary>
         protected override void PhoneCallEvent(PhoneCall state)
@@ -634,12 +634,12 @@ namespace GartaRo
             {
                 switch (state)
                 {
-                    case PhoneCall.End:
+                    case PhoneCall.Start:
                         MainController.Instance.AlarmStop();
                         MainController.Instance.CallAlertStop();
                         break;
 
-                    case PhoneCall.Start:
+                    case PhoneCall.End:
                         switch (AppData.AlarmSourse.CurrentWindow)
                         {
                             case TypeWindow.big_map:

@@ -91,6 +91,16 @@ namespace AppTests
             Assert.Contains("#UserNameCenterLabel \"Operator\"", After(run, "release button_image_left"));
         }
 
+        /// <summary>A phone call that ends (the phone back to idle) while the alarm window is open leaves the alarm sounding.</summary>
+        [Fact]
+        public void AlarmKeepsSoundingAfterAPhoneCallEnds()
+        {
+            var run = AppRun.Start("GartaRo.dll",
+                [.. AppRun.MobileLogin(), "server alarm 1001 1002", "wait 2000", "broadcast android.intent.action.PHONE_STATE", "wait 3000"]);
+
+            Assert.Contains("* sound: media", After(run, "wait 3000"));
+        }
+
         /// <summary>A console task shows in the jobs; a status chosen from the register reply's list reaches the server as the job's text.</summary>
         [Fact]
         public void ConsoleTaskShowsInJobsAndItsStatusReachesTheServer()
