@@ -663,7 +663,7 @@ namespace GartaRo
                 if (!_mapReady) return;
                 if (MapsActivity.NewInstance().Map != null)
                 {
-                    foreach (var marker in _markersList)
+                    foreach (var marker in _markersList.ToList())
                     {
                         if (AppData.RadioList.ContainsKey(marker.Key))
                         {
@@ -671,11 +671,9 @@ namespace GartaRo
                             if (ValueInFilter(radio))
                             {
                                 AddMarker(marker.Key, radio.MapInfo, radio.UserName, radio.SipId.ToString(), TypeSwich.Radio);
-                                // The return leaves the whole loop after the first kept marker, so
-                                // later markers are not visited. Removing from _markersList inside
-                                // this foreach would throw on the next iteration, which
-                                // ActionTryCatch catches.
-                                return;
+                                // The loop runs over a copy, so every marker is visited and the
+                                // removals (and a beacon's re-add) below do not break it.
+                                continue;
                             }
                                 
                         }
@@ -691,7 +689,7 @@ namespace GartaRo
                                     beacon.Name,
                                     beacon.Name,
                                     TypeSwich.Beacon);
-                                return;
+                                continue;
                             }
                         }
 
