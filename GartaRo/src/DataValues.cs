@@ -306,8 +306,8 @@ namespace GartaRo
         {
             var prefs = GetPlayerPrefsKey(mainKey);
 
-            // Stored as a long by SetDouble, so keys read here must be written by SetDouble.
-            var value = prefs.GetLong(key, 0);
+            // SetDouble stores the double's bits as a long, so keys read here must be written by SetDouble.
+            var value = BitConverter.Int64BitsToDouble(prefs.GetLong(key, 0));
 
             return value;
         }
@@ -512,8 +512,8 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 ISharedPreferencesEditor editor = GetPlayerPrefsKey(mainKey).Edit();
-                // Stored as a long; see DoubleForKey.
-                editor.PutLong(key, (long)values);
+                // Stored as the double's bits in a long; see DoubleForKey.
+                editor.PutLong(key, BitConverter.DoubleToInt64Bits(values));
                 editor.Commit();
             });
         }
