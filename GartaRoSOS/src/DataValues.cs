@@ -285,7 +285,7 @@ namespace GartaRo
 
         public override double DoubleForKey(string key, string mainKey = "")
         {
-            return GetPlayerPrefsKey(mainKey).GetLong(key, 0);
+            return BitConverter.Int64BitsToDouble(GetPlayerPrefsKey(mainKey).GetLong(key, 0));
         }
 
         public override float FloatForKey(string key, string mainKey = "")
@@ -481,10 +481,9 @@ namespace GartaRo
             TryCatchMethod.ActionTryCatch(() =>
             {
                 var editor = GetPlayerPrefsKey(mainKey).Edit();
-                // Doubles are stored as long and truncated toward zero: 2.75 becomes 2 and -1.9
-                // becomes -1. DoubleForKey returns that whole number, or 0 when the key is
-                // missing.
-                editor.PutLong(key, (long)values);
+                // Doubles are stored as the long holding their bits, so DoubleForKey returns the
+                // same value, or 0 when the key is missing.
+                editor.PutLong(key, BitConverter.DoubleToInt64Bits(values));
                 editor.Commit();
             });
 
