@@ -79,9 +79,9 @@ namespace GartaRo
 
             widgetView.SetTextViewText(Resource.Id.label_status_1, "Man Down");
 
-            // ColorInfo.MainBackground resolves through NavigationUi.Instance.CurrentContext, so
-            // this can fail when the widget updates before any UI context exists.
-            widgetView.SetTextColor(Resource.Id.label_status_1, val ? ColorInfo.MainBackground : Color.White);
+            // The colour is resolved with the widget's own context, as the widget may update
+            // before any screen of the app exists.
+            widgetView.SetTextColor(Resource.Id.label_status_1, val ? new Color(AndroidX.Core.Content.ContextCompat.GetColor(context, Resource.Color.main_background)) : Color.White);
         }
 
         private void RemoveNM(Context context)
