@@ -305,9 +305,9 @@ namespace GartaRo
                     MainController.Instance.SoundControl.AlarmStop();
                 }
 
-                // The alarm is queued only while a dialog exists. A call that comes after the
-                // dialog was already cleared sends nothing and only tidies up.
-                if (AlarmDialog != null)
+                // The alarm is queued only while a countdown is pending, with or without a dialog.
+                // A call that comes after it was cancelled or sent sends nothing and only tidies up.
+                if (_timeAlarmDialog != null)
                 {
                     // The countdown is stopped before queuing, so a further tick cannot call
                     // SendMandown a second time.
