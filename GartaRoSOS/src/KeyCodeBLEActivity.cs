@@ -930,9 +930,9 @@ namespace GartaRo
         private string downCode = string.Empty;
         /// <summary>
         /// Only a release commits an assignment; a press only records downCode. When PTT is
-        /// assigned, the press code becomes the PttUp entry and the release code is saved under
-        /// Ptt. If AppData.AddBLEButton rejects the release code, an error sound and a 100 ms
-        /// vibration are played and nothing is saved.
+        /// assigned, the press code is kept and saved under Ptt and the release code under PttUp,
+        /// as the wired keys are. If AppData.AddBLEButton rejects the release code, an error sound
+        /// and a 100 ms vibration are played and nothing is saved.
         /// </summary>
         private void AddButton(string keyCodeStr, EventClickType clickType)
         {
@@ -944,7 +944,7 @@ namespace GartaRo
                 }
                 if (clickType == EventClickType.ButtonUp)
                 {
-                    if (!AppData.AddBLEButton(keyCodeStr, CurrentButton))
+                    if (!AppData.AddBLEButton(keyCodeStr, CurrentButton == ButtonType.Ptt ? ButtonType.PTTUp : CurrentButton))
                     {
                         MainController.Instance.SoundControl.PlayErrorPTT();
                         MainController.Instance.SoundControl.Vibrate(100);
@@ -960,7 +960,7 @@ namespace GartaRo
                             if (string.IsNullOrEmpty(downCode))
                                 AppData.RemoveBLEButton(ButtonType.Ptt);
                             else
-                                AppData.AddBLEButton(downCode, ButtonType.PTTUp);
+                                AppData.AddBLEButton(downCode, ButtonType.Ptt);
                             DataValues.Instance.SaveButtonBLE(ButtonType.Ptt, downCode, string.IsNullOrEmpty(downCode));
                             DataValues.Instance.SaveButtonBLE(ButtonType.PTTUp, keyCodeStr, false);
                         }
