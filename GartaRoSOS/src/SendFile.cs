@@ -35,6 +35,14 @@ namespace GartaRo
 
         private static IPacketTransformer DecoderTLS;
 
+        /// <summary>
+        /// The upload side's own transformer and key, so an upload never closes or rekeys the
+        /// receive side's DecoderTLS, nor the receive side the upload's.
+        /// </summary>
+        private static IPacketTransformer EncoderTLS;
+
+        private static string UploadInline = string.Empty;
+
         #endregion
 
         #region Property
@@ -530,30 +538,28 @@ namespace GartaRo
 
         public override byte[] GetUploadDataPacket(byte[] sendPacket, string uploadInline)
         {
-            // This shares the single DecoderTLS field and the Inline value with GetDataPacket, so
-            // switching between an upload key and a receive key closes and rebuilds the
-            // transformer each time. The upload side always uses SRTP profile 1, whatever the
-            // profile used on receive.
-            if (!Inline.Equals(uploadInline))
+            // The transformer is rebuilt only when the upload key changes. The upload side always
+            // uses SRTP profile 1, whatever the profile used on receive.
+            if (!UploadInline.Equals(uploadInline))
             {
                 try
                 {
-                    DecoderTLS?.Close();
+                    EncoderTLS?.Close();
                 }
                 catch
                 {
                 }
 
-                Inline = uploadInline;
+                UploadInline = uploadInline;
                 byte[] tmpKeySalt = Convert.FromBase64String(uploadInline);
                 byte[] masterKey = new byte[16];
                 byte[] masterSalt = new byte[14];
                 Buffer.BlockCopy(tmpKeySalt, 0, masterKey, 0, masterKey.Length);
                 Buffer.BlockCopy(tmpKeySalt, masterKey.Length, masterSalt, 0, masterSalt.Length);
                 SrtpParameters srtpParams = SrtpParameters.GetSrtpParametersForProfile(1);
-                DecoderTLS = new SrtpTransformEngine(masterKey, masterSalt, srtpParams.GetSrtpPolicy(), srtpParams.GetSrtcpPolicy()).GetRTPTransformer();
+                EncoderTLS = new SrtpTransformEngine(masterKey, masterSalt, srtpParams.GetSrtpPolicy(), srtpParams.GetSrtcpPolicy()).GetRTPTransformer();
             }
-            return DecoderTLS.Transform(sendPacket);
+            return EncoderTLS.Transform(sendPacket);
         }
 
         private string LastLostDataString = string.Empty;
