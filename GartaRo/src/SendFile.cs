@@ -49,11 +49,13 @@ namespace GartaRo
         }
 
         /// <summary>
-        /// One transformer serves both directions. GetDataPacket and GetUploadDataPacket each
-        /// rebuild it whenever their inline key differs from the stored one, so interleaved
-        /// download and upload with different keys rebuild it on every packet.
+        /// Each direction has its own transformer and key: GetDataPacket rebuilds DecoderTLS when
+        /// Inline changes, GetUploadDataPacket rebuilds EncoderTLS when UploadInline changes, so
+        /// neither closes or rekeys the other's.
         /// </summary>
         static NS.SIP.Crypto.Transform.IPacketTransformer DecoderTLS;
+        static NS.SIP.Crypto.Transform.IPacketTransformer EncoderTLS;
+        static string UploadInline = string.Empty;
         #endregion
 
         #region Properties
@@ -563,16 +565,16 @@ namespace GartaRo
 
         public override byte[] GetUploadDataPacket(byte[] sendPacket, string uploadInline)
         {
-            if (!Inline.Equals(uploadInline))
+            if (!UploadInline.Equals(uploadInline))
             {
                 try
                 {
-                    DecoderTLS?.Close();
+                    EncoderTLS?.Close();
                 }
                 catch
                 {
                 }
-                Inline = uploadInline;
+                UploadInline = uploadInline;
                 Byte[] key_salt = Convert.FromBase64String(uploadInline);
                 Byte[] key = new Byte[16];
                 Byte[] salt = new Byte[14];
@@ -581,10 +583,10 @@ namespace GartaRo
 
                 NS.SIP.Crypto.Transform.SrtpParameters srtpParameters = NS.SIP.Crypto.Transform.SrtpParameters.GetSrtpParametersForProfile(1);
                 NS.SIP.Crypto.Transform.SrtpTransformEngine engine = new NS.SIP.Crypto.Transform.SrtpTransformEngine(key, salt, srtpParameters.GetSrtpPolicy(), srtpParameters.GetSrtcpPolicy());
-                DecoderTLS = engine.GetRTPTransformer();
+                EncoderTLS = engine.GetRTPTransformer();
             }
 
-            return DecoderTLS.Transform(sendPacket);
+            return EncoderTLS.Transform(sendPacket);
         }
 
         /// <summary>
